@@ -1,0 +1,40 @@
+using Common.Models.Data;
+using Common.Models.Results;
+
+namespace Common.Models.Counter
+{
+    /// <summary>
+    /// Counter stored as a nullable int at Path.
+    /// </summary>
+    public class MaxCounter : Counter
+    {
+        public int Maximum { get; set; }
+        public string Path { get; set; }
+
+        public override int GetValue(IPlayerData player)
+        {
+            var count = player.Read<int?>(Path);
+            // A missing value reads as zero.
+            return count ?? 0;
+        }
+
+        public override ITransactionResult Change(IPlayerData player, int increment)
+        {
+            return player.Transaction<int?>(Path,
+                value =>
+                {
+                    // On a missing value the sum is null, the check fails, and the sum is stored
+                    // as null.
+                    var count = value + increment;
+                    if (count < 0)
+                    {
+                        count = null;
+                        return count;
+                    }
+
+                    // No upper cap is applied here.
+                    return value + increment;
+                });
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Models.Factory
+{
+    /// <summary>
+    /// Maps type names to classes and creates them by passing data to their constructor.
+    /// </summary>
+    public class Factory<TBase>
+        where TBase: class
+    {
+        protected Dictionary<string, Type> registeredTypes;
+
+        public Factory()
+        {
+            registeredTypes = new Dictionary<string, Type>();
+        }
+
+        public void Register<T>(string type, Type instance)
+            where T: TBase
+        {
+            // Registering the same name twice throws, since Add rejects duplicates.
+            registeredTypes.Add(type, instance);
+        }
+        
+        public void Register<T>(string type)
+            where T: TBase
+        {
+            registeredTypes.Add(type, typeof(T));
+        }
+
+        public TBase Make(string type, object data)
+        {
+            // Throws for an unregistered name; the class needs a constructor taking the data
+            // object.
+            return Activator.CreateInstance(registeredTypes[type], data) as TBase;
+        }
+
+        public TBase Build(object data)
+        {
+            if (data == null)
+            {
+                // Null data builds the "default" type with a minimal dictionary.
+                return Make("default", new Dictionary<string, object>
+                {
+                    ["type"] = "default"
+                });
+            }
+            
+            // The name is always "default", whatever the data holds.
+            var type = "default";
+            return Make(type, data);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Warship.Models.Data;
+using Warship.Models.State;
+using UniRx;
+using Stores;
+
+namespace DrataVia
+{
+    /// <summary>
+    /// The field and both methods hold no logic.
+    /// </summary>
+    public class BankItems : BaseUI
+    {
+        public int costOfRepairComplect;
+        public void SetItemsPanelsInfo()
+        {
+        }
+
+        private void Start()
+        {
+        }
+    }
+}

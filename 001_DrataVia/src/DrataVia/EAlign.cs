@@ -1,0 +1,6 @@
+namespace DrataVia {
+    public enum EAlign {
+        Left = 0,
+        Right = 1
+    }
+}

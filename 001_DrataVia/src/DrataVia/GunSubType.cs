@@ -1,0 +1,8 @@
+namespace DrataVia {
+    /// <summary>
+    /// Empty is the first value, so it is the default.
+    /// </summary>
+    public enum GunSubType {
+        Empty, Barrel
+    }
+}

@@ -1,0 +1,9 @@
+namespace DrataVia {
+    /// <summary>
+    /// Gun weight classes.
+    /// </summary>
+    public enum GunType {
+        Small,
+        Heavy
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DrataVia
+{
+    /// <summary>
+    /// Declares an asset type with no fields of its own.
+    /// </summary>
+    public class MapConfig : ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using static MainMenuTabs;
+using static PopupMessageWindow;
+using static Player;
+using static UIRoot;
+
+namespace DrataVia
+{
+    /// <summary>
+    /// Finishes when the game reports being in the menu.
+    /// </summary>
+    public class TutorialStep15 : TutorialStep
+    {
+        public override void Initialize(TutorialStepData data)
+        {
+            base.Initialize(data);
+            App.EventsManager.Subscribe(EventLogic.InMenu,Method);
+        }
+
+        private void Method(object sender, EventArgsGeneric<object[]> e)
+        {
+            App.EventsManager.UnSubscribe(EventLogic.InMenu,Method);
+            Done();
+        }
+
+        public override void Release()
+        {
+            base.Release();
+            App.EventsManager.UnSubscribe(EventLogic.InMenu, Method);
+        }
+    }
+}

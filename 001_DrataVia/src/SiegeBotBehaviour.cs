@@ -1,0 +1,6 @@
+/// <summary>
+/// Осадное повиение для бота
+/// </summary>
+public class SiegeBotBehaviour : BotBehaviour
+{
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using DrataVia;
+using UI;
+using Warship;
+
+public class TutorialStep31 : TutorialStep, ITutorialStep
+{
+    /// <summary>
+    /// Closes the whole tutorial if ship 24 is already owned.
+    /// </summary>
+    public override void Initialize(TutorialStepData data)
+    {
+        if (App.Backend.HasShip(24))
+        {
+            App.TutorialHandler.CloseAllTutorial();
+            return;
+        }
+        base.Initialize(data);
+    }
+}

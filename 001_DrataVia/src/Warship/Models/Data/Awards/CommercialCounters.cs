@@ -1,0 +1,9 @@
+using Common.Models.Counter;
+
+namespace Warship.Models.Data.Awards
+{
+    public class CommercialCounters
+    {
+        public TimerCounter PerPeriod { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Warship.Models.Data.Awards
+{
+    public class CommercialRewardData : BaseAwardData
+    {
+        public CommercialCounters Counters { get; set; }
+    }
+}

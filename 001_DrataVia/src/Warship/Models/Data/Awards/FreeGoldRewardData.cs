@@ -1,0 +1,7 @@
+namespace Warship.Models.Data.Awards
+{
+    public class FreeGoldRewardData : BaseAwardData
+    {
+        public FreeGoldCounters Counters { get; set; }
+    }
+}

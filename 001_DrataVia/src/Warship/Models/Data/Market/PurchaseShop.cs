@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace Warship.Models.Data.Market
+{
+    public class PurchaseShop : Dictionary<string, PurchaseItem>
+    {
+        
+    }
+}

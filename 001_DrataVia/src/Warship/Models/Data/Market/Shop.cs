@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Common.Models.Condition;
+using Common.Models.Data;
+using Common.Models.Price;
+using Common.Models.Reward;
+using Common.Models.Results;
+using Warship.Models.Rewards;
+
+namespace Warship.Models.Data.Market
+{
+    public class Shop : Dictionary<string, ShopItem>
+    {
+
+    }
+}

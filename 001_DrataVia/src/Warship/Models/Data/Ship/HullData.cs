@@ -1,0 +1,6 @@
+namespace Warship.Models.Data.Ship
+{
+    public class HullData : LevelsData<HullLevelData>
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using Common.Models.Data;
+using Common.Models.Results;
+
+namespace Warship.Models.Prices
+{
+	public class RealPrice : Common.Models.Price.Price
+	{
+		public string Product { get; set; }
+		public ProductType ProductType { get; set; }
+
+		/// <summary>
+		/// Always passes; the check is not made here.
+		/// </summary>
+		public override bool Check(IPlayerData player, params object [] options)
+		{
+			return true;
+		}
+	}
+}
