@@ -12,7 +12,6 @@ using UnityEngine;
 using Warship;
 using Warship.Models;
 using Warship.Models.Builders;
-using Warship.Models.Common;
 using Warship.Models.Data.Awards;
 using Warship.Models.Data.PremiumEffects;
 using Warship.Models.Rewards;

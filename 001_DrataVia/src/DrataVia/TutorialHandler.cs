@@ -378,7 +378,7 @@ namespace DrataVia
             }
             _currentStep = null;
             FacebookSDK.TutorialCompleted();
-            TutorialDone.SafeRaise(this);
+            TutorialDone.SafeRaise(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace DrataVia
             // Duplicates are kept; IsStepPasssed only checks presence.
             _passedSteps.Add((int)step);
             Save();
-            ProgressChanged.SafeRaise(this);
+            ProgressChanged.SafeRaise(this, EventArgs.Empty);
         }
 
         /// <summary>

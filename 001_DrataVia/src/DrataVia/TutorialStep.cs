@@ -273,7 +273,7 @@ namespace DrataVia
             Release();
             App.UI.TutorialWindow.Hide();
 
-            StepDone.SafeRaise(this);
+            StepDone.SafeRaise(this, EventArgs.Empty);
         }
 
         public virtual void HandleDisconnect()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Common.Domain.Info;
 using Common.Models;
 using Common.Models.Data;
 

@@ -21,9 +21,7 @@ namespace Common.Models.Price
 
         public override ITransactionResult Pay(IPlayerData player, params object[] options)
         {
-            // Pay returns null, so callers must handle a null outcome; the merge operators treat
-            // null as absent.
-            return null;
+            return new TransactionResult(true);
         }
     }
 }

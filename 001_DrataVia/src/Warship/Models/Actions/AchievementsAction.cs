@@ -1,3 +1,4 @@
+using Common.Models.Results;
 using Common.Models.Data;
 
 namespace Warship.Models.Actions

@@ -55,7 +55,7 @@ namespace Warship.Models.Actions
                 result += (TransactionResult)BattleAwards.Apply(player, battleResult, args);
             }
 
-            player.Update("battleResults", new List<BattleResult>());
+            player.Update("battleResults", new List<BattleStoreResult>());
 
             return result;
         }

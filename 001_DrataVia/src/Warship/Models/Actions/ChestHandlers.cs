@@ -1,4 +1,3 @@
-using Common.Domain.Info;
 using Common.Models.Condition;
 using Common.Models.Data;
 using Common.Models.Reward;

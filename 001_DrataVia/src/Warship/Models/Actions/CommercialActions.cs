@@ -1,6 +1,5 @@
 using Common.Models.Data;
 using Common.Models.Results;
-using Common.Models.State;
 
 namespace Warship.Models.Actions
 {

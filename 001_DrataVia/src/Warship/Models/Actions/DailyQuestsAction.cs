@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Common.Domain.Info;
 using Common.Models.Data;
 using Common.Models.Results;
 using Warship.Models.Data.Quests;
@@ -52,11 +51,11 @@ namespace Warship.Models.Actions
       // A false result here means nothing changed, not an error.
       if (!daily.CheckUpdate(player))
       {
-        return (TransactionResult)false;
+        return new TransactionResult(false);
       }
 
       quests = daily.Update(player);
-      return (TransactionResult)true;
+      return new TransactionResult(true);
     }
 
     private ITransactionResult Replace(IPlayerData player, object[] args)

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
-using Common.Domain.Info;
 using Common.Models;
 using Common.Models.Condition;
 using Common.Models.Data;
 using Common.Models.Reward;
 using Common.Models.Results;
-using Common.Models.Upgrade;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Warship.Models.Data.Money;
 using Warship.Models.Data.Procedure;
-using Warship.Models.State.Procedure;
 using Warship.Models.Wrapper;
 
 namespace Warship.Models.Actions

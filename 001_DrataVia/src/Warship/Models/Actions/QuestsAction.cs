@@ -1,4 +1,3 @@
-using Common.Domain.Info;
 using Common.Models.Data;
 using Common.Models.Results;
 using Warship.Models.Data.Quests;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Models.Results;
-using Warship.Common;
 using Common.Models.Data;
 using DrataVia;
-using Warship.Models.Common;
 using Warship.Models.Data.Skins;
 
 namespace Warship.Models.Actions

@@ -1,10 +1,7 @@
 using System;
 using Common.Models.Results;
-using Warship.Common;
 using Common.Models.Data;
-using Warship.Common.Rest.Contracts.Tops;
 using DrataVia;
-using Warship.Models.Common;
 
 namespace Warship.Models.Actions
 {

@@ -1,10 +1,8 @@
 using System;
 using Common.Models.Results;
-using Warship.Common;
 using Common.Models.Data;
 using Warship.Models.Handlers;
 using DrataVia;
-using Warship.Models.Common;
 
 namespace Warship.Models.Actions
 {

@@ -297,7 +297,7 @@ namespace Warship.Models.Builders
             };
         }
 
-        static SailEntity makeSailDummy(IPlayerData player, ShipState.LevelState sail, SailData data)
+        static SailEntity makeSailDummy(IPlayerData player, LevelState sail, SailData data)
         {
             var levelData = data[sail.GetLevel(player)];
 
@@ -308,7 +308,7 @@ namespace Warship.Models.Builders
             };
         }
 
-        static MainEntity makeMain(IPlayerData player, ShipState.CannonState cannonState, CannonData data)
+        static MainEntity makeMain(IPlayerData player, CannonState cannonState, CannonData data)
         {
             var main = new MainEntity();
 
@@ -322,7 +322,7 @@ namespace Warship.Models.Builders
             return main;
         }
 
-        static SupportEntity makeSupport(IPlayerData player, ShipState.CannonState cannonState, CannonData data, int count)
+        static SupportEntity makeSupport(IPlayerData player, CannonState cannonState, CannonData data, int count)
         {
             var support = new SupportEntity();
             var rangeData = data.Range[cannonState.Range.GetLevel(player)];

@@ -3,6 +3,7 @@ using Warship.Models.Dummy;
 using DrataVia;
 using Warship.Models.Data.Ship;
 using Warship.Models.State;
+using Warship.Models.State.ShipState;
 
 namespace Warship.Models.Builders
 {
@@ -17,7 +18,7 @@ namespace Warship.Models.Builders
         /// </summary>
         public static ShipDummy MakeShipDummy(IPlayerData playerData, int shipId)
         {
-            var state = playerData.Read<ShipState.StateShip>($"ships/{shipId}");
+            var state = playerData.Read<StateShip>($"ships/{shipId}");
 
             if (state == null)
             {
@@ -58,12 +59,12 @@ namespace Warship.Models.Builders
 
             // A fresh state with Battles -1 supplies cosmetic defaults; -1 marks the dummy as
             // built from an entity and not from saved player state.
-            FillShipDummy(data, new ShipState.StateShip() {Battles = -1}, ship);
+            FillShipDummy(data, new StateShip() {Battles = -1}, ship);
 
             return ship;
         }
 
-        static void FillShipDummy(WarshipData data, ShipState.StateShip state, ShipDummy ship)
+        static void FillShipDummy(WarshipData data, StateShip state, ShipDummy ship)
         {
             ship.Battles = state.Battles;
             ship.Flags = state.Flags;
@@ -82,7 +83,7 @@ namespace Warship.Models.Builders
             ship.SupportCount = data.Support.Count;
         }
 
-        static ShipDummy MakeShipDummy(IPlayerData player, WarshipData data, ShipState.StateShip state, int id)
+        static ShipDummy MakeShipDummy(IPlayerData player, WarshipData data, StateShip state, int id)
         {
             var ship = new ShipDummy
             {

@@ -1,5 +1,4 @@
 using System;
-using Warship.Runtime.Interface;
 
 namespace Warship.Models.Event
 {

@@ -4,8 +4,6 @@ using Common.Models.Condition;
 using Common.Models.Data;
 using Common.Models.Price;
 using Common.Models.Results;
-using Warship.Common.Extension;
-using Warship.Common.Extension.Extensions;
 using Warship.Models.Data.Ship;
 using Warship.Models.State.ShipState;
 using Warship.Models.Wrapper;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Common.Models.Data;
 using Common.Models.Results;
 using Common.Models.Price;
-using Warship.Common.Extension;
-using Warship.Common.Extension.Extensions;
 using Warship.PhotonPlugin.Common;
 
 namespace Warship.Models.Prices

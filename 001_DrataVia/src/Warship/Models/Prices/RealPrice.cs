@@ -15,5 +15,13 @@ namespace Warship.Models.Prices
 		{
 			return true;
 		}
+
+		/// <summary>
+		/// The money is paid in the store, so nothing is taken here.
+		/// </summary>
+		public override ITransactionResult Pay(IPlayerData player, params object [] options)
+		{
+			return new TransactionResult(true);
+		}
 	}
 }

@@ -128,7 +128,7 @@ namespace Warship.Models.Data.Quests
       }
       else
       {
-        return (TransactionResult)false;
+        return new TransactionResult(false);
       }
 
       return new TransactionResult(true, string.Empty, null);

@@ -86,7 +86,7 @@ namespace Warship.Models.Data.Quests
     {
       if (!Check(player))
       {
-        return (TransactionResult)false;
+        return new TransactionResult(false);
       }
 
       // Deactivating before the reward prevents a second execution from awarding it again.

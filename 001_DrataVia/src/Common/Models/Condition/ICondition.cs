@@ -1,0 +1,9 @@
+using Common.Models.Data;
+
+namespace Common.Models.Condition
+{
+    public interface ICondition
+    {
+        bool Check(IPlayerData player);
+    }
+}
