@@ -1,0 +1,85 @@
+// Stands in for the Unity engine (UnityEngine.EventSystems): written from the game's calls; the host or a test sends
+// pointer events by calling the handlers with a PointerEventData.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>Base of the UI components: the engine messages are virtual, so a UI subclass overrides them.</summary>
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+
+        /// <summary>Active and enabled in the scene (a prefab is never active).</summary>
+        public virtual bool IsActive() => isActiveAndEnabled && !gameObject.IsPrefab;
+    }
+
+    /// <summary>The scene's event system: the last enabled one is current; it remembers the selected object.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> Systems = new List<EventSystem>();
+        private GameObject _selected;
+
+        public static EventSystem current
+        {
+            get => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
+            set
+            {
+                if (value == null) return;
+                Systems.Remove(value);
+                Systems.Add(value);
+            }
+        }
+
+        public GameObject currentSelectedGameObject => _selected;
+
+        public void SetSelectedGameObject(GameObject selected) => _selected = selected;
+
+        protected override void OnEnable()
+        {
+            Systems.Remove(this);
+            Systems.Add(this);
+        }
+
+        protected override void OnDisable() => Systems.Remove(this);
+    }
+
+    public class BaseEventData
+    {
+        protected readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+    }
+
+    /// <summary>One pointer's state, as the host fills it: screen position, movement since the last event, where it went down.</summary>
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public InputButton button { get; set; } = InputButton.Left;
+        public int pointerId { get; set; } = -1;
+        public int clickCount { get; set; } = 1;
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerEnter { get; set; }
+
+        public override string ToString() => $"pointer {pointerId} {button} at {position} delta {delta}";
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
