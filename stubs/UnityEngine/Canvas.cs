@@ -1,5 +1,4 @@
-// Stands in for the Unity engine's UI base in UnityEngine (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility):
-// written from the game's calls; these hold their values, and the utility is plain geometry on RectTransforms.
+// Stands in for the Unity engine (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility): written from the game's calls; these hold their values and the utility is plain geometry on RectTransforms.
 namespace UnityEngine
 {
     /// <summary>The root of a UI hierarchy; nothing is drawn.</summary>

@@ -263,7 +263,7 @@ namespace UnityEngine
             map[source] = copy;
             foreach (var component in source.Components)
             {
-                var cloned = (Component)component.MemberwiseCopy();
+                var cloned = CopyComponent(component);
                 cloned.Destroyed = false;
                 copy.AddInternal(cloned);
                 map[component] = cloned;
@@ -280,6 +280,49 @@ namespace UnityEngine
                 ct.ParentRef = t;
                 t.Children.Add(ct);
             }
+            return copy;
+        }
+
+        /// <summary>
+        /// The engine's own components copy their state; the game's are made anew (so their field initializers
+        /// run) and get a deep copy of their serialized fields, as Unity does.
+        /// </summary>
+        private static Component CopyComponent(Component component)
+        {
+            var type = component.GetType();
+            if (type.Assembly == typeof(Engine).Assembly) return (Component)component.MemberwiseCopy();
+            var copy = (Component)Activator.CreateInstance(type, true);
+            for (var t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Serialized(field)) field.SetValue(copy, DeepCopy(field.GetValue(component)));
+            return copy;
+        }
+
+        private static bool Serialized(FieldInfo field) =>
+            (field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsNotSerialized && !field.IsInitOnly;
+
+        private static object DeepCopy(object value)
+        {
+            switch (value)
+            {
+                case null: return null;
+                case Object _: return value;
+                case string _: return value;
+                case Array array:
+                    var arrayCopy = (Array)array.Clone();
+                    for (var i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(DeepCopy(array.GetValue(i)), i);
+                    return arrayCopy;
+                case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+                    var listCopy = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (var item in list) listCopy.Add(DeepCopy(item));
+                    return listCopy;
+            }
+            var type = value.GetType();
+            if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
+            var copy = Activator.CreateInstance(type, true);
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    field.SetValue(copy, Serialized(field) || type.IsValueType ? DeepCopy(field.GetValue(value)) : field.GetValue(copy));
             return copy;
         }
 

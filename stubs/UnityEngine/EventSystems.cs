@@ -1,5 +1,4 @@
-// Stands in for the Unity engine (UnityEngine.EventSystems): written from the game's calls; the host or a test sends
-// pointer events by calling the handlers with a PointerEventData.
+// Stands in for the Unity engine (UnityEngine.EventSystems): written from the game's calls; the host or a test sends pointer events by calling the handlers with a PointerEventData.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -23,16 +22,7 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> Systems = new List<EventSystem>();
         private GameObject _selected;
 
-        public static EventSystem current
-        {
-            get => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
-            set
-            {
-                if (value == null) return;
-                Systems.Remove(value);
-                Systems.Add(value);
-            }
-        }
+        public static EventSystem current => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
 
         public GameObject currentSelectedGameObject => _selected;
 
@@ -70,6 +60,9 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
         public GameObject pointerEnter { get; set; }
 
+        /// <summary>The camera of the canvas the press hit; null for an overlay canvas (screen pixels are UI units).</summary>
+        public Camera pressEventCamera { get; set; }
+
         public override string ToString() => $"pointer {pointerId} {button} at {position} delta {delta}";
     }
 
@@ -81,5 +74,4 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 }

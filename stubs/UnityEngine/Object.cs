@@ -114,7 +114,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => ActiveSelf;
-        public bool activeInHierarchy => ActiveSelf && !Destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => ActiveSelf && !Destroyed && !IsPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool isStatic { get; set; }
         public Scene scene => SceneManager.GetActiveScene();
 
@@ -135,10 +135,24 @@ namespace UnityEngine
             return component;
         }
 
+        /// <summary>A UI component needs a RectTransform: it takes the Transform's place, pose and hierarchy.</summary>
+        private void UseRectTransform()
+        {
+            var old = transform;
+            var rect = new RectTransform { localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
+            rect.GameObjectSet(this);
+            rect.ParentRef = old.ParentRef;
+            rect.Children = old.Children;
+            foreach (var child in rect.Children) child.ParentRef = rect;
+            if (old.ParentRef != null) old.ParentRef.Children[old.ParentRef.Children.IndexOf(old)] = rect;
+            Components[0] = rect;
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
         {
+            if (typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) && !(transform is RectTransform)) UseRectTransform();
             var component = (Component)Activator.CreateInstance(type, true);
             AddInternal(component);
             foreach (var required in type.GetCustomAttributes<RequireComponent>(true).SelectMany(r => r.Types))

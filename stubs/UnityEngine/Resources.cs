@@ -55,7 +55,7 @@ namespace UnityEngine
             else if (type == typeof(GameObject))
                 asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path)));
             else if (typeof(Component).IsAssignableFrom(type))
-                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path)).AddComponent(type));
+                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path), typeof(RectTransform)).AddComponent(type));
             else if (file == null && !typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(TextAsset) && type != typeof(Object))
                 asset = (Object)Activator.CreateInstance(type, true);
             if (asset != null)

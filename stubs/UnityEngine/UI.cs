@@ -1,5 +1,4 @@
-// Stands in for the Unity engine (UnityEngine.UI): written from the game's calls; components hold their values and
-// buttons, toggles, sliders, input fields and scroll rects invoke their listeners. Nothing renders.
+// Stands in for the Unity engine (UnityEngine.UI): written from the game's calls; components hold their values and buttons, toggles, sliders, input fields and scroll rects invoke their listeners; nothing renders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,8 +74,6 @@ namespace UnityEngine.UI
 
         /// <summary>Never null: setting null gives the empty string.</summary>
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-
-        public override string ToString() => $"{name} (Text \"{m_Text}\")";
     }
 
     public class Image : MaskableGraphic
@@ -162,7 +159,7 @@ namespace UnityEngine.UI
         /// <summary>A left press on an interactable control selects it in the current EventSystem.</summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
+            if (!LeftButton(eventData)) return;
             if (IsActive() && IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
@@ -306,7 +303,7 @@ namespace UnityEngine.UI
                 if (other != toggle) other.Set(false, sendCallback);
         }
 
-        public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
+        internal bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
 
         /// <summary>Turns every toggle off, even when the group does not allow switching off.</summary>
         public void SetAllTogglesOff(bool sendCallback = true)
@@ -357,7 +354,7 @@ namespace UnityEngine.UI
             {
                 if (m_MinValue == value) return;
                 m_MinValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -368,7 +365,7 @@ namespace UnityEngine.UI
             {
                 if (m_MaxValue == value) return;
                 m_MaxValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -379,11 +376,11 @@ namespace UnityEngine.UI
             {
                 if (m_WholeNumbers == value) return;
                 m_WholeNumbers = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
-        public virtual float value { get => m_Value; set => Set(value, true); }
+        public virtual float value { get => m_Value; set => Set(value); }
 
         private float Clamp(float input)
         {
@@ -391,12 +388,12 @@ namespace UnityEngine.UI
             return m_WholeNumbers ? Mathf.Round(clamped) : clamped;
         }
 
-        private void Set(float input, bool sendCallback)
+        private void Set(float input)
         {
             var newValue = Clamp(input);
             if (m_Value == newValue) return;
             m_Value = newValue;
-            if (sendCallback) m_OnValueChanged.Invoke(newValue);
+            m_OnValueChanged.Invoke(newValue);
         }
 
         internal override Object MemberwiseCopy()

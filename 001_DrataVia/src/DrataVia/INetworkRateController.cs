@@ -1,0 +1,9 @@
+namespace DrataVia
+{
+    /// <summary>
+    /// Controls the network's send rate; App creates it and holds it.
+    /// </summary>
+    public interface INetworkRateController
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public enum TweenLoopType
+{
+    None,
+    Loop,
+    PingPong
+}

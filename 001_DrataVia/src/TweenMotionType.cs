@@ -1,0 +1,10 @@
+public enum TweenMotionType
+{
+    Zoom,
+    Fade,
+    MoveTo,
+    MoveBy,
+    RotateBy,
+    ColorTo,
+    SizeTo
+}

@@ -1,0 +1,6 @@
+public enum TweenerState
+{
+    Waiting,
+    Running,
+    Stopped
+}
