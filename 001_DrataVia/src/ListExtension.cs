@@ -21,4 +21,49 @@ public static class ListExtension
         // True only when the value was actually added.
         return !contains;
     }
+
+    /// <summary>
+    /// Throws on an empty list.
+    /// </summary>
+    public static T GetFirst<T>(this List<T> self)
+    {
+        return self[0];
+    }
+
+    /// <summary>
+    /// Removes the first item and returns it.
+    /// </summary>
+    public static T Pop<T>(this List<T> self)
+    {
+        var first = self[0];
+        self.RemoveAt(0);
+        return first;
+    }
+
+    /// <summary>
+    /// A random item (UnityEngine.Random); throws on an empty list.
+    /// </summary>
+    public static T RandomElement<T>(this IList<T> self)
+    {
+        return self[UnityEngine.Random.Range(0, self.Count)];
+    }
+
+    /// <summary>
+    /// Calls the action with each item and its index.
+    /// </summary>
+    public static void For<T>(this List<T> self, Action<T, int> action)
+    {
+        for (var i = 0; i < self.Count; i++)
+        {
+            action(self[i], i);
+        }
+    }
+
+    public static void ForEach<T>(this T[] self, Action<T> action)
+    {
+        foreach (var item in self)
+        {
+            action(item);
+        }
+    }
 }

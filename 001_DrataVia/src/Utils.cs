@@ -1,31 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Utils.Interfaces;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Common.Random;
 using Newtonsoft.Json;
-using Warship.Runtime.Match;
-using Warship.Models.Tutorials;
-using Warship.Models.Mode;
-using Warship.Models.Data.Ships;
-using Warship.Models.Character;
 using Warship.Models.Data.Awards;
-using Warship.Models.Data.Match;
-using Warship.Logic;
-using Warship.Logic.Mode;
 using Warship.Models.Rewards;
-using Warship.Models.Data.Spells;
 using Warship.Runtime.Data;
 using DrataVia;
-using Warship.Models.BonusSystem;
-using Warship.Logic.BonusSystem;
 using MyEventArgsName = Boot.MyEventArgsName;
-using Common.Utils;
-using static Common.Utils.SingleConverter;
 
 public static class Utils
 {
@@ -106,7 +91,7 @@ public static class Utils
     }
 
     private static ArabicToRomanConverter _converter = new ArabicToRomanConverter();
-    public static string GetRankText(int rank)
+    public static string GetRankText(this int rank)
     {
         return _converter.Convert(rank);
     }
@@ -211,7 +196,7 @@ public static class Utils
         return !PlaneDistCloser(a, b, dist);
     }
 
-    public static float PlaneDistSquared(Vector3 a, Vector3 b)
+    public static float PlaneDistSquared(this Vector3 a, Vector3 b)
     {
         float dx = b.x - a.x;
         float dz = a.z - b.z;
@@ -242,6 +227,54 @@ public static class Utils
         str.S(ts.Minutes).A(":");
         if (ts.Seconds < 10) str.A("0");
         return str.A(ts.Seconds).ToString();
+    }
+
+    /// <summary>
+    /// The point on the water plane: (x, z).
+    /// </summary>
+    public static Vector2 GetXZ(this Vector3 v)
+    {
+        return new Vector2(v.x, v.z);
+    }
+
+    /// <summary>
+    /// The point brought down to the water plane: (x, 0, z).
+    /// </summary>
+    public static Vector3 GetX0Z(this Vector3 v)
+    {
+        return new Vector3(v.x, 0f, v.z);
+    }
+
+    public static Color SetAlpha(this Color color, float alpha)
+    {
+        color.a = alpha;
+        return color;
+    }
+
+    public static string ToStringNullOk(this int? value)
+    {
+        return value.HasValue ? value.Value.ToString() : "null";
+    }
+
+    public static void KillAllChildren(this Transform transform)
+    {
+        foreach (Transform child in transform)
+        {
+            UnityEngine.Object.Destroy(child.gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Plays the animation, then calls back once it has stopped playing.
+    /// </summary>
+    public static System.Collections.IEnumerator PlayEnd(this Animation animation, Action callback)
+    {
+        animation.Play();
+        while (animation.isPlaying)
+        {
+            yield return null;
+        }
+        callback();
     }
     #endregion
 }

@@ -37,8 +37,10 @@ namespace UnityEngine
     /// <summary>The legacy animation component. Animations are not shipped, so it has no clip: Play plays nothing.</summary>
     public class Animation : Behaviour
     {
+        // No clips are shipped, so nothing plays.
         public bool Play() => false;
         public void Stop() { }
+        public bool isPlaying => false;
     }
 
     public struct Keyframe

@@ -193,7 +193,7 @@ namespace DrataVia
         /// <summary>
         /// Ships the player does not own fall back to the default flag.
         /// </summary>
-        public static FlagType GetShipFlag(int shipIndex)
+        public static FlagType GetShipFlag(this int shipIndex)
         {
             if (App.Backend.PlayerData.Player.Ships.ContainsKey(shipIndex))
             {
@@ -205,7 +205,7 @@ namespace DrataVia
             }
         }
 
-        public static SailsSkinType GetShipSkin(int shipIndex)
+        public static SailsSkinType GetShipSkin(this int shipIndex)
         {
             if (App.Backend.PlayerData.Player.Ships.ContainsKey(shipIndex))
             {
@@ -227,7 +227,7 @@ namespace DrataVia
         /// <summary>
         /// Support cannonballs are not covered here and log an error with speed 0.
         /// </summary>
-        public static int GetBallSpeed(CannonballType type)
+        public static int GetBallSpeed(this CannonballType type)
         {
             if (type == CannonballType.Normal)
             {

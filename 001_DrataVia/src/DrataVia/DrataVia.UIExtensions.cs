@@ -124,7 +124,7 @@ namespace DrataVia
             return 0;
         }
 
-        public static GameObject InstanceForUI(GameObject call, Transform callT)
+        public static GameObject InstanceForUI(this GameObject call, Transform callT)
         {
             // The template may be stored inactive, so the copy is switched on after instantiation.
             var back = Object.Instantiate(call, callT);
@@ -134,7 +134,7 @@ namespace DrataVia
             return back;
         }
 
-        public static int CalculateBonus(int Price, int Bonus)
+        public static int CalculateBonus(this int Price, int Bonus)
         {
             // Bonus is a percentage: price 200 with bonus 15 gives round(200 * 1.15) = 230.
             return (int) Math.Round(Price * (1f + (Bonus * 0.01f)));

@@ -33,23 +33,6 @@ namespace DrataVia
         SailsSkins
     }
 
-    /// <remarks>
-    /// Please match the order of this enum with the order of the keys in the server's online id dictionary
-    /// </remarks>
-    public enum SailsSkinType
-    {
-        /// <summary>
-        /// The order must match the server key order, as the note above requires. Default uses the
-        /// view's built-in texture.
-        /// </summary>
-        Default,          
-        Carrier,
-        Pirates,
-        Fire,
-        Fruit,
-        Candie
-    }
-
     [System.Serializable]
     public struct SortedShopItem
     {

@@ -7,7 +7,7 @@ namespace DrataVia
 {
     public static class GunInfoTools
     {
-        public static GunInfo ParseGunInfo(string name)
+        public static GunInfo ParseGunInfo(this string name)
         {
             var result = new GunInfo();
             var split = name.Split('_');
@@ -28,7 +28,7 @@ namespace DrataVia
         }
 
 
-        public static GunView SpawnShipGun(GunInfo info, Transform parent)
+        public static GunView SpawnShipGun(this GunInfo info, Transform parent)
         {
             var gunName = $"Gun_caliber_{info.caliber}_{GunTypeTools.GetStr(info.type)}{GunSubTypeTools.GetStr(info.subtype)}";
             return App.ViewData.SpawnGun(gunName, parent).Init(info);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Settings;
+using static DrataVia.Settings;
 using UnityEngine;
 
 namespace DrataVia

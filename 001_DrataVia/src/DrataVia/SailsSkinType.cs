@@ -18,6 +18,11 @@ namespace DrataVia {
         Templar,
         Halloween,
         Asian,
+        Carrier,
+        Pirates,
+        Fire,
+        Fruit,
+        Candie,
         MaxSkin
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System.Linq;
-using static Player;
+using static DrataVia.Player;
 
 namespace DrataVia
 {

@@ -4,10 +4,9 @@ using UnityEngine.SceneManagement;
 using Warship.Models.Data.Ship;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using Warship.Rest.Contracts.Enums;
-using static MainMenuTabs;
-using static PopupMessageWindow;
-using static Player;
-using static UIRoot;
+using static DrataVia.MainMenuTabs;
+using static DrataVia.Player;
+using static DrataVia.UIRoot;
 
 namespace DrataVia
 {

@@ -1,10 +1,9 @@
 using Photon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static MainMenuTabs;
-using static PopupMessageWindow;
-using static Player;
-using static UIRoot;
+using static DrataVia.MainMenuTabs;
+using static DrataVia.Player;
+using static DrataVia.UIRoot;
 
 namespace DrataVia
 {

@@ -1,5 +1,4 @@
 using System;
-using Boot;
 using Common.Models.Price;
 using Common.Models.Results;
 using UnityEngine;
@@ -138,7 +137,7 @@ namespace DrataVia
             // no request is sent.
             if (!premiumPrice.Check(App.Backend.PlayerData))
             {
-                App.UI.DialogWindow.ShowMessageLink(Localization.Get("popup_nomoney_description"), Localization.Get("popup_nomoney_ref"), () =>
+                App.UI.DialogWindow.ShowMessageLink(Boot.Localization.Get("popup_nomoney_description"), Boot.Localization.Get("popup_nomoney_ref"), () =>
                 {
                     App.UI.ShowBank(premiumPrice.Kind);
                 });
@@ -252,7 +251,7 @@ namespace DrataVia
 
             if (!upgradeCost.Check(App.Backend.PlayerData)) // Not have enough money
             {
-                App.UI.DialogWindow.ShowMessageLink(Localization.Get("popup_nomoney_description"), Localization.Get("popup_nomoney_ref"), () =>
+                App.UI.DialogWindow.ShowMessageLink(Boot.Localization.Get("popup_nomoney_description"), Boot.Localization.Get("popup_nomoney_ref"), () =>
                 {
                     App.UI.ShowBank(upgradeCost.Kind);
                 });

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Common.Client.Data;
 using Common.Models.Reward;
 using DG.Tweening;
-using Localization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

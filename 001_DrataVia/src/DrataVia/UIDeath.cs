@@ -1,7 +1,6 @@
 using Common;
 using System.Collections;
 using Common.Models.Actions;
-using Localization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Game.Commands;
-using Localization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

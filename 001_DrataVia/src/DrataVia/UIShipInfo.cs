@@ -8,7 +8,7 @@ using Warship.Models.Data.Market;
 using Warship.Models.Data.Ship;
 using Warship.Models.Prices;
 using Warship.Models.Rewards;
-using ShipNationsData;
+using static ShipNationsData;
 using UnityEngine;
 
 namespace DrataVia {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Purchaser;
+using static DrataVia.Purchaser;
 using Warship.Models.Data.Effects;
 
 

@@ -1,4 +1,4 @@
-using Purchaser;
+using static DrataVia.Purchaser;
 using UnityEngine;
 using UnityEngine.UI;
 

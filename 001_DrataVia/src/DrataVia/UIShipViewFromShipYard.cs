@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Boot;
 using Common.Models.Price;
 using Newtonsoft.Json;
 using Stores;
@@ -77,8 +76,8 @@ namespace DrataVia
             if (gold < price)
             {
                 App.UI.DialogWindow.ShowMessageLink(
-                    Localization.Get("popup_nomoney_description"),
-                    Localization.Get("popup_nomoney_ref"),
+                    Boot.Localization.Get("popup_nomoney_description"),
+                    Boot.Localization.Get("popup_nomoney_ref"),
                     () => App.UI.ShowBank("gold"));
                 return;
             }
