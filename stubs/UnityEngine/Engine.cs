@@ -63,7 +63,25 @@ namespace UnityEngine
             Application.QuitRequested = false;
         }
 
-        internal static void Schedule(float time, Action action) => Timers.Add(new Timer { Time = time, Action = action });
+        internal static void Schedule(float time, Action action) => Later(action, time - Time.time);
+
+        /// <summary>
+        /// Runs the action on a later frame, once the seconds of game time have passed (how the stand-ins of outside
+        /// services answer); disposing the result cancels it.
+        /// </summary>
+        public static IDisposable Later(Action action, float seconds = 0f)
+        {
+            var timer = new Timer { Time = Time.time + Math.Max(0f, seconds), Action = action, Frame = FrameCount };
+            Timers.Add(timer);
+            return new Cancellation(() => Timers.Remove(timer));
+        }
+
+        private sealed class Cancellation : IDisposable
+        {
+            private readonly Action _cancel;
+            public Cancellation(Action cancel) { _cancel = cancel; }
+            public void Dispose() => _cancel();
+        }
         /// <summary>Runs the action on the frame loop at the next frame (from any thread).</summary>
         internal static void Post(Action action) => Posted.Enqueue(action);
 
@@ -465,6 +483,7 @@ namespace UnityEngine
             public float Time;
             public float Repeat = -1f;
             public Action Action;
+            public int Frame = -1;
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
@@ -478,7 +497,7 @@ namespace UnityEngine
 
         private static void RunTimers()
         {
-            foreach (var timer in Timers.Where(t => t.Time <= Time.time).ToList())
+            foreach (var timer in Timers.Where(t => t.Time <= Time.time && t.Frame < FrameCount).ToList())
             {
                 if (!Timers.Contains(timer)) continue;
                 if (timer.Action != null)

@@ -1,4 +1,4 @@
-// Stands in for the rest of the Unity engine the game calls (UnityException, Ping, AndroidJavaObject, Social, AssetBundle, ShowResult, ...): these hold their values and do nothing.
+// Stands in for the rest of the Unity engine the game calls (UnityException, Ping, AndroidJavaObject, Social, AssetBundle, ...): these hold their values and do nothing.
 using System;
 using System.Threading.Tasks;
 using UnityEngine.SocialPlatforms;
@@ -95,12 +95,6 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
     }
-}
-
-namespace UnityEngine.Advertisements
-{
-    /// <summary>How a shown advertisement ended.</summary>
-    public enum ShowResult { Failed, Skipped, Finished }
 }
 
 namespace UnityEngine.Assertions

@@ -30,7 +30,6 @@ using Warship.Rest.Contracts.Requests.Commands;
 using Warship.Rest.Contracts.Responses.Exchanges;
 using Warship.Runtime.Entity;
 using Warship.Runtime.Utils;
-using Purchasing;
 using Warship.Extensions;
 
 #endregion

@@ -1,4 +1,3 @@
-using Apex.Ai;
 using Common;
 using System;
 using System.Collections;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using Common.Client.Backend;
-using Apex.Ai.Debug.Monitoring;
 
 namespace DrataVia
 {

@@ -1,6 +1,5 @@
 using App;
 using App.Client.Animations;
-using DG.Tweening;
 using System.Collections.Generic;
 using DrataVia.LegacyClient;
 using UnityEngine;

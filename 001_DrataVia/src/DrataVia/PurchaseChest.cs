@@ -26,7 +26,7 @@ namespace DrataVia
 		{
 			this.item = item;
 			this.id = item.Price.Product;
-			this.type = item.Price.ProductType;
+			this.type = (ProductType)item.Price.ProductType;
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using Common;
 using UnityEngine;
-using Apex.Ai;
 using System;
 using Warship.PhotonPlugin.Common.Data;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common.Client.Data;
 using Common.Models.Reward;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

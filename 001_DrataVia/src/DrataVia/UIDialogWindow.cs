@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Game.Commands;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Linq;
 using Stores.UIData;
 using UnityEngine;
 using UnityEngine.Events;
-using Evrodor;
 using Warship.Models.State;
 using Warship.Models.State.Player;
 using Warship.Models.State.Resources;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evrodor;
 using UnityEngine;
 
 namespace DrataVia

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using UnityEngine.Analytics;
+using UnityAnalyticsService = UnityEngine.Analytics.Analytics;
 
 namespace DrataVia
 {
@@ -15,7 +15,7 @@ namespace DrataVia
 
         public void Event(string eventName)
         {
-            Analytics.CustomEvent(eventName);
+            UnityAnalyticsService.CustomEvent(eventName);
         }
 
         public void Event(string eventName, string param)
@@ -43,17 +43,17 @@ namespace DrataVia
 
         public void Event(string eventName, Dictionary<string, object> parameters)
         {
-            Analytics.CustomEvent(eventName, parameters);
+            UnityAnalyticsService.CustomEvent(eventName, parameters);
         }
 
         public void Purchase(string currency, string revenue)
         {
-            Analytics.Transaction("purchase", decimal.Parse(revenue), currency);
+            UnityAnalyticsService.Transaction("purchase", decimal.Parse(revenue), currency);
         }
 
         public void ForceSend()
         {
-            Analytics.FlushEvents();
+            UnityAnalyticsService.FlushEvents();
         }
     }
 }

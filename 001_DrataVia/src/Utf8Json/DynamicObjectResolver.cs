@@ -1,6 +1,5 @@
 using System.Reflection.Emit;
 using Utf8Json.Internal;
-using Utf8Json.Internal.Emit;
 using Utf8Json.Resolvers.Internal;
 using Utf8Json.Resolvers;
 
