@@ -37,7 +37,9 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.Destroyed;
 
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+
+        public static void Destroy(Object obj, float t)
         {
             if (obj == null) return;
             if (t > 0f) Engine.Schedule(Time.time + t, () => Destroy(obj));

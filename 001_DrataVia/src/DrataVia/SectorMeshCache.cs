@@ -49,24 +49,24 @@ namespace DrataVia
 			}
 
 			// Lookup nests by near radius, then far radius, then angle, then splitAngle.
-			Dictionary<int, Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > > mapRaduis = null;
+			Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > mapRaduis = null;
 
 			if (!mapNear.TryGetValue (nearRadius, out mapRaduis)){
-				mapRaduis = new Dictionary<int, Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > >();
+				mapRaduis = new Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > >();
 				mapNear.Add(nearRadius, mapRaduis);
 			}
 
-			Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > mapAngle = null;
+			Dictionary<int, Dictionary<int, Mesh>> mapAngle = null;
 
 			if (!mapRaduis.TryGetValue (farRadius, out mapAngle)){
-				mapAngle = new Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > >();
+				mapAngle = new Dictionary<int, Dictionary<int, Mesh>>();
 				mapRaduis.Add(farRadius, mapAngle);
 			}
 
-			Dictionary<int, Dictionary<int, Mesh>> mapWidth = null;
+			Dictionary<int, Mesh> mapWidth = null;
 
 			if (!mapAngle.TryGetValue (angle, out mapWidth)){
-				mapWidth = new Dictionary<int, Dictionary<int, Mesh>>();
+				mapWidth = new Dictionary<int, Mesh>();
 				mapAngle.Add(angle, mapWidth);
 			}
 

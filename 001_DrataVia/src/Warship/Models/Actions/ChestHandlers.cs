@@ -27,7 +27,7 @@ namespace Warship.Models.Actions
                 return new TransactionResult(false, "No chest", null);
             }
 
-            var chest = player.Handbook.Read<ChestData>("chests/" + chestName);
+            var chest = player.StaticData.Read<ChestData>("chests/" + chestName);
             var res = (TransactionResult)chest.Reward.Award(player);
             // The decrement happens after the award, so a failing award still consumes the chest.
             chestCountObj--;

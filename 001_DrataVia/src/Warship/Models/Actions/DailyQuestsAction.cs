@@ -46,7 +46,7 @@ namespace Warship.Models.Actions
     /// </summary>
     private ITransactionResult UpdateImpl(IPlayerData player, out Dictionary<string, QuestData> quests)
     {
-      var daily = player.Handbook.Read<DailyData>("daily");
+      var daily = player.StaticData.Read<DailyData>("daily");
       quests = daily.Currents(player);
       // A false result here means nothing changed, not an error.
       if (!daily.CheckUpdate(player))
@@ -78,7 +78,7 @@ namespace Warship.Models.Actions
 
     private ITransactionResult ReplaceImpl(IPlayerData player, string questKey)
     {
-      var daily = player.Handbook.Read<DailyData>("daily");
+      var daily = player.StaticData.Read<DailyData>("daily");
       return daily.Replace(player, questKey);
     }
 
@@ -104,7 +104,7 @@ namespace Warship.Models.Actions
     private ITransactionResult ExecuteImpl(IPlayerData player, string questKey)
     {
       // Reads the task under daily/tasks/ rather than from the DailyData task map.
-      var quest = player.Handbook.Read<DailyQuestData>("daily/tasks/" + questKey);
+      var quest = player.StaticData.Read<DailyQuestData>("daily/tasks/" + questKey);
       return quest.Execute(player);
     }
   }

@@ -23,9 +23,9 @@ namespace Warship.Models.Actions
         /// </summary>
         public ITransactionResult RestoreResource(IPlayerData player, string procedureId, string resourceName)
         {
-            var procedure = player.Handbook.Read<RestoreMoraleData>("procedures/" + procedureId);
+            var procedure = player.StaticData.Read<RestoreMoraleData>("procedures/" + procedureId);
             var resourcePath = "resources/" + resourceName;
-            var resource = player.Handbook.Read<CommonResources.RecoveryResource>(resourcePath);
+            var resource = player.StaticData.Read<CommonResources.RecoveryResource>(resourcePath);
             var addValue = resource.Maximum - resource.GetValue(player);
 
             // A full or overfull resource is rejected before any payment.

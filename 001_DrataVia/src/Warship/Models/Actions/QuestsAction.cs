@@ -36,7 +36,7 @@ namespace Warship.Models.Actions
 
     private ITransactionResult ExecuteImpl(IPlayerData player, string questName)
     {
-      var quest = player.Handbook.Read<QuestData>("quests/" + questName);
+      var quest = player.StaticData.Read<QuestData>("quests/" + questName);
       return quest.Execute(player);
     }
   }
