@@ -17,6 +17,7 @@ using TypeNameHandling = Newtonsoft.Json.TypeNameHandling;
 using Common.Models.Price;
 using Newtonsoft.Json.Linq;
 using App = DrataVia.App;
+using DrataVia;
 
 public class NewUIShipYard: DrataVia.BaseUICloseable
 {
