@@ -1,4 +1,5 @@
 using UnityEngine;
+using DrataVia;
 
 public class TutorialStep1 : TutorialStep
 {

@@ -931,13 +931,13 @@ namespace DrataVia
 
             var startTutorial = backend.IsNewUser;
 
-            if (startTutorial || TutorialProgress.CurrentStep != TutorialEnums.Step_0)
+            if (startTutorial || TutorialProgress.CurrentStep != TutorialEnums.Undefined)
             {
                 if (TutorialProgress.CurrentStep != TutorialEnums.Finished)
                 {
                     _tutorialHandler.Initialize();
 
-                    if (startTutorial && TutorialProgress.CurrentStep == TutorialEnums.Step_0)
+                    if (startTutorial && TutorialProgress.CurrentStep == TutorialEnums.Undefined)
                     {
                         TutorialProgress.CurrentStep = TutorialEnums.step_1;
                     }

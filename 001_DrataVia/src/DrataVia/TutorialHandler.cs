@@ -128,7 +128,8 @@ namespace DrataVia
     Debug.LogError($"{_currentStep} CUR STEP");
                 // Subscribe before Initialize so a step finishing during Initialize or Start is
                 // still seen.
-                _currentStep.StepDone += OnStepDone;
+                if (_currentStep != null)
+                    _currentStep.StepDone += OnStepDone;
                 _currentStep?.Initialize(data);
                 _currentStepIndex = stepIndex;
 

@@ -38,7 +38,7 @@ namespace DrataVia
                     {
                         if (ship.Player != null)
                         {
-                            ship.Player.SetState(Player.BotState.GoShooting);
+                            ship.Player.SetState(BotState.GoShooting);
                         }
                     });
                 }
