@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Common.Utils;
-using Warship.Models.Mode;
-using Warship.Runtime.Match;
 using DrataVia;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DrataVia.Utils.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 
