@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

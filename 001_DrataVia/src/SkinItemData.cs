@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DrataVia;
-using UI;
 using UnityEngine;
 using Object = System.Object;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DrataVia;
-using UI;
 using Warship;
 
 public class TutorialStep29 : TutorialStep, ITutorialStep

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Common.Models.Price;
-using DataBase;
-using Rules;
 using DrataVia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,8 +7,6 @@ using Warship.Models.Data.Skins;
 using Warship.Models.Prices;
 using Warship.Models.Rewards;
 using System;
-using Common.Collections;
-using DataBase.Models;
 using UnityEngine.Events;
 using Warship.Models.Data.Effects;
 

@@ -5,13 +5,9 @@ using UnityEngine.UI;
 using Warship.Models.Rewards;
 using Object = UnityEngine.Object;
 using Common.Models.Price;
-using Rules;
-using Rules.Shop;
-using Backend.Actions;
 using UnityEngine.Serialization;
 using Warship.Models.Data.Skins;
 using Warship.Models.Prices;
-using Warship.Models.Data.Rewards;
 using Warship.Models.Data.Effects;
 
 public class UICustomizationItem : BaseObj, IScrollableListElement
