@@ -94,8 +94,8 @@ namespace UnityEngine
         public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
 
-        public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => MathF.Sqrt(sqrMagnitude);
+        private float sqrMagnitude => x * x + y * y + z * z;
 
         // Vectors shorter than 1e-5 normalize to zero rather than blowing up.
         public Vector3 normalized
@@ -103,7 +103,7 @@ namespace UnityEngine
             get
             {
                 float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
+                return m > 1e-5f ? this * (1f / m) : zero;
             }
         }
 
@@ -146,11 +146,11 @@ namespace UnityEngine
                 // No direction to turn from or to: move straight toward the target instead.
                 Vector3 delta = target - current;
                 float distance = delta.magnitude;
-                return distance <= maxMagnitudeDelta || distance == 0f ? target : current + delta / distance * maxMagnitudeDelta;
+                return distance <= maxMagnitudeDelta || distance == 0f ? target : current + delta * (maxMagnitudeDelta / distance);
             }
 
-            Vector3 from = current / currentLength;
-            Vector3 to = target / targetLength;
+            Vector3 from = current * (1f / currentLength);
+            Vector3 to = target * (1f / targetLength);
             float angle = MathF.Acos(Mathf.Clamp(Dot(from, to), -1f, 1f));
             float length = Mathf.MoveTowards(currentLength, targetLength, maxMagnitudeDelta);
             if (angle < 1e-6f)
@@ -174,7 +174,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         // == tolerates float noise (squared distance under 1e-10); Equals is exact.
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
@@ -192,7 +191,7 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Quaternion(float x, float y, float z, float w)
+        private Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -242,21 +241,21 @@ namespace UnityEngine
                 float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
                 float m10 = 2f * (q.x * q.y + q.w * q.z);
                 float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-                float sinX = Mathf.Clamp(-m12, -1f, 1f);
-                float ex, ey, ez;
-                if (MathF.Abs(sinX) > 0.99999f)
+                // Row 1 opens with cos X * (sin Z, cos Z), so its length is cos X.
+                float cosX = MathF.Sqrt(m10 * m10 + m11 * m11);
+                float ex = MathF.Atan2(-m12, cosX), ey, ez;
+                if (cosX > 1e-4f)
                 {
-                    float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                    float m20 = 2f * (q.x * q.z - q.w * q.y);
-                    ex = MathF.Asin(sinX);
-                    ey = MathF.Atan2(-m20, m00);
-                    ez = 0f;
+                    ey = MathF.Atan2(m02, m22);
+                    ez = MathF.Atan2(m10, m11);
                 }
                 else
                 {
-                    ex = MathF.Asin(sinX);
-                    ey = MathF.Atan2(m02, m22);
-                    ez = MathF.Atan2(m10, m11);
+                    // Entries (0,0) and (2,0) then hold only Y -+ Z.
+                    float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
+                    float m20 = 2f * (q.x * q.z - q.w * q.y);
+                    ey = MathF.Atan2(-m20, m00);
+                    ez = 0f;
                 }
                 return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
             }
@@ -267,10 +266,10 @@ namespace UnityEngine
         public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
-            if (f.sqrMagnitude == 0f)
+            if (f == Vector3.zero)
                 return identity;
             Vector3 r = Vector3.Cross(Vector3.up, f);
-            if (r.sqrMagnitude < 1e-12f)
+            if (r.magnitude < 1e-6f)
             {
                 // Looking straight up or down leaves the roll open: keep the side axis on world +X.
                 r = Vector3.right;
@@ -487,9 +486,9 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
-        // Equal within a relative 1e-6 (or a tiny absolute margin near zero).
+        // Equal within a relative 1e-6 (near zero, within a few of the smallest floats).
         public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-44f);
+            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
