@@ -1,3 +1,4 @@
+using DrataVia;
 using UnityEngine;
 
 public class AreaTrigger : MonoBehaviour 
@@ -30,7 +31,7 @@ public class AreaTrigger : MonoBehaviour
 
     private void DeactivateAndSend()
     {
-        App.EventsManager.Raise(EventLogic.TutorArea, null);
+        App.EventsManager.Raise(EventLogic.TutorArea);
         // The event is raised before the object is deactivated, and the trigger becomes inactive
         // after its first use.
         gameObject.SetActive(false);

@@ -367,10 +367,10 @@ namespace DrataVia
 
                 eventParameters.Add("kills", match.Kills);
                 eventParameters.Add("map", match.MapName);
-                // ConsumablesConsumedAmount must contain Handweel, Speed and Patch, or the indexer
+                // ConsumablesConsumedAmount must contain Plank, Sailcloth and SpeedBuff, or the indexer
                 // throws.
                 var consumes = 
-                    $"{match.ConsumablesConsumedAmount[ConsumeType.Handweel]}/{match.ConsumablesConsumedAmount[ConsumeType.Speed]}/{match.ConsumablesConsumedAmount[ConsumeType.Patch]}";
+                    $"{match.ConsumablesConsumedAmount[ConsumeType.Plank]}/{match.ConsumablesConsumedAmount[ConsumeType.Sailcloth]}/{match.ConsumablesConsumedAmount[ConsumeType.SpeedBuff]}";
                 eventParameters.Add("abilities_usage", consumes);
                 Debug.LogFormat($"{nameof(AnalyticsData)} {nameof(BattleEnd)}: abilities_usage (Hull/Sail/Speed) = " + consumes, Array.Empty<object>());
 
@@ -436,17 +436,17 @@ namespace DrataVia
                 : App.Backend.PlayerData.Player.Ships[ship.Dummy.Id].Support.Ft14;
             var suppWeaponLvls = $"{suppWeaponState.Damage.Level}/{suppWeaponState.Range.Level}/{suppWeaponState.Reload.Level}";
             eventParameters.Add("ship_equip_levels", $"{mainWeaponLvls}/{suppWeaponLvls}");
-            // This sum includes Chain, Default and Grape damage, so the first value is the total
-            // across these three types and the second is Default alone.
+            // This sum includes Chain, Support and Normal damage, so the first value is the total
+            // across these three types and the second is Support alone.
             var chainShotDamage =
                 match.ShipDamageByCannonballType[CannonballType.Chain] +
-                match.ShipDamageByCannonballType[CannonballType.Default] +
-                match.ShipDamageByCannonballType[CannonballType.Grape];
-            var default_shot_damage = match.ShipDamageByCannonballType[CannonballType.Default];
+                match.ShipDamageByCannonballType[CannonballType.Support] +
+                match.ShipDamageByCannonballType[CannonballType.Normal];
+            var default_shot_damage = match.ShipDamageByCannonballType[CannonballType.Support];
             eventParameters.Add("ship_equip_damage", $"{chainShotDamage}/{default_shot_damage}");
             eventParameters.Add("spawn_time", (int) match.ShipSpawnTimeFromMatchStart.TotalSeconds);
             var consumes = 
-                $"{match.ConsumablesConsumedAmount[ConsumeType.Handweel]}/{match.ConsumablesConsumedAmount[ConsumeType.Speed]}/{match.ConsumablesConsumedAmount[ConsumeType.Patch]}";
+                $"{match.ConsumablesConsumedAmount[ConsumeType.Plank]}/{match.ConsumablesConsumedAmount[ConsumeType.Sailcloth]}/{match.ConsumablesConsumedAmount[ConsumeType.SpeedBuff]}";
             eventParameters.Add("abilities_usage", consumes);
             
             AppendParameters().ToList().ForEach(param => eventParameters.Add(param.Key, param.Value));

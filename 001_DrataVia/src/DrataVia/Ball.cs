@@ -277,7 +277,9 @@ namespace DrataVia
             k *= m;
 
 
-            int damage = ship.Player.PlayerEntity.GetDamage(ammo, k);
+            // Only shown: ActionController.Hit counts the hit's damage in the shooter's statistics.
+            var shooter = ship.Player.PlayerEntity.Ship;
+            int damage = (int)Math.Floor((ammo == CannonballType.Support ? shooter.Support.Damage : shooter.Main.Damage) * k);
 
             if (App.Match != null)
             {

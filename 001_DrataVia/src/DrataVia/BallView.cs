@@ -1,5 +1,4 @@
 using UnityEngine;
-using Warship.Extensions;
 
 namespace DrataVia
 {

@@ -102,7 +102,7 @@ namespace DrataVia
         private void OnTurn(object sender, EventArgsGeneric<float, float> e)
         {
             // Turns are dropped while the tutorial blocks the rotate button.
-            if(App.TutorialHandler.CanClick(UIEnums.UIBattle_rotateBtn_tutor))
+            if(App.TutorialHandler.CanClick(UIEnums.UIBattle_rotateBtn_tutor, 0))
                 Turn.SafeRaise(sender, e);
         }
 

@@ -97,7 +97,7 @@ namespace DrataVia
             State = state;
 
             // Every state other than DontMove and StoppedShooting resumes movement.
-            if(state == BotState.DontMove || state == BotState.StoppedShooting)
+            if(state == BotState.Stopped || state == BotState.StoppedShooting)
                 _move.Stop();
             else
                 _move.Play();
@@ -172,7 +172,7 @@ namespace DrataVia
                 {
                     // While the weapon is not ready it still tracks the target, with false passed
                     // as the second argument.
-                    _ship.Weapon.UpdateWeapon(_shootingTarget.PredictedPos);
+                    _ship.Weapon.UpdateWeapon(_shootingTarget.PredictedPos, true);
                 }
                 else
                 {

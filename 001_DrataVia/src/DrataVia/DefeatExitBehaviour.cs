@@ -3,7 +3,6 @@ using Common.Client.Controllers;
 using DrataVia;
 using UnityEngine;
 using Warship.Models.State;
-using Warship.Net;
 
 namespace DrataVia
 {

@@ -41,7 +41,7 @@ namespace DrataVia
             App.GoToBattle(0);
 #endif
             AnalyticsData.GoToBattleButtonClick();
-            App.EventsManager.Raise(EventLogic.StartBattle, null);
+            App.EventsManager.Raise(EventLogic.StartBattle);
         }
 
         protected override void OnSpawn()

@@ -10,7 +10,7 @@ namespace DrataVia
             // The map flag is cleared after InMenu is raised, so InMenu handlers still see the old
             // value.
             App.GotoMenu();
-            App.EventsManager.Raise(EventLogic.InMenu, null);
+            App.EventsManager.Raise(EventLogic.InMenu);
             if (App.Match != null)
             {
                 App.Match.mapLoaded = false;

@@ -30,13 +30,13 @@ namespace DrataVia
         public float ReloadTime {
             get {
                 var gunDelays = (guns.Count - 1) * Constants.GetGunShootDelay();
-                return Ship.Dummy.Main.Reload + gunDelays;
+                return (float)Ship.Dummy.Main.Reload + gunDelays;
             }
         }
 
 
         public bool IsReloading => !IsLoaded;
-        public float LoadProgress => (Time.time - reloadStart) / Ship.Dummy.Main.Reload;
+        public float LoadProgress => (Time.time - reloadStart) / (float)Ship.Dummy.Main.Reload;
 
 
         public GunSquad Init(Ship ship, Broadside sector)
@@ -97,7 +97,7 @@ namespace DrataVia
         {
             gunIndex = LastIndex;
             reloadStart = Time.time;
-            reloadTimeEnd = reloadStart + Ship.Dummy.Main.Reload;
+            reloadTimeEnd = reloadStart + (float)Ship.Dummy.Main.Reload;
         }
 
         public void UpdateSquad()

@@ -23,13 +23,13 @@ namespace DrataVia
                 case Broadside.Left:
                     transform.localEulerAngles = new Vector3(0f, 0f, 0f);
                     break;
-                case Broadside.Starboard:
+                case Broadside.Front:
                     transform.localEulerAngles = new Vector3(0f, 90f, 0f);
                     break;
                 case Broadside.Right:
                     transform.localEulerAngles = new Vector3(0f, 180f, 0f);
                     break;
-                case Broadside.Port:
+                case Broadside.Back:
                     transform.localEulerAngles = new Vector3(0f, 270f, 0f);
                     break;
                 default:

@@ -107,7 +107,7 @@ namespace DrataVia
         private void LeaveFromGame()
         {
             if (App.IsMapBattle && App.Match.mapLoaded && !App.UI.AdditionalReward.gameObject.activeInHierarchy)
-                App.EventsManager.Raise(EventLogic.ExitFromBattleByGameClose, null);
+                App.EventsManager.Raise(EventLogic.ExitFromBattleByGameClose);
         }
 
         private void InitMinimap()

@@ -38,24 +38,24 @@ namespace DrataVia
 
 				switch (side)
 				{
-					case Broadside.HardBoardLeft:
+					case Broadside.Left:
 						transform.position = new Vector3(xpos, offsetY * scaleY, center.z);
 						transform.rotation = Quaternion.Euler(90f, 90f, 0f);
 						// Stretches along the map's z extent; the division assumes the mesh is
 						// edgeSize units long at scale 1.
 						transform.localScale = new Vector3(size.y / edgeSize, 1f, scaleY);
 						break;
-					case Broadside.HardBoardRight:
+					case Broadside.Right:
 						transform.position = new Vector3(xneg, offsetY * scaleY, center.z);
 						transform.rotation = Quaternion.Euler(90f, 90f, 0f);
 						transform.localScale = new Vector3(size.y / edgeSize, 1f, scaleY);
 						break;
-					case Broadside.SoftLeftBoardLess:
+					case Broadside.Back:
 						transform.position = new Vector3(center.x, offsetY * scaleY, zneg);
 						transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 						transform.localScale = new Vector3(size.x / edgeSize, 1f, scaleY);
 						break;
-					case Broadside.SoftRightBoardLess:
+					case Broadside.Front:
 						transform.position = new Vector3(center.x, offsetY * scaleY, zpos);
 						transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 						transform.localScale = new Vector3(size.x / edgeSize, 1f, scaleY);

@@ -174,10 +174,10 @@ namespace DrataVia
 
         public Dictionary<CannonballType, int> ShipDamageByCannonballType = new Dictionary<CannonballType, int>
         {
-            {CannonballType.Ball, 0},
-            {CannonballType.Shrapnel, 0},
+            {CannonballType.Support, 0},
+            {CannonballType.Normal, 0},
             {CannonballType.Chain, 0},
-            {CannonballType.Unknown, 0}
+            {CannonballType.Bomb, 0}
         };
 
         public Match()
@@ -266,8 +266,8 @@ namespace DrataVia
             LastTimeControlsChanged = App.Backend.PlayerData.Now;
             ConsumablesConsumedAmount = new Dictionary<ConsumeType, int>
             {
-                {ConsumeType.Hulls, 0},
-                {ConsumeType.Sail, 0},
+                {ConsumeType.Plank, 0},
+                {ConsumeType.Sailcloth, 0},
                 {ConsumeType.SpeedBuff, 0}
             };
             
@@ -852,7 +852,7 @@ namespace DrataVia
 
             switch (type)
             {
-                case ConsumeType.Hulls:
+                case ConsumeType.Plank:
                     ship.RestoreHulls(startTimestamp, durationInt, consumble.Amount);
                     if (playerId == App.PlayersHolder.SelfPlayer.Id)
                     {
@@ -860,7 +860,7 @@ namespace DrataVia
                         App.UI.Battle.RepairHulls.SetCooldown(finishTimestamp);
                     }
                     break;
-                case ConsumeType.Sail:
+                case ConsumeType.Sailcloth:
                     ship.RestoreSails(startTimestamp, durationInt, consumble.Amount);
                     if (playerId == App.PlayersHolder.SelfPlayer.Id)
                     {

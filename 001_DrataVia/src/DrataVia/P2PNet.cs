@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CommonModels = Common.Models;
-using Extensions;
-using Dramedor.Utils;
 using UnityEngine;
-using Warship.Helpers;
 using Warship.Models.State;
 using Warship.Runtime;
 

@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using DrataVia.Network;
 using Warship.Rest.Contracts.Data;
 using Warship.PhotonPlugin.Common;
 using CnControls;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using Warship.Runtime.Entity;
 using Warship.PhotonPlugin.Client.Contracts;
-using Utils.Other;
 using UnityEngine;
 
 namespace DrataVia
@@ -528,7 +526,7 @@ namespace DrataVia
             if (IsSailsRepairAvailable)
             {
                 // The player id is sent as a byte, so ids above 255 wrap.
-                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.Sails);
+                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.Sailcloth);
             }
         }
 
@@ -536,7 +534,7 @@ namespace DrataVia
         {
             if (IsHullRepairAvailable)
             {
-                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.Hull);
+                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.Plank);
             }
         }
 
@@ -544,7 +542,7 @@ namespace DrataVia
         {
             if (IsSpeedBuffAvailable)
             {
-                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.Accelerator);
+                App.Match.Battle.Actions.Consume((byte)Id, ConsumeType.SpeedBuff);
             }
         }
 
@@ -559,7 +557,7 @@ namespace DrataVia
             {
                 if (ActorEntity.Ammo.Bomb <= 0)
                 {
-                    _ammoType = CannonballType.Round;
+                    _ammoType = CannonballType.Normal;
                 }
             }
 

@@ -114,9 +114,9 @@ namespace DrataVia
 		public void OnSectorChanged()
 		{
 
-			// With Broadside.All the current sector stays as it is. Otherwise the weapon's sector
+			// With Broadside.None the current sector stays as it is. Otherwise the weapon's sector
 			// must be a key in sectors, or the indexer throws KeyNotFoundException.
-			if (_weapon.Sector != Broadside.All)
+			if (_weapon.Sector != Broadside.None)
 			{
 				onTarget = false;
 				foreach (var s in sectors)

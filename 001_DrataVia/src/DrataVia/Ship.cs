@@ -5,10 +5,8 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Warship.Models.Data.Ship;
-using Warship.Models.Data.Xsollas;
 using Warship.Models.Dummy;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
-using Warship.PhotonPlugin.Client.Contracts.Util;
 using Warship.PhotonPlugin.Common;
 using ShipCategory = Warship.PhotonPlugin.Common.ShipCategory;
 using CannonballType = Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType;
@@ -367,7 +365,7 @@ namespace DrataVia
             forwardForce = (float) ((1.0 / 3.0) * Dummy.Sail.MaxSpeed * (body.mass * body.drag / (1f - body.drag * Time.fixedDeltaTime)));
             // TurnTime is in milliseconds. The torque is scaled by speed again in OnFixedUpdate,
             // so dividing by MaxSpeed here makes a full circle at top speed take about TurnTime.
-            steerForce = 2f * Mathf.PI / (Dummy.Handweel.TurnTime / 1000f * Dummy.Sail.MaxSpeed) * (body.angularDrag / (1f - body.angularDrag * Time.fixedDeltaTime));
+            steerForce = 2f * Mathf.PI / (float)(Dummy.Handweel.TurnTime / 1000f * Dummy.Sail.MaxSpeed) * (body.angularDrag / (1f - body.angularDrag * Time.fixedDeltaTime));
         }
 
         private void CommonInit(Player player)
@@ -472,7 +470,7 @@ namespace DrataVia
                 }
                 
                 PhotonView.RPC("RpcShootGunBall", PhotonTargets.All, start, end, maxDistance, (byte) type);
-                if (type == CannonballType.Mine)
+                if (type == CannonballType.Bomb)
                     App.UI.Battle.SetBombs(Player.ActorEntity.Ammo.Bomb);
             }
         }
@@ -481,7 +479,7 @@ namespace DrataVia
         public void RpcShootGunBall(Vector3 start, Vector3 end, int maxDistance, byte type)
         {
             var cannonballType = (CannonballType) type;
-            if (cannonballType == CannonballType.Torpedo)
+            if (cannonballType == CannonballType.Support)
                 shipAudio.PlaySupportShot();
             else
                 shipAudio.PlayShot();
@@ -496,7 +494,7 @@ namespace DrataVia
             switch (part) {
                 case PartType.Hull:
                     return HullHealth;
-                case PartType.Sails:
+                case PartType.Sail:
                     return SailsHealth;
                 default:
                     throw new Exception($"Unknown Part Type \"{part}\"");
@@ -514,7 +512,7 @@ namespace DrataVia
                         restoreHullsTarget = health + restoreHullsTarget - HullHealth;
                     HullHealth = Mathf.Min(health, HullsHealthMax);
                     break;
-                case PartType.Sails:
+                case PartType.Sail:
                     if (restoreSailsTarget > SailsHealth)
                         restoreSailsTarget = health + restoreSailsTarget - SailsHealth;
                     SailsHealth = Mathf.Min(health, SailsHealthMax);
@@ -1059,7 +1057,7 @@ namespace DrataVia
             // Maps the stat linearly between the first and last table entries, 0 at the first and
             // 1 at the last. Equal endpoints divide by zero.
             return (float) ((main ? Dummy.Main.Damage : Dummy.Support.Damage) - weapon.GetFirst().Value) /
-                   (weapon.GetLast().Value - weapon.GetFirst().Value);
+                   (float)(weapon.GetLast().Value - weapon.GetFirst().Value);
         }
 
         private float CalcRangeProgress(bool main)
@@ -1076,7 +1074,7 @@ namespace DrataVia
                     : characteristics.Support.Ft8.Range;
             }
 
-            return ((main ? Dummy.Main.EffectiveRange : Dummy.Support.EffectiveRange) - weapon.GetFirst().Effective) /
+            return (float)((main ? Dummy.Main.EffectiveRange : Dummy.Support.EffectiveRange) - weapon.GetFirst().Effective) /
                    (weapon.GetLast().Effective - weapon.GetFirst().Effective);
         }
 
@@ -1095,7 +1093,7 @@ namespace DrataVia
             }
 
             return (float) ((main ? Dummy.Main.Reload : Dummy.Support.Reload) - weapon.GetFirst().Value)
-                   / (weapon.GetLast().Value - weapon.GetFirst().Value);
+                   / (float)(weapon.GetLast().Value - weapon.GetFirst().Value);
         }
     }
 }

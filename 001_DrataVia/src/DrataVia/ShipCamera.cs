@@ -1,6 +1,5 @@
 using System;
 using EZCameraShake;
-using UI;
 using UnityEngine;
 using CnControls;
 

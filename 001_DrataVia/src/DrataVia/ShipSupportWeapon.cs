@@ -63,13 +63,13 @@ namespace DrataVia
             }
             
             var weaponsData = new List<GunView>();
-            // Only anchors whose parsed name marks them as Support guns are spawned here; other
+            // Only anchors whose parsed name marks them as small (support) guns are spawned here; other
             // anchors are left for other weapons.
             for (var i = 0; i < gunsAnchors.childCount; i++)
             {
                 var anchor = gunsAnchors.GetChild(i);
                 var info = GunInfoTools.ParseGunInfo(anchor.name);
-                if (info.type == GunType.Support)
+                if (info.type == GunType.Small)
                 {
                     weaponsData.Add(GunInfoTools.SpawnShipGun(info, anchor));
                 }
@@ -85,7 +85,7 @@ namespace DrataVia
             _prepareTime = 0;
             _shootTime = 0;
 
-            BallType = CannonballType.Default;
+            BallType = CannonballType.Support;
 
             // The hostile list is fetched once at Init, so ships that join later are not targeted
             // until the next Init.

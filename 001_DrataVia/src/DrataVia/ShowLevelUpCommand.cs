@@ -31,7 +31,7 @@ namespace DrataVia
             tmp = delegate (object a, EventArgs b)
             {
                 App.UI.NewLevel.Closed -= tmp;
-                App.EventsManager.Raise(EventLogic.NewLevel, null);
+                App.EventsManager.Raise(EventLogic.NewLevel);
                 OnDoneCommand();
             };
             App.UI.NewLevel.Closed += tmp;

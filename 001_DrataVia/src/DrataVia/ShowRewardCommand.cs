@@ -1,7 +1,6 @@
 using Common;
 using UnityEngine;
 using System;
-using Warship.PhotonPlugin.Common.Data;
 
 
 namespace DrataVia

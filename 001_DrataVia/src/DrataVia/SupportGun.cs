@@ -31,14 +31,14 @@ namespace DrataVia
             // its upper bound of 6.
             var additionalHeight = Vector3.up * Random.Range(3, 6);
             var source = transform.position;
-            var destination = Utils.DispersePoint(transform.position, targetPoint, CannonballType.Default) + additionalHeight;
+            var destination = Utils.DispersePoint(transform.position, targetPoint, CannonballType.Support) + additionalHeight;
             var distance = Mathf.CeilToInt((destination - source).magnitude);
 
                 
             // The range sent over the network is capped at the support MaxRange, even when the
             // dispersed point lies farther away.
-            Ship.NetShootGunBall(source, destination, Mathf.Min(distance, Ship.Dummy.Support.MaxRange), CannonballType.Default, Sector);
-            _reloadEnd = Time.time + Ship.Dummy.Support.Reload;
+            Ship.NetShootGunBall(source, destination, Mathf.Min(distance, Ship.Dummy.Support.MaxRange), CannonballType.Support, Sector);
+            _reloadEnd = Time.time + (float)Ship.Dummy.Support.Reload;
         }
     }
 }

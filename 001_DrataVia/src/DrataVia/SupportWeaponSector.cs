@@ -51,19 +51,19 @@ namespace DrataVia
             // spans 316 to 45 and wraps through 0.
             switch (type)
             {
-                case Broadside.Forward:
+                case Broadside.Front:
                     _startAngle = 316;
                     _endAngle = 45;
                     break;
-                case Broadside.Starboard:
+                case Broadside.Right:
                     _startAngle = 46;
                     _endAngle = 135;
                     break;
-                case Broadside.Bow:
+                case Broadside.Back:
                     _startAngle = 136;
                     _endAngle = 225;
                     break;
-                case Broadside.Port:
+                case Broadside.Left:
                     _startAngle = 226;
                     _endAngle = 315;
                     break;

@@ -43,9 +43,9 @@ namespace DrataVia
                         for (int i = 0; i < 10; i++)
                         {
                             ship.NetShootGunBall(ship.transform.position, App.PlayersHolder.SelfShip.transform.position,
-                                99999, CannonballType.Grapeshot, Broadside.Port);
+                                99999, CannonballType.Normal, Broadside.Left);
                             ship.NetShootGunBall(ship.transform.position, App.PlayersHolder.SelfShip.transform.position,
-                                99999, CannonballType.Grapeshot, Broadside.Starboard);
+                                99999, CannonballType.Normal, Broadside.Right);
                         }
 
                         ship.Player.SetState(BotState.StoppedShooting);

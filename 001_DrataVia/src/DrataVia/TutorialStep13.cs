@@ -38,7 +38,7 @@ namespace DrataVia
                     {
                         if (ship.Player != null)
                         {
-                            ship.Player.SetState(Player.BotState.GoShooting);
+                            ship.Player.SetState(BotState.GoShooting);
                         }
                     });
                 }
@@ -55,8 +55,8 @@ namespace DrataVia
             var me = App.PlayersHolder.SelfPlayer;
             for (int i=0; i<10; i++)
             {
-                if(App.Match.Battle.Actions.Shoot((byte)me.Id, Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Port, Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Grapeshot))
-                    Boot.Spawn<Ball>().Fire(App.PlayersHolder.SelfShip, true, Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Grapeshot, bot.transform.position, bot.transform.position, 10);
+                if(App.Match.Battle.Actions.Shoot((byte)me.Id, Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Left, Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Normal))
+                    Boot.Spawn<Ball>().Fire(App.PlayersHolder.SelfShip, true, Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Normal, bot.transform.position, bot.transform.position, 10);
             }
 
             // With this flag set, Release records time_left instead of kill_enemy.

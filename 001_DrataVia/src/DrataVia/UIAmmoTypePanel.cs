@@ -80,7 +80,7 @@ namespace DrataVia {
             _activeSlotChains.gameObject.SetActive(false);
             _activeSlotBombs.gameObject.SetActive(false);
 
-            _type = CannonballType.CANNONBALL;
+            _type = CannonballType.Normal;
             _activeSlotNormal.gameObject.SetActive(true);
             _activeSlotCurrentImage = _activeSlotNormal;
             _chosenSlot = _normalSlot;
@@ -162,16 +162,16 @@ namespace DrataVia {
                 bool showText;
 
                 switch (slot.Type) {
-                    case CannonballType.CHAINSHOT:
+                    case CannonballType.Chain:
                         showImage = _activeSlotChains;
                         showText = false;
                         break;
-                    case CannonballType.BOMB:
+                    case CannonballType.Bomb:
                         showImage = _activeSlotBombs;
                         showText = true;
                         _activeSlotText.text = slot.Count.ToString();
                         break;
-                    case CannonballType.CANNONBALL:
+                    case CannonballType.Normal:
                     default:
                         showImage = _activeSlotNormal;
                         showText = false;
@@ -331,11 +331,11 @@ namespace DrataVia {
         public void SetBombs(int bombsCount) {
             _bombsCount = bombsCount;
             if (_bombsCount > 0) {
-                if (_type == CannonballType.BOMB) {
+                if (_type == CannonballType.Bomb) {
                     _activeSlotText.text = _bombsCount.ToString();
                 }
             } else {
-                _type = CannonballType.CANNONBALL;
+                _type = CannonballType.Normal;
                 OnTypeChanged(_type);
 
                 _activeSlotCurrentImage.gameObject.SetActive(false);

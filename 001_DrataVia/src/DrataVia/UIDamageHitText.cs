@@ -33,7 +33,7 @@ namespace DrataVia
             transform.position = dmgTextPos;
             dmgText.transform.localPosition = Vector3.zero;
             dmgText.text = dmg;
-            dmgText.color = type == PartType.HULL ? colorHullHit : colorSailsHit;
+            dmgText.color = type == PartType.Hull ? colorHullHit : colorSailsHit;
             // The fade length matches lifetime, so the text is fully clear when it is despawned.
             dmgText.CrossFadeColor(Color.clear, lifetime, false, true);
 

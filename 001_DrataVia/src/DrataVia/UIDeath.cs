@@ -1,6 +1,5 @@
 using Common;
 using System.Collections;
-using Common.Models.Actions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -300,9 +300,8 @@ namespace DrataVia
         /// </summary>
         private void Match_OnStatsChanged(Ship ship, int damage, int kills)
         {
-            var stats = App.PlayersHolder?.SelfPlayer?.PlayerEntity?.Statistics;
-            if (stats == null) return;
-            SetKillsDamage(stats.Kills, stats.Damage);
+            if (ship == null || ship.NotMine) return;
+            SetKillsDamage(kills, damage);
         }
 
         private void SetStatistics(object sender, EventArgs args)

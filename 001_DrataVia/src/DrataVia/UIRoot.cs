@@ -4,7 +4,7 @@ using Stores.UIData;
 using UnityEngine;
 using UnityEngine.Events;
 using Warship.Models.State;
-using Warship.Models.State.Player;
+using static Warship.Models.State.Player;
 using Warship.Models.State.Resources;
 using Stores;
 using Warship.Rest.Contracts.Common;

@@ -1,4 +1,3 @@
-using DrataVia.UI;
 
 namespace DrataVia
 {

@@ -250,7 +250,7 @@ namespace DrataVia
             switch (type)
             {
                 case CannonballType.Normal: return SpawnBallNormal(parent);
-                case CannonballType.Chained: return SpawnBallChain(parent);
+                case CannonballType.Chain: return SpawnBallChain(parent);
                 case CannonballType.Bomb: return SpawnBallBomb(parent);
                 case CannonballType.Support: return SpawnBallSupport(parent);
                 default: throw new Exception($"Unsupported Ball Type \"{type}\"");
@@ -557,9 +557,9 @@ namespace DrataVia
         {
             switch (category)
             {
-                case Warship.PhotonPlugin.Common.ShipCategory.Corvette: return Boot.Spawn(deathCorvette.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
-                case Warship.PhotonPlugin.Common.ShipCategory.Frigate: return Boot.Spawn(deathFrigate.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
-                case Warship.PhotonPlugin.Common.ShipCategory.ShipOfLine: return Boot.Spawn(deathShipOfLine.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
+                case Warship.PhotonPlugin.Common.ShipCategory.Light: return Boot.Spawn(deathCorvette.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
+                case Warship.PhotonPlugin.Common.ShipCategory.Medium: return Boot.Spawn(deathFrigate.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
+                case Warship.PhotonPlugin.Common.ShipCategory.Heavy: return Boot.Spawn(deathShipOfLine.gameObject).GetComponent<BaseEffect>().Init(pos, dir);
                 default: throw new NotSupportedException($"Unknown Ship Category \"{category}\"");
             }
         }

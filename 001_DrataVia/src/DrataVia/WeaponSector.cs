@@ -63,13 +63,13 @@ namespace DrataVia
         }
         
         /// <summary>
-        /// Resets state so the pooled object can be reused. Broadside.Last marks it as having no
+        /// Resets state so the pooled object can be reused. Broadside.None marks it as having no
         /// side.
         /// </summary>
         protected override void OnDespawn()
         {
             Ship = null;
-            Type = Broadside.Last;
+            Type = Broadside.None;
             Data = null;
             foreach (var squad in squads)
                 squad.Despawn();

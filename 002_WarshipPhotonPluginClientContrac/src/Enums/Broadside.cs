@@ -1,7 +1,8 @@
 namespace Warship.PhotonPlugin.Client.Contracts.Enums
 {
     /// <summary>
-    /// MaxSide comes after the real sides and can act as their count, which is 4.
+    /// MaxSide comes after the real sides and can act as their count, which is 4. None (after it) is no side: a
+    /// weapon aimed outside every sector, a pooled sector or edge view.
     /// </summary>
     public enum Broadside : byte
     {
@@ -9,6 +10,7 @@ namespace Warship.PhotonPlugin.Client.Contracts.Enums
         Back,
         Left,
         Right,
-        MaxSide
+        MaxSide,
+        None
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Common.Client.Data;
 using Common.Models.Data;
 using Warship.Models.Data.Awards;
-using Warship.Models.Shared.Awards;
 using Warship.Models.State;
 using Warship.PhotonPlugin.Client.Contracts;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
@@ -12,7 +11,6 @@ using Warship.PhotonPlugin.Client.Contracts.Events;
 using Warship.PhotonPlugin.Client.Contracts.Events.Start;
 using Warship.Runtime.Controllers;
 using Warship.Runtime.Entity;
-using Warship.Runtime.Entity.Map;
 using Warship.Runtime.IO;
 
 namespace Common.Client.Battle
@@ -60,7 +58,7 @@ namespace Common.Client.Battle
 
             _handlers.Register<SpawnEvent>(GameplayEvent.Spawn, OnSpawn);
             _handlers.Register<StartEvent>(GameplayEvent.Start, OnStart);
-            _handlers.Register<FinishEvent>(GameplayEvent.Finish, OnFinish);
+            _handlers.Register<FinishEvent>(GameplayEvent.FinishEvent, OnFinish);
 
             _spawnedPlayers = new Dictionary<int, PlayerEntity>();
             _spawnedPoints = new Dictionary<int, Position>();

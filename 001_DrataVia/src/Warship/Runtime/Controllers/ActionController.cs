@@ -94,8 +94,8 @@ namespace Warship.Runtime.Controllers
             var player = World.GetPlayer(playerId);
             if (player == null) return;
 
-            // Only main-part hits are gated by CanHit; other parts skip that check.
-            if (part == PartType.Main && !player.CanHit(ammo, part, World.Now)) return;
+            // Only hull hits are gated by CanHit; a sail hit lets the ball fly on, so it spends no shot.
+            if (part == PartType.Hull && !player.CanHit(ammo, part, World.Now)) return;
 
 
             var targetPlayer = World.GetPlayer(targetPlayerId);

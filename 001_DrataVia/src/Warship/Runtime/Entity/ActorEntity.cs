@@ -83,7 +83,7 @@ namespace Warship.Runtime.Entity
 
                     break;
                 }
-                case ConsumeType.Sail:
+                case ConsumeType.Sailcloth:
                 {
                     if (_lastSailConsume > now)
                     {
