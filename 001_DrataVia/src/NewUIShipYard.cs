@@ -872,7 +872,7 @@ public class NewUIShipYard: DrataVia.BaseUICloseable
         {
             App.UI.DialogWindow.ShowMessageLink(Boot.Localization.Get("popup_nomoney_description"), Boot.Localization.Get("popup_nomoney_ref"), () =>
             {
-                App.UI.ShowBank("gold");
+                App.UI.ShowBank("silver");
             }
             );
             return;

@@ -581,7 +581,7 @@ namespace DrataVia
 			SetInitFailure();
 		}
 
-		public void Buy(ProductData data, Action ok, Action failure)
+		public void Buy(ProductData data, Action ok, Action failure = null)
 		{
 			if (InitNotOk)
 			{

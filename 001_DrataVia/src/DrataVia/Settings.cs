@@ -60,8 +60,7 @@ namespace DrataVia
 
             var listToAdd = GetPurchasesList() ?? new List<PurchaseData>();
 
-            // List.Contains compares PurchaseData by reference, and newItem is a new object.
-            if (listToAdd.Contains(newItem))
+            if (listToAdd.Exists(item => item.date == newItem.date && item.productId == newItem.productId))
                 return;
             
             listToAdd.Add(newItem);

@@ -146,11 +146,11 @@ namespace DrataVia
             }
 
             App.Backend.Actions.Ships.Part.BuyPremiumPart(
-                playerData: App.Backend.PlayerData,
+                player: App.Backend.PlayerData,
                 shipId: shipInfo.shipID,
-                positionKey: cannonTypeStrings.Position,
-                partKey: cannonTypeStrings.Caliber,
-                buyResult: buyResult =>
+                partName: cannonTypeStrings.Position,
+                premiumPartName: cannonTypeStrings.Caliber,
+                callback: buyResult =>
                 {
                     if (buyResult.Success)
                     {
@@ -414,11 +414,11 @@ namespace DrataVia
             CannonTypeStrings typeStrings = CannonTypeToStrings(cannonType);
 
             App.Backend.Actions.Ships.Part.InstallPart(
-                playerData: App.Backend.PlayerData,
+                player: App.Backend.PlayerData,
                 shipId: shipInfo.shipID,
-                positionId: typeStrings.Position,
-                partId: typeStrings.Caliber,
-                resultReceived: installResult);
+                partName: typeStrings.Position,
+                activatingPartName: typeStrings.Caliber,
+                callback: installResult);
         }
 
         /// <summary>

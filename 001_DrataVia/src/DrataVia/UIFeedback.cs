@@ -150,7 +150,7 @@ namespace DrataVia
 
         private void OnSubjectToggle(ComplexKey<UIEnums, Int32> obj)
         {
-            if (obj.val < 0 || subjects.Length < obj.val)
+            if (obj.val < 0 || subjects.Length <= obj.val)
                 return;
 
             subject = subjects[obj.val];

@@ -32,9 +32,9 @@ namespace DrataVia
 		
 		private void Start()
 		{
-			App.UIManager.Bind(saleButton, UIEnums.UIMainMenu_SaleButton, () => { App.UI.ShowBank(UIBank.BankMode.Sales); }, priority: 0);
-			App.UIManager.Bind(chestButton, UIEnums.UIMainMenu_Chests, () => { App.UI.ShowBank(UIBank.BankMode.Chest); }, priority: 1);
-			App.UIManager.Bind(shardButton, UIEnums.UIMainMenu_ShardsShopButton, () => { lastShardButtonClick = App.Backend.PlayerData.Now; App.UI.ShowNewWorkshopShop(); }, priority: 0);
+			App.UIManager.Bind(saleButton, UIEnums.UIMainMenu_SaleButton, () => { App.UI.ShowBank(UIBank.BankMode.Sales); }, id: 0);
+			App.UIManager.Bind(chestButton, UIEnums.UIMainMenu_Chests, () => { App.UI.ShowBank(UIBank.BankMode.Chest); }, id: 1);
+			App.UIManager.Bind(shardButton, UIEnums.UIMainMenu_ShardsShopButton, () => { lastShardButtonClick = App.Backend.PlayerData.Now; App.UI.ShowNewWorkshopShop(); }, id: 0);
 		}
 
 		private void OnEnable() {

@@ -53,25 +53,25 @@ namespace DrataVia
 
         protected override void OnSpawn()
         {
-            this.App.UIManager.Bind(this.collectNormal, UIEnums.UIReward_collectNormal,
+            App.UIManager.Bind(this.collectNormal, UIEnums.UIReward_collectNormal,
                 () =>
                 {
-                    this.App.EventsManager.Raise(EventLogic.CollectReward);
+                    App.EventsManager.Raise(EventLogic.CollectReward);
                     this.HandleCollectReward();
                 });
 
-            this.App.UIManager.Bind(this.collectGetPrem, UIEnums.UIReward_collectGetPrem, this.ClickCollectGetPremium);
-            this.App.UIManager.Bind(
+            App.UIManager.Bind(this.collectGetPrem, UIEnums.UIReward_collectGetPrem, this.ClickCollectGetPremium);
+            App.UIManager.Bind(
                 this.collectPremium,
                 UIEnums.UIReward_collectPremium,
                 () =>
                 {
-                    this.App.UI.ResetState();
-                    this.App.EventsManager.Raise(EventLogic.CollectReward);
+                    App.UI.ResetState();
+                    App.EventsManager.Raise(EventLogic.CollectReward);
                     this.HandleCollectReward();
                 });
-            this.App.UIManager.Bind(this.toStats, UIEnums.UIReward_toStats, this.ShowStatistics);
-            this.App.UIManager.Bind(this.toStats2, UIEnums.UIReward_toStats, this.ShowStatistics, 1);
+            App.UIManager.Bind(this.toStats, UIEnums.UIReward_toStats, this.ShowStatistics);
+            App.UIManager.Bind(this.toStats2, UIEnums.UIReward_toStats, this.ShowStatistics, 1);
 
             // Item order follows the child order under itemsBox, which sets the slot each reward
             // kind uses below.
@@ -91,7 +91,7 @@ namespace DrataVia
         {
             // Uses the same calculation as OnShow, so the reported amounts match the displayed
             // ones while Damage and Kills stay unchanged.
-            var rewards = BackendEx.CalcRewards(this.App.Match.Damage, this.App.Match.Kills);
+            var rewards = BackendEx.CalcRewards(App.Match.Damage, App.Match.Kills);
             var currencyOperation = "battle_reward";
             var currencyOperationType = "battle_reward";
             // Only positive amounts are reported; a zero currency sends no analytics event.
@@ -129,27 +129,27 @@ namespace DrataVia
 
         private void ShowStatistics()
         {
-            if (this.App.TutorialHandler.IsActive)
+            if (App.TutorialHandler.IsActive)
             {
                 return;
             }
 
-            this.App.UI.ShowTableReward(false);
+            App.UI.ShowTableReward(false);
         }
 
         private void ClickCollectGetPremium()
         {
-            if (this.App.TutorialHandler.IsActive)
+            if (App.TutorialHandler.IsActive)
             {
                 return;
             }
 
             // The reward is collected only in the success callback of the first premium offer.
-            this.App.Purchaser.Buy(
-                this.App.Purchaser.Premiums[0],
+            App.Purchaser.Buy(
+                App.Purchaser.Premiums[0],
                 () =>
                 {
-                    this.App.EventsManager.Raise(EventLogic.CollectReward);
+                    App.EventsManager.Raise(EventLogic.CollectReward);
                     this.HandleCollectReward();
                 },
                 null);
@@ -159,28 +159,28 @@ namespace DrataVia
         {
             Debug.Log(" SHOW REWARD");
             // This runs on every show, so showing the screen twice counts the battle twice.
-            this.App.Backend.SessionData.Battle.IncrementBattle(this.App.Match.Result == BattleResult.Victory);
-            this.App.Backend.SessionData.Battle.SetLastBattlePlace(this.App.Match.PlayerPlaceOnFinish);
+            App.Backend.SessionData.Battle.IncrementBattle(App.Match.Result == BattleResult.Victory);
+            App.Backend.SessionData.Battle.SetLastBattlePlace(App.Match.PlayerPlaceOnFinish);
 
-            this.titleDefeat.gameObject.SetActive(this.App.Match.Result != BattleResult.Victory);
-            this.titleVictory.gameObject.SetActive(this.App.Match.Result == BattleResult.Victory);
+            this.titleDefeat.gameObject.SetActive(App.Match.Result != BattleResult.Victory);
+            this.titleVictory.gameObject.SetActive(App.Match.Result == BattleResult.Victory);
 
-            this.damage.text = this.App.Match.Damage.ToString();
-            this.kills.text = this.App.Match.Kills.ToString();
+            this.damage.text = App.Match.Damage.ToString();
+            this.kills.text = App.Match.Kills.ToString();
 
             // Morale is 100 for premium players and 0 otherwise; zero is shown as "0" without a
             // plus sign or percent.
-            var moralePercent = Mathf.RoundToInt(this.App.Backend.IsPremium ? 100 : 0);
+            var moralePercent = Mathf.RoundToInt(App.Backend.IsPremium ? 100 : 0);
             this.morale.text = moralePercent == 0 ? "0" : string.Format("+{0}%", moralePercent);
 
-            this.NormalButtons.SetActive(!this.App.Backend.IsPremium);
-            this.PremiumButtons.SetActive(this.App.Backend.IsPremium);
+            this.NormalButtons.SetActive(!App.Backend.IsPremium);
+            this.PremiumButtons.SetActive(App.Backend.IsPremium);
             // Offering premium is hidden for premium players and at tutorial step_22, as are both
             // statistics buttons.
             this.collectGetPrem.gameObject.SetActive(
-                !this.App.Backend.IsPremium && !(this.App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
-            this.toStats.gameObject.SetActive(!(this.App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
-            this.toStats2.gameObject.SetActive(!(this.App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
+                !App.Backend.IsPremium && !(App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
+            this.toStats.gameObject.SetActive(!(App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
+            this.toStats2.gameObject.SetActive(!(App.TutorialProgress.CurrentStep == TutorialEnums.step_22));
 
             // Every item is disabled first, so a kind with a zero reward stays hidden instead of
             // showing values from an earlier battle.
@@ -189,7 +189,7 @@ namespace DrataVia
                 this.items[i].Disable();
             }
 
-            var rewards = BackendEx.CalcRewards(this.App.Match.Damage, this.App.Match.Kills);
+            var rewards = BackendEx.CalcRewards(App.Match.Damage, App.Match.Kills);
             // Slots are fixed by reward kind: 0 experience, 1 silver, 2 gold, 3 points, 4 silver
             // chests. The index advances even when a reward is zero, so each kind keeps its own
             // slot, and itemsBox needs at least five items or this throws.

@@ -35,15 +35,13 @@ namespace DrataVia {
         [SerializeField] private Button[] _btnControl = null;
         [SerializeField] private Transform[] _selections = null;
 
-        private const string GRAPHIC_KEY = "GraphicQuality";
-
         /// <summary>
-        /// Default quality index 2 is used when nothing is saved; the level is applied before the
+        /// The level is the one App applies at start (Settings.GraphicsLevel); it is applied before the
         /// slider is set.
         /// </summary>
         void OnEnable() {
             goodWater.isOn = Settings.Inst.GoodWater.Bool;
-            int graphic = PlayerPrefs.GetInt(GRAPHIC_KEY, 2);
+            int graphic = App.GraphicsLevel;
             QualitySettings.SetQualityLevel(graphic);
             // Set before the listener is added so restoring the stored value does not trigger
             // ChangeGraphic.
@@ -56,8 +54,7 @@ namespace DrataVia {
 
         private void ChangeGraphic(float arg0) {
             // Slider float is truncated to an int quality index, for example 2.9 becomes 2.
-            QualitySettings.SetQualityLevel((int)arg0, false);
-            PlayerPrefs.SetInt(GRAPHIC_KEY, (int)arg0);
+            App.SetGraphicsLevel((int)arg0);
         }
 
         public override void OnDisable() {

@@ -65,8 +65,8 @@ namespace DrataVia
 
         public void Init()
         {
-            App.UIManager.Bind(upgradeStartButton, UIEnums.UIWorkshop_StartUpgradeButton, OnUpgradeStartClick, waitButton: WaitButton);
-            App.UIManager.Bind(upgradeSkipButton, UIEnums.UIWorkshop_SkipUpgradeButton, OnUpgradeSkipClick, waitButton: WaitButton);
+            App.UIManager.Bind(upgradeStartButton, UIEnums.UIWorkshop_StartUpgradeButton, OnUpgradeStartClick, predicate: WaitButton);
+            App.UIManager.Bind(upgradeSkipButton, UIEnums.UIWorkshop_SkipUpgradeButton, OnUpgradeSkipClick, predicate: WaitButton);
 
             Boot.Localization.OnChanged += UpdateLocalization;
             UpdateLocalization();
