@@ -1,0 +1,300 @@
+// Stands in for the game's Photon server plug-in, the battle's authority in each room: it answers what the clients send
+// to actor 0 (entered with the battle token, ready, the chosen ship, shots, hits, consumables) and the actors' leaving
+// with the contract's battle events (gathering, ship choice, spawns, loading, start with its bots, health, destroy,
+// stats, consumables, leave, finish) in the order the game's Match expects, keeping each ship's health with the common
+// ship entities. Timings come from the room's properties; the ships and consumables from the host that plugs it in
+// (PhotonServer.PluginFactory = room => new BattlePlugin(...)).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MessagePack;
+using Warship.PhotonPlugin.Client.Contracts;
+using Warship.PhotonPlugin.Client.Contracts.Enums;
+using Warship.PhotonPlugin.Client.Contracts.Events;
+using Warship.PhotonPlugin.Client.Contracts.Events.Start;
+using Warship.PhotonPlugin.Client.Contracts.Operations;
+using Warship.PhotonPlugin.Common;
+
+namespace InProcessPhoton
+{
+    /// <summary>
+    /// One battle: the first entered player starts the gathering (GatheringTime); then bots fill the room up to
+    /// MaxPlayers and every player is offered its ship ("ship" property) for LoadingTime seconds; the spawns and the
+    /// loading follow once all have chosen, the start once all are ready (or LoadingTime is up), and the finish after
+    /// StartTime + MatchTime or as soon as a team has no ship left to sail. With MultiSpawn a sunk player is offered its
+    /// ship again. A hit deals the gun's damage, full up to its effective range and down to none at its maximum range,
+    /// and needs a shot of that ammo before it (a hull hit spends the shot; a ball that tears the sails flies on).
+    /// </summary>
+    public sealed class BattlePlugin : IRoomPlugin
+    {
+        /// <summary>The event code the game's battle events travel under, both ways.</summary>
+        public const byte EventCode = 5;
+        public const byte EnteredCode = 4, ReadyCode = 3, ChosenCode = 6;
+        public const byte FirstBotId = 100;
+
+        private enum Phase { Gathering, Choosing, Loading, Started, Finished }
+
+        private sealed class Fighter
+        {
+            public byte Id;
+            /// <summary>0: a bot.</summary>
+            public int Actor;
+            public Team Team;
+            public int Index;
+            public int ShipId;
+            public ShipEntity Ship;
+            public bool Alive, Chosen, Ready, Left;
+            public int Damage, Kills;
+        }
+
+        private readonly Func<int, ShipEntity> _ships;
+        private readonly Func<ConsumeType, (int Amount, int Duration)> _consumables;
+        private readonly List<Fighter> _fighters = new List<Fighter>();
+        private readonly Dictionary<(byte, CannonballType), int> _shots = new Dictionary<(byte, CannonballType), int>();
+        private ServerRoom _room;
+        private Phase _phase;
+        private object _timer;
+        private int _gatheringEnd;
+
+        /// <param name="ships">The ship of a ship id, as the static data holds it.</param>
+        /// <param name="consumables">A consumable's restored amount and its duration in seconds.</param>
+        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables)
+        {
+            _ships = ships;
+            _consumables = consumables;
+        }
+
+        private int Now => _room.Server.ServerTimestamp;
+        private IEnumerable<Fighter> Humans => _fighters.Where(f => f.Actor != 0 && !f.Left);
+        private bool MultiSpawn => _room.CustomProperties["MultiSpawn"] is bool multi && multi;
+        private int Seconds(string key, int byDefault) => _room.CustomProperties[key] is int value ? value : byDefault;
+
+        public void OnCreated(ServerRoom room) => _room = room;
+
+        public void OnRaiseEvent(ServerRoom room, int senderActor, byte code, object content)
+        {
+            if (!(content is byte[] data)) return;
+            switch (code)
+            {
+                case EnteredCode: Entered(senderActor, MessagePackSerializer.Deserialize<EnteredOperation>(data)); break;
+                case ReadyCode: Ready(senderActor); break;
+                case ChosenCode: Chosen(senderActor, MessagePackSerializer.Deserialize<ChosenOperation>(data).ChosenShipId); break;
+                case EventCode:
+                    var reader = new MessagePackReader(data);
+                    reader.ReadArrayHeader();
+                    switch ((GameplayEvent)reader.ReadInt16())
+                    {
+                        case GameplayEvent.ShootEvent: Shoot(senderActor, BattleEvent.Deserialize<ShootEvent>(data)); break;
+                        case GameplayEvent.HitEvent: Hit(senderActor, BattleEvent.Deserialize<HitEvent>(data)); break;
+                        case GameplayEvent.ConsumeEvent: Consume(senderActor, BattleEvent.Deserialize<ConsumeEvent>(data)); break;
+                    }
+                    break;
+            }
+        }
+
+        public void OnLeave(ServerRoom room, int actorNumber)
+        {
+            var fighter = _fighters.FirstOrDefault(f => f.Actor == actorNumber);
+            if (fighter == null) return;
+            if (_phase == Phase.Gathering)
+            {
+                _fighters.Remove(fighter);
+                return;
+            }
+            fighter.Left = true;
+            fighter.Alive = false;
+            Broadcast(new LeaveEvent { PlayerId = fighter.Id });
+            if (_phase == Phase.Choosing && Humans.All(f => f.Chosen)) SpawnAll();
+            else if (_phase == Phase.Loading && Humans.All(f => f.Ready)) Start();
+            else if (_phase == Phase.Started) FinishIfATeamIsGone();
+        }
+
+        private void Entered(int actor, EnteredOperation operation)
+        {
+            if (_phase != Phase.Gathering || string.IsNullOrEmpty(operation.BattleToken) || _fighters.Any(f => f.Actor == actor)) return;
+            var fighter = new Fighter
+            {
+                Id = (byte)actor,
+                Actor = actor,
+                Team = (Team)(_fighters.Count % 2),
+                ShipId = _room.GetActor(actor)?.CustomProperties["ship"] is int ship ? ship : 0
+            };
+            _fighters.Add(fighter);
+            if (_timer == null)
+            {
+                var gathering = Seconds("GatheringTime", 7) * 1000;
+                _gatheringEnd = Now + gathering;
+                _timer = _room.CreateTimer(BeginChoosing, gathering);
+            }
+            Send(fighter, new GatheringEvent { PlayerId = fighter.Id, LeftTime = Math.Max(0, (_gatheringEnd - Now) / 1000) });
+        }
+
+        private void BeginChoosing()
+        {
+            _phase = Phase.Choosing;
+            var humans = Humans.ToList();
+            var total = _room.CustomProperties["MaxPlayers"] is int max ? max : _room.MaxPlayers;
+            for (var i = 0; humans.Count > 0 && _fighters.Count < total; i++)
+            {
+                var team = _fighters.Count(f => f.Team == Team.TeamA) <= _fighters.Count(f => f.Team == Team.TeamB) ? Team.TeamA : Team.TeamB;
+                _fighters.Add(new Fighter { Id = (byte)(FirstBotId + i), Team = team, ShipId = humans[i % humans.Count].ShipId });
+            }
+            foreach (var team in new[] { Team.TeamA, Team.TeamB })
+            {
+                var index = 0;
+                foreach (var fighter in _fighters.Where(f => f.Team == team)) fighter.Index = index++;
+            }
+            foreach (var fighter in humans) OfferShip(fighter);
+            _timer = _room.CreateTimer(SpawnAll, ChoosingTime * 1000);
+        }
+
+        private int ChoosingTime => Math.Min(255, Seconds("LoadingTime", 15));
+
+        private void OfferShip(Fighter fighter) => Send(fighter, new ChosenEvent
+        {
+            PlayerId = fighter.Id,
+            AvailableShips = new[] { (byte)fighter.ShipId },
+            EstimatedShipCount = (byte)(MultiSpawn ? 1 : 0),
+            LeftTime = (byte)ChoosingTime
+        });
+
+        private void Chosen(int actor, byte shipId)
+        {
+            var fighter = Humans.FirstOrDefault(f => f.Actor == actor);
+            if (fighter == null || shipId != fighter.ShipId) return;
+            if (_phase == Phase.Choosing)
+            {
+                fighter.Chosen = true;
+                if (Humans.All(f => f.Chosen)) SpawnAll();
+            }
+            else if (_phase == Phase.Started && !fighter.Alive && MultiSpawn)
+            {
+                Spawn(fighter);
+            }
+        }
+
+        private void SpawnAll()
+        {
+            if (_phase != Phase.Choosing) return;
+            _room.StopTimer(_timer);
+            _phase = Phase.Loading;
+            foreach (var fighter in _fighters) Spawn(fighter);
+            var loading = Seconds("LoadingTime", 15);
+            Broadcast(new LoadingEvent { Ships = _fighters.Select(f => f.ShipId).Distinct().ToArray(), LeftTime = loading });
+            _timer = _room.CreateTimer(Start, loading * 1000);
+        }
+
+        private void Spawn(Fighter fighter)
+        {
+            fighter.Ship = new ShipEntity(_ships(fighter.ShipId));
+            fighter.Alive = true;
+            Broadcast(new SpawnEvent { PlayerId = fighter.Id, Index = fighter.Index, Position = new Position(), Data = fighter.Ship, Team = fighter.Team });
+        }
+
+        private void Ready(int actor)
+        {
+            var fighter = Humans.FirstOrDefault(f => f.Actor == actor);
+            if (fighter == null || _phase != Phase.Loading) return;
+            fighter.Ready = true;
+            if (Humans.All(f => f.Ready)) Start();
+        }
+
+        private void Start()
+        {
+            if (_phase != Phase.Loading) return;
+            _room.StopTimer(_timer);
+            _phase = Phase.Started;
+            var start = Seconds("StartTime", 3);
+            Broadcast(new StartEvent { LeftTime = start, Bots = _fighters.Where(f => f.Actor == 0).Select(f => f.Id).ToArray() });
+            _timer = _room.CreateTimer(Finish, (start + Seconds("MatchTime", 600)) * 1000);
+        }
+
+        /// <summary>The shooter is the sender, or a bot (the master client sends its bots' shots and hits).</summary>
+        private Fighter Shooter(int actor, byte id)
+        {
+            var fighter = _fighters.FirstOrDefault(f => f.Id == id);
+            return _phase == Phase.Started && fighter != null && fighter.Alive && (fighter.Actor == actor || fighter.Actor == 0) ? fighter : null;
+        }
+
+        private void Shoot(int actor, ShootEvent shoot)
+        {
+            var shooter = Shooter(actor, shoot.PlayerId);
+            if (shooter == null) return;
+            _shots.TryGetValue((shooter.Id, shoot.AmmoType), out var shots);
+            _shots[(shooter.Id, shoot.AmmoType)] = shots + 1;
+        }
+
+        private void Hit(int actor, HitEvent hit)
+        {
+            var shooter = Shooter(actor, hit.PlayerId);
+            var target = _fighters.FirstOrDefault(f => f.Id == hit.TargetPlayerId);
+            if (shooter == null || target == null || !target.Alive || target.Team == shooter.Team) return;
+            if (!_shots.TryGetValue((shooter.Id, hit.AmmoType), out var shots) || shots <= 0) return;
+            DamagedEntity part = hit.Part == PartType.Hull ? (DamagedEntity)target.Ship.Hull : target.Ship.Sail;
+            if (part.GetHealth(Now) <= 0) return;
+            if (hit.Part == PartType.Hull) _shots[(shooter.Id, hit.AmmoType)] = shots - 1;
+
+            var support = hit.AmmoType == CannonballType.Support;
+            var damage = support ? shooter.Ship.Support.Damage : shooter.Ship.Main.Damage;
+            var effective = support ? shooter.Ship.Support.EffectiveRange : shooter.Ship.Main.EffectiveRange;
+            var max = support ? shooter.Ship.Support.MaxRange : shooter.Ship.Main.MaxRange;
+            if (hit.ShotDistance > max) return;
+            if (hit.ShotDistance > effective) damage *= (double)(max - hit.ShotDistance) / (max - effective);
+
+            var harm = new Harm(Now, (int)Math.Floor(damage));
+            var sunk = !part.TakeDamage(harm) && hit.Part == PartType.Hull;
+            shooter.Damage += harm.Value;
+            Broadcast(new HealthEvent { PlayerId = shooter.Id, TargetPlayerId = target.Id, Part = hit.Part, Health = part.GetHealth(Now) });
+            if (sunk)
+            {
+                target.Alive = false;
+                shooter.Kills++;
+                Broadcast(new DestroyEvent { PlayerId = shooter.Id, TargetPlayerId = target.Id });
+            }
+            Send(shooter, new StatsEvent { PlayerId = shooter.Id, Damage = shooter.Damage, Kills = shooter.Kills });
+            if (!sunk) return;
+            if (MultiSpawn && target.Actor != 0) OfferShip(target);
+            FinishIfATeamIsGone();
+        }
+
+        private void Consume(int actor, ConsumeEvent consume)
+        {
+            var fighter = _fighters.FirstOrDefault(f => f.Id == consume.PlayerId && f.Actor == actor);
+            if (fighter == null || !fighter.Alive || _phase != Phase.Started) return;
+            var (amount, duration) = _consumables(consume.ConsumeType);
+            if (consume.ConsumeType == ConsumeType.Plank) fighter.Ship.Hull.Restore(amount, Now, duration * 1000);
+            if (consume.ConsumeType == ConsumeType.Sailcloth) fighter.Ship.Sail.Restore(amount, Now, duration * 1000);
+            Broadcast(new OnConsumeEvent { PlayerId = fighter.Id, StartTime = Now, ConsumeType = consume.ConsumeType });
+        }
+
+        /// <summary>A team is gone when none of its players is afloat or may still sail again (MultiSpawn).</summary>
+        private void FinishIfATeamIsGone()
+        {
+            if (new[] { Team.TeamA, Team.TeamB }.Any(team => !_fighters.Any(f => f.Team == team && !f.Left && (f.Alive || MultiSpawn && f.Actor != 0))))
+                Finish();
+        }
+
+        /// <summary>The team with more ships afloat wins; on a tie nobody does.</summary>
+        private void Finish()
+        {
+            if (_phase == Phase.Finished) return;
+            _room.StopTimer(_timer);
+            _phase = Phase.Finished;
+            var teamA = _fighters.Count(f => f.Team == Team.TeamA && f.Alive);
+            var teamB = _fighters.Count(f => f.Team == Team.TeamB && f.Alive);
+            foreach (var fighter in Humans.ToList())
+            {
+                var win = fighter.Team == Team.TeamA ? teamA > teamB : teamB > teamA;
+                Send(fighter, new FinishEvent { PlayerId = fighter.Id, Win = win, Damage = fighter.Damage, Kills = fighter.Kills });
+            }
+        }
+
+        private void Send<TEvent>(Fighter fighter, TEvent battleEvent) where TEvent : IEvent
+        {
+            if (fighter.Actor != 0) _room.SendEvent(EventCode, BattleEvent.Serialize(battleEvent), new[] { fighter.Actor });
+        }
+
+        private void Broadcast<TEvent>(TEvent battleEvent) where TEvent : IEvent =>
+            _room.BroadcastEvent(EventCode, BattleEvent.Serialize(battleEvent));
+    }
+}
