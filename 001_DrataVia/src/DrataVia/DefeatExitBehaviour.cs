@@ -1,5 +1,4 @@
 using Common;
-using Common.Client.Controllers;
 using DrataVia;
 using UnityEngine;
 using Warship.Models.State;

@@ -1,5 +1,4 @@
 using Common;
-using Common.Client.Controllers;
 using Warship.Models.Data;
 
 namespace DrataVia
