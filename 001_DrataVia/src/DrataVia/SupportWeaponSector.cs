@@ -47,7 +47,7 @@ namespace DrataVia
             Type = type;
             _guns.Clear();
 
-            // Arcs are in degrees from the bow, clockwise toward starboard; for example, Forward
+            // Arcs are in degrees from the bow, clockwise toward starboard; for example, Front
             // spans 316 to 45 and wraps through 0.
             switch (type)
             {
