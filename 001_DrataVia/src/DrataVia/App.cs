@@ -15,7 +15,6 @@ using UnityEngine.Advertisements;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.Scripting;
-using Warship.Rest.Contracts.Responses.GameConnection;
 using Warship.Rest.Contracts.Responses.Settings;
 
 namespace DrataVia

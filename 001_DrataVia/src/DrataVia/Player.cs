@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using DrataVia.Network;
-using Warship.Rest.Contracts.Data;
 using Warship.PhotonPlugin.Common;
 using CnControls;
 using Warship.PhotonPlugin.Client.Contracts.Enums;

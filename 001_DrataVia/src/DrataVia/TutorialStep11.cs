@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Warship.Models.Data.Ship;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
-using Warship.Rest.Contracts.Enums;
 using static DrataVia.MainMenuTabs;
 using static DrataVia.Player;
 using static DrataVia.UIRoot;

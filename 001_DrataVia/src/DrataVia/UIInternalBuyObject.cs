@@ -89,7 +89,7 @@ namespace DrataVia
             if (_price.Kind == "silver")
             {
                 //обменять золото на серебро
-                App.UI.ShowMoneyExchangePopup(_price.Value, ExchangePriceType.silver, ExchangePriceType.gold,
+                App.UI.ShowMoneyExchangePopup(_price.Value, ExchangePriceType.Gold, ExchangePriceType.Silver,
                     (result) =>
                     {
                         // Retries only when the exchange succeeded, so cancelling it ends the

@@ -202,7 +202,7 @@ namespace DrataVia
             {
                 if (App.Backend.PlayerData.Player.Money.Silver < shipinfo.shipPrice)
                 {
-                    App.UI.ShowMoneyExchangePopup(shipinfo.shipPrice, 0, 1,(bool result) =>
+                    App.UI.ShowMoneyExchangePopup(shipinfo.shipPrice, Warship.Rest.Contracts.Common.ExchangePriceType.Gold, Warship.Rest.Contracts.Common.ExchangePriceType.Silver,(bool result) =>
                     {
                         if (result)
                             BuyShipFunc();

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI; 
 using Warship.Models;
-using Warship.Rest.Contracts.Responses.Profile;
 namespace DrataVia {
 	/// <summary>
 	/// Marked obsolete. It copies the player's name and currency counts into text fields and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Warship.Rest.Contracts.Responses.Shipyard;
 
 namespace DrataVia {
 	/// <summary>

@@ -331,7 +331,7 @@ namespace DrataVia
                     // Not enough silver: offers to exchange gold for the shortfall and, if that
                     // succeeds, runs this method again, so the balance check repeats with the new
                     // amount.
-                    App.UI.ShowMoneyExchangePopup(shipinfo.shipPrice, Warship.Rest.Contracts.Common.ExchangePriceType.silver, Warship.Rest.Contracts.Common.ExchangePriceType.gold, (result) =>
+                    App.UI.ShowMoneyExchangePopup(shipinfo.shipPrice, Warship.Rest.Contracts.Common.ExchangePriceType.Gold, Warship.Rest.Contracts.Common.ExchangePriceType.Silver, (result) =>
                     {
 
                         if (result)
