@@ -7,7 +7,6 @@ using Object = UnityEngine.Object;
 using Common.Models.Price;
 using Rules;
 using Rules.Shop;
-using Backend.Actions;
 using UnityEngine.Serialization;
 using Warship.Models.Data.Skins;
 using Warship.Models.Prices;

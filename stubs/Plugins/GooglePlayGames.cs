@@ -36,6 +36,9 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated() => Social.localUser.authenticated;
 
+        /// <summary>Signs the user out of Play Games: nobody is signed in here, so nothing changes.</summary>
+        public void SignOut() { if (DebugLogEnabled) Debug.Log("PlayGamesPlatform: signed out"); }
+
         /// <summary>The signed-in user's id token: null, as nobody is signed in here.</summary>
         public string GetIdToken() => null;
     }

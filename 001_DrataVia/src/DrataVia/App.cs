@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using Stores;
-using Stores.Core;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Audio;

@@ -6,38 +6,28 @@ using System.Linq;
 using Common.Client.Data;
 using Common.Client.Extension;
 using Common.Models.Reward;
-using Common.Models.TierReward;
-using Stores;
 using UnityEngine;
 using Warship;
 using Warship.Models;
 using Warship.Models.Builders;
 using Warship.Models.Data.Awards;
-using Warship.Models.Data.PremiumEffects;
 using Warship.Models.Rewards;
 using Warship.Models.State;
 using Warship.Models.State.Awards;
-using Warship.Models.State.Chests;
-using Warship.Models.State.Commanders.Perks;
 using Warship.Models.State.Resources;
 using Warship.Models.State.ShipState;
-using Warship.Models.State.ShipState.Commanders.Perks;
-using Warship.Models.State.ShipState.ShipguardianPerks;
-using Warship.Models.State.WeeklyReward;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using Warship.Rest.Contracts.Common;
 using Warship.Rest.Contracts.Requests.Commands;
 using Warship.Rest.Contracts.Responses.Exchanges;
 using Warship.Runtime.Entity;
 using Warship.Runtime.Utils;
-using Warship.Extensions;
 
 #endregion
 
 namespace DrataVia
 {
-    using Data;
-    using Entities;
+    using Warship.Models.Data;
     public static class BackendEx
     {
         private static List<ProductData> offers;

@@ -1,5 +1,4 @@
 using Common;
-using Common.Client.Backend;
 using UnityEngine;
 using Warship.Models.State;
 

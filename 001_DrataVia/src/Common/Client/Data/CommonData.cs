@@ -1,3 +1,5 @@
+using System;
+using Common.Client.Controllers;
 using Common.Models.Data;
 
 namespace Common.Client.Data
@@ -7,5 +9,27 @@ namespace Common.Client.Data
     /// </summary>
     public class CommonData : DataDocument, ICommonData
     {
+        private readonly ApiController _api;
+
+        public CommonData()
+        {
+        }
+
+        public CommonData(ApiController api)
+        {
+            _api = api;
+        }
+
+        /// <summary>
+        /// Loads the whole static data from the server.
+        /// </summary>
+        public void UpdateAll(Action successCallback, Action<string> failedCallback)
+        {
+            _api.SendGet(_api.Server + "api/static", json =>
+            {
+                Load(json);
+                successCallback();
+            }, failedCallback);
+        }
     }
 }

@@ -11,6 +11,19 @@ namespace Common.Client.Data
     {
         protected JObject Document = new JObject();
 
+        /// <summary>
+        /// Takes the whole document from its JSON text.
+        /// </summary>
+        public virtual void Load(string json)
+        {
+            Document = JObject.Parse(json);
+        }
+
+        public override string ToString()
+        {
+            return Document.ToString(Newtonsoft.Json.Formatting.None);
+        }
+
         public T Read<T>(string path)
         {
             JToken token = Document;

@@ -27,5 +27,6 @@ namespace Common.Models.Data
         DateTime Now { get; }
         ICommonData StaticData { get; }
         IRandom Random { get; }
+        Warship.Models.Tops.PlayerTops Tops { get; }
     }
 }

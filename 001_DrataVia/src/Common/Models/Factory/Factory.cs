@@ -36,6 +36,14 @@ namespace Common.Models.Factory
             return Activator.CreateInstance(registeredTypes[type], data) as TBase;
         }
 
+        /// <summary>
+        /// The registered class of that name, made with its parameterless constructor.
+        /// </summary>
+        public TBase Make(string type)
+        {
+            return Activator.CreateInstance(registeredTypes[type]) as TBase;
+        }
+
         public TBase Build(object data)
         {
             if (data == null)

@@ -31,7 +31,7 @@ namespace Warship.Models.Actions
 
         ITransactionResult ViewCommercialHandler(IPlayerData player)
         {
-            return DrataVia.App.Backend.Awards.FreeGold.Counters.UserViews.Change(player);
+            return DrataVia.App.Backend.Awards.FreeGold.Counters.UserViews.Change(player, 1);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Warship.Models.Actions
         {
             var procedure = player.StaticData.Read<RestoreMoraleData>("procedures/" + procedureId);
             var resourcePath = "resources/" + resourceName;
-            var resource = player.StaticData.Read<CommonResources.RecoveryResource>(resourcePath);
+            var resource = player.StaticData.Read<Common.Models.CommonResources.RecoveryResource>(resourcePath);
             var addValue = resource.Maximum - resource.GetValue(player);
 
             // A full or overfull resource is rejected before any payment.
