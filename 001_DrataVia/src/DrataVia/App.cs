@@ -8,14 +8,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using Stores;
-using Stores.Core;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.Scripting;
-using Warship.Rest.Contracts.Responses.GameConnection;
 using Warship.Rest.Contracts.Responses.Settings;
 
 namespace DrataVia

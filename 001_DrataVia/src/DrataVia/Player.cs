@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Warship.Rest.Contracts.Data;
 using Warship.PhotonPlugin.Common;
 using CnControls;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
