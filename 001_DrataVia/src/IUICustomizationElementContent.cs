@@ -7,4 +7,5 @@ public interface IUICustomizationElementContent
     bool IsSet { get; set; }
     bool IsBought { get; set; }
     int Price { get; set; }
+    int BdIndex { get; set; }
 }

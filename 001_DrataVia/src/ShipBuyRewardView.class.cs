@@ -1,6 +1,6 @@
+using DrataVia;
 using Warship.Models.Rewards;
 using UnityEngine;
-using Warship.Models.Extensions;
 
 /// <summary>
 /// Reward view for a ship; Model is used both as the key into App.Backend.Ships and as the reported

@@ -123,7 +123,7 @@ public class UIAdditionalReward : BaseUICloseable
         App.Backend._api.SendPost( $"{App.BackendServer}api/player/adv", "", (str) =>
         {
             // The view count is read from the JSON field "advDailyViews".
-            currentViews = Serializers.Json.Deserialize<AdvDailyResponse>(str).Foo;
+            currentViews = Json.Deserialize<AdvDailyResponse>(str).Foo;
             x2gameObject.SetActive(!isTakedX2);
             SetButtons();
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Warship.Models.Data;
 using Warship.Models.State;
 using UniRx;
-using Stores;
 
 namespace DrataVia
 {

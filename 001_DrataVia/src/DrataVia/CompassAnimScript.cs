@@ -4,7 +4,6 @@ namespace DrataVia
     using UnityEngine;
     using System.Collections;
     using UnityEngine.UI;
-	using Common.Competences;
 	using UnityEngine.Events;
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Common.Models.Condition;
 using Warship.Models.Data.Market;
 using Object = UnityEngine.Object;
-using UI.Lobby.MapMenuWindows.ShopV3.Purchase;
 using Common.Models.Results;
 using UnityEngine;
 using UnityEngine.UI;

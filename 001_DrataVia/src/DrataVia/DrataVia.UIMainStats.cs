@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Common.Models.Abilities;
 using Common.Models.Condition;
-using UI.Lobby.MapMenuWindows;
 using UnityEngine;
 using UnityEngine.UI;
 using Warship.Models.Data.Awards;

@@ -1,17 +1,11 @@
-using App;
-using App.Client.Animations;
 using System.Collections.Generic;
-using DrataVia.LegacyClient;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Warship.Models.Messages;
 using Object = UnityEngine.Object;
-using App.Client;
 using Warship.Models;
-using Warship.Models.Ports;
-using Warship.Models.Presets;
 using Common.Models.Results;
 
 namespace DrataVia

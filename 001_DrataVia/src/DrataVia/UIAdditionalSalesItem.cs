@@ -1,4 +1,3 @@
-using Stores.GameSales;
 using UnityEngine;
 using UnityEngine.UI;
 

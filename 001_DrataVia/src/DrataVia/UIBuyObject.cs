@@ -21,7 +21,7 @@ namespace DrataVia
         protected virtual void Init()
         {
             // The button always passes null as the completion callback.
-            App.UIManager.Bind(_buyBtn, UIEnums.UIBuyObject_Buy, () => Buy(null), ++_count, _waitHandle:_waitHandle);
+            App.UIManager.Bind(_buyBtn, UIEnums.UIBuyObject_Buy, () => Buy(null), ++_count, waitHandle:_waitHandle);
         }
         
     }

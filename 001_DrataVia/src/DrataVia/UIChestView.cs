@@ -1,4 +1,3 @@
-using Common.Enums;
 using Common.Models;
 using Common.Models.Price;
 using Common.Models.Reward;

@@ -1,4 +1,3 @@
-using Game.Commands;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

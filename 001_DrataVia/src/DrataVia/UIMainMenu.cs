@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common.Client.Extension;
-using Common.Exceptions;
 using Common.Models;
-using Common.Models.State.Chests;
 using Newtonsoft.Json;
-using Stores;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Events;
@@ -15,12 +12,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Common.Models.Reward;
 using Common.Models.Results;
-using Common.Models.State.ShipState;
-using Common.Client.Notifications;
-using Common.Extension;
 using Warship.Models.State.ShipState;
-using Common.Models.Daily;
-using Common.Client.Settings;
 
 namespace DrataVia {
     public class UIMainMenu : BaseUICloseable {

@@ -1,5 +1,4 @@
 using System;
-using PlayerShipActions;
 using UnityEngine;
 using UnityEngine.UI;
 using Warship.Models.Data;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DrataVia.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 using Warship.Rest.Contracts.Responses.Shipyards;
@@ -9,7 +8,6 @@ using Warship.Rest.Contracts.Responses.Shipyards;
 namespace DrataVia
 {
     using System;
-    using Helpers;
 
     /// <summary>
     /// Fills the main-menu ship strip for the active tab and raises ShipSelected when an item is

@@ -1,4 +1,3 @@
-using App.Client;
 using UnityEngine;
 using UnityEngine.UI;
 

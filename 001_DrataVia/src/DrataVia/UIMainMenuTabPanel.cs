@@ -1,5 +1,3 @@
-using App.Client;
-using App.Shared.Components.MainMenu;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,17 +1,12 @@
 using System;
 using System.Linq;
-using Stores.UIData;
 using UnityEngine;
 using UnityEngine.Events;
 using Warship.Models.State;
 using static Warship.Models.State.Player;
 using Warship.Models.State.Resources;
-using Stores;
 using Warship.Rest.Contracts.Common;
-using Stores.Models.Vessel;
-using Stores.Models.State;
 using Warship;
-using Warship.Models.Session;
 
 namespace DrataVia
 {

@@ -1,5 +1,4 @@
 using Common.Client.Data;
-using Common.Models.Data.Client;
 using Common.Models.Price;
 using Newtonsoft.Json;
 using System;

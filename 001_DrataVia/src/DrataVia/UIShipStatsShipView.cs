@@ -1,3 +1,4 @@
+using System.Linq;
 using static DrataVia.Purchaser;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Models.Price;
 using Newtonsoft.Json;
-using Stores;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

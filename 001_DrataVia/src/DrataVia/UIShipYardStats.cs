@@ -3,7 +3,6 @@ namespace DrataVia
     using System;
     using Common.Models.Ship;
     using Common.Models.Results;
-    using UI;
     using UnityEngine;
     using UnityEngine.UI;
 

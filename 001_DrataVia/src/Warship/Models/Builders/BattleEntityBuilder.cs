@@ -23,7 +23,7 @@ namespace Warship.Models.Builders
         /// Returns a BattleInput whose Ship is null when the player does not own the ship or it has
         /// zero battles, because MakeShipEntity returns null in both cases.
         /// </summary>
-        public static BattleInput MakeBattleInput(IPlayerData playerData, Player player, int shipId)
+        public static BattleInput MakeBattleInput(IPlayerData playerData, Warship.Models.State.Player player, int shipId)
         {
             var shipEntity = BattleEntityBuilder.MakeShipEntity(playerData, shipId);
 

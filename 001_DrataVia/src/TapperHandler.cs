@@ -1,0 +1,4 @@
+/// <summary>
+/// A Tapper's click, down or up.
+/// </summary>
+public delegate void TapperHandler(Tapper sender);
