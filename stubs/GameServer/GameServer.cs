@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using Common.Client.Data;
 using Common.Client.Serializers;
 using Common.Models.Price;
-using Common.Models.Results;
 using Common.Models.Reward;
 using Common.Models.Top;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Common;
 using Common.Client;
 using Common.Client.Controllers;
