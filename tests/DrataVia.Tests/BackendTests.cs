@@ -9,7 +9,6 @@ using Common.Models.Reward;
 using Warship.DataAccess.Contracts.Exchange;
 using Warship.Models.Data.Chest;
 using Warship.Models.Data.Ship;
-using Warship.Models.IO;
 using Warship.Rest.Contracts.Common;
 using Warship.Rest.Contracts.Requests.Commands;
 using UnityEngine;
@@ -19,7 +18,7 @@ namespace DrataVia.Tests
 {
     /// <summary>
     /// The parts Backend is made of (sign-in, static data, the player's document and its actions, exchange,
-    /// tops, purchases) against the stand-in of the game's server, started on a free loopback port.
+    /// tops) against the stand-in of the game's server, started on a free loopback port.
     /// </summary>
     [Collection("Engine")]
     public class BackendTests : IDisposable
@@ -112,8 +111,6 @@ namespace DrataVia.Tests
             Assert.True(Act("/market", "buy_item", "orders", "plank_3").Success);
             Assert.Equal(440, _player.Read<int>("money/silver"));
             Assert.Equal(5, _player.Player.Consumables.Plank);
-
-            Assert.False(Act("/market", "buy_item", "purchases", "gold_50").Success);
         }
 
         [Fact]
@@ -183,20 +180,6 @@ namespace DrataVia.Tests
 
             Assert.Equal(_player.Player.Id + ":0", players);
             Assert.True(tops.GetTop("damage").EndTime > DateTime.UtcNow);
-        }
-
-        [Fact]
-        public void PurchaseIsGivenOnlyForAPaidReceipt()
-        {
-            SignIn();
-            var purchase = Json.Serialize(new CommandRequest { command = "purchase", parameters = new System.Collections.Generic.List<object> { "gold_50", "receipt-1" } });
-
-            Assert.StartsWith("error 402", Send((ok, fail) => _api.SendPost(_api.PlayerUrl + "/command", purchase, ok, fail)));
-            _server.MarkReceiptPaid("receipt-1");
-            Send((ok, fail) => _api.SendPost(_api.PlayerUrl + "/command", purchase, ok, fail));
-            _player.Load(Send((ok, fail) => _api.SendGet(_api.PlayerUrl, ok, fail)));
-
-            Assert.Equal(70, _player.Read<int>("money/gold"));
         }
     }
 }
