@@ -383,7 +383,7 @@ namespace DrataVia
             }
             
             // A morale multiplier of 1.15 becomes a bonus of 15, and 1.0 becomes 0.
-            int bonus = Mathf.RoundToInt(((float)App.Backend?.GetMoraleMult() - 1) * 100);
+            int bonus = Mathf.RoundToInt(((float)App.Backend?.GetMoraleMult(App.Backend.Modes[match.SelectedMode]) - 1) * 100);
             eventParameters.Add("reward_bonus", bonus);
             
             // CurrentShipIndex must be within Ships, or the indexer throws even with the
