@@ -778,6 +778,7 @@ namespace DrataVia
         public static event EventHandler PurchaserInitSuccess;
         private void OnBackendInitialized(object sender, EventArgs e)
         {
+            backend.Initialized -= OnBackendInitialized;
             RefreshPhotonServers();
             EventsManager.Subscribe(EventLogic.InMenu, RefreshPhotonServers);
 
@@ -921,6 +922,9 @@ namespace DrataVia
             var evt = "starting_FinishInit";
             Analytics?.DebugEvent(evt);
             Analytics?.ForceSend();
+
+            UI.LateLoadBattle();
+            UI.LateLoadMenu();
 
             net.Init(() => 
             {              

@@ -71,7 +71,7 @@ namespace DrataVia
         {
             Json.Rewards.Register<BattleDamageReward>("battle_damage");
             Json.Rewards.Register<ExperienceReward>("experience");
-            Json.Rewards.Register<ShipBuyReward>("ship");
+            Json.Rewards.Register<ShipBuyRewardView>("ship");
             Json.Rewards.Register<ShipRentReward>("ship_rent");
             Json.Conditions.Register<LevelCondition>("level");
             Json.Effects.Register<BattleRewardEffect>("battle_reward");

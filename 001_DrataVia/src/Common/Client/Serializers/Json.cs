@@ -3,6 +3,7 @@ using Common.Models.Counter;
 using Common.Models.Factory;
 using Common.Models.Price;
 using Common.Models.Reward;
+using DrataVia;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Warship.Models.Conditions;
@@ -47,19 +48,19 @@ namespace Common.Client.Serializers
 
         static Json()
         {
-            Rewards.Register<AndReward>("and");
+            Rewards.Register<AndRewardView>("and");
             Rewards.Register<ConditionReward>("condition");
             Rewards.Register<CounterReward>("counter");
-            Rewards.Register<MoneyReward>("money");
+            Rewards.Register<MoneyRewardView>("money");
             Rewards.Register<RangeMoneyReward>("range_money");
             Rewards.Register<RouletteReward>("roulette");
             Rewards.Register<WeightReward>("weight");
-            Rewards.Register<AmmoReward>("ammo");
+            Rewards.Register<AmmoRewardView>("ammo");
             Rewards.Register<BattleKillsReward>("battle_kills");
             Rewards.Register<BuffReward>("buff");
-            Rewards.Register<ChestReward>("chest");
-            Rewards.Register<ConsumableReward>("consumable");
-            Rewards.Register<PremiumReward>("premium");
+            Rewards.Register<ChestRewardView>("chest");
+            Rewards.Register<ConsumableRewardView>("consumable");
+            Rewards.Register<PremiumRewardView>("premium");
             Rewards.Register<RestoreResourceReward>("restore_resource");
             Rewards.Register<SkinReward>("skin");
             Rewards.Register<ShipPartReward>("shippart");
