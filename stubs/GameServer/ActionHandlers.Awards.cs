@@ -1,5 +1,5 @@
-// Stands in for the game's REST server: the actions whose rules (the daily gift, a battle's awards) reach
-// App.Backend; they join the server when App joins the game's build.
+// Stands in for the game's REST server: the daily gift and a battle's awards. The battle's rules read the modes
+// and levels through App.Backend, so that action runs where the server runs in the game's process.
 using System;
 using System.Collections.Generic;
 using Common.Models.Results;

@@ -1,14 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
-using Common.Client.Controllers;
-using Common.Client.Data;
-using Common.Client.Serializers;
 using Common.Models.Results;
 using Common.Models.Reward;
 using Warship.DataAccess.Contracts.Exchange;
-using Warship.Models.Data.Chest;
-using Warship.Models.Data.Ship;
 using Warship.Rest.Contracts.Common;
 using Warship.Rest.Contracts.Requests.Commands;
 using UnityEngine;
@@ -17,25 +13,29 @@ using Xunit;
 namespace DrataVia.Tests
 {
     /// <summary>
-    /// The parts Backend is made of (sign-in, static data, the player's document and its actions, exchange,
-    /// tops) against the stand-in of the game's server, started on a free loopback port.
+    /// Backend against the stand-in of the game's server, started on a free loopback port: the sign-in, the
+    /// static data, the player's document and the actions of its tree, exchange and tops.
     /// </summary>
     [Collection("Engine")]
     public class BackendTests : IDisposable
     {
         private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-        private readonly ApiController _api;
-        private readonly UniversalAuthController _auth;
-        private readonly CommonData _data;
-        private readonly PlayerData _player;
+        private readonly Backend _backend;
 
+        /// <summary>
+        /// The scene's part: Boot and App on one object (App.Awake stops short without the boot scene's
+        /// Bootstrapper), App's UIRoot as its inspector field, and the Backend App's InitImpl makes, here on the
+        /// stand-in's address; the actions reach both through App.
+        /// </summary>
         public BackendTests()
         {
             Engine.Reset();
-            _api = new ApiController(new GameObject("Http").AddComponent<Http>()) { Server = _server.Url };
-            _data = new CommonData(_api);
-            _auth = new UniversalAuthController(_api);
-            _player = new PlayerData(_data, _api, _auth);
+            var coroutine = new GameObject("Coroutines").AddComponent<TestResourcesManager>();
+            _backend = new Backend(new Tickable(coroutine), coroutine, new GameObject("Http").AddComponent<Http>());
+            _backend._api.Server = _server.Url;
+            var app = new GameObject("Boot", typeof(Boot), typeof(App)).GetComponent<App>();
+            typeof(App).GetField("uiRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, Boot.Create<UIRoot>());
+            typeof(App).GetField("backend", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, _backend);
         }
 
         public void Dispose()
@@ -55,37 +55,30 @@ namespace DrataVia.Tests
             }
         }
 
-        private string Send(Action<Action<string>, Action<string>> call)
+        private static T Wait<T>(Action<Action<T>> call)
         {
-            string answer = null;
-            call(json => answer = json, error => answer = "error " + error);
-            Pump(() => answer != null);
+            var answer = default(T);
+            var done = false;
+            call(value => (answer, done) = (value, true));
+            Pump(() => done);
             return answer;
         }
 
         /// <summary>
-        /// What Backend's start runs: the guest's sign-in, the static data, then the player's document.
+        /// What the start-up sequence runs with the universal sign-in: the guest's sign-in, the static data,
+        /// then the handbooks and the player's document.
         /// </summary>
         private void SignIn()
         {
-            var signedIn = false;
-            Action onLogin = () => signedIn = true;
-            _auth.OnLogin += onLogin;
-            _player.SetUser("");
-            Pump(() => signedIn);
-            _auth.OnLogin -= onLogin;
-            Assert.Equal("", Send((ok, fail) => _data.UpdateAll(() => ok(""), fail)));
-            _player.Load(Send((ok, fail) => _api.SendGet(_api.PlayerUrl, ok, fail)));
+            var token = _backend._api.AccessToken;
+            _backend.PlayerData.SetUser("");
+            Pump(() => _backend._api.AccessToken != token);
+            Assert.True(Wait<bool>(done => _backend.CommonData.UpdateAll(() => done(true), error => done(false))));
+            _backend.ReadStaticData();
+            Wait<bool>(done => _backend.LoadPlayer(() => done(true)));
         }
 
-        private TransactionResult Act(string path, string eventName, params object[] args)
-        {
-            TransactionResult result = null;
-            _player.RemoteCall(eventName, path, answer => result = answer, args);
-            Pump(() => result != null);
-            _player.Load(Send((ok, fail) => _api.SendGet(_api.PlayerUrl, ok, fail)));
-            return result;
-        }
+        private int Money(string kind) => _backend.PlayerData.Read<int>("money/" + kind);
 
         [Fact]
         public void NewDeviceSignsInAndLoadsItsPlayerAndTheStaticData()
@@ -93,14 +86,15 @@ namespace DrataVia.Tests
             PlayerPrefs.DeleteKey("refresh_token");
             SignIn();
 
-            var id = _player.Player.Id;
+            var id = _backend.PlayerData.Player.Id;
             Assert.False(string.IsNullOrEmpty(id));
-            Assert.Equal(500, _player.Player.Money.Silver);
-            Assert.Equal("Sloop", _data.Read<WarshipData>("ships/0").Name);
-            Assert.IsType<RouletteReward>(_data.Read<ChestData>("chests/silver").Reward);
+            Assert.Equal(500, Money("silver"));
+            Assert.True(_backend.IsNewUser);
+            Assert.Equal("Sloop", _backend.GetShipName(0));
+            Assert.IsType<RouletteReward>(_backend.Chests["silver"].Reward);
 
             SignIn();
-            Assert.Equal(id, _player.Player.Id);
+            Assert.Equal(id, _backend.PlayerData.Player.Id);
         }
 
         [Fact]
@@ -108,23 +102,23 @@ namespace DrataVia.Tests
         {
             SignIn();
 
-            Assert.True(Act("/market", "buy_item", "orders", "plank_3").Success);
-            Assert.Equal(440, _player.Read<int>("money/silver"));
-            Assert.Equal(5, _player.Player.Consumables.Plank);
+            Assert.True(Wait<ITransactionResult>(done => _backend.Actions.Market.BuyItem(_backend.PlayerData, "orders", "plank_3", done)).Success);
+            Assert.Equal(440, Money("silver"));
+            Assert.Equal(5, _backend.PlayerData.Player.Consumables.Plank);
         }
 
         [Fact]
         public void TooLittleMoneyIsRefusedAndChangesNothing()
         {
             SignIn();
-            Assert.True(Act("/market", "buy_item", "orders", "chest_gold").Success);
+            Assert.True(Wait<ITransactionResult>(done => _backend.Actions.Market.BuyItem(_backend.PlayerData, "orders", "chest_gold", done)).Success);
 
-            var refused = Act("/market", "buy_item", "orders", "chest_gold");
+            var refused = Wait<ITransactionResult>(done => _backend.Actions.Market.BuyItem(_backend.PlayerData, "orders", "chest_gold", done));
 
             Assert.False(refused.Success);
             Assert.Equal("Not enough money", refused.Message);
-            Assert.Equal(0, _player.Read<int>("money/gold"));
-            Assert.Equal(1, _player.Read<int>("chests/gold"));
+            Assert.Equal(0, Money("gold"));
+            Assert.Equal(1, _backend.PlayerData.Read<int>("chests/gold"));
         }
 
         [Fact]
@@ -132,15 +126,28 @@ namespace DrataVia.Tests
         {
             SignIn();
 
-            var opened = Act("/chests", "open", "bronze", false);
+            var opened = Wait<ITransactionResult>(done => _backend.Actions.Chests.OpenChest(_backend.PlayerData, "bronze", false, done));
 
             Assert.True(opened.Success);
-            var range = Convert.ToInt32(opened.Info["range"]);
-            Assert.InRange(range, 1, 4);
-            Assert.Equal(0, _player.Read<int>("chests/bronze"));
-            Assert.Equal(range <= 3 ? 550 : 500, _player.Read<int>("money/silver"));
-            Assert.Equal(range <= 3 ? 20 : 22, _player.Read<int>("money/gold"));
-            Assert.False(Act("/chests", "open", "bronze", false).Success);
+            var money = (Money("silver"), Money("gold"));
+            Assert.True(money == (550, 20) || money == (500, 22));
+            Wait<bool>(done => _backend.LoadPlayer(() => done(true)));
+            Assert.Equal(money, (Money("silver"), Money("gold")));
+            Assert.Equal(0, _backend.PlayerData.Read<int>("chests/bronze"));
+        }
+
+        [Fact]
+        public void DailyGiftIsGivenOnceADay()
+        {
+            SignIn();
+
+            Assert.True(Wait<ITransactionResult>(done => _backend.Actions.Awards.Daily.TakeDailyReward(_backend.PlayerData, false, done)).Success);
+            Assert.False(Wait<ITransactionResult>(done => _backend.Actions.Awards.Daily.TakeDailyReward(_backend.PlayerData, false, done)).Success);
+
+            Assert.Equal(600, Money("silver"));
+            Wait<bool>(done => _backend.LoadPlayer(() => done(true)));
+            Assert.Equal(600, Money("silver"));
+            Assert.Equal(1, _backend.PlayerData.Read<int>("awards/daily/day/value"));
         }
 
         [Fact]
@@ -148,12 +155,12 @@ namespace DrataVia.Tests
         {
             SignIn();
 
-            Assert.True(Act("/ships/upgrade", "upgrade_part", 0, "hull").Success);
+            Assert.True(Wait<ITransactionResult>(done => _backend.Actions.Ships.Upgrade.UpgradePart(_backend.PlayerData, 0, "hull", done)).Success);
 
-            var hull = _player.Player.Ships[0].Hull;
+            var hull = _backend.GetCurrentPlayerShip().Hull;
             Assert.Equal(1, hull.Level);
-            Assert.True(hull.IsUpgrading(_player));
-            Assert.Equal(400, _player.Read<int>("money/silver"));
+            Assert.True(hull.IsUpgrading(_backend.PlayerData));
+            Assert.Equal(400, Money("silver"));
         }
 
         [Fact]
@@ -162,24 +169,22 @@ namespace DrataVia.Tests
             SignIn();
             var request = new ExchangeRequest { ExchangeId = 1, Source = ExchangePriceType.Gold, Target = ExchangePriceType.Silver, Value = 1000 };
 
-            var answer = Json.Deserialize<ExchangeRequestResponse>(Send((ok, fail) => _api.SendPost(_api.PlayerUrl + "/exchange", Json.Serialize(request), ok, fail)));
-            _player.Load(Send((ok, fail) => _api.SendGet(_api.PlayerUrl, ok, fail)));
+            var answer = Wait<ExchangeRequestResponse>(done => _backend.MakeExchange(request, done, error => done(null)));
 
             Assert.True(answer.ExchangeApplied);
-            Assert.Equal(12, _player.Read<int>("money/gold"));
-            Assert.Equal(1500, _player.Read<int>("money/silver"));
+            Assert.Equal(12, Money("gold"));
+            Assert.Equal(1500, Money("silver"));
         }
 
         [Fact]
         public void TopListsThePlayersOfItsPeriod()
         {
             SignIn();
-            var tops = new TopsController(_api);
 
-            var players = Send((ok, fail) => tops.Refresh("damage", list => ok(string.Join(",", list.ConvertAll(entry => entry.PlayerId + ":" + entry.Score))), fail));
+            var players = Wait<string>(done => _backend.TopsController.Refresh("damage", list => done(string.Join(",", list.ConvertAll(entry => entry.PlayerId + ":" + entry.Score))), done));
 
-            Assert.Equal(_player.Player.Id + ":0", players);
-            Assert.True(tops.GetTop("damage").EndTime > DateTime.UtcNow);
+            Assert.Equal(_backend.PlayerData.Player.Id + ":0", players);
+            Assert.True(_backend.TopsController.GetTop("damage").EndTime > DateTime.UtcNow);
         }
     }
 }

@@ -64,20 +64,6 @@ namespace DrataVia
         public event EventHandler ReInitialized;
         public event Action<int> OnMoraleChanged;
 
-        /// <summary>
-        /// The classes whose rules reach App.Backend register with it.
-        /// </summary>
-        static Backend()
-        {
-            Json.Rewards.Register<BattleDamageReward>("battle_damage");
-            Json.Rewards.Register<ExperienceReward>("experience");
-            Json.Rewards.Register<ShipBuyReward>("ship");
-            Json.Rewards.Register<ShipRentReward>("ship_rent");
-            Json.Conditions.Register<LevelCondition>("level");
-            Json.Effects.Register<BattleRewardEffect>("battle_reward");
-            Json.Messages.Register<TopAwardMessage>("top_award");
-        }
-
         public Backend(ITickable tickable, ICoroutine coroutine) : this(tickable, coroutine, App.Http)
         {
         }

@@ -64,6 +64,10 @@ namespace Common.Client.Serializers
             Rewards.Register<SkinReward>("skin");
             Rewards.Register<ShipPartReward>("shippart");
             Rewards.Register<SparePartReward>("sparepart");
+            Rewards.Register<BattleDamageReward>("battle_damage");
+            Rewards.Register<ExperienceReward>("experience");
+            Rewards.Register<ShipBuyReward>("ship");
+            Rewards.Register<ShipRentReward>("ship_rent");
 
             Prices.Register<AndPrice>("and");
             Prices.Register<CounterPrice>("counter");
@@ -81,6 +85,7 @@ namespace Common.Client.Serializers
             Conditions.Register<NotShipCondition>("not_ship");
             Conditions.Register<PeriodCondition>("period");
             Conditions.Register<SailCondition>("sail");
+            Conditions.Register<LevelCondition>("level");
 
             Counters.Register<AutoresetCounter>("autoreset");
             Counters.Register<DefaultCounter>("default");
@@ -96,6 +101,9 @@ namespace Common.Client.Serializers
 
             Effects.Register<AndEffect>("and");
             Effects.Register<ShipEffect>("ship");
+            Effects.Register<BattleRewardEffect>("battle_reward");
+
+            Messages.Register<TopAwardMessage>("top_award");
         }
 
         public static T Deserialize<T>(string json)
