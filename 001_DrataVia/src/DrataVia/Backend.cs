@@ -13,7 +13,6 @@ using UnityEngine;
 using Warship.DataAccess.Contracts.Exchange;
 using Warship.Models.Actions;
 using Warship.Models.Builders;
-using Warship.Models.Conditions;
 using Warship.Models.Data;
 using Warship.Models.Data.Awards;
 using Warship.Models.Data.Bot;
@@ -25,8 +24,6 @@ using Warship.Models.Data.Ship;
 using Warship.Models.Data.Skins;
 using Warship.Models.Dummy;
 using Warship.Models.IO;
-using Warship.Models.Messages;
-using Warship.Models.Rewards;
 using Warship.Models.State.ShipState;
 using Warship.Models.Tops;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
@@ -63,20 +60,6 @@ namespace DrataVia
         public event EventHandler Initialized;
         public event EventHandler ReInitialized;
         public event Action<int> OnMoraleChanged;
-
-        /// <summary>
-        /// The classes whose rules reach App.Backend register with it.
-        /// </summary>
-        static Backend()
-        {
-            Json.Rewards.Register<BattleDamageReward>("battle_damage");
-            Json.Rewards.Register<ExperienceReward>("experience");
-            Json.Rewards.Register<ShipBuyRewardView>("ship");
-            Json.Rewards.Register<ShipRentReward>("ship_rent");
-            Json.Conditions.Register<LevelCondition>("level");
-            Json.Effects.Register<BattleRewardEffect>("battle_reward");
-            Json.Messages.Register<TopAwardMessage>("top_award");
-        }
 
         public Backend(ITickable tickable, ICoroutine coroutine) : this(tickable, coroutine, App.Http)
         {

@@ -65,6 +65,10 @@ namespace Common.Client.Serializers
             Rewards.Register<SkinReward>("skin");
             Rewards.Register<ShipPartReward>("shippart");
             Rewards.Register<SparePartReward>("sparepart");
+            Rewards.Register<BattleDamageReward>("battle_damage");
+            Rewards.Register<ExperienceReward>("experience");
+            Rewards.Register<ShipBuyRewardView>("ship");
+            Rewards.Register<ShipRentReward>("ship_rent");
 
             Prices.Register<AndPrice>("and");
             Prices.Register<CounterPrice>("counter");
@@ -82,6 +86,7 @@ namespace Common.Client.Serializers
             Conditions.Register<NotShipCondition>("not_ship");
             Conditions.Register<PeriodCondition>("period");
             Conditions.Register<SailCondition>("sail");
+            Conditions.Register<LevelCondition>("level");
 
             Counters.Register<AutoresetCounter>("autoreset");
             Counters.Register<DefaultCounter>("default");
@@ -97,6 +102,9 @@ namespace Common.Client.Serializers
 
             Effects.Register<AndEffect>("and");
             Effects.Register<ShipEffect>("ship");
+            Effects.Register<BattleRewardEffect>("battle_reward");
+
+            Messages.Register<TopAwardMessage>("top_award");
         }
 
         public static T Deserialize<T>(string json)
