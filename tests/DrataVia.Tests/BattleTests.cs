@@ -1,243 +1,235 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
-using Assets.Pirates.Scripts.Statistics;
-using ExitGames.Client.Photon;
+using System.Reflection;
+using System.Threading;
+using Common.Client.Battle;
+using Common.Models.Data;
 using InProcessPhoton;
 using UnityEngine;
-using Warship.PhotonPlugin.Client.Contracts;
+using Warship.Models.Builders;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
-using Warship.PhotonPlugin.Client.Contracts.Events;
-using Warship.PhotonPlugin.Client.Contracts.Events.Start;
-using Warship.PhotonPlugin.Client.Contracts.Operations;
-using Warship.PhotonPlugin.Common;
-using Warship.Runtime.Controllers;
-using Warship.Runtime.Data;
 using Warship.Runtime.Entity;
-using Warship.Runtime.State.Resources;
+using Warship.Runtime.IO;
 using Xunit;
 
 namespace DrataVia.Tests
 {
     /// <summary>
-    /// The battle: a room made with the game's properties on the Photon stand-in, its battle plug-in's events read by
-    /// the game's HandlerController, and the battle entities the game's ActionController drives.
+    /// The battle through the game's own Match, P2PNet, BattleController, EventDispatcher, HandlerController and
+    /// ActionController: the player signs in to the server's stand-in, Match.JoinRandom makes the room on the Photon
+    /// stand-in, whose battle plug-in answers what ActionController sends.
     /// </summary>
     [Collection("Engine")]
     public class BattleTests : IDisposable
     {
-        const byte Bot = BattlePlugin.FirstBotId;
-        readonly Recorder _events = new Recorder();
-        readonly WorldEntity _world = new WorldEntity(new List<ConsumableResource>
-        {
-            new ConsumableResource { Amount = 50, Duration = 0, Reload = 10 },
-            new ConsumableResource { Amount = 20, Duration = 0, Reload = 10 },
-            new ConsumableResource { Amount = 1, Duration = 5, Reload = 10 }
-        }, null);
-        readonly HandlerController _handlers;
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+        private readonly List<string> _log = new List<string>();
+        private byte _me;
 
         public BattleTests()
         {
             Engine.Reset();
             PhotonServer.Reset();
-            PhotonServer.Instance.PluginFactory = room => new BattlePlugin(Ship, type => (50, 0));
-            _handlers = new HandlerController(_world, _events);
-            // As BattleController registers them.
-            _handlers.Register<SpawnEvent>(GameplayEvent.Spawn, e => _events.Log.Add($"spawn {e.PlayerId} {e.Team} {e.Index} ship {e.Data.Id} hull {e.Data.Hull.Health}"));
-            _handlers.Register<StartEvent>(GameplayEvent.Start, e => _events.Log.Add($"start {e.LeftTime} bots {string.Join(",", e.Bots)}"));
-            _handlers.Register<FinishEvent>(GameplayEvent.FinishEvent, e => _events.Log.Add($"finish {e.PlayerId} win {e.Win} damage {e.Damage} kills {e.Kills}"));
-            PhotonNetwork.OnEventCall = (code, content, sender) => { if (code == 5) _handlers.ExecuteEvent((byte[])content); };
+            PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
+                id => BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, id),
+                type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
+
+            // What App's start builds for a battle (its screens wait for the host).
+            var boot = new GameObject("Boot");
+            boot.SetActive(false);
+            boot.AddComponent<Boot>();
+            var app = boot.AddComponent<App>();
+            typeof(App).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, app);
+            boot.SetActive(true);
+            ICoroutine coroutine = boot.AddComponent<TestResourcesManager>();
+            Set("_tickable", new Tickable(coroutine));
+            Set("version", AppVersion.FromString(Application.version));
+            Set("appSettings", new AppSettings());
+            Set("_tutorialHandler", new TutorialHandler());
+            Set("httpAdv", Boot.Create<HttpAdv>());
+            Set("backend", new Backend(App.Tickable, coroutine));
+            Set("net", Boot.Create<P2PNet>());
+            Set("_match", new Match());
+
+            App.BackendServer = _server.Url;
+            var ready = false;
+            App.Backend.Initialized += (s, e) => ready = true;
+            App.Backend.Initialize();
+            Pump(() => ready);
         }
 
         public void Dispose()
         {
             PhotonNetwork.OnEventCall = null;
             PhotonServer.Reset();
+            _server.Dispose();
             Engine.Reset();
         }
 
-        static ShipEntity Ship(int id) => new ShipEntity
+        private static void Set(string field, object value) =>
+            typeof(App).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.Instance, value);
+
+        private static void Pump(Func<bool> done)
         {
-            Id = id,
-            Hull = { Health = 100 },
-            Sail = { Durability = 50, MaxSpeed = 10 },
-            Main = { Damage = 40, Reload = 5, EffectiveRange = 100, MaxRange = 200 },
-            Support = { Damage = 5, Reload = 1, EffectiveRange = 30, MaxRange = 60 },
-            FiringSectors = new FiringSectors
+            var clock = Stopwatch.StartNew();
+            while (!done())
             {
-                Front = new FiringSector(), Back = new FiringSector(),
-                Left = new FiringSector { CannonCount = 1 }, Right = new FiringSector { CannonCount = 1 }
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out");
+                Engine.Frame();
+                Thread.Sleep(1);
             }
-        };
-
-        static void Until(Func<bool> done)
-        {
-            for (var i = 0; i < 600 && !done(); i++) Engine.Frame();
-            Assert.True(done());
         }
 
-        // As the game's EventDispatcher sends: to actor 0, the room's plug-in.
-        static void Send(byte code, byte[] data) =>
-            PhotonNetwork.RaiseEvent(code, data, true, new RaiseEventOptions { TargetActors = new int[1] });
+        private static BattleController Battle => App.Match.Battle;
 
-        byte Me => (byte)PhotonNetwork.player.ID;
-
-        /// <summary>Creates the game's room (RoomProps) for one player and a bot, and enters it with a battle token.</summary>
-        void Enter()
+        /// <summary>As App.GoToBattle and BattleRandom: connect, then Match.JoinRandom.</summary>
+        private void Join()
         {
-            PhotonNetwork.player.SetCustomProperties(new Hashtable { { "ship", 3 } });
-            PhotonNetwork.ConnectUsingSettings("1");
-            Until(() => PhotonNetwork.connectedAndReady);
-            var props = new RoomProps { maxPlayers = 2, gatheringTime = 1, loadingTime = 2, startTime = 1, matchTime = 60 }.ToHashtable(1);
-            PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = 2, CustomRoomPropertiesForLobby = RoomProps.LobbyFields, CustomRoomProperties = props }, null);
-            Until(() => PhotonNetwork.inRoom);
-            Send(4, Operation.Serialize(new EnteredOperation { PlayerId = Me, BattleToken = "battle-token" }));
+            App.Net.InitializeConnection();
+            Pump(() => PhotonNetwork.connectedAndReady);
+            App.Match.JoinRandom();
+            Pump(() => PhotonNetwork.inRoom);
         }
 
-        void Start()
+        /// <summary>As PlayersHolder and Match do on the start events: enter, choose, ready.</summary>
+        private void Start()
         {
-            Enter();
-            Until(() => _events.Log.Any(l => l.StartsWith("choose")));
-            Send(6, Operation.Serialize(new ChosenOperation { ChosenShipId = 3 }));
-            Until(() => _events.Log.Any(l => l.StartsWith("loading")));
-            Send(3, Operation.Serialize(new ReadyOperation { PlayerId = Me }));
-            Until(() => _events.Log.Any(l => l.StartsWith("start")));
+            Join();
+            var events = (EventDispatcher)Battle.Dispatcher;
+            // As Match.Init (the rest of it shows the battle's screens).
+            PhotonNetwork.OnEventCall += (code, content, sender) => Battle.Execute(code, content);
+            events.OnGatheing += t => _log.Add("gathering");
+            events.OnChoose += (ships, left, t) => { _log.Add($"choose {string.Join(",", ships)}"); Battle.Actions.ChosenShip(_me, ships[0]); };
+            events.OnSpawnPlayer += (id, player, index, pos) => _log.Add($"spawn {id} {player.GetType().Name} {player.Ship.Hull.Health}");
+            events.OnLoading += (ships, t) => { _log.Add("loading"); Battle.Actions.Ready(_me); };
+            events.OnStart += (t, bots) => _log.Add($"start {bots.Length} bots");
+            events.OnHealth += (id, target, part, health) => _log.Add($"health {id}>{target} {part} {health}");
+            events.OnDestroy += (id, target) => _log.Add($"destroy {id}>{target}");
+            events.OnFinish += (id, win) => _log.Add($"finish {win}");
+            events.OnConsumed += (id, time, type) => _log.Add($"consumed {id} {type}");
+            _me = (byte)PhotonNetwork.player.ID;
+            Battle.Start(_me, App.Backend.PlayerData);
+            Battle.Actions.Entered(_me, Battle.BattleToken);
+            Pump(() => _log.Any(l => l.StartsWith("start")));
         }
 
-        void Fire(byte target, int times)
+        private PlayerEntity Me => Battle.Actions.World.GetPlayer(_me);
+
+        private byte Enemy => (byte)Enumerable.Range(BattlePlugin.FirstBotId, 6)
+            .First(id => Battle.Actions.World.GetPlayer(id)?.Team is Team team && team != Me.Team);
+
+        [Fact]
+        public void JoinRandomMakesARoomWithTheGamesProperties()
         {
-            for (var i = 0; i < times; i++)
-            {
-                Send(5, BattleEvent.Serialize(new ShootEvent { PlayerId = Me, Broadside = Broadside.Left, AmmoType = CannonballType.Normal }));
-                Send(5, BattleEvent.Serialize(new HitEvent { PlayerId = Me, TargetPlayerId = target, Part = PartType.Hull, ShotDistance = 50, AmmoType = CannonballType.Normal }));
-            }
-            Engine.Frame();
-            Engine.Frame();
+            Join();
+
+            var room = RoomProps.FromHashtable(PhotonNetwork.room.CustomProperties);
+            Assert.Equal(6, room.maxPlayers);
+            Assert.Equal((int)GameMode.Tutor, (int)room.mode);
+            Assert.Equal(App.Version.revnum, PhotonNetwork.room.CustomProperties["revnum"]);
+            Assert.Equal(0, PhotonNetwork.player.CustomProperties["ship"]);
+            Assert.NotNull(Battle.BattleToken);
         }
 
         [Fact]
         public void TheStartEventsBringThePlayerInAndSpawnItsShip()
         {
-            Enter();
-            Assert.Equal(60, RoomProps.FromHashtable(PhotonNetwork.room.CustomProperties).matchTime);
-
             Start();
 
-            Assert.Equal(new[]
-            {
-                "gathering 1", "choose 3 left 0 time 2",
-                $"spawn {Me} TeamA 0 ship 3 hull 100", $"spawn {Bot} TeamB 0 ship 3 hull 100", "loading 3 time 2",
-                $"start 1 bots {Bot}"
-            }, _events.Log);
+            Assert.Equal(new[] { "gathering", "choose 0", $"spawn {_me} ActorEntity 1000" }, _log.Take(3));
+            Assert.Equal(new[] { "loading", "start 5 bots" }, _log.Skip(8));
+            Assert.Equal(5, ((ActorEntity)Me).Ammo.Bomb);
+            Assert.IsType<BotEntity>(Battle.Actions.World.GetPlayer(Enemy));
         }
 
         [Fact]
-        public void AHitLowersHealthAndASinkingCountsAKillAndEndsTheBattle()
+        public void AShotSpendsABombAndItsGunUntilItReloads()
         {
             Start();
-            _world.AddPlayer(Bot, new BotEntity(Ship(3)), new Position());
-            _events.Log.Clear();
 
-            Fire(Bot, 1);
-            Assert.Equal(new[] { $"health {Me}>{Bot} Hull 60", $"stats {Me} damage 40 kills 0" }, _events.Log);
+            Assert.True(Battle.Actions.Shoot(_me, Broadside.Left, CannonballType.Bomb));
+            Assert.Equal(4, ((ActorEntity)Me).Ammo.Bomb);
+            var shots = 1;
+            while (Battle.Actions.Shoot(_me, Broadside.Left, CannonballType.Normal)) shots++;
+            // Every gun of the side is reloading; the other side is not.
+            Assert.Equal(6, shots);
+            Assert.True(Battle.Actions.Shoot(_me, Broadside.Right, CannonballType.Normal));
+        }
 
-            Fire(Bot, 2);
-            Assert.Equal(new[] { $"health {Me}>{Bot} Hull 0", $"destroy {Me}>{Bot}", $"stats {Me} damage 120 kills 1" }, _events.Log.Skip(4).Take(3));
-            Assert.False(_world.GetPlayer(Bot).IsAlive);
-            Until(() => _events.Log.Contains($"finish {Me} win True damage 120 kills 1"));
-
-            // A hit on the sunk ship changes nothing.
-            var count = _events.Log.Count;
-            Fire(Bot, 1);
-            Assert.Equal(count, _events.Log.Count);
+        private void Fire(byte target, Broadside side)
+        {
+            Assert.True(Battle.Actions.Shoot(_me, side, CannonballType.Normal));
+            Battle.Actions.Hit(_me, target, PartType.Hull, 50, CannonballType.Normal);
         }
 
         [Fact]
-        public void AShotSpendsAReloadAndABombAndIsRefusedWhileReloading()
+        public void AHitLowersHealthAndASinkingCountsAKill()
         {
-            var actor = new ActorEntity(Ship(3), new Ammo { Bomb = 2 }, new Consumables(), new Buffs());
+            Start();
+            var enemy = Enemy;
+            _log.Clear();
 
-            Assert.True(actor.Shoot(Broadside.Left, CannonballType.Bomb, _world.Now, _world.Now + 3000));
-            Assert.Equal(1, actor.Ammo.Bomb);
-            Assert.True(actor.CanHit(CannonballType.Bomb, PartType.Hull, _world.Now));
+            Fire(enemy, Broadside.Left);
+            Pump(() => _log.Count > 0);
+            Assert.Equal(new[] { $"health {_me}>{enemy} Hull 750" }, _log);
+            Assert.Equal(750, Battle.Actions.World.GetPlayer(enemy).Ship.Hull.GetHealth(Battle.Actions.World.Now));
 
-            Assert.False(actor.Shoot(Broadside.Left, CannonballType.Normal, _world.Now, _world.Now + 3000));
-            Assert.True(actor.Shoot(Broadside.Right, CannonballType.Normal, _world.Now, _world.Now + 3000));
+            Fire(enemy, Broadside.Left);
+            Fire(enemy, Broadside.Right);
+            Fire(enemy, Broadside.Right);
+            Pump(() => _log.Contains($"destroy {_me}>{enemy}"));
+            Assert.False(Battle.Actions.World.GetPlayer(enemy).IsAlive);
+            Assert.Equal(1, Me.Statistics.Kills);
+            Assert.Equal(1000, Me.Statistics.Damage);
+        }
+
+        [Fact]
+        public void AHitOnASunkShipChangesNothing()
+        {
+            Start();
+            var enemy = Enemy;
+            Battle.Actions.World.GetPlayer(enemy).IsAlive = false;
+
+            Fire(enemy, Broadside.Left);
+
+            Assert.Equal(0, Me.Statistics.Damage);
+            Assert.Equal(1000, Battle.Actions.World.GetPlayer(enemy).Ship.Hull.GetHealth(Battle.Actions.World.Now));
         }
 
         [Fact]
         public void AConsumableRestoresHealthOnceUntilItsReload()
         {
             Start();
-            var actor = new ActorEntity(Ship(3), new Ammo(), new Consumables { Plank = 2 }, new Buffs());
-            actor.TakeDamage(PartType.Hull, new Harm(_world.Now, 70));
+            var world = Battle.Actions.World;
             // The master client sends its bots' shots and hits.
-            void BotHit()
-            {
-                Send(5, BattleEvent.Serialize(new ShootEvent { PlayerId = Bot, Broadside = Broadside.Right, AmmoType = CannonballType.Normal }));
-                Send(5, BattleEvent.Serialize(new HitEvent { PlayerId = Bot, TargetPlayerId = Me, Part = PartType.Hull, ShotDistance = 150, AmmoType = CannonballType.Normal }));
-            }
-            BotHit();
+            Assert.True(Battle.Actions.Shoot(Enemy, Broadside.Right, CannonballType.Normal));
+            Battle.Actions.Hit(Enemy, _me, PartType.Hull, 50, CannonballType.Normal);
+            Assert.Equal(750, Me.Ship.Hull.GetHealth(world.Now));
 
-            // As ActionController.Consume: applied on the own entity, then sent.
-            Assert.True(actor.ApplyConsume(_world, ConsumeType.Plank));
-            Send(5, BattleEvent.Serialize(new ConsumeEvent { PlayerId = Me, ConsumeType = ConsumeType.Plank }));
-            BotHit();
-            Engine.Frame();
-            Engine.Frame();
-
-            Assert.Equal(80, actor.Ship.Hull.GetHealth(_world.Now));
-            Assert.Equal(1, actor.Consumables.Plank);
-            Assert.False(actor.ApplyConsume(_world, ConsumeType.Plank));
-            Assert.Equal(new[] { $"health {Bot}>{Me} Hull 80", $"consumed {Me} Plank", $"health {Bot}>{Me} Hull 80" }, _events.Log.Skip(6));
+            Assert.True(Battle.Actions.Consume(_me, ConsumeType.Plank));
+            Pump(() => _log.Contains($"consumed {_me} Plank"));
+            Assert.Equal(1, ((ActorEntity)Me).Consumables.Plank);
+            Assert.False(Battle.Actions.Consume(_me, ConsumeType.Plank));
+            Assert.Equal(1000, Me.Ship.Hull.GetHealth(world.Now + 5000));
         }
 
         [Fact]
-        public void AccuracyIsKeptOverTheBattles()
+        public void TheFinishRecordsTheBattleInThePlayersDocument()
         {
-            PlayerPrefs.DeleteKey("player_accuracy");
-            var accuracy = new PlayerAccuracy();
-            accuracy.AddShoot();
-            accuracy.AddShoot();
-            accuracy.AddHit();
-            accuracy.OnBattleFinished();
-            accuracy.OnBattleFinished();
+            Start();
+            var enemies = Enumerable.Range(BattlePlugin.FirstBotId, 5).Select(id => (byte)id)
+                .Where(id => Battle.Actions.World.GetPlayer(id).Team != Me.Team).ToList();
+            Assert.Equal(3, enemies.Count);
+            foreach (var enemy in enemies)
+                for (var i = 0; i < 4; i++) Fire(enemy, i < 2 ? Broadside.Left : Broadside.Right);
 
-            Assert.Equal(0.5, new PlayerAccuracy().Accuracy);
-        }
-
-        /// <summary>The receiving side of the game's dispatcher, writing down what HandlerController hands it.</summary>
-        class Recorder : IClientEventDispatcher
-        {
-            public readonly List<string> Log = new List<string>();
-            public event Action<byte, PlayerEntity, int, Position> OnSpawnPlayer;
-            public event Action<int> OnGatheing;
-            public event Action<int[], int> OnLoading;
-            public event Action<byte[], byte, byte> OnChoose;
-            public event Action<int, byte[]> OnStart;
-            public event Action<byte, byte, PartType, int> OnHealth;
-            public event Action<byte, int, int> OnStats;
-            public event Action<byte, int, ConsumeType> OnConsumed;
-            public event Action<int, bool> OnFinish;
-            public event Action<byte, byte> OnDestroy;
-            public event Action<byte> OnLeave;
-            public void Gathering(int playerId, int leftTime) => Log.Add($"gathering {leftTime}");
-            public void Loading(int[] ships, int leftTime) => Log.Add($"loading {string.Join(",", ships)} time {leftTime}");
-            public void ChooseShip(byte[] ships, byte estimated, byte leftTime) => Log.Add($"choose {string.Join(",", ships)} left {estimated} time {leftTime}");
-            public void Health(byte playerId, byte target, PartType part, int health) => Log.Add($"health {playerId}>{target} {part} {health}");
-            public void Stats(byte playerId, int damage, int kills) => Log.Add($"stats {playerId} damage {damage} kills {kills}");
-            public void Destroy(byte playerId, byte targetPlayerId) => Log.Add($"destroy {playerId}>{targetPlayerId}");
-            public void Leave(byte playerId) => Log.Add($"leave {playerId}");
-            public void OnConsume(byte playerId, int startTime, ConsumeType consume) => Log.Add($"consumed {playerId} {consume}");
-            public void SendOperation<TOperation>(byte opCode, TOperation operation) where TOperation : IOperation => throw new NotSupportedException();
-            public void SendEvent<TEvent>(int reciever, TEvent battleEvent) where TEvent : IEvent => throw new NotSupportedException();
-            public void SendEvent<TEvent>(TEvent battleEvent) where TEvent : IEvent => throw new NotSupportedException();
-            public void Start(int leftTime, byte[] bots) => throw new NotSupportedException();
-            public void Spawn(byte playerId, PlayerEntity player, int spawnIdx, Position pos) => throw new NotSupportedException();
-            public void Finish(int playerId, bool win) => throw new NotSupportedException();
-            public void Shoot(byte playerId, Broadside broadside, CannonballType ammo) => throw new NotSupportedException();
-            public void Hit(byte playerId, byte targetPlayerId, PartType part, short distance, CannonballType ammo) => throw new NotSupportedException();
-            public void Consume(byte playerId, ConsumeType consume) => throw new NotSupportedException();
+            Pump(() => _log.Contains("finish True"));
+            var result = App.Backend.PlayerData.Read<List<BattleStoreResult>>("battleResults").Single();
+            Assert.True(result.Stats.Win);
+            Assert.Equal(3, result.Stats.Kills);
+            Assert.Equal(3000, result.Stats.Damage);
         }
     }
 }
