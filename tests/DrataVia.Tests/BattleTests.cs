@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Assets.Pirates.Scripts.Statistics;
 using Common.Client.Battle;
 using Common.Models.Data;
 using InProcessPhoton;
@@ -133,6 +134,36 @@ namespace DrataVia.Tests
             Assert.NotNull(Battle.BattleToken);
         }
 
+        /// <summary>A room of the game's properties that another player made, for MaxPlayers players.</summary>
+        private static void OtherRoom(string name, byte maxPlayers) =>
+            PhotonServer.Instance.Connect().CreateRoom(name, new RoomOptions
+            {
+                MaxPlayers = maxPlayers, CustomRoomProperties = App.Match.GetRoomHash(), CustomRoomPropertiesForLobby = RoomProps.LobbyFields
+            });
+
+        [Fact]
+        public void AVeteranJoinsAnOpenRoomOfItsMode()
+        {
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            OtherRoom("open", 6);
+
+            Join();
+
+            Assert.Equal("open", PhotonNetwork.room.Name);
+        }
+
+        [Fact]
+        public void AVeteranMakesItsOwnRoomWhenTheRoomIsFull()
+        {
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            OtherRoom("full", 1);
+
+            Join();
+
+            Assert.NotEqual("full", PhotonNetwork.room.Name);
+            Assert.Equal(6, PhotonNetwork.room.CustomProperties["MaxPlayers"]);
+        }
+
         [Fact]
         public void TheStartEventsBringThePlayerInAndSpawnItsShip()
         {
@@ -230,6 +261,20 @@ namespace DrataVia.Tests
             Assert.True(result.Stats.Win);
             Assert.Equal(3, result.Stats.Kills);
             Assert.Equal(3000, result.Stats.Damage);
+        }
+
+        [Fact]
+        public void AccuracyIsKeptOverTheBattles()
+        {
+            PlayerPrefs.DeleteKey("player_accuracy");
+            var accuracy = new PlayerAccuracy();
+            accuracy.AddShoot();
+            accuracy.AddShoot();
+            accuracy.AddHit();
+            accuracy.OnBattleFinished();
+            accuracy.OnBattleFinished();
+
+            Assert.Equal(0.5, new PlayerAccuracy().Accuracy);
         }
     }
 }
