@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace DrataVia.Tests
@@ -101,15 +103,104 @@ namespace DrataVia.Tests
             return handler;
         }
 
-        [Fact]
-        public void Probe()
+        /// <summary>
+        /// App.FinishInit's start: the handler starts at the step that PlayerPrefs saved.
+        /// </summary>
+        private static TutorialHandler StartAt(TutorialHandler handler, TutorialEnums saved, List<TutorialEnums> started = null)
         {
-            PlayerPrefs.SetInt("TutorialSavedStep", 17);
-            var handler = StartApp();
+            if (started != null) handler.StepChanged += (s, e) => started.Add(e.Object1.TypeStep);
+            PlayerPrefs.SetInt("TutorialSavedStep", (int)saved);
             handler.Start(PlayerPrefs.GetInt("TutorialSavedStep", 1));
-            Assert.Equal(TutorialEnums.step_17, App.TutorialProgress.CurrentStep);
-            App.EventsManager.Raise(EventLogic.StartBattle);
-            Assert.Equal(TutorialEnums.step_18, App.TutorialProgress.CurrentStep);
+            return handler;
+        }
+
+        [Fact]
+        public void TutorialStartsAtTheStepSavedInPlayerPrefs()
+        {
+            var started = new List<TutorialEnums>();
+            var handler = StartAt(StartApp(), TutorialEnums.step_20, started);
+
+            Assert.True(handler.IsActive);
+            Assert.Equal(new[] { TutorialEnums.step_20 }, started);
+            Assert.Equal(TutorialEnums.step_20, App.TutorialProgress.CurrentStep);
+        }
+
+        [Fact]
+        public void StepAdvancesWhenItsEventComes()
+        {
+            var started = new List<TutorialEnums>();
+            StartAt(StartApp(), TutorialEnums.step_20, started);
+
+            App.EventsManager.Raise(EventLogic.SkipUpgradeShipPart);
+            Assert.Equal(new[] { TutorialEnums.step_20 }, started);
+
+            App.EventsManager.Raise(EventLogic.UpgradeShipPart);
+            App.EventsManager.Raise(EventLogic.SkipUpgradeShipPart);
+            Assert.Equal(new[] { TutorialEnums.step_20, TutorialEnums.step_21, TutorialEnums.step_22 }, started);
+            Assert.Equal(22, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        [Fact]
+        public void ClicksOutsideTheActiveElementAreRefusedWhileTheStepIsActive()
+        {
+            var handler = StartApp();
+            var clicked = new List<UIEnums>();
+            Button Bind(UIEnums element)
+            {
+                var button = new GameObject(element.ToString(), typeof(Button)).GetComponent<Button>();
+                App.UIManager.Bind(button, element, () => clicked.Add(element));
+                return button;
+            }
+            var start = Bind(UIEnums.UIMainHeader_StartBattle);
+            var upgrade = Bind(UIEnums.UIMainMenu_upgradeButton);
+            var click = new PointerEventData(EventSystem.current);
+            StartAt(handler, TutorialEnums.step_17);
+
+            Engine.Frame();
+            upgrade.OnPointerClick(click);
+            Assert.Equal(new[] { UIEnums.UIMainMenu_upgradeButton }, clicked);
+
+            // The menu is on screen: step 17 shows and locks all but its button.
+            typeof(UIRoot).GetProperty(nameof(UIRoot.State)).SetValue(App.UI, UIRoot.UIState.Main);
+            Engine.Frame();
+            Assert.True(App.UI.TutorialWindow.Showed);
+            upgrade.OnPointerClick(click);
+            Engine.Frame();
+            start.OnPointerClick(click);
+            Assert.Equal(new[] { UIEnums.UIMainMenu_upgradeButton, UIEnums.UIMainHeader_StartBattle }, clicked);
+        }
+
+        [Fact]
+        public void ProgressIsSavedAndReadBack()
+        {
+            var progress = new TutorialProgress();
+            Assert.Equal(TutorialEnums.Undefined, progress.CurrentStep);
+            progress.CurrentStep = TutorialEnums.step_15;
+            progress.SetStepPassed(TutorialEnums.step_14);
+
+            PlayerPrefs.Reload();
+            Assert.Equal("{\"current\":15,\"passed\":[14]}", PlayerPrefs.GetString("TUTORIAL_PROGRESS"));
+            var read = new TutorialProgress();
+            Assert.Equal(TutorialEnums.step_15, read.CurrentStep);
+            Assert.True(read.IsStepPasssed(TutorialEnums.step_14));
+            Assert.False(read.IsStepPasssed(TutorialEnums.step_15));
+        }
+
+        [Fact]
+        public void NextButtonEndsTheLastStepAndTheTutorialSaysItIsDone()
+        {
+            var handler = StartApp();
+            var done = 0;
+            handler.TutorialDone += (s, e) => done++;
+            StartAt(handler, TutorialEnums.step_35);
+
+            var next = (Button)typeof(UITutorial).GetField("next", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(App.UI.TutorialWindow);
+            next.onClick.Invoke();
+
+            Assert.Equal(1, done);
+            Assert.False(handler.IsActive);
+            Assert.Equal(TutorialEnums.Finished, App.TutorialProgress.CurrentStep);
+            Assert.True(App.TutorialProgress.IsStepPasssed(TutorialEnums.step_35));
         }
     }
 }
