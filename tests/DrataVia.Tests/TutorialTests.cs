@@ -58,7 +58,10 @@ namespace DrataVia.Tests
 
         /// <summary>
         /// The boot scene's Bootstrapper and the object holding Boot and App, as the host places them; App.Init builds App's
-        /// services and, a frame later, InitImpl the rest. Returns the running tutorial handler, initialized as FinishInit does.
+        /// services and, a frame later, InitImpl the rest (it stops at the battle's Photon prefabs, which are art; App's
+        /// services and the tutorial are made before). Backend starts against the server's stand-in as
+        /// OnServerVersionComplete starts it; LateLoadBattle, which makes the tutorial window, runs here until the game
+        /// calls it. Returns App's tutorial handler, initialized as FinishInit does.
         /// </summary>
         private TutorialHandler StartApp()
         {
