@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// The tutorial through App's own TutorialHandler, its real steps and tutorial_config, on the objects App.Init makes.
+    /// </summary>
+    [Collection("Engine")]
+    public class TutorialTests : IDisposable
+    {
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "t9-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public TutorialTests()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = _data;
+            PlayerPrefs.Reload();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            Engine.Reset();
+            PlayerPrefs.Reload();
+            if (Directory.Exists(_data)) Directory.Delete(_data, true);
+        }
+
+        /// <summary>
+        /// What the inspector holds: every empty serialized widget of the component gets a child holding it.
+        /// </summary>
+        private static T Wire<T>(T component, bool prefab = false, int depth = 2) where T : Component
+        {
+            for (var type = component.GetType(); type.Assembly == typeof(App).Assembly; type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                             .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null))
+                {
+                    var widget = field.FieldType;
+                    if (widget != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(widget) || widget.IsAbstract || depth == 0)) continue;
+                    var child = prefab ? Engine.MakePrefab(() => new GameObject(field.Name)) : new GameObject(field.Name);
+                    child.SetActive(false);
+                    child.transform.SetParent(component.transform, false);
+                    if (widget == typeof(GameObject)) field.SetValue(component, child);
+                    else if (typeof(Transform).IsAssignableFrom(widget)) field.SetValue(component, widget == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.transform);
+                    else field.SetValue(component, Wire(prefab ? Engine.MakePrefab(() => child.AddComponent(widget)) : child.AddComponent(widget), prefab, depth - 1));
+                    child.SetActive(true);
+                }
+            return component;
+        }
+
+        /// <summary>
+        /// The boot scene's Bootstrapper and the object holding Boot and App, as the host places them; App.Init builds App's
+        /// services and, a frame later, InitImpl the rest (it stops at the battle's Photon prefabs, which are art; App's
+        /// services and the tutorial are made before). Backend starts against the server's stand-in as
+        /// OnServerVersionComplete starts it; LateLoadBattle, which makes the tutorial window, runs here until the game
+        /// calls it. Returns App's tutorial handler, initialized as FinishInit does.
+        /// </summary>
+        private TutorialHandler StartApp()
+        {
+            App.BackendServer = _server.Url;
+            var text = Resources.Load<TextAsset>("localization");
+            var bootstrapper = new GameObject("Bootstrapper");
+            bootstrapper.SetActive(false);
+            var loader = Wire(bootstrapper.AddComponent<Bootstrapper>());
+            loader.loc = bootstrapper.AddComponent<Localization>();
+            typeof(Bootstrapper).GetField("localizationText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, text);
+            bootstrapper.SetActive(true);
+
+            var boot = new GameObject("Boot");
+            boot.SetActive(false);
+            boot.AddComponent<Boot>();
+            var app = boot.AddComponent<App>();
+            app.mixer = new UnityEngine.Audio.AudioMixer();
+            app.mixer.AddGroup("UI");
+            var ui = new GameObject("UIRoot").AddComponent<UIRoot>();
+            ui.transform.SetParent(boot.transform, false);
+            Wire(ui);
+            foreach (var (field, value) in new (string, object)[] { ("uiRoot", ui), ("localization", text), ("androidSettings", new AppSettings { servers = new List<ServerConfig>() }) })
+                typeof(App).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app, value);
+            Wire(Resources.Load<UITutorial>("UITutorial"), true);
+            Wire(Resources.Load<UIReward>("UIReward"), true);
+            boot.SetActive(true);
+            Engine.Frame();
+            Engine.Frame();
+            var initialized = false;
+            App.Backend.Initialized += (s, e) => initialized = true;
+            App.Backend.Initialize();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!initialized && clock.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Engine.Frame();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.True(initialized, "Backend did not start");
+            if (App.UI.TutorialWindow == null) App.UI.LateLoadBattle();
+            var handler = (TutorialHandler)App.TutorialHandler;
+            handler.Initialize();
+            return handler;
+        }
+
+        /// <summary>
+        /// App.FinishInit's start: the handler starts at the step that PlayerPrefs saved.
+        /// </summary>
+        private static TutorialHandler StartAt(TutorialHandler handler, TutorialEnums saved, List<TutorialEnums> started = null)
+        {
+            if (started != null) handler.StepChanged += (s, e) => started.Add(e.Object1.TypeStep);
+            PlayerPrefs.SetInt("TutorialSavedStep", (int)saved);
+            handler.Start(PlayerPrefs.GetInt("TutorialSavedStep", 1));
+            return handler;
+        }
+
+        [Fact]
+        public void TutorialStartsAtTheStepSavedInPlayerPrefs()
+        {
+            var started = new List<TutorialEnums>();
+            var handler = StartAt(StartApp(), TutorialEnums.step_20, started);
+
+            Assert.True(handler.IsActive);
+            Assert.Equal(new[] { TutorialEnums.step_20 }, started);
+            Assert.Equal(TutorialEnums.step_20, App.TutorialProgress.CurrentStep);
+        }
+
+        [Fact]
+        public void StepAdvancesWhenItsEventComes()
+        {
+            var started = new List<TutorialEnums>();
+            StartAt(StartApp(), TutorialEnums.step_20, started);
+
+            App.EventsManager.Raise(EventLogic.SkipUpgradeShipPart);
+            Assert.Equal(new[] { TutorialEnums.step_20 }, started);
+
+            App.EventsManager.Raise(EventLogic.UpgradeShipPart);
+            App.EventsManager.Raise(EventLogic.SkipUpgradeShipPart);
+            Assert.Equal(new[] { TutorialEnums.step_20, TutorialEnums.step_21, TutorialEnums.step_22 }, started);
+            Assert.Equal(22, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        [Fact]
+        public void ClicksOutsideTheActiveElementAreRefusedWhileTheStepIsActive()
+        {
+            var handler = StartApp();
+            var clicked = new List<UIEnums>();
+            Button Bind(UIEnums element)
+            {
+                var button = new GameObject(element.ToString(), typeof(Button)).GetComponent<Button>();
+                App.UIManager.Bind(button, element, () => clicked.Add(element));
+                return button;
+            }
+            var start = Bind(UIEnums.UIMainHeader_StartBattle);
+            var upgrade = Bind(UIEnums.UIMainMenu_upgradeButton);
+            var click = new PointerEventData(EventSystem.current);
+            StartAt(handler, TutorialEnums.step_17);
+
+            Engine.Frame();
+            upgrade.OnPointerClick(click);
+            Assert.Equal(new[] { UIEnums.UIMainMenu_upgradeButton }, clicked);
+
+            // The menu is on screen: step 17 shows and locks all but its button.
+            typeof(UIRoot).GetProperty(nameof(UIRoot.State)).SetValue(App.UI, UIRoot.UIState.Main);
+            Engine.Frame();
+            Assert.True(App.UI.TutorialWindow.Showed);
+            upgrade.OnPointerClick(click);
+            Engine.Frame();
+            start.OnPointerClick(click);
+            Assert.Equal(new[] { UIEnums.UIMainMenu_upgradeButton, UIEnums.UIMainHeader_StartBattle }, clicked);
+        }
+
+        [Fact]
+        public void ProgressIsSavedAndReadBack()
+        {
+            var progress = new TutorialProgress();
+            Assert.Equal(TutorialEnums.Undefined, progress.CurrentStep);
+            progress.CurrentStep = TutorialEnums.step_15;
+            progress.SetStepPassed(TutorialEnums.step_14);
+
+            PlayerPrefs.Reload();
+            Assert.Equal("{\"current\":15,\"passed\":[14]}", PlayerPrefs.GetString("TUTORIAL_PROGRESS"));
+            var read = new TutorialProgress();
+            Assert.Equal(TutorialEnums.step_15, read.CurrentStep);
+            Assert.True(read.IsStepPasssed(TutorialEnums.step_14));
+            Assert.False(read.IsStepPasssed(TutorialEnums.step_15));
+        }
+
+        [Fact]
+        public void NextButtonEndsTheLastStepAndTheTutorialSaysItIsDone()
+        {
+            var handler = StartApp();
+            var done = 0;
+            handler.TutorialDone += (s, e) => done++;
+            StartAt(handler, TutorialEnums.step_35);
+
+            var next = (Button)typeof(UITutorial).GetField("next", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(App.UI.TutorialWindow);
+            next.onClick.Invoke();
+
+            Assert.Equal(1, done);
+            Assert.False(handler.IsActive);
+            Assert.Equal(TutorialEnums.Finished, App.TutorialProgress.CurrentStep);
+            Assert.True(App.TutorialProgress.IsStepPasssed(TutorialEnums.step_35));
+        }
+    }
+}
