@@ -55,7 +55,7 @@ namespace UnityEngine
             else if (type == typeof(GameObject))
                 asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path)));
             else if (typeof(Component).IsAssignableFrom(type))
-                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path), typeof(RectTransform)).AddComponent(type));
+                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path), typeof(RectTransform)).AddComponent(Named(type, Path.GetFileName(path))));
             else if (file == null && !typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(TextAsset) && type != typeof(Object))
                 asset = (Object)Activator.CreateInstance(type, true);
             if (asset != null)
@@ -65,6 +65,10 @@ namespace UnityEngine
             }
             return asset;
         }
+
+        /// <summary>The prefab of an abstract class holds the class it is named after.</summary>
+        private static Type Named(Type type, string name) =>
+            type.IsAbstract ? type.Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.IsSubclassOf(type)) ?? type : type;
 
         public static AsyncOperation UnloadUnusedAssets()
         {

@@ -1,0 +1,143 @@
+// Stands in for Unity's part of the start: the scenes the game's build holds (the boot scene with Bootstrapper, the
+// "Start" scene with Boot and App) filled in as Unity deserializes them, the game's server stand-in on loopback and
+// the battle plug-in in the Photon stand-in, and the frames, until Application.Quit, the frame count or what the
+// build does not hold (a scene, a prefab's part, art) stops the run.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.Reflection;
+using Object = UnityEngine.Object;
+using System.Threading;
+using DrataVia;
+using InProcessPhoton;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Warship.Models.Builders;
+
+public static class Host
+{
+    /// <summary>The accept button of the terms panel, which the host clicks as a user would.</summary>
+    public static Button AcceptTerms;
+
+    /// <summary>How many times the terms were shown.</summary>
+    public static int TermsAsked;
+
+    /// <summary>The scene the build does not hold, and the last exception: what stopped the run.</summary>
+    public static string Missing, Failed;
+
+    public static int Main(string[] args)
+    {
+        using (var server = new GameServer.GameServer().Start())
+        {
+            Start(server);
+            Run(args.Length > 0 ? int.Parse(args[0]) : int.MaxValue, true);
+        }
+        return 0;
+    }
+
+    /// <summary>Registers the scenes, plugs the battle in and loads the boot scene.</summary>
+    public static void Start(GameServer.GameServer server)
+    {
+        Missing = Failed = null;
+        // The build's version, as its player settings hold it: the server's current revision.
+        Application.version = "1.0.1";
+        Application.logMessageReceived -= Log;
+        Application.logMessageReceived += Log;
+        PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
+            id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
+            type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
+        var localization = Resources.Load<TextAsset>("localization");
+
+        SceneManager.Register("Boot", () =>
+        {
+            var go = new GameObject("Bootstrapper");
+            go.SetActive(false);
+            var bootstrapper = Fill(go.AddComponent<Bootstrapper>());
+            Set(bootstrapper, "localizationText", localization);
+            bootstrapper.serverType = ServerType.Local;
+            ((GameObject)Get(bootstrapper, "PanelPermissions")).SetActive(false);
+            ((GameObject)Get(bootstrapper, "PanelNotGranted")).SetActive(false);
+            ((Component)Get(bootstrapper, "requestGDPR")).gameObject.SetActive(false);
+            AcceptTerms = (Button)Get(Get(bootstrapper, "requestGDPR"), "acceptButton");
+            go.SetActive(true);
+        });
+        SceneManager.Register("Start", () =>
+        {
+            var go = new GameObject("Boot");
+            go.SetActive(false);
+            go.AddComponent<Boot>();
+            var app = Fill(go.AddComponent<App>());
+            app.mixer = new AudioMixer();
+            app.mixer.AddGroup("UI");
+            Set(app, "localization", localization);
+            Set(app, "androidSettings", new AppSettings
+            {
+                servers = new List<ServerConfig> { new ServerConfig { serverType = ServerType.Local, serversParams = new List<ServerParams> { new ServerParams { backend = server.Url, photon = "127.0.0.1" } } } }
+            });
+            go.SetActive(true);
+        });
+        SceneManager.LoadScene("Boot");
+    }
+
+    /// <summary>
+    /// Runs frames (in real time when paced) until Quit, the count or a scene the build does not hold; says where the run
+    /// ended when something the build does not hold (the last exception, or the scene) stopped it.
+    /// </summary>
+    public static void Run(int frames, bool paced)
+    {
+        var clock = Stopwatch.StartNew();
+        for (var i = 0; i < frames && !Application.QuitRequested && Missing == null; i++)
+        {
+            Frame();
+            var ahead = (i + 1) * Engine.FrameTime - clock.Elapsed.TotalSeconds;
+            if (paced && ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+        }
+        if ((Missing ?? Failed) != null) Debug.Log("the run ends here: " + (Missing ?? Failed));
+    }
+
+    /// <summary>One frame; the terms, when shown, are accepted as a user would, with their accept button.</summary>
+    public static void Frame()
+    {
+        try { Engine.Frame(); }
+        catch (Exception e) { Debug.LogException(e); }
+        if (!AcceptTerms || !AcceptTerms.gameObject.activeInHierarchy) return;
+        TermsAsked++;
+        AcceptTerms.OnPointerClick(null);
+    }
+
+    static void Log(string text, string stack, LogType type)
+    {
+        if (type == LogType.Exception) Failed = string.Join(" ", text.Split('\n').Take(2).Select(l => l.Trim()));
+        if (text.Contains("scene registry")) Missing = text;
+    }
+
+    /// <summary>
+    /// As a scene holds them: every serialized widget field the scene leaves empty gets a child object of its type,
+    /// filled in the same way.
+    /// </summary>
+    static T Fill<T>(T component, int depth = 0) where T : Component
+    {
+        for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var kind = field.FieldType;
+                if (depth > 3 || !(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) as Object
+                    || kind.IsAbstract || kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;
+                var child = new GameObject(field.Name);
+                child.transform.SetParent(component.transform, false);
+                field.SetValue(component, kind == typeof(GameObject) ? child
+                    : kind == typeof(Transform) ? child.transform : Fill(child.AddComponent(kind), depth + 1));
+            }
+        return component;
+    }
+
+    static FieldInfo Field(object target, string name) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+    static object Get(object target, string name) => Field(target, name).GetValue(target);
+
+    static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
+}
