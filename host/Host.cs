@@ -5,9 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Reflection;
-using Object = UnityEngine.Object;
 using System.Threading;
 using DrataVia;
 using InProcessPhoton;
@@ -16,6 +14,8 @@ using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Warship.Models.Builders;
+using Object = UnityEngine.Object;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 public static class Host
 {
@@ -58,6 +58,8 @@ public static class Host
             var bootstrapper = Fill(go.AddComponent<Bootstrapper>());
             Set(bootstrapper, "localizationText", localization);
             bootstrapper.serverType = ServerType.Local;
+            // The splash's canvas, which Bootstrapper drops once the Start scene is loaded.
+            ((Component)Get(bootstrapper, "_splash")).gameObject.AddComponent<Canvas>();
             ((GameObject)Get(bootstrapper, "PanelPermissions")).SetActive(false);
             ((GameObject)Get(bootstrapper, "PanelNotGranted")).SetActive(false);
             ((Component)Get(bootstrapper, "requestGDPR")).gameObject.SetActive(false);
@@ -108,6 +110,7 @@ public static class Host
         AcceptTerms.OnPointerClick(null);
     }
 
+    /// <summary>Keeps the last exception and a scene the registry does not hold.</summary>
     static void Log(string text, string stack, LogType type)
     {
         if (type == LogType.Exception) Failed = string.Join(" ", text.Split('\n').Take(2).Select(l => l.Trim()));
