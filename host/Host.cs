@@ -50,6 +50,8 @@ public static class Host
             id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
         var localization = Resources.Load<TextAsset>("localization");
+        // Prefabs are not shipped: each is a blank placeholder holding the blank widgets its fields name.
+        Resources.PlaceholderMade = component => Fill(component);
 
         SceneManager.Register("Boot", () =>
         {
@@ -128,7 +130,9 @@ public static class Host
             {
                 var kind = field.FieldType;
                 if (depth > 3 || !(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) as Object
-                    || kind.IsAbstract || kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;
+                    || kind.IsAbstract) continue;
+                if (kind.IsSubclassOf(typeof(ScriptableObject))) field.SetValue(component, ScriptableObject.CreateInstance(kind));
+                if (kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;
                 var child = new GameObject(field.Name);
                 child.transform.SetParent(component.transform, false);
                 field.SetValue(component, kind == typeof(GameObject) ? child

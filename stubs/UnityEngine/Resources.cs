@@ -32,6 +32,9 @@ namespace UnityEngine
             return Path.Combine(AppContext.BaseDirectory, "Resources");
         }
 
+        /// <summary>The host's part in a placeholder prefab: it may give it the blank widgets a prefab holds.</summary>
+        public static Action<Component> PlaceholderMade;
+
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -55,7 +58,12 @@ namespace UnityEngine
             else if (type == typeof(GameObject))
                 asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path)));
             else if (typeof(Component).IsAssignableFrom(type))
-                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path), typeof(RectTransform)).AddComponent(Named(type, Path.GetFileName(path))));
+                asset = Engine.MakePrefab(() =>
+                {
+                    var placeholder = new GameObject(Path.GetFileName(path), typeof(RectTransform)).AddComponent(Named(type, Path.GetFileName(path)));
+                    PlaceholderMade?.Invoke(placeholder);
+                    return placeholder;
+                });
             else if (file == null && !typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(TextAsset) && type != typeof(Object))
                 asset = (Object)Activator.CreateInstance(type, true);
             if (asset != null)

@@ -10,7 +10,7 @@ namespace DrataVia.Tests
 {
     /// <summary>
     /// The start, as the host runs it: Bootstrapper (permission, terms, the "Start" scene), App (its services, the
-    /// server's version, Backend against the server's stand-in) and the tutorial it goes to.
+    /// server's version, Backend against the server's stand-in) and the menu's screens it loads, up to the art that is not shipped.
     /// </summary>
     [Collection("Engine")]
     public class StartTests : IDisposable
@@ -43,20 +43,18 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void StartGoesFromTheTermsToTheTutorialAndRemembersTheTerms()
+        public void StartGoesFromTheTermsToTheGameAndRemembersTheTerms()
         {
             Host.TermsAsked = 0;
             Host.Start(_server);
-            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler?.IsActive == true);
+            // With Backend and the purchases set up, App loads the menu's screens; the first piece of art they show
+            // (a rank icon) is not in this repository, and the run ends there.
+            Pump(() => Host.Failed?.Contains("ViewData.RankIcon") == true);
 
             Assert.Equal(1, Host.TermsAsked);
             Assert.Equal("true", PlayerPrefs.GetString("terms_of_use_accepted"));
             Assert.Equal(_server.Url, App.BackendServer);
             Assert.False(string.IsNullOrEmpty(App.Backend.PlayerData.Player.Id));
-            Assert.Equal(TutorialEnums.step_1, App.TutorialProgress.CurrentStep);
-            // The tutorial's first step is a battle; its wait screen needs the screens that the blank UIKillIndicator
-            // prefab kept UIRoot.LoadBattle from making.
-            Assert.Contains("UIRoot.UpdateState", Host.Failed);
 
             Engine.Reset();
             Host.Start(_server);
