@@ -877,7 +877,7 @@ public class NewUIShipYard: DrataVia.BaseUICloseable
             );
             return;
         }
-        if (!CanPlace(shipId))
+        if (shipId != -1 && !CanPlace(shipId))
             return;
         if (shipId == -1)
         {
@@ -956,7 +956,7 @@ String.Concat(App.BackendServer, ENQUEUE_DATA_ADDRESS.Replace("configId", config
                         TryEnqueueSomething(GetMyId(configId));
                     }
 
-                    if (CanPlace(GetMyId(configId)))
+                    if (operationId != -1 && CanPlace(operationId))
                     {
                         Boot.WaitFrames(10, callback);
                     }
@@ -1129,7 +1129,7 @@ DEQUEUE_DATA_ADDRESS.Replace("operationId", q.OperationId.ToString()));
 
     private int GetMyId(Guid shipGuid)
     {
-        return sparePartsFromStatic.First(x => x.Id == shipGuid).ShipId;
+        return shipGuid == woodResponseFromStatic.Id ? -1 : sparePartsFromStatic.First(x => x.Id == shipGuid).ShipId;
     }
 
     private void RefreshAmounts()

@@ -34,7 +34,7 @@ namespace DrataVia
         float silverFloor = 0;
         float priceFloor = 0;
 
-        if (targetValue >= response.Prices.First().Value)
+        if (targetValue > response.Prices.First().Value)
         {
             // Upper tier: the first entry whose Value reaches the target.
             var filteredResponse = response.Prices.First(x => x.Value >= targetValue);

@@ -234,13 +234,29 @@ namespace DrataVia
             if(!App.UI.AdditionalReward.isTakedX2 && commercialViewId)
             {
                 App.UI.AdditionalReward.isTakedX2 = true;
-                App.Backend.ApplyBattleResult(null, commercialViewId);
+                App.Backend.ApplyBattleResult(OnNewLevel(), commercialViewId);
             }
 
             if (!App.UI.AdditionalReward.isTakedX2 && !commercialViewId)
             {
-                App.Backend.ApplyBattleResult(null,commercialViewId);
+                App.Backend.ApplyBattleResult(OnNewLevel(),commercialViewId);
             }
+        }
+
+        /// <summary>
+        /// The battle's experience may cross a level: the new level and its reward are shown in the menu.
+        /// </summary>
+        Action<Common.Models.Results.ITransactionResult> OnNewLevel()
+        {
+            var level = App.Backend.PlayerLevel;
+            return result =>
+            {
+                if (App.Backend.PlayerLevel <= level)
+                    return;
+                level = App.Backend.PlayerLevel;
+                var reward = App.Backend.Levels[level].Reward as Common.Models.Reward.MoneyReward;
+                App.UI.OnNewLevel(level, reward?.Kind == "gold" ? reward.Value : 0, reward?.Kind == "silver" ? reward.Value : 0, reward?.Kind == "point" ? reward.Value : 0);
+            };
         }
 
         void OnPhotonSpawn(object sender, EventArgs e)

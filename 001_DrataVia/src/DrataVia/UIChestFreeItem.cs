@@ -13,7 +13,7 @@ namespace DrataVia
         /// </summary>
         private void OnEnable()
         {
-            if (_type == eChestType.Free)
+            if (_type == ChestsType.bronze)
             {
                 OnUpdateRemain();
             }
@@ -21,7 +21,7 @@ namespace DrataVia
 
         private void OnDisable()
         {
-            if (_type == eChestType.Free)
+            if (_type == ChestsType.bronze)
             {
                 Boot.OnSecondTick -= UpdateTimer;
             }
@@ -29,7 +29,7 @@ namespace DrataVia
 
         private void OnDestroy()
         {
-            if (_type == eChestType.Free)
+            if (_type == ChestsType.bronze)
             {
                 Boot.OnSecondTick -= UpdateTimer;
             }
