@@ -35,72 +35,17 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// What the inspector holds: every empty serialized widget of the component gets a child holding it.
-        /// </summary>
-        private static T Wire<T>(T component, bool prefab = false, int depth = 2) where T : Component
-        {
-            for (var type = component.GetType(); type.Assembly == typeof(App).Assembly; type = type.BaseType)
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
-                             .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null))
-                {
-                    var widget = field.FieldType;
-                    if (widget != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(widget) || widget.IsAbstract || depth == 0)) continue;
-                    var child = prefab ? Engine.MakePrefab(() => new GameObject(field.Name)) : new GameObject(field.Name);
-                    child.SetActive(false);
-                    child.transform.SetParent(component.transform, false);
-                    if (widget == typeof(GameObject)) field.SetValue(component, child);
-                    else if (typeof(Transform).IsAssignableFrom(widget)) field.SetValue(component, widget == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.transform);
-                    else field.SetValue(component, Wire(prefab ? Engine.MakePrefab(() => child.AddComponent(widget)) : child.AddComponent(widget), prefab, depth - 1));
-                    child.SetActive(true);
-                }
-            return component;
-        }
-
-        /// <summary>
-        /// The boot scene's Bootstrapper and the object holding Boot and App, as the host places them; App.Init builds App's
-        /// services and, a frame later, InitImpl the rest (it stops at the battle's Photon prefabs, which are art; App's
-        /// services and the tutorial are made before). Backend starts against the server's stand-in as
-        /// OnServerVersionComplete starts it; LateLoadBattle, which makes the tutorial window, runs here until the game
-        /// calls it. Returns App's tutorial handler, initialized as FinishInit does.
+        /// App as the host places it, with Backend started against the server's stand-in; the tutorial window comes as
+        /// FinishInit's LateLoadBattle makes it. Returns App's tutorial handler, initialized as FinishInit does.
         /// </summary>
         private TutorialHandler StartApp()
         {
-            App.BackendServer = _server.Url;
-            var text = Resources.Load<TextAsset>("localization");
-            var bootstrapper = new GameObject("Bootstrapper");
-            bootstrapper.SetActive(false);
-            var loader = Wire(bootstrapper.AddComponent<Bootstrapper>());
-            loader.loc = bootstrapper.AddComponent<Localization>();
-            typeof(Bootstrapper).GetField("localizationText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, text);
-            bootstrapper.SetActive(true);
-
-            var boot = new GameObject("Boot");
-            boot.SetActive(false);
-            boot.AddComponent<Boot>();
-            var app = boot.AddComponent<App>();
-            app.mixer = new UnityEngine.Audio.AudioMixer();
-            app.mixer.AddGroup("UI");
-            var ui = new GameObject("UIRoot").AddComponent<UIRoot>();
-            ui.transform.SetParent(boot.transform, false);
-            Wire(ui);
-            foreach (var (field, value) in new (string, object)[] { ("uiRoot", ui), ("localization", text), ("androidSettings", new AppSettings { servers = new List<ServerConfig>() }) })
-                typeof(App).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app, value);
-            Wire(Resources.Load<UITutorial>("UITutorial"), true);
-            Wire(Resources.Load<UIReward>("UIReward"), true);
-            boot.SetActive(true);
-            Engine.Frame();
-            Engine.Frame();
-            var initialized = false;
-            App.Backend.Initialized += (s, e) => initialized = true;
-            App.Backend.Initialize();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!initialized && clock.Elapsed < TimeSpan.FromSeconds(20))
+            TestGame.StartApp(_server, () =>
             {
-                Engine.Frame();
-                System.Threading.Thread.Sleep(10);
-            }
-            Assert.True(initialized, "Backend did not start");
-            if (App.UI.TutorialWindow == null) App.UI.LateLoadBattle();
+                TestGame.Wire(Resources.Load<UITutorial>("UITutorial"), true);
+                TestGame.Wire(Resources.Load<UIReward>("UIReward"), true);
+            });
+            App.UI.LateLoadBattle();
             var handler = (TutorialHandler)App.TutorialHandler;
             handler.Initialize();
             return handler;
