@@ -352,7 +352,7 @@ namespace UnityEngine
                 {
                     var value = field.GetValue(component);
                     if (value is Object o && map.TryGetValue(o, out var mapped)) field.SetValue(component, mapped);
-                    else if (value is IList list && !(value is Array && !field.FieldType.GetElementType().IsSubclassOf(typeof(Object))))
+                    else if (value is IList list)
                     {
                         if (field.FieldType.IsArray && typeof(Object).IsAssignableFrom(field.FieldType.GetElementType()))
                         {
