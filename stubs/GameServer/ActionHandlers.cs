@@ -10,6 +10,7 @@ using Common.Models.Results;
 using Common.Models.Reward;
 using Warship.Models.Data.Awards;
 using Warship.Models.Data.Chest;
+using Warship.Models.Actions;
 using Warship.Models.Data.Market;
 using Warship.Models.Data.Ship;
 using Warship.Models.Data.Skins;
@@ -26,13 +27,16 @@ namespace GameServer
     /// </summary>
     public static partial class ActionHandlers
     {
+        /// <summary>The game's own action tree, whose rules the server runs where they need nothing of App.</summary>
+        private static readonly RootActions Root = new RootActions();
+
         private static readonly Dictionary<string, Func<PlayerData, List<object>, ITransactionResult>> Handlers =
             new Dictionary<string, Func<PlayerData, List<object>, ITransactionResult>>();
 
         static ActionHandlers()
         {
-            Handlers["change_name"] = (player, args) => ChangeName(player, (string)args[0]);
-            Handlers["apply_messages"] = (player, args) => ApplyMessages(player);
+            Handlers["change_name"] = (player, args) => Root.ChangeNameImpl(player, (string)args[0]);
+            Handlers["apply_messages"] = (player, args) => Root.ApplyMessagesImpl(player);
             Handlers["ships/upgrade/upgrade_part"] = (player, args) => new ShipsHandlers().UpgradePart(player, Int(args[0]), (string)args[1]);
             Handlers["ships/upgrade/upgrade_weapon"] = UpgradeWeapon;
             Handlers["ships/part/install_part"] = (player, args) => ShipPartHandlers.InstallPart(player, Int(args[0]), (string)args[1], (string)args[2]);
@@ -65,34 +69,6 @@ namespace GameServer
         private static int Int(object value)
         {
             return Convert.ToInt32(value);
-        }
-
-        private static ITransactionResult ChangeName(IPlayerData player, string name)
-        {
-            if (string.IsNullOrEmpty(name) || name.Length > 70)
-            {
-                return new TransactionResult(false, "Not variant");
-            }
-
-            return player.Update("name", name);
-        }
-
-        private static ITransactionResult ApplyMessages(IPlayerData player)
-        {
-            var messages = player.Read<List<Message>>("messages");
-            if (messages == null || messages.Count == 0)
-            {
-                return new TransactionResult(false, "No messages");
-            }
-
-            var result = new TransactionResult(true);
-            foreach (var message in messages)
-            {
-                result += (TransactionResult)message.Apply(player);
-            }
-
-            player.Update("messages", new List<Message>());
-            return result;
         }
 
         /// <summary>

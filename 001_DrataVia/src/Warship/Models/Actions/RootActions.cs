@@ -63,7 +63,7 @@ namespace Warship.Models.Actions
             }, newName);
         }
 
-        ITransactionResult ChangeNameImpl(IPlayerData player, string newName)
+        internal ITransactionResult ChangeNameImpl(IPlayerData player, string newName)
         {
             if (string.IsNullOrEmpty(newName))
             {
@@ -104,7 +104,7 @@ namespace Warship.Models.Actions
         /// Each message is applied in stored order and the results are combined; the list is then
         /// cleared so messages are not applied twice.
         /// </summary>
-        ITransactionResult ApplyMessagesImpl (IPlayerData player)
+        internal ITransactionResult ApplyMessagesImpl (IPlayerData player)
         {
             var messages = player.Read<List<Message>>("messages");
 
