@@ -16,7 +16,6 @@ using Warship.Models.Data.Ship;
 using Warship.Models.Data.Skins;
 using Warship.Models.Handlers;
 using Warship.Models.IO;
-using Warship.Models.Messages;
 using Warship.Models.State.ShipState;
 using Warship.Models.Tops;
 
