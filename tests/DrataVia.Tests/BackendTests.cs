@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using Common.Models.Results;
 using Common.Models.Reward;
 using Warship.DataAccess.Contracts.Exchange;
@@ -44,23 +42,12 @@ namespace DrataVia.Tests
             Engine.Reset();
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "no answer from the server");
-                Engine.Frame();
-                Thread.Sleep(10);
-            }
-        }
-
         private static T Wait<T>(Action<Action<T>> call)
         {
             var answer = default(T);
             var done = false;
             call(value => (answer, done) = (value, true));
-            Pump(() => done);
+            TestGame.Pump(() => done, "no answer from the server");
             return answer;
         }
 
@@ -72,7 +59,7 @@ namespace DrataVia.Tests
         {
             var token = _backend._api.AccessToken;
             _backend.PlayerData.SetUser("");
-            Pump(() => _backend._api.AccessToken != token);
+            TestGame.Pump(() => _backend._api.AccessToken != token, "no answer from the server");
             Assert.True(Wait<bool>(done => _backend.CommonData.UpdateAll(() => done(true), error => done(false))));
             _backend.ReadStaticData();
             Wait<bool>(done => _backend.LoadPlayer(() => done(true)));

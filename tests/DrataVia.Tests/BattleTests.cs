@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Assets.Pirates.Scripts.Statistics;
 using Common.Client.Battle;
 using Common.Models.Data;
@@ -58,7 +56,7 @@ namespace DrataVia.Tests
             var ready = false;
             App.Backend.Initialized += (s, e) => ready = true;
             App.Backend.Initialize();
-            Pump(() => ready);
+            TestGame.Pump(() => ready, "timed out");
         }
 
         public void Dispose()
@@ -72,26 +70,15 @@ namespace DrataVia.Tests
         private static void Set(string field, object value) =>
             typeof(App).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.Instance, value);
 
-        private static void Pump(Func<bool> done)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out");
-                Engine.Frame();
-                Thread.Sleep(1);
-            }
-        }
-
         private static BattleController Battle => App.Match.Battle;
 
         /// <summary>As App.GoToBattle and BattleRandom: connect, then Match.JoinRandom.</summary>
         private void Join()
         {
             App.Net.InitializeConnection();
-            Pump(() => PhotonNetwork.connectedAndReady);
+            TestGame.Pump(() => PhotonNetwork.connectedAndReady, "timed out");
             App.Match.JoinRandom();
-            Pump(() => PhotonNetwork.inRoom);
+            TestGame.Pump(() => PhotonNetwork.inRoom, "timed out");
         }
 
         /// <summary>As PlayersHolder and Match do on the start events: enter, choose, ready.</summary>
@@ -113,7 +100,7 @@ namespace DrataVia.Tests
             _me = (byte)PhotonNetwork.player.ID;
             Battle.Start(_me, App.Backend.PlayerData);
             Battle.Actions.Entered(_me, Battle.BattleToken);
-            Pump(() => _log.Any(l => l.StartsWith("start")));
+            TestGame.Pump(() => _log.Any(l => l.StartsWith("start")), "timed out");
         }
 
         private PlayerEntity Me => Battle.Actions.World.GetPlayer(_me);
@@ -203,14 +190,14 @@ namespace DrataVia.Tests
             _log.Clear();
 
             Fire(enemy, Broadside.Left);
-            Pump(() => _log.Count > 0);
+            TestGame.Pump(() => _log.Count > 0, "timed out");
             Assert.Equal(new[] { $"health {_me}>{enemy} Hull 750" }, _log);
             Assert.Equal(750, Battle.Actions.World.GetPlayer(enemy).Ship.Hull.GetHealth(Battle.Actions.World.Now));
 
             Fire(enemy, Broadside.Left);
             Fire(enemy, Broadside.Right);
             Fire(enemy, Broadside.Right);
-            Pump(() => _log.Contains($"destroy {_me}>{enemy}"));
+            TestGame.Pump(() => _log.Contains($"destroy {_me}>{enemy}"), "timed out");
             Assert.False(Battle.Actions.World.GetPlayer(enemy).IsAlive);
             Assert.Equal(1, Me.Statistics.Kills);
             Assert.Equal(1000, Me.Statistics.Damage);
@@ -240,7 +227,7 @@ namespace DrataVia.Tests
             Assert.Equal(750, Me.Ship.Hull.GetHealth(world.Now));
 
             Assert.True(Battle.Actions.Consume(_me, ConsumeType.Plank));
-            Pump(() => _log.Contains($"consumed {_me} Plank"));
+            TestGame.Pump(() => _log.Contains($"consumed {_me} Plank"), "timed out");
             Assert.Equal(1, ((ActorEntity)Me).Consumables.Plank);
             Assert.False(Battle.Actions.Consume(_me, ConsumeType.Plank));
             Assert.Equal(1000, Me.Ship.Hull.GetHealth(world.Now + 5000));
@@ -256,7 +243,7 @@ namespace DrataVia.Tests
             foreach (var enemy in enemies)
                 for (var i = 0; i < 4; i++) Fire(enemy, i < 2 ? Broadside.Left : Broadside.Right);
 
-            Pump(() => _log.Contains("finish True"));
+            TestGame.Pump(() => _log.Contains("finish True"), "timed out");
             var result = App.Backend.PlayerData.Read<List<BattleStoreResult>>("battleResults").Single();
             Assert.True(result.Stats.Win);
             Assert.Equal(3, result.Stats.Kills);

@@ -47,17 +47,6 @@ namespace DrataVia.Tests
             typeof(Settings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "nothing came");
-                Engine.Frame();
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
         private void StartApp()
         {
             _server = new GameServer.GameServer().Start();
@@ -172,7 +161,7 @@ namespace DrataVia.Tests
         {
             var ok = false;
             App.Instance.StartCoroutine(App.Purchaser.Init(() => ok = true, () => Assert.Fail("the store did not start"), () => { }));
-            Pump(() => ok && App.Purchaser.InitOk);
+            TestGame.Pump(() => ok && App.Purchaser.InitOk, "nothing came");
         }
 
         [Fact]
@@ -196,10 +185,10 @@ namespace DrataVia.Tests
             var results = new List<string>();
 
             App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
-            Pump(() => results.Count == 1);
+            TestGame.Pump(() => results.Count == 1, "nothing came");
             App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
             StandardPurchasingModule.TestCompletePurchase(premium.id, "{\"Store\":\"GooglePlay\",\"Payload\":\"forged\"}");
-            Pump(() => results.Count == 2);
+            TestGame.Pump(() => results.Count == 2, "nothing came");
 
             Assert.Equal(new[] { "refused", "refused" }, results);
             Assert.Empty(StandardPurchasingModule.PendingPurchases);

@@ -67,13 +67,21 @@ namespace DrataVia.Tests
             var initialized = false;
             App.Backend.Initialized += (s, e) => initialized = true;
             App.Backend.Initialize();
+            Pump(() => initialized, "Backend did not start");
+        }
+
+        /// <summary>
+        /// Runs frames until done, for 20 seconds at most.
+        /// </summary>
+        public static void Pump(Func<bool> done, string what)
+        {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!initialized && clock.Elapsed < TimeSpan.FromSeconds(20))
+            while (!done())
             {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), what);
                 Engine.Frame();
-                System.Threading.Thread.Sleep(10);
+                System.Threading.Thread.Sleep(5);
             }
-            Assert.True(initialized, "Backend did not start");
         }
     }
 }
