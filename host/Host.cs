@@ -50,8 +50,7 @@ public static class Host
             id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
         var localization = Resources.Load<TextAsset>("localization");
-        // Prefabs are not shipped: each is a blank placeholder holding the blank widgets its fields name.
-        Resources.PlaceholderMade = component => Fill(component);
+        Resources.PlaceholderMade = Placeholder;
 
         SceneManager.Register("Boot", () =>
         {
@@ -112,33 +111,54 @@ public static class Host
         AcceptTerms.OnPointerClick(null);
     }
 
-    /// <summary>Keeps the last exception and a scene the registry does not hold.</summary>
+    /// <summary>Keeps the last exception (its message and first line in the game's code) and a scene the registry does not hold.</summary>
     static void Log(string text, string stack, LogType type)
     {
-        if (type == LogType.Exception) Failed = string.Join(" ", text.Split('\n').Take(2).Select(l => l.Trim()));
+        if (type == LogType.Exception)
+            Failed = string.Join(" ", text.Split('\n').Select(l => l.Trim()).Where(l => !l.StartsWith("at System.")).Take(2));
         if (text.Contains("scene registry")) Missing = text;
+    }
+
+    /// <summary>Prefabs are not shipped: each is a blank placeholder holding the blank widgets its fields name.</summary>
+    public static void Placeholder(Component component)
+    {
+        Fill(component);
+        // The size of the flags' sheet, which the inspector holds beside the sheet.
+        if (component is ViewData) Set(component, "nativeTextureSize", new Vector2(2048, 2048));
     }
 
     /// <summary>
     /// As a scene holds them: every serialized widget field the scene leaves empty gets a child object of its type,
-    /// filled in the same way.
+    /// filled in the same way, and so do the fields of the serialized classes it holds.
     /// </summary>
-    static T Fill<T>(T component, int depth = 0) where T : Component
+    public static T Fill<T>(T component, int depth = 0) where T : Component
     {
-        for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+        Fill(component, component.transform, depth);
+        return component;
+    }
+
+    static void Fill(object target, Transform parent, int depth)
+    {
+        for (var type = target.GetType(); depth <= 3 && type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 var kind = field.FieldType;
-                if (depth > 3 || !(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) as Object
-                    || kind.IsAbstract) continue;
-                if (kind.IsSubclassOf(typeof(ScriptableObject))) field.SetValue(component, ScriptableObject.CreateInstance(kind));
+                var value = field.GetValue(target);
+                // A widget of an abstract engine class (a Graphic) is one of its kinds.
+                if (kind.IsAbstract && kind.Assembly == typeof(Component).Assembly) kind = kind.Assembly.GetTypes().FirstOrDefault(t => t.IsSubclassOf(kind) && !t.IsAbstract) ?? kind;
+                if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || value as Object || kind.IsAbstract) continue;
+                if (value != null && !(value is Object) && kind.IsClass && kind.IsSerializable && !kind.IsGenericType && kind != typeof(string))
+                    Fill(value, parent, depth);
+                if (kind.IsSubclassOf(typeof(ScriptableObject))) field.SetValue(target, ScriptableObject.CreateInstance(kind));
                 if (kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;
+                // Filled before it wakes, as a scene's objects are.
                 var child = new GameObject(field.Name);
-                child.transform.SetParent(component.transform, false);
-                field.SetValue(component, kind == typeof(GameObject) ? child
+                child.SetActive(false);
+                child.transform.SetParent(parent, false);
+                field.SetValue(target, kind == typeof(GameObject) ? child
                     : kind == typeof(Transform) ? child.transform : Fill(child.AddComponent(kind), depth + 1));
+                child.SetActive(true);
             }
-        return component;
     }
 
     static FieldInfo Field(object target, string name) =>

@@ -69,7 +69,8 @@ public class Boot : MonoBehaviour
     }
 
     /// <summary>
-    /// One instance of the prefab named after T, under the parent (the boot object by default).
+    /// One instance of the prefab named after T, under the parent (the boot object by default); a BaseObj gets its
+    /// OnSpawn, as one taken from a pool does.
     /// </summary>
     public static T Create<T>(Transform parent = null) where T : Component
     {
@@ -80,6 +81,7 @@ public class Boot : MonoBehaviour
         }
         var created = Instantiate(prefab, parent != null ? parent : Transform, false);
         created.name = typeof(T).Name;
+        (created as BaseObj)?.Spawn(null);
         return created;
     }
 
@@ -103,7 +105,8 @@ public class Boot : MonoBehaviour
 
     private static TypedPool Pool<T>(string name) where T : BaseObj => Pool(name, () => Resources.Load<T>(name));
 
-    private static TypedPool Pool(GameObject prefab) => Pool(prefab.name, prefab.GetComponent<BaseObj>);
+    /// <summary>A prefab that holds no BaseObj (a view) is pooled as a plain BaseObj.</summary>
+    private static TypedPool Pool(GameObject prefab) => Pool(prefab.name, () => prefab.GetComponent<BaseObj>() ?? prefab.AddComponent<BaseObj>());
 
     public static void PreSpawn<T>() where T : BaseObj => Pool<T>(typeof(T).Name);
 

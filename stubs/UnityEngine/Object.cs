@@ -155,7 +155,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) && !(transform is RectTransform)) UseRectTransform();
-            var component = (Component)Activator.CreateInstance(type, true);
+            var component = (Component)Serialized.Defaults(Activator.CreateInstance(type, true));
             AddInternal(component);
             foreach (var required in type.GetCustomAttributes<RequireComponent>(true).SelectMany(r => r.Types))
                 if (GetComponent(required) == null) AddComponent(required);
@@ -310,6 +310,31 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Serialized.Defaults(Activator.CreateInstance(type, true));
+    }
+
+    /// <summary>
+    /// What the serializer gives a new script object: a serialized field left null holds an empty string, list or
+    /// array, or a new instance of its [Serializable] class (filled the same way, seven levels deep).
+    /// </summary>
+    internal static class Serialized
+    {
+        public static object Defaults(object target, int depth = 0)
+        {
+            for (var type = target.GetType(); depth < 7 && type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var kind = field.FieldType;
+                    if (field.GetValue(target) != null || field.IsInitOnly || field.IsNotSerialized
+                        || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
+                    if (kind == typeof(string)) field.SetValue(target, "");
+                    else if (kind.IsArray) field.SetValue(target, Array.CreateInstance(kind.GetElementType(), 0));
+                    else if (kind.IsGenericType && kind.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(target, Activator.CreateInstance(kind));
+                    else if (kind.IsClass && !kind.IsAbstract && !kind.IsGenericType && kind.IsSerializable && kind.Assembly != typeof(object).Assembly
+                             && !typeof(Object).IsAssignableFrom(kind) && kind.GetConstructor(Type.EmptyTypes) != null)
+                        field.SetValue(target, Defaults(Activator.CreateInstance(kind), depth + 1));
+                }
+            return target;
+        }
     }
 }

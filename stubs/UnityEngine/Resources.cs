@@ -74,9 +74,9 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>The prefab of an abstract class holds the class it is named after.</summary>
+        /// <summary>A prefab asked for as a base class holds the subclass it is named after ("Ship" as a PhotonObj).</summary>
         private static Type Named(Type type, string name) =>
-            type.IsAbstract ? type.Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.IsSubclassOf(type)) ?? type : type;
+            type.Assembly.GetTypes().FirstOrDefault(t => t.Name == name && t.IsSubclassOf(type)) ?? type;
 
         public static AsyncOperation UnloadUnusedAssets()
         {

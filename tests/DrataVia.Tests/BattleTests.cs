@@ -51,6 +51,8 @@ namespace DrataVia.Tests
             Set("backend", new Backend(App.Tickable, coroutine));
             Set("net", Boot.Create<P2PNet>());
             Set("_match", new Match());
+            // Match.Init, on the room's MatchEvent, shows the battle's screens: the tests do the rest of it (Start).
+            TestGame.NewProcess();
 
             App.BackendServer = _server.Url;
             var ready = false;
@@ -61,7 +63,6 @@ namespace DrataVia.Tests
 
         public void Dispose()
         {
-            PhotonNetwork.OnEventCall = null;
             PhotonServer.Reset();
             _server.Dispose();
             Engine.Reset();

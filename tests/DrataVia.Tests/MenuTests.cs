@@ -54,11 +54,10 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// One of the menu's screens as LateLoadMenu creates it, from its prefab wired as the inspector holds it.
+        /// One of the menu's screens as LateLoadMenu creates it, from its prefab.
         /// </summary>
         private static T Screen<T>(string property) where T : BaseUI
         {
-            TestGame.Wire(Resources.Load<T>(typeof(T).Name), true);
             typeof(UIRoot).GetProperty(property).SetValue(App.UI, Boot.Create<T>(App.UI.Content));
             var screen = (T)typeof(UIRoot).GetProperty(property).GetValue(App.UI);
             screen.SetShow(false);

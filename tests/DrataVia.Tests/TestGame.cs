@@ -14,25 +14,15 @@ namespace DrataVia.Tests
     public static class TestGame
     {
         /// <summary>
-        /// What the inspector holds: every empty serialized widget of the component gets a child holding it.
+        /// One App a process, as in the game: the static events that an earlier test's App, Match and PlayersHolder
+        /// joined are let go.
         /// </summary>
-        public static T Wire<T>(T component, bool prefab = false, int depth = 2) where T : Component
+        public static void NewProcess()
         {
-            for (var type = component.GetType(); type.Assembly == typeof(App).Assembly; type = type.BaseType)
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
-                             .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null))
-                {
-                    var widget = field.FieldType;
-                    if (widget != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(widget) || widget.IsAbstract || depth == 0)) continue;
-                    var child = prefab ? Engine.MakePrefab(() => new GameObject(field.Name)) : new GameObject(field.Name);
-                    child.SetActive(false);
-                    child.transform.SetParent(component.transform, false);
-                    if (widget == typeof(GameObject)) field.SetValue(component, child);
-                    else if (typeof(Transform).IsAssignableFrom(widget)) field.SetValue(component, widget == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.transform);
-                    else field.SetValue(component, Wire(prefab ? Engine.MakePrefab(() => child.AddComponent(widget)) : child.AddComponent(widget), prefab, depth - 1));
-                    child.SetActive(true);
-                }
-            return component;
+            Ship.ShipSpawned = null;
+            PhotonNetwork.OnEventCall = null;
+            foreach (var (type, name) in new[] { (typeof(Player), nameof(Player.SpawnedPlayer)), (typeof(MatchEvent), nameof(MatchEvent.SpawnedEvent)), (typeof(MatchEvent), nameof(MatchEvent.DespawnedEvent)) })
+                type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         /// <summary>
@@ -41,11 +31,13 @@ namespace DrataVia.Tests
         /// </summary>
         public static void StartApp(GameServer.GameServer server, Action prefabs = null)
         {
+            NewProcess();
             App.BackendServer = server.Url;
+            Resources.PlaceholderMade = Host.Placeholder;
             var text = Resources.Load<TextAsset>("localization");
             var bootstrapper = new GameObject("Bootstrapper");
             bootstrapper.SetActive(false);
-            var loader = Wire(bootstrapper.AddComponent<Bootstrapper>());
+            var loader = Host.Fill(bootstrapper.AddComponent<Bootstrapper>());
             loader.loc = bootstrapper.AddComponent<Localization>();
             typeof(Bootstrapper).GetField("localizationText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, text);
             bootstrapper.SetActive(true);
@@ -57,7 +49,7 @@ namespace DrataVia.Tests
             app.mixer.AddGroup("UI");
             var ui = new GameObject("UIRoot").AddComponent<UIRoot>();
             ui.transform.SetParent(boot.transform, false);
-            Wire(ui);
+            Host.Fill(ui);
             foreach (var (field, value) in new (string, object)[] { ("uiRoot", ui), ("localization", text), ("androidSettings", new AppSettings { servers = new List<ServerConfig>() }) })
                 typeof(App).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, value);
             prefabs?.Invoke();

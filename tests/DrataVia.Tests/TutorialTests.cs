@@ -40,11 +40,7 @@ namespace DrataVia.Tests
         /// </summary>
         private TutorialHandler StartApp()
         {
-            TestGame.StartApp(_server, () =>
-            {
-                TestGame.Wire(Resources.Load<UITutorial>("UITutorial"), true);
-                TestGame.Wire(Resources.Load<UIReward>("UIReward"), true);
-            });
+            TestGame.StartApp(_server);
             App.UI.LateLoadBattle();
             var handler = (TutorialHandler)App.TutorialHandler;
             handler.Initialize();
