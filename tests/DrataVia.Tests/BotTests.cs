@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Warship.Models.Builders;
+using Warship.PhotonPlugin.Client.Contracts;
+using Warship.PhotonPlugin.Client.Contracts.Enums;
+using Warship.Runtime.Entity;
+using Xunit;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// A bot of the master client as the game drives it: its Player and Ship made through PhotonNetwork.Instantiate and
+    /// the game's pool, joined by PlayersHolder, its Bot run by App's game loop.
+    /// </summary>
+    [Collection("Engine")]
+    public class BotTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public BotTests()
+        {
+            Engine.Reset();
+            InProcessPhoton.PhotonServer.Reset();
+        }
+
+        public void Dispose()
+        {
+            PhotonNetwork.Disconnect();
+            InProcessPhoton.PhotonServer.Reset();
+            _server.Dispose();
+            Engine.Reset();
+        }
+
+        /// <summary>
+        /// The prefabs as the build holds them, without their art: the ship with its parts, the ship's view with its capsule
+        /// and one hull, its type's (blank) icons, the bots' navigation agent.
+        /// </summary>
+        private static void Prefabs()
+        {
+            var ship = Resources.Load<PhotonObj>("Ship");
+            Engine.MakePrefab(() =>
+            {
+                foreach (var part in new[] { typeof(CapsuleCollider), typeof(ShipSupportWeapon), typeof(ShipCollider) })
+                    ship.gameObject.AddComponent(part);
+                var view = Host.Fill(new GameObject("Ship_Sloop").AddComponent<ShipView>());
+                new GameObject("capsule").AddComponent<CapsuleCollider>().transform.SetParent(view.transform, false);
+                var lod = new GameObject("LOD0").transform;
+                lod.SetParent(view.lods, false);
+                var hull = new GameObject("hull").AddComponent<MeshRenderer>();
+                hull.sharedMaterial = new Material((Shader)null);
+                hull.transform.SetParent(lod, false);
+                var data = Resources.Load<ViewData>("ViewData");
+                foreach (var (field, value) in new (string, object)[] { ("ships", new List<ShipViewData> { JsonUtility.FromJson<ShipViewData>("{\"name\":\"Ship_Sloop\"}") }), ("shipTypes", new List<ShipTypeIcon> { new ShipTypeIcon() }) })
+                    typeof(ViewData).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, value);
+                data.shipsBattle.Add(view.gameObject);
+                Resources.Load<GameObject>("BotNavAgent").AddComponent<UnityEngine.AI.NavMeshAgent>();
+                return ship;
+            });
+        }
+
+        /// <summary>
+        /// The battle map's scene as it holds the teams' spawn points (and one waypoint for the bots), without its art.
+        /// </summary>
+        private static void Map(params Vector3[][] teams) => UnityEngine.SceneManagement.SceneManager.Register(App.Match.MapName, () =>
+        {
+            var map = new GameObject("Map");
+            map.SetActive(false);
+            var battle = Host.Fill(map.AddComponent<MapBattle>());
+            foreach (var team in teams)
+            {
+                var spawns = new GameObject("team").transform;
+                spawns.SetParent((Transform)typeof(MapBattle).GetField("teamSpawns", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle), false);
+                foreach (var position in team)
+                {
+                    var point = new GameObject("spawn").AddComponent<SpawnPoint>();
+                    point.transform.SetParent(spawns, false);
+                    point.transform.position = position;
+                }
+            }
+            new GameObject("waypoint").transform.SetParent((Transform)typeof(MapBattle).GetField("botWaypointsParent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle), false);
+            map.SetActive(true);
+        });
+
+        [Fact]
+        public void ABotAimsAtAnEnemyInRangeAndAfloat()
+        {
+            TestGame.StartApp(_server, Prefabs);
+            App.Net.InitializeConnection();
+            TestGame.Pump(() => PhotonNetwork.connectedAndReady, "timed out");
+            App.Match.JoinRandom();
+            // The room's MatchEvent starts the match, which brings the local player in.
+            TestGame.Pump(() => App.PlayersHolder.SelfPlayer != null, "timed out");
+            // Its guns reach 200. Its score (BotConfig gives health no weight) favours the farther enemy: the one on the
+            // left is in range and afloat, those on the right out of range (300) or sunk (180).
+            Map(new[] { Vector3.zero }, new[] { new Vector3(300, 0, 0), new Vector3(-150, 0, 0), new Vector3(180, 0, 0) });
+            App.LoadMapBattle();
+            TestGame.Pump(() => App.MapBattle != null, "timed out");
+
+            // As the start events do: each bot's entity and spawn point, then the bots; the bot made last knows them all.
+            byte[] bots = { 10, 11, 12, 13 };
+            foreach (var id in bots)
+                App.PlayersHolder.SpawnPlayer(id, new BotEntity(BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, 0)) { Team = id == 13 ? Team.TeamA : Team.TeamB }, id == 13 ? 0 : id - 10, new Position());
+            App.PlayersHolder.CreateBotPlayers(bots);
+            App.PlayersHolder.GetShipByID(12).SetHealth(null, PartType.Hull, 0);
+
+            var bot = App.PlayersHolder.GetShipByID(13);
+            TestGame.Pump(() => bot.Weapon.Sector != Broadside.Front, "the bot aimed at nobody");
+            Assert.Equal(Broadside.Left, bot.Weapon.Sector);
+        }
+    }
+}
