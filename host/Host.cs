@@ -164,7 +164,8 @@ public static class Host
     static FieldInfo Field(object target, string name) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
-    static object Get(object target, string name) => Field(target, name).GetValue(target);
+    /// <summary>A serialized or private field of an object, as the inspector reaches it.</summary>
+    public static object Get(object target, string name) => Field(target, name).GetValue(target);
 
-    static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
+    public static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
 }

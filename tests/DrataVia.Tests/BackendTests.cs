@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Common.Models.Results;
 using Common.Models.Reward;
 using Warship.DataAccess.Contracts.Exchange;
@@ -32,8 +31,8 @@ namespace DrataVia.Tests
             _backend = new Backend(new Tickable(coroutine), coroutine, new GameObject("Http").AddComponent<Http>());
             _backend._api.Server = _server.Url;
             var app = new GameObject("Boot", typeof(Boot), typeof(App)).GetComponent<App>();
-            typeof(App).GetField("uiRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, Boot.Create<UIRoot>());
-            typeof(App).GetField("backend", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, _backend);
+            Host.Set(app, "uiRoot", Boot.Create<UIRoot>());
+            Host.Set(app, "backend", _backend);
         }
 
         public void Dispose()

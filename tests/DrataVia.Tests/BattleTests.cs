@@ -69,7 +69,7 @@ namespace DrataVia.Tests
         }
 
         private static void Set(string field, object value) =>
-            typeof(App).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(App.Instance, value);
+            Host.Set(App.Instance, field, value);
 
         private static BattleController Battle => App.Match.Battle;
 

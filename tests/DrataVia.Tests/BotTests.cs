@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Warship.Models.Builders;
 using Warship.PhotonPlugin.Client.Contracts;
@@ -53,7 +52,7 @@ namespace DrataVia.Tests
                 hull.transform.SetParent(lod, false);
                 var data = Resources.Load<ViewData>("ViewData");
                 foreach (var (field, value) in new (string, object)[] { ("ships", new List<ShipViewData> { JsonUtility.FromJson<ShipViewData>("{\"name\":\"Ship_Sloop\"}") }), ("shipTypes", new List<ShipTypeIcon> { new ShipTypeIcon() }) })
-                    typeof(ViewData).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, value);
+                    Host.Set(data, field, value);
                 data.shipsBattle.Add(view.gameObject);
                 Resources.Load<GameObject>("BotNavAgent").AddComponent<UnityEngine.AI.NavMeshAgent>();
                 return ship;
@@ -71,7 +70,7 @@ namespace DrataVia.Tests
             foreach (var team in teams)
             {
                 var spawns = new GameObject("team").transform;
-                spawns.SetParent((Transform)typeof(MapBattle).GetField("teamSpawns", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle), false);
+                spawns.SetParent((Transform)Host.Get(battle, "teamSpawns"), false);
                 foreach (var position in team)
                 {
                     var point = new GameObject("spawn").AddComponent<SpawnPoint>();
@@ -79,7 +78,7 @@ namespace DrataVia.Tests
                     point.transform.position = position;
                 }
             }
-            new GameObject("waypoint").transform.SetParent((Transform)typeof(MapBattle).GetField("botWaypointsParent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle), false);
+            new GameObject("waypoint").transform.SetParent((Transform)Host.Get(battle, "botWaypointsParent"), false);
             map.SetActive(true);
         });
 

@@ -65,7 +65,7 @@ namespace DrataVia.Tests
         }
 
         private static void MapMenuLoaded() =>
-            ((EventHandler)typeof(App).GetField(nameof(App.MapMenuLoaded), BindingFlags.NonPublic | BindingFlags.Instance).GetValue(App.Instance))(App.Instance, EventArgs.Empty);
+            ((EventHandler)Host.Get(App.Instance, nameof(App.MapMenuLoaded)))(App.Instance, EventArgs.Empty);
 
         [Fact]
         public void SettingsAreSavedAndReadBackOnTheNextLaunch()

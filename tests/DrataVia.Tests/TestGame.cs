@@ -39,7 +39,7 @@ namespace DrataVia.Tests
             bootstrapper.SetActive(false);
             var loader = Host.Fill(bootstrapper.AddComponent<Bootstrapper>());
             loader.loc = bootstrapper.AddComponent<Localization>();
-            typeof(Bootstrapper).GetField("localizationText", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader, text);
+            Host.Set(loader, "localizationText", text);
             bootstrapper.SetActive(true);
             var boot = new GameObject("Boot");
             boot.SetActive(false);
@@ -51,7 +51,7 @@ namespace DrataVia.Tests
             ui.transform.SetParent(boot.transform, false);
             Host.Fill(ui);
             foreach (var (field, value) in new (string, object)[] { ("uiRoot", ui), ("localization", text), ("androidSettings", new AppSettings { servers = new List<ServerConfig>() }) })
-                typeof(App).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app, value);
+                Host.Set(app, field, value);
             prefabs?.Invoke();
             boot.SetActive(true);
             Engine.Frame();

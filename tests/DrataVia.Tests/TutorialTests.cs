@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -138,7 +137,7 @@ namespace DrataVia.Tests
             handler.TutorialDone += (s, e) => done++;
             StartAt(handler, TutorialEnums.step_35);
 
-            var next = (Button)typeof(UITutorial).GetField("next", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(App.UI.TutorialWindow);
+            var next = (Button)Host.Get(App.UI.TutorialWindow, "next");
             next.onClick.Invoke();
 
             Assert.Equal(1, done);
