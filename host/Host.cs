@@ -17,7 +17,7 @@ using Warship.Models.Builders;
 using Object = UnityEngine.Object;
 using Stopwatch = System.Diagnostics.Stopwatch;
 
-public static class Host
+public static partial class Host
 {
     /// <summary>The accept button of the terms panel, which the host clicks as a user would.</summary>
     public static Button AcceptTerms;
@@ -73,8 +73,7 @@ public static class Host
             go.SetActive(false);
             go.AddComponent<Boot>();
             var app = Fill(go.AddComponent<App>());
-            app.mixer = new AudioMixer();
-            app.mixer.AddGroup("UI");
+            app.mixer = Mixer();
             Set(app, "localization", localization);
             Set(app, "androidSettings", new AppSettings
             {
@@ -82,7 +81,17 @@ public static class Host
             });
             go.SetActive(true);
         });
+        // The menu's map: the bay, with the slots its code places the ship and the camera in.
+        SceneManager.Register("Map_Bay_001", () => Fill(new GameObject("Map_Bay_001").AddComponent<MapMenu>()));
         SceneManager.LoadScene("Boot");
+    }
+
+    /// <summary>The Start scene's audio mixer, with the groups the game's sounds go to.</summary>
+    public static AudioMixer Mixer()
+    {
+        var mixer = new AudioMixer();
+        foreach (var group in new[] { "UI", "Ambient", "Battle" }) mixer.AddGroup(group);
+        return mixer;
     }
 
     /// <summary>
@@ -123,8 +132,7 @@ public static class Host
     public static void Placeholder(Component component)
     {
         Fill(component);
-        // The size of the flags' sheet, which the inspector holds beside the sheet.
-        if (component is ViewData) Set(component, "nativeTextureSize", new Vector2(2048, 2048));
+        Content(component);
     }
 
     /// <summary>
@@ -150,19 +158,41 @@ public static class Host
                 if (value != null && !(value is Object) && kind.IsClass && kind.IsSerializable && !kind.IsGenericType && kind != typeof(string))
                     Fill(value, parent, depth);
                 if (kind.IsSubclassOf(typeof(ScriptableObject))) field.SetValue(target, ScriptableObject.CreateInstance(kind));
+                if (Counts.TryGetValue((target.GetType(), field.Name), out var count))
+                    field.SetValue(target, Widgets(kind, count, parent, field.Name, depth));
                 if (kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;
-                // Filled before it wakes, as a scene's objects are.
-                var child = new GameObject(field.Name);
-                child.SetActive(false);
-                child.transform.SetParent(parent, false);
-                field.SetValue(target, kind == typeof(GameObject) ? child
-                    : kind == typeof(Transform) ? child.transform : Fill(child.AddComponent(kind), depth + 1));
-                child.SetActive(true);
+                field.SetValue(target, Widget(kind, parent, field.Name, depth, Holds(target.GetType(), field.Name)));
             }
     }
 
-    static FieldInfo Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+    /// <summary>A blank child object of the widget's type, with what it holds, filled before it wakes, as a scene's objects are.</summary>
+    static object Widget(Type kind, Transform parent, string name, int depth, params Type[] held)
+    {
+        // Under a UI object, a child is a UI object too.
+        var child = parent is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        child.SetActive(false);
+        child.transform.SetParent(parent, false);
+        var widget = kind == typeof(GameObject) ? child : kind == typeof(Transform) ? child.transform : (object)Fill(child.AddComponent(kind), depth + 1);
+        foreach (var other in held.Concat(Holds(kind, null))) Fill(child.AddComponent(other), depth + 1);
+        child.SetActive(true);
+        return widget;
+    }
+
+    /// <summary>A list or array of as many blank widgets as the code indexes.</summary>
+    static object Widgets(Type list, int count, Transform parent, string name, int depth)
+    {
+        var element = list.IsArray ? list.GetElementType() : list.GetGenericArguments()[0];
+        var items = Array.CreateInstance(element, count);
+        for (var i = 0; i < count; i++) items.SetValue(Widget(element, parent, name + i, depth), i);
+        return list.IsArray ? items : Activator.CreateInstance(list, items);
+    }
+
+    static FieldInfo Field(object target, string name)
+    {
+        // A base class's private field too, as the inspector shows it.
+        for (var type = target.GetType(); ; type = type.BaseType)
+            if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo field) return field;
+    }
 
     /// <summary>A serialized or private field of an object, as the inspector reaches it.</summary>
     public static object Get(object target, string name) => Field(target, name).GetValue(target);

@@ -8,9 +8,10 @@ public class BaseObj : BaseBehaviour
     private TypedPool pool;
 
     /// <summary>
-    /// How many instances the pool makes at first (4 when zero).
+    /// How many instances the pool makes at first: one, as a screen, whose Awake binds its controls once, is one; the
+    /// pooled objects that are many say how many.
     /// </summary>
-    public virtual int PreSpawn => 0;
+    public virtual int PreSpawn => 1;
 
     public void Spawn(TypedPool from)
     {

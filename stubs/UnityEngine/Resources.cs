@@ -56,7 +56,12 @@ namespace UnityEngine
             else if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
                 asset = JsonUtility.FromJson(File.ReadAllText(file), type) as Object;
             else if (type == typeof(GameObject))
-                asset = Engine.MakePrefab(() => new GameObject(Path.GetFileName(path)));
+                asset = Engine.MakePrefab(() =>
+                {
+                    var placeholder = new GameObject(Path.GetFileName(path));
+                    PlaceholderMade?.Invoke(placeholder.transform);
+                    return placeholder;
+                });
             else if (typeof(Component).IsAssignableFrom(type))
                 asset = Engine.MakePrefab(() =>
                 {

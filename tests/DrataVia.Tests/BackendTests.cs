@@ -57,7 +57,7 @@ namespace DrataVia.Tests
         private void SignIn()
         {
             var token = _backend._api.AccessToken;
-            _backend.PlayerData.SetUser("");
+            ((Common.Client.Data.PlayerData)Host.Get(_backend, "_playerData")).SetUser("");
             TestGame.Pump(() => _backend._api.AccessToken != token, "no answer from the server");
             Assert.True(Wait<bool>(done => _backend.CommonData.UpdateAll(() => done(true), error => done(false))));
             _backend.ReadStaticData();

@@ -33,33 +33,6 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// The prefabs as the build holds them, without their art: the ship with its parts, the ship's view with its capsule
-        /// and one hull, its type's (blank) icons, the bots' navigation agent.
-        /// </summary>
-        private static void Prefabs()
-        {
-            var ship = Resources.Load<PhotonObj>("Ship");
-            Engine.MakePrefab(() =>
-            {
-                foreach (var part in new[] { typeof(CapsuleCollider), typeof(ShipSupportWeapon), typeof(ShipCollider) })
-                    ship.gameObject.AddComponent(part);
-                var view = Host.Fill(new GameObject("Ship_Sloop").AddComponent<ShipView>());
-                new GameObject("capsule").AddComponent<CapsuleCollider>().transform.SetParent(view.transform, false);
-                var lod = new GameObject("LOD0").transform;
-                lod.SetParent(view.lods, false);
-                var hull = new GameObject("hull").AddComponent<MeshRenderer>();
-                hull.sharedMaterial = new Material((Shader)null);
-                hull.transform.SetParent(lod, false);
-                var data = Resources.Load<ViewData>("ViewData");
-                foreach (var (field, value) in new (string, object)[] { ("ships", new List<ShipViewData> { JsonUtility.FromJson<ShipViewData>("{\"name\":\"Ship_Sloop\"}") }), ("shipTypes", new List<ShipTypeIcon> { new ShipTypeIcon() }) })
-                    Host.Set(data, field, value);
-                data.shipsBattle.Add(view.gameObject);
-                Resources.Load<GameObject>("BotNavAgent").AddComponent<UnityEngine.AI.NavMeshAgent>();
-                return ship;
-            });
-        }
-
-        /// <summary>
         /// The battle map's scene as it holds the teams' spawn points (and one waypoint for the bots), without its art.
         /// </summary>
         private static void Map(params Vector3[][] teams) => UnityEngine.SceneManagement.SceneManager.Register(App.Match.MapName, () =>
@@ -85,7 +58,7 @@ namespace DrataVia.Tests
         [Fact]
         public void ABotAimsAtAnEnemyInRangeAndAfloat()
         {
-            TestGame.StartApp(_server, Prefabs);
+            TestGame.StartApp(_server);
             App.Net.InitializeConnection();
             TestGame.Pump(() => PhotonNetwork.connectedAndReady, "timed out");
             App.Match.JoinRandom();

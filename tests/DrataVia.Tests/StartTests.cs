@@ -10,7 +10,8 @@ namespace DrataVia.Tests
 {
     /// <summary>
     /// The start, as the host runs it: Bootstrapper (permission, terms, the "Start" scene), App (its services, the
-    /// server's version, Backend against the server's stand-in) and the menu's screens it loads, up to the art that is not shipped.
+    /// server's version, Backend against the server's stand-in), the menu's screens over the placeholders, then the
+    /// tutorial for a new player and the main menu for a returning one.
     /// </summary>
     [Collection("Engine")]
     public class StartTests : IDisposable
@@ -43,14 +44,14 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void StartGoesFromTheTermsToTheGameAndRemembersTheTerms()
+        public void FirstLaunchAsksTheTermsOnceAndStartsTheTutorial()
         {
             Host.TermsAsked = 0;
             Host.Start(_server);
-            // With Backend and the purchases set up, App loads the menu's screens; the first piece of art they show
-            // (a rank icon) is not in this repository, and the run ends there.
-            Pump(() => Host.Failed?.Contains("ViewData.RankIcon") == true);
+            // A new player: App starts the tutorial's first step, whose battle is made next.
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive);
 
+            Assert.Equal(TutorialEnums.step_1, App.TutorialProgress.CurrentStep);
             Assert.Equal(1, Host.TermsAsked);
             Assert.Equal("true", PlayerPrefs.GetString("terms_of_use_accepted"));
             Assert.Equal(_server.Url, App.BackendServer);
@@ -60,6 +61,23 @@ namespace DrataVia.Tests
             Host.Start(_server);
             Pump(() => Object.FindObjectOfType<App>());
             Assert.Equal(1, Host.TermsAsked);
+        }
+
+        [Fact]
+        public void AReturningPlayerRestsOnTheMainMenuWithTheMapAndTheMoney()
+        {
+            // What a finished tutorial leaves in the settings.
+            new TutorialProgress().CurrentStep = TutorialEnums.Finished;
+            Host.Start(_server);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);
+            for (var i = 0; i < 100; i++) Host.Frame();
+
+            Assert.True(Host.Failed == null, Host.Failed);
+            Assert.False(App.TutorialHandler.IsActive);
+            var money = App.UI.UIMoneyMain;
+            Assert.True(money.gameObject.activeInHierarchy);
+            // The silver the server holds for a new player.
+            Assert.Equal("500", ((UnityEngine.UI.Text)Host.Get(money, "_silverCount")).text);
         }
     }
 }

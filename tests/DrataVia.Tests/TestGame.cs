@@ -45,8 +45,7 @@ namespace DrataVia.Tests
             boot.SetActive(false);
             boot.AddComponent<Boot>();
             var app = boot.AddComponent<App>();
-            app.mixer = new UnityEngine.Audio.AudioMixer();
-            app.mixer.AddGroup("UI");
+            app.mixer = Host.Mixer();
             var ui = new GameObject("UIRoot").AddComponent<UIRoot>();
             ui.transform.SetParent(boot.transform, false);
             Host.Fill(ui);

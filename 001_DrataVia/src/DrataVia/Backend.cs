@@ -71,8 +71,8 @@ namespace DrataVia
             _api = new ApiController(http);
             _auth = new UniversalAuthController(_api);
             CommonData = new CommonData(_api);
-            PlayerData = new PlayerData(CommonData, _api, _auth);
-            PlayerData.OnUpdate += path =>
+            _playerData = new PlayerData(CommonData, _api, _auth);
+            _playerData.OnUpdate += path =>
             {
                 if (path.StartsWith("morale"))
                 {
@@ -84,7 +84,13 @@ namespace DrataVia
         }
 
         public CommonData CommonData { get; }
-        public PlayerData PlayerData { get; }
+        private readonly PlayerData _playerData;
+        private bool _playerLoaded;
+
+        /// <summary>
+        /// The player's document; null until it is loaded, as the screens that wake before it check.
+        /// </summary>
+        public PlayerData PlayerData => _playerLoaded ? _playerData : null;
         public RootActions Actions => PlayerData.Actions.Root;
         public TopsController TopsController { get; }
         public SsesionData SessionData { get; } = new SsesionData();
@@ -141,7 +147,7 @@ namespace DrataVia
 
             force = false;
             _api.Server = App.BackendServer;
-            Run(Initialized, new FindBestServerCommand(_api, _coroutine), new AuthUserCommand(PlayerData, _auth),
+            Run(Initialized, new FindBestServerCommand(_api, _coroutine), new AuthUserCommand(_playerData, _auth),
                 new LoadStaticDataCommand(CommonData));
         }
 
@@ -207,7 +213,8 @@ namespace DrataVia
         {
             _api.SendGet(_api.PlayerUrl, json =>
             {
-                PlayerData.Load(json);
+                _playerData.Load(json);
+                _playerLoaded = true;
                 callback();
             }, error => Debug.LogError("Backend: player not loaded " + error));
         }
