@@ -39,7 +39,7 @@ namespace Warship.Runtime.Entity.Ship
 
         public int Id { get; set; }
 
-        public ShipCategory Category { get; set; }
+        public Warship.PhotonPlugin.Common.ShipCategory Category { get; set; }
 
         public HullEntity Hull { get; set; }
 
