@@ -18,11 +18,6 @@ namespace DrataVia {
         Templar,
         Halloween,
         Asian,
-        Carrier,
-        Pirates,
-        Fire,
-        Fruit,
-        Candie,
         MaxSkin
     }
 }
