@@ -17,7 +17,6 @@ using Warship.Models.Data.Skins;
 using Warship.Models.Handlers;
 using Warship.Models.IO;
 using Warship.Models.State.ShipState;
-using Warship.Models.Tops;
 
 namespace GameServer
 {
@@ -50,7 +49,7 @@ namespace GameServer
             Handlers["awards/freeGold/view"] = (player, args) => player.StaticData.Read<FreeGoldRewardData>("awards/freeGold").Counters.UserViews.Change(player, 1);
             Handlers["skins/install_skin"] = InstallSkin;
             Handlers["skins/buy_skin"] = (player, args) => Skin(player, args).Buy(player);
-            Handlers["tops/init"] = InitTop;
+            Handlers["tops/init"] = (player, args) => TopsAction.InitImpl(player, (string)args[0]);
             Handlers["tops/enter"] = (player, args) => new TransactionResult(player.Tops.Enter(player, (string)args[0]));
             AddAwards();
         }
@@ -128,18 +127,6 @@ namespace GameServer
         {
             var skins = player.StaticData.Read<ShipSkinsData>("skins/" + args[0]);
             return ((string)args[1] == "skins" ? skins.Skins : skins.Flags)[Int(args[2])];
-        }
-
-        private static ITransactionResult InitTop(PlayerData player, List<object> args)
-        {
-            var top = player.StaticData.Read<TopData>("tops/" + args[0]);
-            if (top.Check(player))
-            {
-                return new TransactionResult(false, $"Top {args[0]} Check Failure");
-            }
-
-            top.GetValue(player);
-            return new TransactionResult(true, $"Top {args[0]} Check Success");
         }
     }
 }

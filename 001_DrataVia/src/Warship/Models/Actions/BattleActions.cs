@@ -36,7 +36,7 @@ namespace Warship.Models.Actions
         /// Results are sorted before their awards are applied, so the order follows their
         /// comparison. The stored list is then cleared so the same results are not applied twice.
         /// </summary>
-        static ITransactionResult Apply(IPlayerData player, params object[] args)
+        internal static ITransactionResult Apply(IPlayerData player, params object[] args)
         {
             var results = player.Read<List<BattleStoreResult>>("battleResults");
 

@@ -25,7 +25,7 @@ namespace Warship.Models.Actions
         /// <summary>
         /// A true Check ends with a failure result and GetValue is not called.
         /// </summary>
-        static ITransactionResult InitImpl(IPlayerData player, string topName)
+        internal static ITransactionResult InitImpl(IPlayerData player, string topName)
         {
             var data = App.Backend.TopsData[topName];
 
