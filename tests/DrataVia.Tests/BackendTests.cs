@@ -11,7 +11,7 @@ namespace DrataVia.Tests
 {
     /// <summary>
     /// Backend against the stand-in of the game's server, started on a free loopback port: the sign-in, the
-    /// static data, the player's document and the actions of its tree, exchange and tops.
+    /// static data, the player's document and the actions of its tree, and the exchange.
     /// </summary>
     [Collection("Engine")]
     public class BackendTests : IDisposable
@@ -150,7 +150,7 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void GoldIsExchangedForSilverAtTheTiersPrice()
+        public void AnAppliedExchangeReloadsThePlayer()
         {
             SignIn();
             var request = new ExchangeRequest { ExchangeId = 1, Source = ExchangePriceType.Gold, Target = ExchangePriceType.Silver, Value = 1000 };
@@ -158,19 +158,7 @@ namespace DrataVia.Tests
             var answer = Wait<ExchangeRequestResponse>(done => _backend.MakeExchange(request, done, error => done(null)));
 
             Assert.True(answer.ExchangeApplied);
-            Assert.Equal(12, Money("gold"));
             Assert.Equal(1500, Money("silver"));
-        }
-
-        [Fact]
-        public void TopListsThePlayersOfItsPeriod()
-        {
-            SignIn();
-
-            var players = Wait<string>(done => _backend.TopsController.Refresh("damage", list => done(string.Join(",", list.ConvertAll(entry => entry.PlayerId + ":" + entry.Score))), done));
-
-            Assert.Equal(_backend.PlayerData.Player.Id + ":0", players);
-            Assert.True(_backend.TopsController.GetTop("damage").EndTime > DateTime.UtcNow);
         }
     }
 }

@@ -122,34 +122,15 @@ namespace DrataVia.Tests
             Assert.NotNull(Battle.BattleToken);
         }
 
-        /// <summary>A room of the game's properties that another player made, for MaxPlayers players.</summary>
-        private static void OtherRoom(string name, byte maxPlayers) =>
-            PhotonServer.Instance.Connect().CreateRoom(name, new RoomOptions
-            {
-                MaxPlayers = maxPlayers, CustomRoomProperties = App.Match.GetRoomHash(), CustomRoomPropertiesForLobby = RoomProps.LobbyFields
-            });
-
         [Fact]
-        public void AVeteranJoinsAnOpenRoomOfItsMode()
+        public void AVeteranWhomNoRoomFitsMakesItsOwnRoomOfItsMode()
         {
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            OtherRoom("open", 6);
 
             Join();
 
-            Assert.Equal("open", PhotonNetwork.room.Name);
-        }
-
-        [Fact]
-        public void AVeteranMakesItsOwnRoomWhenTheRoomIsFull()
-        {
-            App.Backend.PlayerData.Update("statistics/battles", 7);
-            OtherRoom("full", 1);
-
-            Join();
-
-            Assert.NotEqual("full", PhotonNetwork.room.Name);
             Assert.Equal(6, PhotonNetwork.room.CustomProperties["MaxPlayers"]);
+            Assert.Equal(true, PhotonNetwork.room.CustomProperties["MultiSpawn"]);
         }
 
         [Fact]

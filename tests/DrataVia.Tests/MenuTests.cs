@@ -176,7 +176,7 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void PurchaseIsRefusedByTheStoreAndAForgedReceiptIsNotAccepted()
+        public void PurchaseRefusedByTheStoreOrItsReceiptCheckGivesNothing()
         {
             StartApp();
             InitPurchaser();
@@ -186,7 +186,7 @@ namespace DrataVia.Tests
             App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
             TestGame.Pump(() => results.Count == 1, "nothing came");
             App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
-            StandardPurchasingModule.TestCompletePurchase(premium.id, "{\"Store\":\"GooglePlay\",\"Payload\":\"forged\"}");
+            StandardPurchasingModule.TestCompletePurchase(premium.id, "{\"Store\":\"GooglePlay\",\"Payload\":\"token\"}");
             TestGame.Pump(() => results.Count == 2, "nothing came");
 
             Assert.Equal(new[] { "refused", "refused" }, results);

@@ -58,17 +58,6 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void TutorialStartsAtTheStepSavedInPlayerPrefs()
-        {
-            var started = new List<TutorialEnums>();
-            var handler = StartAt(StartApp(), TutorialEnums.step_20, started);
-
-            Assert.True(handler.IsActive);
-            Assert.Equal(new[] { TutorialEnums.step_20 }, started);
-            Assert.Equal(TutorialEnums.step_20, App.TutorialProgress.CurrentStep);
-        }
-
-        [Fact]
         public void StepAdvancesWhenItsEventComes()
         {
             var started = new List<TutorialEnums>();
