@@ -45,7 +45,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
     public int Count => _data.Count;
 
     public void SendNext(object obj)

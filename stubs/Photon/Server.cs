@@ -10,8 +10,8 @@ using UnityEngine;
 namespace InProcessPhoton
 {
     /// <summary>
-    /// The in-process Photon server. PhotonNetwork (the local client) connects to Instance; a test, a bot or a room
-    /// plug-in takes part through Connect (a RemoteActor) and through ServerRoom.
+    /// The in-process Photon server. PhotonNetwork (the local client) connects to Instance; a room plug-in takes part
+    /// through ServerRoom.
     /// </summary>
     public sealed class PhotonServer
     {
@@ -31,50 +31,18 @@ namespace InProcessPhoton
             Instance = new PhotonServer();
         }
 
-        /// <summary>When false, connecting fails with RefusalCause (OnFailedToConnectToPhoton on the client).</summary>
-        public bool AcceptConnections { get; set; } = true;
         public DisconnectCause RefusalCause { get; set; } = DisconnectCause.ExceptionOnConnect;
 
-        /// <summary>Added to the server clock (milliseconds), which otherwise runs with Time.unscaledTime from 0.</summary>
-        public int ClockOffsetMs { get; set; }
-
-        /// <summary>The server clock in milliseconds (wraps as an int, as Photon's does).</summary>
-        public int ServerTimestamp => unchecked(ClockOffsetMs + (int)(long)Math.Round(Time.unscaledTime * 1000.0));
+        /// <summary>The server clock in milliseconds, from 0 with Time.unscaledTime (wraps as an int, as Photon's does).</summary>
+        public int ServerTimestamp => unchecked((int)(long)Math.Round(Time.unscaledTime * 1000.0));
 
         /// <summary>Makes the plug-in of each new room; unset (or returning null): the room gets a plug-in that does nothing.</summary>
         public Func<ServerRoom, IRoomPlugin> PluginFactory { get; set; }
-
-        public IReadOnlyList<ServerRoom> Rooms => _rooms;
-        public IReadOnlyList<ServerPeer> Peers => _peers;
-
-        /// <summary>The connection of the local client (PhotonNetwork), while it is connected.</summary>
-        public ServerPeer LocalClient => _peers.FirstOrDefault(p => p is LocalPeer);
-
-        /// <summary>The address the last PhotonNetwork connection asked for (any address reaches this server).</summary>
-        public string LastAddress { get; private set; }
-
-        public event Action<ServerRoom> RoomCreated;
-        public event Action<ServerRoom> RoomClosed;
-
-        /// <summary>Connects another party (a test, a bot) as a client of this server, at once.</summary>
-        public RemoteActor Connect(string nickName = "")
-        {
-            var actor = new RemoteActor(this, nickName);
-            actor.IsConnected = true;
-            _peers.Add(actor);
-            return actor;
-        }
 
         public ServerRoom FindRoom(string name) => _rooms.FirstOrDefault(r => r.Name == name);
 
         internal bool Accept(ServerPeer peer, string address)
         {
-            LastAddress = address;
-            if (!AcceptConnections)
-            {
-                Debug.Log($"PhotonServer: refused a connection to {address} ({RefusalCause}).");
-                return false;
-            }
             peer.IsConnected = true;
             _peers.Add(peer);
             return true;
@@ -103,7 +71,6 @@ namespace InProcessPhoton
             _rooms.Add(room);
             room.Plugin = PluginFactory?.Invoke(room) ?? new EmptyRoomPlugin();
             Guard(() => room.Plugin.OnCreated(room));
-            RoomCreated?.Invoke(room);
             return room;
         }
 
@@ -126,7 +93,6 @@ namespace InProcessPhoton
         internal void Closed(ServerRoom room)
         {
             _rooms.Remove(room);
-            RoomClosed?.Invoke(room);
         }
 
         internal static void Guard(Action action)
@@ -191,7 +157,6 @@ namespace InProcessPhoton
         public bool IsInactive { get; internal set; }
         /// <summary>The connection; null while inactive.</summary>
         public ServerPeer Peer { get; internal set; }
-        public bool IsLocalClient => Peer is LocalPeer;
         internal int? InactiveUntil;
 
         internal ActorSnapshot Snapshot() => new ActorSnapshot
@@ -227,7 +192,7 @@ namespace InProcessPhoton
     internal enum RoomOperation { JoinRandom, Create, Join }
 
     /// <summary>
-    /// One side of a connection to the server: the local client (PhotonNetwork) or a RemoteActor. What the server sends
+    /// One side of a connection to the server: the local client (PhotonNetwork). What the server sends
     /// it arrives on a later frame through the internal On... methods.
     /// </summary>
     public abstract class ServerPeer
@@ -246,14 +211,6 @@ namespace InProcessPhoton
         public RoomActor Actor { get; internal set; }
         public ServerRoom Room => Actor?.Room;
         public int ActorNumber => Actor?.ActorNumber ?? 0;
-
-        /// <summary>The server ends this connection (the client sees OnConnectionFail(cause) and OnDisconnectedFromPhoton).</summary>
-        public void Drop(DisconnectCause cause = DisconnectCause.DisconnectByServerLogic)
-        {
-            if (!IsConnected) return;
-            Server.Disconnected(this);
-            Dispatcher.Post(() => OnDisconnected(cause));
-        }
 
         internal abstract void OnJoined(RoomSnapshot room, bool created);
         internal abstract void OnOperationFailed(RoomOperation operation, short code, string message);

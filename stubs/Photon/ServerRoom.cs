@@ -77,7 +77,6 @@ namespace InProcessPhoton
 
         public IReadOnlyList<RoomActor> Actors => _actors;
         public IEnumerable<RoomActor> ActiveActors => _actors.Where(a => !a.IsInactive);
-        public IReadOnlyList<CachedEvent> EventCache => _cache;
         /// <summary>All actors, inactive ones included.</summary>
         public int PlayerCount => _actors.Count;
         public bool IsFull => MaxPlayers > 0 && _actors.Count >= MaxPlayers;
