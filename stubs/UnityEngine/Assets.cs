@@ -75,8 +75,6 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Color[] colors { get; set; } = new Color[0];
         public int vertexCount => vertices.Length;
         public Bounds bounds { get; set; }
 
@@ -93,7 +91,7 @@ namespace UnityEngine
             bounds = new Bounds((min + max) * 0.5f, max - min);
         }
 
-        public void RecalculateNormals() => normals = new Vector3[vertices.Length];
+        public void RecalculateNormals() { }
         public void RecalculateTangents() { }
     }
 }

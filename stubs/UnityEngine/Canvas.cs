@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
@@ -21,7 +20,6 @@ namespace UnityEngine
 
         public Color GetColor() => _color;
         public void SetColor(Color color) => _color = color;
-        public float GetAlpha() => _color.a;
         public void SetAlpha(float alpha) => _color = new Color(_color.r, _color.g, _color.b, alpha);
     }
 
@@ -43,16 +41,6 @@ namespace UnityEngine
             var distance = Vector3.Dot(rect.position - ray.origin, normal) / facing;
             if (distance < 0f) return false;
             worldPoint = ray.origin + ray.direction * distance;
-            return true;
-        }
-
-        /// <summary>The screen point in the rect's local space (its pivot at the origin).</summary>
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = Vector2.zero;
-            if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out var world)) return false;
-            var local = rect.InverseTransformPoint(world);
-            localPoint = new Vector2(local.x, local.y);
             return true;
         }
 

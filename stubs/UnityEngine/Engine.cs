@@ -565,7 +565,6 @@ namespace UnityEngine
         public bool isDone => _isDone;
         private Action<AsyncOperation> _completed;
         public float progress => _isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>A handler added once the operation is done is called at once.</summary>
         public event Action<AsyncOperation> completed

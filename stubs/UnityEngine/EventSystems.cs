@@ -20,13 +20,10 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> Systems = new List<EventSystem>();
-        private GameObject _selected;
 
         public static EventSystem current => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
 
-        public GameObject currentSelectedGameObject => _selected;
-
-        public void SetSelectedGameObject(GameObject selected) => _selected = selected;
+        public void SetSelectedGameObject(GameObject selected) { }
 
         protected override void OnEnable()
         {
@@ -44,7 +41,7 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
     }
 
-    /// <summary>One pointer's state, as the host fills it: screen position, movement since the last event, where it went down.</summary>
+    /// <summary>One pointer's state, as the host fills it: screen position and movement since the last event.</summary>
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
@@ -53,12 +50,8 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; } = InputButton.Left;
         public int pointerId { get; set; } = -1;
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
 
         /// <summary>The camera of the canvas the press hit; null for an overlay canvas (screen pixels are UI units).</summary>
         public Camera pressEventCamera { get; set; }

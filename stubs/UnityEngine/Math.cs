@@ -553,12 +553,10 @@ namespace UnityEngine
         }
     }
 
-    // UnityEngine.Random: one shared generator, reseedable with InitState for reproducible runs.
+    // UnityEngine.Random: one shared generator.
     public static class Random
     {
         private static System.Random generator = new System.Random();
-
-        public static void InitState(int seed) => generator = new System.Random(seed);
 
         // min inclusive, max exclusive; min when they are equal. With max below min the range
         // runs downward: (max, min].

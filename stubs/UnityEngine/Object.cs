@@ -18,8 +18,6 @@ namespace UnityEngine
         public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _id;
-
         public override string ToString() => $"{name} ({GetType().Name})";
 
         public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && Destroyed);
@@ -46,7 +44,6 @@ namespace UnityEngine
             else Engine.MarkDestroyed(obj);
         }
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
 
         public static void DontDestroyOnLoad(Object target)
@@ -117,7 +114,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => ActiveSelf;
         public bool activeInHierarchy => ActiveSelf && !Destroyed && !IsPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
         public Scene scene => SceneManager.GetActiveScene();
 
         public bool CompareTag(string value) => tag == value;
@@ -238,7 +234,6 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -288,8 +283,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, null), methodName);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null);

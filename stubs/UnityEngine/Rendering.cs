@@ -90,7 +90,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public RenderTexture targetTexture { get; set; }
@@ -127,8 +126,6 @@ namespace UnityEngine
             var local = new Vector3((position.x - Width / 2f) / scale, (position.y - Height / 2f) / scale, position.z);
             return transform.position + transform.rotation * local;
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(new Vector3(position.x * Width, position.y * Height, position.z));
 
         /// <summary>The ray from the near plane through the screen pixel.</summary>
         public Ray ScreenPointToRay(Vector3 position)

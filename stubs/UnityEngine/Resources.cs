@@ -111,8 +111,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-
         /// <summary>As Unity serializes: public fields and [SerializeField] private fields, no properties.</summary>
         private class FieldsContractResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
         {
@@ -143,10 +141,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => Engine.SceneObjects().Where(g => g.transform.parent == null).ToArray();
     }
 
     /// <summary>Scenes are built by what the host registers under their names; a load happens on the next frame.</summary>
@@ -189,7 +183,7 @@ namespace UnityEngine.SceneManagement
                     continue;
                 }
                 if (mode == LoadSceneMode.Single) Engine.UnloadScene();
-                var scene = new Scene { name = name, buildIndex = Order.IndexOf(name) };
+                var scene = new Scene { name = name };
                 if (mode == LoadSceneMode.Single)
                 {
                     _active = scene;

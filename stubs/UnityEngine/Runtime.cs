@@ -18,7 +18,6 @@ namespace UnityEngine
         private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
         public static float realtimeSinceStartup => (float)Clock.Elapsed.TotalSeconds;
         public static float timeSinceLevelLoad => time - LevelLoadTime;
-        public static int frameCount => Engine.FrameCount;
         internal static float LevelLoadTime;
 
         internal static void Advance(float seconds)
@@ -54,7 +53,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         internal static bool QuitRequested;
 
         public static event LogCallback logMessageReceived;
@@ -137,9 +135,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -153,9 +149,7 @@ namespace UnityEngine
         public static readonly HashSet<int> MouseButtonsDown = new HashSet<int>();
         public static readonly List<Touch> Touches = new List<Touch>();
 
-        public static Vector3 mousePosition { get; set; }
         public static int touchCount => Touches.Count;
-        public static Touch GetTouch(int index) => Touches[index];
         public static bool GetKey(KeyCode key) => Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => KeysUp.Contains(key);
@@ -167,8 +161,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 320f;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo

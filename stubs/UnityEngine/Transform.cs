@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public bool hasChanged { get; set; }
 
         public Transform parent
         {
@@ -70,7 +69,6 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 point) => position + rotation * Mul(lossyScale, point);
         public Vector3 InverseTransformPoint(Vector3 point) => Div(Quaternion.Inverse(rotation) * (point - position), lossyScale);
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -123,18 +121,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t.ParentRef)
-                if (t == other) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var child in Children.ToList()) child.SetParent(null);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
@@ -167,20 +153,13 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public enum Axis { Horizontal, Vertical }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
 
         public void GetWorldCorners(Vector3[] corners)
         {

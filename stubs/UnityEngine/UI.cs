@@ -59,8 +59,6 @@ namespace UnityEngine.UI
             canvasRenderer.SetColor(new Color(useRGB ? targetColor.r : current.r, useRGB ? targetColor.g : current.g,
                 useRGB ? targetColor.b : current.b, useAlpha ? targetColor.a : current.a));
         }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
     }
 
     public abstract class MaskableGraphic : Graphic { }
