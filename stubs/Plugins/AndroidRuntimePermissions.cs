@@ -18,18 +18,6 @@ public static class AndroidRuntimePermissions
     /// <summary>For tests: how many times the app's settings were opened.</summary>
     public static int SettingsOpened { get; private set; }
 
-    /// <summary>For tests: sets the state of a permission, as the user or the system left it.</summary>
-    public static void TestSetPermission(string permission, Permission state) => States[permission] = state;
-
-    /// <summary>For tests: every permission back to Granted, the request answer too.</summary>
-    public static void TestReset()
-    {
-        States.Clear();
-        Requested.Clear();
-        TestRequestAnswer = Permission.Granted;
-        SettingsOpened = 0;
-    }
-
     public static Permission CheckPermission(string permission) =>
         States.TryGetValue(permission ?? throw new ArgumentNullException(nameof(permission)), out var state) ? state : Permission.Granted;
 

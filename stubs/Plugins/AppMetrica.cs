@@ -39,9 +39,6 @@ public class AppMetrica
     /// <summary>For tests: how many events had been reported at the last SendEventsBuffer.</summary>
     public int SentEventCount { get; private set; }
 
-    /// <summary>For tests: the profile id last set.</summary>
-    public string UserProfileID { get; private set; }
-
     /// <summary>For tests: each user profile reported, as the attribute values it held then (later updates win).</summary>
     public readonly List<Dictionary<string, object>> ReportedUserProfiles = new List<Dictionary<string, object>>();
 
@@ -58,7 +55,6 @@ public class AppMetrica
 
     public void SetUserProfileID(string userProfileID)
     {
-        UserProfileID = userProfileID;
         Debug.Log($"AppMetrica: user profile id \"{userProfileID}\"");
     }
 

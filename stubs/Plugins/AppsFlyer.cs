@@ -24,30 +24,25 @@ public static class AppsFlyer
     /// <summary>For tests: every event sent, in order.</summary>
     public static readonly List<TrackedEvent> TrackedEvents = new List<TrackedEvent>();
 
-    /// <summary>For tests: what the game set up.</summary>
-    public static string DevKey { get; private set; }
+    /// <summary>What the game set up.</summary>
     public static string AppID { get; private set; }
     public static bool Initialized { get; private set; }
-    /// <summary>For tests: the scene object named to receive conversion data and in-app validation results.</summary>
-    public static string CallbackObject { get; private set; }
 
-    public static void setAppsFlyerKey(string key) => DevKey = key;
+    public static void setAppsFlyerKey(string key) { }
 
     public static void setAppID(string appID) => AppID = appID;
 
     public static void init(string devKey)
     {
-        DevKey = devKey;
         Initialized = true;
         Debug.Log($"AppsFlyer: initialized (app \"{AppID}\")");
     }
 
     /// <summary>Names the object that would receive conversion data; with no attribution here none is sent.</summary>
-    public static void loadConversionData(string callbackObject) => CallbackObject = callbackObject;
+    public static void loadConversionData(string callbackObject) { }
 
     /// <summary>Names the object and methods that would hear in-app validation results; nothing is validated here.</summary>
-    public static void createValidateInAppListener(string callbackObject, string validateInAppSuccess, string validateInAppFailure) =>
-        CallbackObject = callbackObject;
+    public static void createValidateInAppListener(string callbackObject, string validateInAppSuccess, string validateInAppFailure) { }
 
     /// <summary>An event with one value, recorded under the key "value".</summary>
     public static void trackEvent(string eventName, string eventValue) =>

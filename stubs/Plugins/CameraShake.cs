@@ -4,19 +4,15 @@ using UnityEngine;
 
 namespace EZCameraShake
 {
-    /// <summary>One shake: how strong, how rough, how it fades in and out, and how much it moves and turns.</summary>
+    /// <summary>One shake: how it fades in and out, and how much it moves and turns.</summary>
     public class CameraShakeInstance
     {
         public CameraShakeInstance(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
         {
-            Magnitude = magnitude;
-            Roughness = roughness;
             FadeInDuration = fadeInTime;
             FadeOutDuration = fadeOutTime;
         }
 
-        public float Magnitude;
-        public float Roughness;
         public float FadeInDuration;
         public float FadeOutDuration;
         public Vector3 PositionInfluence;
@@ -39,9 +35,6 @@ namespace EZCameraShake
         public Vector3 DefaultRotInfluence = new Vector3(1, 1, 1);
 
         private readonly List<CameraShakeInstance> _shakes = new List<CameraShakeInstance>();
-
-        /// <summary>For tests: the shakes under way.</summary>
-        public IReadOnlyList<CameraShakeInstance> ShakeInstances => _shakes;
 
         /// <summary>Starts the shake now; one without influences gets the defaults. Returns it.</summary>
         public CameraShakeInstance Shake(CameraShakeInstance shake)

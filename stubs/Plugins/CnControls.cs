@@ -12,18 +12,10 @@ namespace CnControls
         /// <summary>The buttons pressed this frame; whoever sets them clears them, as with Input.KeysDown.</summary>
         public static readonly HashSet<string> ButtonsDown = new HashSet<string>();
 
-        public static void SetAxis(string axisName, float value) => Axes[axisName] = value;
-
         public static void SetButton(string buttonName, bool held)
         {
             if (held) Buttons.Add(buttonName);
             else Buttons.Remove(buttonName);
-        }
-
-        public static void SetButtonDown(string buttonName, bool down)
-        {
-            if (down) ButtonsDown.Add(buttonName);
-            else ButtonsDown.Remove(buttonName);
         }
 
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var value) ? value : 0f;

@@ -13,7 +13,6 @@ namespace Facebook.Unity
     /// <summary>Standard event names.</summary>
     public static class AppEventName
     {
-        public const string AchievedLevel = "fb_mobile_level_achieved";
         public const string CompletedTutorial = "fb_mobile_tutorial_completion";
         public const string Purchased = "fb_mobile_purchase";
     }

@@ -8,14 +8,12 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform _instance;
 
-        private PlayGamesPlatform(BasicApi.PlayGamesClientConfiguration configuration) { Configuration = configuration; }
+        private PlayGamesPlatform(BasicApi.PlayGamesClientConfiguration configuration) { }
 
         public static bool DebugLogEnabled { get; set; }
 
         /// <summary>The platform, made with the configuration last given (a default one if none was).</summary>
         public static PlayGamesPlatform Instance => _instance ?? (_instance = new PlayGamesPlatform(BasicApi.PlayGamesClientConfiguration.DefaultConfiguration));
-
-        public BasicApi.PlayGamesClientConfiguration Configuration { get; }
 
         /// <summary>For tests: whether Activate was called.</summary>
         public static bool Activated { get; private set; }
@@ -50,12 +48,10 @@ namespace GooglePlayGames
         {
             userName = displayName;
             id = playerId;
-            AvatarURL = avatarUrl;
         }
 
         public string userName { get; }
         public string id { get; }
-        public string AvatarURL { get; }
     }
 }
 
@@ -66,14 +62,7 @@ namespace GooglePlayGames.BasicApi
     {
         public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
 
-        private PlayGamesClientConfiguration(bool requestEmail, bool requestIdToken)
-        {
-            IsRequestingEmail = requestEmail;
-            IsRequestingIdToken = requestIdToken;
-        }
-
-        public bool IsRequestingEmail { get; }
-        public bool IsRequestingIdToken { get; }
+        private PlayGamesClientConfiguration(bool requestEmail, bool requestIdToken) { }
 
         public class Builder
         {

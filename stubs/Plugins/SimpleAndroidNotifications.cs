@@ -10,14 +10,12 @@ namespace Assets.SimpleAndroidNotifications
     /// <summary>A notification scheduled for a time.</summary>
     public sealed class ScheduledNotification
     {
-        internal ScheduledNotification(int id, DateTime time, string title, string message, Color smallIconColor, NotificationIcon smallIcon)
+        internal ScheduledNotification(int id, DateTime time, string title, string message)
         {
             Id = id;
             Time = time;
             Title = title;
             Message = message;
-            SmallIconColor = smallIconColor;
-            SmallIcon = smallIcon;
         }
 
         public int Id { get; }
@@ -25,8 +23,6 @@ namespace Assets.SimpleAndroidNotifications
         public DateTime Time { get; }
         public string Title { get; }
         public string Message { get; }
-        public Color SmallIconColor { get; }
-        public NotificationIcon SmallIcon { get; }
     }
 
     public static class NotificationManager
@@ -39,7 +35,7 @@ namespace Assets.SimpleAndroidNotifications
         /// <summary>Schedules a notification after the delay, with the app's icon tinted; returns its id.</summary>
         public static int SendWithAppIcon(TimeSpan delay, string title, string message, Color smallIconColor, NotificationIcon smallIcon = NotificationIcon.Bell)
         {
-            var notification = new ScheduledNotification(++_lastId, DateTime.Now + delay, title, message, smallIconColor, smallIcon);
+            var notification = new ScheduledNotification(++_lastId, DateTime.Now + delay, title, message);
             Scheduled.Add(notification);
             Debug.Log($"NotificationManager: #{notification.Id} \"{title}\" at {notification.Time:yyyy-MM-dd HH:mm:ss}");
             return notification.Id;
