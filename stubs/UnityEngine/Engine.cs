@@ -1,5 +1,6 @@
 // Stands in for the Unity engine's player loop: the host (or a test) calls Engine.Frame() to run one frame,
-// which sends the MonoBehaviour messages, runs coroutines and invokes, and destroys what was destroyed.
+// which sends the MonoBehaviour messages, runs the fixed steps (FixedUpdate and physics), coroutines and invokes, and
+// destroys what was destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly System.Collections.Concurrent.ConcurrentQueue<Action> Posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         internal static bool MakingPrefab;
+        private static float FixedTime;
 
         public static int FrameCount { get; private set; }
 
@@ -40,7 +42,13 @@ namespace UnityEngine
             SceneManager.RunPending();
             foreach (var behaviour in Live())
                 if (Started.Add(behaviour)) Call(behaviour, "Start", null, true);
-            foreach (var behaviour in Live()) Call(behaviour, "FixedUpdate", null);
+            // The fixed steps that the frame's time holds: FixedUpdate, then the physics step.
+            while (FixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                FixedTime += Time.fixedDeltaTime;
+                foreach (var behaviour in Live()) Call(behaviour, "FixedUpdate", null);
+                Physics.Step(Time.fixedDeltaTime);
+            }
             foreach (var behaviour in Live()) Call(behaviour, "Update", null);
             RunTimers();
             StepRoutines(false);
