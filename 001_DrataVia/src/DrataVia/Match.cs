@@ -353,7 +353,7 @@ namespace DrataVia
                 // rolled map above is kept.
                 if (App.TutorialHandler.MapBattle != MapsBattle.Count)
                 {
-                    props["map"] = App.TutorialHandler.MapBattle;
+                    props["map"] = (int)App.TutorialHandler.MapBattle;
                     Debug.LogError(App.TutorialHandler.MapBattle + " MAP");
                     Debug.Log("MAP " + App.TutorialHandler.MapBattle + " " + App.TutorialHandler.ToString());
                 }
