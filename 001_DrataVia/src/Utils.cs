@@ -61,7 +61,7 @@ public static class Utils
     {
         const float height = 7f;
         // Length is the horizontal distance, so objects beyond the enemy are not counted.
-        int cnt = Physics.RaycastNonAlloc(me.transform.position + UnityEngine.Vector3.up * height, enemy.transform.position + UnityEngine.Vector3.up * height,
+        int cnt = Physics.RaycastNonAlloc(me.transform.position + UnityEngine.Vector3.up * height, enemy.transform.position - me.transform.position,
             _shotObstacleHits, UnityEngine.Vector2.Distance(me.transform.position.GetXZ(), enemy.transform.position.GetXZ()));
         var res = false;
         for (int i = 0; i < cnt; i++)
