@@ -83,6 +83,29 @@ namespace DrataVia.Tests
         });
 
         [Fact]
+        public void ABotsShipSailsAfterItsNavigationAgent()
+        {
+            TestGame.StartApp(_server, Prefabs);
+            App.Net.InitializeConnection();
+            TestGame.Pump(() => PhotonNetwork.connectedAndReady, "timed out");
+            App.Match.JoinRandom();
+            TestGame.Pump(() => App.PlayersHolder.SelfPlayer != null, "timed out");
+            Map(new[] { Vector3.zero }, new[] { new Vector3(300, 0, 0) });
+            App.LoadMapBattle();
+            TestGame.Pump(() => App.MapBattle != null, "timed out");
+            App.PlayersHolder.SpawnPlayer(10, new BotEntity(BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, 0)) { Team = Team.TeamA }, 0, new Position());
+            App.PlayersHolder.CreateBotPlayers(new byte[] { 10 });
+            var bot = App.PlayersHolder.GetShipByID(10);
+            var start = bot.transform.position;
+            // As the match's start does for every ship.
+            bot.StartShip();
+
+            // Its BotMove sets its speed towards the agent 20 ahead; the force moves it forward, and a stopped ship stays.
+            TestGame.Pump(() => Vector3.Distance(bot.transform.position, start) > 5f, "the bot's ship stayed");
+            Assert.True(Vector3.Dot(bot.transform.position - start, bot.transform.forward) > 0f);
+        }
+
+        [Fact]
         public void ABotAimsAtAnEnemyInRangeAndAfloat()
         {
             TestGame.StartApp(_server, Prefabs);
