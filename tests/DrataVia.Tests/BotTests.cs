@@ -58,7 +58,7 @@ namespace DrataVia.Tests
         [Fact]
         public void ABotsShipSailsAfterItsNavigationAgent()
         {
-            TestGame.StartApp(_server, Prefabs);
+            TestGame.StartApp(_server);
             App.Net.InitializeConnection();
             TestGame.Pump(() => PhotonNetwork.connectedAndReady, "timed out");
             App.Match.JoinRandom();
