@@ -70,6 +70,16 @@ public static partial class Host
                 // A bot's navigation agent.
                 prefab.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
                 break;
+            case UIPlayerStats stats:
+                // The name's field ends its edit in UpdateName.
+                ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddListener(stats.UpdateName);
+                break;
+            case UIChestView chest:
+                // The chest's animator is on the view; its fast opening's clip starts the spin.
+                var animator = chest.gameObject.AddComponent<Animator>();
+                animator.events[Animator.StringToHash("OpenChestFast")] = "StartSpinAnimationEvent";
+                Set(chest, "_animator", animator);
+                break;
             case UIRatings ratings:
                 // A header's label is its third child.
                 foreach (var header in (List<Toggle>)Get(ratings, "topsHeaders"))

@@ -25,8 +25,19 @@ namespace UnityEngine
         public void Play(string stateName) => Play(StringToHash(stateName));
         public void Play(int stateNameHash) => _state = stateNameHash;
 
+        /// <summary>
+        /// The animation events of the controller's clips, by the trigger that plays them: the message the clip sends to
+        /// the scripts on the animator's object.
+        /// </summary>
+        public readonly Dictionary<int, string> events = new Dictionary<int, string>();
+
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-        public void SetTrigger(int id) => _parameters[id] = true;
+
+        public void SetTrigger(int id)
+        {
+            _parameters[id] = true;
+            if (events.TryGetValue(id, out var message)) gameObject.SendMessage(message);
+        }
         public void SetBool(string name, bool value) => _parameters[StringToHash(name)] = value;
         public void SetFloat(string name, float value) => _parameters[StringToHash(name)] = value;
 

@@ -411,8 +411,13 @@ namespace UnityEngine.UI
         [SerializeField] private Text m_TextComponent;
         [SerializeField] private string m_Text = "";
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] private OnChangeEvent m_OnEndEdit = new OnChangeEvent();
 
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public OnChangeEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+
+        /// <summary>The field loses the focus: the edit ends with the text typed.</summary>
+        public void OnDeselect(EventSystems.BaseEventData eventData) => m_OnEndEdit.Invoke(m_Text);
 
         public Text textComponent
         {
