@@ -5,6 +5,7 @@ using System.Reflection;
 using DrataVia;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DrataVia.Tests
 {
@@ -59,6 +60,30 @@ namespace DrataVia.Tests
             App.Backend.Initialized += (s, e) => initialized = true;
             App.Backend.Initialize();
             Pump(() => initialized, "Backend did not start");
+        }
+
+        /// <summary>
+        /// The start as the host runs it (its scenes and placeholders) for a returning player, whose terms are accepted and
+        /// whose tutorial is finished, up to the main menu with its map.
+        /// </summary>
+        public static void StartMenu(GameServer.GameServer server)
+        {
+            NewProcess();
+            PlayerPrefs.SetString("terms_of_use_accepted", "true");
+            new TutorialProgress().CurrentStep = TutorialEnums.Finished;
+            Host.Start(server);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu, "the main menu did not show: " + Host.Failed);
+            Host.Failed = null;
+        }
+
+        /// <summary>Presses the control bound to the atom as a user does: only when it is shown.</summary>
+        public static void Press(UIEnums atom, int id = 0)
+        {
+            var control = App.UIManager.GetButtonTransform(atom, id).GetComponent<UnityEngine.UI.Selectable>();
+            Assert.True(control.gameObject.activeInHierarchy, atom + " is not shown");
+            if (control is UnityEngine.UI.Toggle toggle) toggle.isOn = true;
+            else ((UnityEngine.UI.Button)control).OnPointerClick(null);
+            Engine.Frame();
         }
 
         /// <summary>
