@@ -64,6 +64,21 @@ namespace DrataVia.Tests
         }
 
         [Fact]
+        public void ARelaunchInTheFirstBattleStartsItsSegmentAgain()
+        {
+            // What a first launch stopped after step 10 of the first battle leaves in the settings.
+            PlayerPrefs.SetString("terms_of_use_accepted", "true");
+            new TutorialProgress().CurrentStep = TutorialEnums.step_11;
+            PlayerPrefs.SetInt("TutorialSavedStep", (int)TutorialEnums.step_11);
+            Host.Start(_server);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive);
+
+            // The first battle's segment restarts after a relaunch: its first step, and its battle.
+            Assert.Equal(TutorialEnums.step_1, App.TutorialProgress.CurrentStep);
+            Assert.True(App.TutorialHandler.StartBattle);
+        }
+
+        [Fact]
         public void AReturningPlayerRestsOnTheMainMenuWithTheMapAndTheMoney()
         {
             // What a finished tutorial leaves in the settings.

@@ -948,7 +948,8 @@ namespace DrataVia
                         TutorialProgress.CurrentStep = (TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1);
                     }
 
-                    TutorialProgress.CurrentStep = (TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1);
+                    // A step whose segment restarts after a relaunch gives the segment's first step.
+                    TutorialProgress.CurrentStep = _tutorialHandler.GetSegmentStartingStep((TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1));
 
                     Debug.Log($"App FinishInit: Starting tutorial on step = {TutorialProgress.CurrentStep}");
 
