@@ -83,6 +83,8 @@ public static partial class Host
         });
         // The menu's map: the bay, with the slots its code places the ship and the camera in.
         SceneManager.Register("Map_Bay_001", () => Fill(new GameObject("Map_Bay_001").AddComponent<MapMenu>()));
+        foreach (var map in Enum.GetNames(typeof(MapsBattle)).Where(m => m != nameof(MapsBattle.Count)))
+            SceneManager.Register(map, () => BattleMap(map));
         SceneManager.LoadScene("Boot");
     }
 
@@ -157,7 +159,13 @@ public static partial class Host
                 if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || value as Object || kind.IsAbstract) continue;
                 if (value != null && !(value is Object) && kind.IsClass && kind.IsSerializable && !kind.IsGenericType && kind != typeof(string))
                     Fill(value, parent, depth);
-                if (kind.IsSubclassOf(typeof(ScriptableObject))) field.SetValue(target, ScriptableObject.CreateInstance(kind));
+                if (kind.IsSubclassOf(typeof(ScriptableObject)))
+                {
+                    // An asset, with the prefabs it holds.
+                    var asset = ScriptableObject.CreateInstance(kind);
+                    Fill(asset, parent, depth + 1);
+                    field.SetValue(target, asset);
+                }
                 if (Counts.TryGetValue((target.GetType(), field.Name), out var count))
                     field.SetValue(target, Widgets(kind, count, parent, field.Name, depth));
                 if (kind != typeof(GameObject) && !kind.IsSubclassOf(typeof(Component))) continue;

@@ -43,6 +43,8 @@ public static partial class Host
                 Set(view, "shipTypes", Enum.GetValues(typeof(Warship.PhotonPlugin.Common.ShipCategory)).Cast<object>()
                     .Select(_ => new ShipTypeIcon { left = new Sprite(), right = new Sprite(), up = new Sprite() }).ToList());
                 Set(view, "namedIcons", Kinds.Select(k => new NamedIcon { name = k, icon = new Sprite() }).ToList());
+                // A blank clip for the ships' sounds, the shots and the support guns' shots.
+                foreach (var clips in new[] { "ships", "shots", "supShots" }) Set(view.Audio, clips, new List<AudioClip> { new AudioClip() });
                 Set(view, "chestUIStates", ((JObject)StaticData["chests"]).Properties()
                     .Select(c => new ChestUIStates { name = "chest_" + c.Name, icon = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() } }).ToList());
                 break;
@@ -79,6 +81,23 @@ public static partial class Host
                 var animator = chest.gameObject.AddComponent<Animator>();
                 animator.events[Animator.StringToHash("OpenChestFast")] = "StartSpinAnimationEvent";
                 Set(chest, "_animator", animator);
+                break;
+            case UIMatch match:
+                // A row for each ship of a team, six a side.
+                foreach (var team in new[] { "myTeam", "enemyTeam" })
+                    for (var i = 0; i < 6; i++) Widget(typeof(UIMatchShip), (Transform)Get(match, team), "ship" + i, 0);
+                break;
+            case UIMiniShip mini:
+                // An icon for each ship category, in ShipCategory's order.
+                Set(mini, "shipTypes", Enum.GetValues(typeof(Warship.PhotonPlugin.Common.ShipCategory)).Cast<object>().Select(_ => new Sprite()).ToList());
+                break;
+            case UIBattle battle:
+                // Each control scheme, TypeControl's order, holds its speed control.
+                foreach (var control in (Transform[])Get(battle, "_controls")) Fill(control.gameObject.AddComponent<MoveHelper>());
+                break;
+            case MapEdgeView edge:
+                // The edge's wall, whose material fades as a ship comes near.
+                edge.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
                 break;
             case UIRatings ratings:
                 // A header's label is its third child.
@@ -120,9 +139,41 @@ public static partial class Host
         [(typeof(UISettingsMenu), "_selections")] = 3,
         [(typeof(UISettingsBattle), "_btnControl")] = 3,
         [(typeof(UISettingsBattle), "_selections")] = 3,
+        [(typeof(UIBattle), "_controls")] = 3,
     };
 
     static Type[] Holds(Type owner, string field) => Held.TryGetValue((owner, field), out var held) ? held : Type.EmptyTypes;
+
+    /// <summary>
+    /// A battle map's scene without its art: the teams' spawn points facing each other across the middle, the bots'
+    /// waypoints around it, and the tutorial's markers, hidden until their steps show them: areas the ship sails into
+    /// and ones the camera looks at.
+    /// </summary>
+    static void BattleMap(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var map = Fill(go.AddComponent<MapBattle>());
+        for (var team = 0; team < 2; team++)
+        {
+            var spawns = (Transform)Widget(typeof(Transform), (Transform)Get(map, "teamSpawns"), "team" + team, 0);
+            for (var i = 0; i < 6; i++)
+                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3((i - 2.5f) * 60, 0, team == 0 ? -200 : 200);
+        }
+        foreach (var corner in new[] { new Vector3(-250, 0, -250), new Vector3(250, 0, -250), new Vector3(250, 0, 250), new Vector3(-250, 0, 250) })
+            ((Transform)Widget(typeof(Transform), (Transform)Get(map, "botWaypointsParent"), "waypoint", 0)).position = corner;
+        var markers = new[] { (map.marker_1_for_look, new Vector3(-150, 0, -100), true), (map.marker_2_for_look, new Vector3(150, 0, -100), true),
+            (map.marker_3_for_look, new Vector3(0, 0, 0), true), (map.marker_1_for_ship, new Vector3(0, 0, -120), false), (map.marker_2_for_ship, new Vector3(0, 0, -40), false) };
+        foreach (var (marker, position, look) in markers)
+        {
+            marker.position = position;
+            marker.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 40, 40);
+            marker.GetComponent<BoxCollider>().isTrigger = !look;
+            marker.gameObject.AddComponent<AreaTrigger>().isRaycastTarget = look;
+            marker.gameObject.SetActive(false);
+        }
+        go.SetActive(true);
+    }
 
     /// <summary>A serialized class with the fields the inspector sets.</summary>
     static T Serialized<T>(params (string Field, object Value)[] fields) where T : new()

@@ -303,7 +303,14 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Serialized.Defaults(Activator.CreateInstance(type, true));
+        /// <summary>A new instance with the serializer's defaults; then, as in Unity, its Awake and OnEnable.</summary>
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var asset = (ScriptableObject)Serialized.Defaults(Activator.CreateInstance(type, true));
+            foreach (var message in new[] { "Awake", "OnEnable" })
+                type.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(asset, null);
+            return asset;
+        }
     }
 
     /// <summary>
