@@ -134,6 +134,7 @@ public static partial class Host
     public static void Placeholder(Component component)
     {
         Fill(component);
+        foreach (var held in Holds(component.GetType(), null)) Fill(component.gameObject.AddComponent(held));
         Content(component);
     }
 

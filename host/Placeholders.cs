@@ -17,8 +17,8 @@ public static partial class Host
 
     /// <summary>The ship templates, the guns and the named kinds (money, consumables, ammo, chests) the static data gives.</summary>
     static IEnumerable<string> Templates => StaticData["ships"].Select(s => (string)s["template"]);
-    static IEnumerable<string> Guns => StaticData["ships"].SelectMany(s => new[] { s["main"], s["support"] })
-        .OfType<JObject>().SelectMany(g => g.Properties().Select(p => p.Name)).Where(n => n.StartsWith("ft")).Distinct();
+    /// <summary>The gun views the ships' anchors name: the heavy main guns and the small support guns.</summary>
+    static readonly string[] Guns = { "Gun_caliber_36_heavy", "Gun_caliber_8_small" };
     static IEnumerable<string> Kinds => new[] { "gold", "silver", "point", "premium" }
         .Concat(((JObject)StaticData["player"]["consumables"]).Properties().Select(p => p.Name))
         .Concat(((JObject)StaticData["player"]["ammo"]).Properties().Select(p => p.Name));
@@ -61,12 +61,44 @@ public static partial class Host
                 // The ship's hull capsule, its support guns and the collider that its hits come through.
                 foreach (var part in new[] { typeof(CapsuleCollider), typeof(ShipSupportWeapon), typeof(ShipCollider) })
                     ship.gameObject.AddComponent(part);
+                // The capsule lies along the ship's length; its size comes from the view's.
+                ship.GetComponent<CapsuleCollider>().direction = 2;
+                // The trigger that feels islands ahead is on the Ignore Raycast layer, which aims and balls pass through.
+                ((Component)Get(ship, "islandRotateCollider")).gameObject.layer = 2;
+                break;
+            case SectorView sector:
+                // A firing arc's trigger, on the Ignore Raycast layer too.
+                sector.gameObject.layer = 2;
+                break;
+            case Ball ball:
+                // The ball's body and trigger sphere are on the ball.
+                Set(ball, "body", ball.gameObject.AddComponent<Rigidbody>());
+                Set(ball, "sphere", ball.gameObject.AddComponent<SphereCollider>());
                 break;
             case ShipView ship:
                 // The view's capsule, and a level of detail holding the hull, whose material the sails' skins start from.
-                Widget(typeof(CapsuleCollider), ship.transform, "capsule", 0);
+                var capsule = (CapsuleCollider)Widget(typeof(CapsuleCollider), ship.transform, "capsule", 0);
+                // It only sizes the ship's own capsule, and takes no part in the physics.
+                (capsule.center, capsule.radius, capsule.height, capsule.direction, capsule.enabled) = (new Vector3(0, 2, 0), 4, 24, 2, false);
                 var lod = (Transform)Widget(typeof(Transform), ship.lods, "LOD0", 0);
                 ((Renderer)Widget(typeof(MeshRenderer), lod, "hull", 0)).sharedMaterial = new Material(Shader.Find("Standard"));
+                // The guns' anchors, named as the weapons parse them (gun_index_caliber_size_sector_type): a heavy gun for
+                // each cannon of the template's firing sectors, its support guns on either side.
+                // They stand on the deck along their side, turned to the left: a gun, turned by its side, fires straight out
+                // of it.
+                var template = StaticData["ships"].First(t => (string)t["template"] == ship.name);
+                var sides = new Dictionary<string, Vector3> { ["left"] = new Vector3(-1, 0, 0), ["right"] = new Vector3(1, 0, 0), ["front"] = new Vector3(0, 0, 1), ["back"] = new Vector3(0, 0, -1) };
+                var index = 0;
+                void Gun(string name, string side, int i)
+                {
+                    var anchor = (Transform)Widget(typeof(Transform), ship.guns, name, 0);
+                    (anchor.localPosition, anchor.localRotation) = (sides[side] * 4 + new Vector3(0, 3, i * 2 - 6), Quaternion.Euler(0, -90, 0));
+                }
+                foreach (var sector in ((JObject)template["firingSectors"]).Properties())
+                    for (var i = 0; i < (int)sector.Value["cannonCount"]; i++)
+                        Gun($"gun_{++index}_caliber_36_{sector.Name}_heavy", sector.Name, i);
+                for (var i = 0; i < (int)template["support"]["count"]; i++)
+                    Gun($"gun_{++index}_caliber_8_{(i % 2 == 0 ? "left" : "right")}_small", i % 2 == 0 ? "left" : "right", 3);
                 break;
             case Transform prefab when prefab.name == "BotNavAgent":
                 // A bot's navigation agent.
@@ -125,6 +157,8 @@ public static partial class Host
         // The ships' rows group their toggles.
         [(typeof(UIMainMenuShipsPanel), "shipsContainerGroup")] = new[] { typeof(ToggleGroup) },
         [(typeof(UIMainMenuShipsPanel), "premShipsContainerGroup")] = new[] { typeof(ToggleGroup) },
+        // The damage marker plays its animation on each hit.
+        [(typeof(UIDamageDirection), null)] = new[] { typeof(Animation) },
         // The materials button is pressed through the Tapper beside it.
         [(typeof(UIMenuMaterialsButton), null)] = new[] { typeof(Tapper) },
     };
@@ -140,6 +174,9 @@ public static partial class Host
         [(typeof(UISettingsBattle), "_btnControl")] = 3,
         [(typeof(UISettingsBattle), "_selections")] = 3,
         [(typeof(UIBattle), "_controls")] = 3,
+        // A ship's sound sources that its shots take in turn.
+        [(typeof(ShipAudio), "shots")] = 1,
+        [(typeof(ShipAudio), "supportShots")] = 1,
     };
 
     static Type[] Holds(Type owner, string field) => Held.TryGetValue((owner, field), out var held) ? held : Type.EmptyTypes;
@@ -154,12 +191,16 @@ public static partial class Host
         var go = new GameObject(name);
         go.SetActive(false);
         var map = Fill(go.AddComponent<MapBattle>());
+        // Two rows sailing side by side, in gun range of each other.
         for (var team = 0; team < 2; team++)
         {
             var spawns = (Transform)Widget(typeof(Transform), (Transform)Get(map, "teamSpawns"), "team" + team, 0);
             for (var i = 0; i < 6; i++)
-                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3((i - 2.5f) * 60, 0, team == 0 ? -200 : 200);
+                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3(team == 0 ? -75 : 75, 0, (i - 2.5f) * 50);
         }
+        // The sea, on the Water layer, which the aim's ray meets.
+        var sea = (BoxCollider)Widget(typeof(BoxCollider), go.transform, "sea", 0);
+        (sea.size, sea.isTrigger, sea.gameObject.layer) = (new Vector3(2000, 0, 2000), true, 4);
         foreach (var corner in new[] { new Vector3(-250, 0, -250), new Vector3(250, 0, -250), new Vector3(250, 0, 250), new Vector3(-250, 0, 250) })
             ((Transform)Widget(typeof(Transform), (Transform)Get(map, "botWaypointsParent"), "waypoint", 0)).position = corner;
         var markers = new[] { (map.marker_1_for_look, new Vector3(-150, 0, -100), true), (map.marker_2_for_look, new Vector3(150, 0, -100), true),
