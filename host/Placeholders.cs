@@ -85,6 +85,21 @@ public static partial class Host
                 foreach (var header in (List<Toggle>)Get(ratings, "topsHeaders"))
                     for (var i = 0; i < 3; i++) Widget(i < 2 ? typeof(GameObject) : typeof(LocText), header.transform, "label", 0);
                 break;
+            case UIWorkshop workshop:
+                // The compass finds the workshop by its tag; the modes' toggles are in their group, the guns' toggles
+                // under their line's group.
+                workshop.gameObject.tag = "Workshop";
+                var modes = Get(workshop, "modeToggleGroup");
+                foreach (var toggle in ((Component)modes).GetComponentsInChildren<Toggle>(true)) toggle.group = (ToggleGroup)Get(modes, "modeButtonsToggleGroup");
+                var guns = Get(workshop, "cannonsUpgrade");
+                foreach (var gun in new[] { "normalCannon", "premiumCannon", "normalFalconet", "premiumFalconet" })
+                {
+                    var line = (ToggleGroup)Get(guns, gun.EndsWith("Cannon") ? "cannonsToggleGroup" : "falconetsToggleGroup");
+                    var toggle = (Toggle)Get(guns, gun + "Toggle");
+                    toggle.transform.SetParent(line.transform, false);
+                    toggle.group = line;
+                }
+                break;
             case UISettingsMenu settings:
                 // The graphics levels, low to high, are the toggles under their box.
                 for (var i = 0; i < 3; i++) Widget(typeof(Toggle), ((Component)Get(settings, "boxLevels")).transform, "level" + i, 0);
