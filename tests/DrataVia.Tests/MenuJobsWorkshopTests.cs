@@ -75,5 +75,38 @@ namespace DrataVia.Tests
             Assert.True(App.UI.DialogWindow.Showed, "the lack of silver was not shown");
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>Presses a control and runs frames until the player's document shows the answer.</summary>
+        private static void PressUntil(UIEnums button, int id, Func<bool> done)
+        {
+            TestGame.Press(button, id);
+            TestGame.Pump(done, button + "/" + id + " had no answer");
+            for (var i = 0; i < 20; i++) Engine.Frame();
+        }
+
+        [Fact]
+        public void AGunIsInstalledAndAPremiumOneBoughtFirst()
+        {
+            OpenWorkshop();
+            var main = (Func<MountState>)(() => App.Backend.PlayerData.Player.Ships[0].Main);
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Cannon);
+            TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_CannonChange, 1).gameObject.activeInHierarchy, "the guns' line is not shown");
+            Assert.Equal("ft36", main().Installed);
+
+            // The premium gun is not owned: installing it is refused and its price offered.
+            PressUntil(UIEnums.UIWorkshop_CannonChange, 1, () => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_BuyPremiumCannon).gameObject.activeInHierarchy);
+            PressUntil(UIEnums.UIWorkshop_BuyPremiumCannon, 0, () => main().Installed == "ft42");
+            Assert.Equal(200, Silver);
+            Assert.Contains("ft42", main().Available);
+
+            // The premium falconet costs 50 gold, more than the player holds.
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Falconet);
+            TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_CannonChange, 3).gameObject.activeInHierarchy, "the falconets' line is not shown");
+            PressUntil(UIEnums.UIWorkshop_CannonChange, 3, () => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_BuyPremiumCannon).gameObject.activeInHierarchy);
+            TestGame.Press(UIEnums.UIWorkshop_BuyPremiumCannon);
+            Assert.True(App.UI.DialogWindow.Showed, "the lack of gold was not shown");
+            Assert.Equal(("ft8", 20), (App.Backend.PlayerData.Player.Ships[0].Support.Installed, App.Backend.PlayerData.Player.Money.Gold));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
