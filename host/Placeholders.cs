@@ -89,6 +89,8 @@ public static partial class Host
                 // The compass finds the workshop by its tag; the modes' toggles are in their group, the guns' toggles
                 // under their line's group.
                 workshop.gameObject.tag = "Workshop";
+                // The compass is a prefab the workshop copies; its copy is shown.
+                ((Component)Get(workshop, "compassAnimScriptPrefab")).gameObject.SetActive(false);
                 var modes = Get(workshop, "modeToggleGroup");
                 foreach (var toggle in ((Component)modes).GetComponentsInChildren<Toggle>(true)) toggle.group = (ToggleGroup)Get(modes, "modeButtonsToggleGroup");
                 var guns = Get(workshop, "cannonsUpgrade");
@@ -123,6 +125,9 @@ public static partial class Host
         [(typeof(UIMainMenuShipsPanel), "premShipsContainerGroup")] = new[] { typeof(ToggleGroup) },
         // The materials button is pressed through the Tapper beside it.
         [(typeof(UIMenuMaterialsButton), null)] = new[] { typeof(Tapper) },
+        // The compass holds its script and the animator that zooms it; the part it destroys has its own animator.
+        [(typeof(UIWorkshop), "compassAnimScriptPrefab")] = new[] { typeof(CompassAnimScript), typeof(Animator) },
+        [(typeof(CompassAnimScript), "compassToDestroy")] = new[] { typeof(Animator) },
     };
 
     /// <summary>How many blank widgets a list or array holds: as many as the code indexes.</summary>

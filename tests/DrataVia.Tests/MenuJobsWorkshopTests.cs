@@ -4,6 +4,7 @@ using InProcessPhoton;
 using UnityEngine;
 using Warship.Models.State.ShipState;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DrataVia.Tests
 {
@@ -106,6 +107,32 @@ namespace DrataVia.Tests
             TestGame.Press(UIEnums.UIWorkshop_BuyPremiumCannon);
             Assert.True(App.UI.DialogWindow.Showed, "the lack of gold was not shown");
             Assert.Equal(("ft8", 20), (App.Backend.PlayerData.Player.Ships[0].Support.Installed, App.Backend.PlayerData.Player.Money.Gold));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AGunIsUpgradedByTheCompassRollUntilSilverRunsShort()
+        {
+            OpenWorkshop();
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Cannon);
+            TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_UpgradeState, 0).gameObject.activeInHierarchy, "the damage's upgrade is not shown");
+            TestGame.Press(UIEnums.UIWorkshop_UpgradeState, (int)UIUpgradeCannonPanel.CannonUpgradeType.Damage);
+
+            // The compass shows the chance; its button sends the upgrade, whose roll the server draws.
+            var compass = Object.FindObjectsOfType<CompassAnimScript>().Single(c => c.gameObject.activeInHierarchy);
+            Assert.True(compass.upgradeButton.gameObject.activeInHierarchy);
+            compass.upgradeButton.OnPointerClick(null);
+            var ft36 = (Func<CannonState>)(() => App.Backend.PlayerData.Player.Ships[0].Main.Ft36);
+            TestGame.Pump(() => ft36().Damage.Level == 1, "the damage was not upgraded");
+            TestGame.Pump(() => compass.success, "the compass did not settle on success");
+            Assert.Equal(350, Silver);
+
+            // The range's next level costs 400 silver.
+            TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_UpgradeState, 1).gameObject.activeInHierarchy, "the range's upgrade is not shown");
+            TestGame.Press(UIEnums.UIWorkshop_UpgradeState, (int)UIUpgradeCannonPanel.CannonUpgradeType.Range);
+            Assert.True(App.UI.DialogWindow.Showed, "the lack of silver was not shown");
+            Assert.Equal((350, 0), (Silver, ft36().Range.Level));
+            Assert.Single(Object.FindObjectsOfType<CompassAnimScript>(), c => c.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);
         }
     }
