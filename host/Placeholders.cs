@@ -93,6 +93,9 @@ public static partial class Host
                 ((Component)Get(workshop, "compassAnimScriptPrefab")).gameObject.SetActive(false);
                 var modes = Get(workshop, "modeToggleGroup");
                 foreach (var toggle in ((Component)modes).GetComponentsInChildren<Toggle>(true)) toggle.group = (ToggleGroup)Get(modes, "modeButtonsToggleGroup");
+                // The customization's set or buy button is shown with its anchor, once an item is chosen.
+                var customization = Get(workshop, "customization");
+                ((Component)Get(customization, "_setBuyCustomizationButton")).transform.SetParent(((GameObject)Get(customization, "_buttonAnchor")).transform, false);
                 var guns = Get(workshop, "cannonsUpgrade");
                 foreach (var gun in new[] { "normalCannon", "premiumCannon", "normalFalconet", "premiumFalconet" })
                 {

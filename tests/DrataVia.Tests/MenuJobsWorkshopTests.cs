@@ -135,5 +135,40 @@ namespace DrataVia.Tests
             Assert.Single(Object.FindObjectsOfType<CompassAnimScript>(), c => c.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>Chooses a list item and presses the set or buy button until the player's document changes.</summary>
+        private static void SetOrBuy(int item, Func<bool> done)
+        {
+            TestGame.Press(UIEnums.UICustomizationItem_OnClick, item);
+            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, done);
+        }
+
+        [Fact]
+        public void ASailSkinAndAFlagAreBoughtAndSetOneRefusedForTooLittleGold()
+        {
+            OpenWorkshop();
+            var ship = (Func<StateShip>)(() => App.Backend.PlayerData.Player.Ships[0]);
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Customization);
+            // The ship's three sails are listed; nothing is chosen, so there is nothing to set or buy.
+            Assert.True(App.UIManager.GetButtonTransform(UIEnums.UICustomizationItem_OnClick, 2).gameObject.activeInHierarchy);
+            Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomizationItem_OnClick, 3).gameObject.activeInHierarchy);
+            Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomization_SetBuyCustomization).gameObject.activeInHierarchy);
+
+            SetOrBuy(1, () => ship().Skins.Contains(1));
+            Assert.Equal(300, Silver);
+            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => ship().Skin == 1);
+            Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomization_SetBuyCustomization).gameObject.activeInHierarchy);
+
+            // The third sail costs 300 gold.
+            SetOrBuy(2, () => App.UI.DialogWindow.Showed);
+            Assert.Equal(new[] { 0, 1 }, ship().Skins);
+            Assert.Equal(20, App.Backend.PlayerData.Player.Money.Gold);
+
+            ((UnityEngine.UI.Toggle)Host.Get(Host.Get(App.UI.Workshop, "customization"), "_showFlagsButton")).isOn = true;
+            SetOrBuy(1, () => ship().Flags.Contains(1));
+            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => ship().Flag == 1);
+            Assert.Equal(200, Silver);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
