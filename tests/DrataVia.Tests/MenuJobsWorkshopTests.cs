@@ -33,16 +33,8 @@ namespace DrataVia.Tests
         }
 
         private static int Silver => App.Backend.PlayerData.Player.Money.Silver;
+        private static int Gold => App.Backend.PlayerData.Player.Money.Gold;
         private static StateShip Ship => App.Backend.PlayerData.Player.Ships[0];
-
-        /// <summary>Presses the workshop's start (or skip) button and waits for the wallet to change.</summary>
-        private static void Upgrade(UIEnums button, Func<int> money)
-        {
-            var before = money();
-            TestGame.Press(button);
-            TestGame.Pump(() => money() != before, button + " changed no money");
-            for (var i = 0; i < 20; i++) Engine.Frame();
-        }
 
         /// <summary>
         /// Opens the workshop and lets the shipyard's wallet syncs of the menu's start land first: a sync answered
@@ -55,29 +47,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() => clock.ElapsedMilliseconds > 1000, "");
         }
 
-        [Fact]
-        public void ShipPartsAreUpgradedForSilverUntilItRunsShort()
-        {
-            OpenWorkshop();
-            Upgrade(UIEnums.UIWorkshop_StartUpgradeButton, () => Silver);
-            Assert.Equal((400, 1), (Silver, Ship.Hull.Level));
-            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Sail);
-            Upgrade(UIEnums.UIWorkshop_StartUpgradeButton, () => Silver);
-            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Wheel);
-            Upgrade(UIEnums.UIWorkshop_StartUpgradeButton, () => Silver);
-            Assert.Equal((200, 1, 1), (Silver, Ship.Sail.Level, Ship.Handweel.Level));
-
-            // The hull's upgrade is finished for gold; its next level costs 300 silver, more than is left.
-            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Hull);
-            Upgrade(UIEnums.UIWorkshop_SkipUpgradeButton, () => App.Backend.PlayerData.Player.Money.Gold);
-            TestGame.Press(UIEnums.UIWorkshop_StartUpgradeButton);
-            for (var i = 0; i < 30; i++) Engine.Frame();
-            Assert.Equal((200, 1), (Silver, Ship.Hull.Level));
-            Assert.True(App.UI.DialogWindow.Showed, "the lack of silver was not shown");
-            Assert.True(Host.Failed == null, Host.Failed);
-        }
-
-        /// <summary>Presses a control and runs frames until the player's document shows the answer.</summary>
+        /// <summary>Presses a control and runs frames until the answer shows, and a little longer, as a user waits.</summary>
         private static void PressUntil(UIEnums button, int id, Func<bool> done)
         {
             TestGame.Press(button, id);
@@ -86,19 +56,38 @@ namespace DrataVia.Tests
         }
 
         [Fact]
+        public void ShipPartsAreUpgradedForSilverUntilItRunsShort()
+        {
+            OpenWorkshop();
+            PressUntil(UIEnums.UIWorkshop_StartUpgradeButton, 0, () => Silver == 400);
+            Assert.Equal(1, Ship.Hull.Level);
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Sail);
+            PressUntil(UIEnums.UIWorkshop_StartUpgradeButton, 0, () => Silver == 300);
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Wheel);
+            PressUntil(UIEnums.UIWorkshop_StartUpgradeButton, 0, () => Silver == 200);
+            Assert.Equal((1, 1), (Ship.Sail.Level, Ship.Handweel.Level));
+
+            // The hull's upgrade is finished for 2 gold; its next level costs 300 silver, more than is left.
+            TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Hull);
+            PressUntil(UIEnums.UIWorkshop_SkipUpgradeButton, 0, () => Gold == 18);
+            PressUntil(UIEnums.UIWorkshop_StartUpgradeButton, 0, () => App.UI.DialogWindow.Showed);
+            Assert.Equal((200, 1), (Silver, Ship.Hull.Level));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
         public void AGunIsInstalledAndAPremiumOneBoughtFirst()
         {
             OpenWorkshop();
-            var main = (Func<MountState>)(() => App.Backend.PlayerData.Player.Ships[0].Main);
             TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Cannon);
             TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_CannonChange, 1).gameObject.activeInHierarchy, "the guns' line is not shown");
-            Assert.Equal("ft36", main().Installed);
+            Assert.Equal("ft36", Ship.Main.Installed);
 
             // The premium gun is not owned: installing it is refused and its price offered.
             PressUntil(UIEnums.UIWorkshop_CannonChange, 1, () => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_BuyPremiumCannon).gameObject.activeInHierarchy);
-            PressUntil(UIEnums.UIWorkshop_BuyPremiumCannon, 0, () => main().Installed == "ft42");
+            PressUntil(UIEnums.UIWorkshop_BuyPremiumCannon, 0, () => Ship.Main.Installed == "ft42");
             Assert.Equal(200, Silver);
-            Assert.Contains("ft42", main().Available);
+            Assert.Contains("ft42", Ship.Main.Available);
 
             // The premium falconet costs 50 gold, more than the player holds.
             TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Falconet);
@@ -106,7 +95,7 @@ namespace DrataVia.Tests
             PressUntil(UIEnums.UIWorkshop_CannonChange, 3, () => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_BuyPremiumCannon).gameObject.activeInHierarchy);
             TestGame.Press(UIEnums.UIWorkshop_BuyPremiumCannon);
             Assert.True(App.UI.DialogWindow.Showed, "the lack of gold was not shown");
-            Assert.Equal(("ft8", 20), (App.Backend.PlayerData.Player.Ships[0].Support.Installed, App.Backend.PlayerData.Player.Money.Gold));
+            Assert.Equal(("ft8", 20), (Ship.Support.Installed, Gold));
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -122,8 +111,7 @@ namespace DrataVia.Tests
             var compass = Object.FindObjectsOfType<CompassAnimScript>().Single(c => c.gameObject.activeInHierarchy);
             Assert.True(compass.upgradeButton.gameObject.activeInHierarchy);
             compass.upgradeButton.OnPointerClick(null);
-            var ft36 = (Func<CannonState>)(() => App.Backend.PlayerData.Player.Ships[0].Main.Ft36);
-            TestGame.Pump(() => ft36().Damage.Level == 1, "the damage was not upgraded");
+            TestGame.Pump(() => Ship.Main.Ft36.Damage.Level == 1, "the damage was not upgraded");
             TestGame.Pump(() => compass.success, "the compass did not settle on success");
             Assert.Equal(350, Silver);
 
@@ -131,7 +119,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() => App.UIManager.GetButtonTransform(UIEnums.UIWorkshop_UpgradeState, 1).gameObject.activeInHierarchy, "the range's upgrade is not shown");
             TestGame.Press(UIEnums.UIWorkshop_UpgradeState, (int)UIUpgradeCannonPanel.CannonUpgradeType.Range);
             Assert.True(App.UI.DialogWindow.Showed, "the lack of silver was not shown");
-            Assert.Equal((350, 0), (Silver, ft36().Range.Level));
+            Assert.Equal((350, 0), (Silver, Ship.Main.Ft36.Range.Level));
             Assert.Single(Object.FindObjectsOfType<CompassAnimScript>(), c => c.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);
         }
@@ -147,26 +135,26 @@ namespace DrataVia.Tests
         public void ASailSkinAndAFlagAreBoughtAndSetOneRefusedForTooLittleGold()
         {
             OpenWorkshop();
-            var ship = (Func<StateShip>)(() => App.Backend.PlayerData.Player.Ships[0]);
             TestGame.Press(UIEnums.UIWorkshop_ModeChange, (int)UIWorkshop.Mode.Customization);
             // The ship's three sails are listed; nothing is chosen, so there is nothing to set or buy.
             Assert.True(App.UIManager.GetButtonTransform(UIEnums.UICustomizationItem_OnClick, 2).gameObject.activeInHierarchy);
             Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomizationItem_OnClick, 3).gameObject.activeInHierarchy);
             Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomization_SetBuyCustomization).gameObject.activeInHierarchy);
 
-            SetOrBuy(1, () => ship().Skins.Contains(1));
+            SetOrBuy(1, () => Ship.Skins.Contains(1));
             Assert.Equal(300, Silver);
-            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => ship().Skin == 1);
+            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => Ship.Skin == 1);
             Assert.False(App.UIManager.GetButtonTransform(UIEnums.UICustomization_SetBuyCustomization).gameObject.activeInHierarchy);
 
             // The third sail costs 300 gold.
             SetOrBuy(2, () => App.UI.DialogWindow.Showed);
-            Assert.Equal(new[] { 0, 1 }, ship().Skins);
-            Assert.Equal(20, App.Backend.PlayerData.Player.Money.Gold);
+            Assert.Equal(new[] { 0, 1 }, Ship.Skins);
+            Assert.Equal(20, Gold);
 
+            // The flags' tab is a toggle the screen listens to itself (no UIManager binding).
             ((UnityEngine.UI.Toggle)Host.Get(Host.Get(App.UI.Workshop, "customization"), "_showFlagsButton")).isOn = true;
-            SetOrBuy(1, () => ship().Flags.Contains(1));
-            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => ship().Flag == 1);
+            SetOrBuy(1, () => Ship.Flags.Contains(1));
+            PressUntil(UIEnums.UICustomization_SetBuyCustomization, 0, () => Ship.Flag == 1);
             Assert.Equal(200, Silver);
             Assert.True(Host.Failed == null, Host.Failed);
         }
