@@ -136,6 +136,26 @@ public static partial class Host
                 foreach (var header in (List<Toggle>)Get(ratings, "topsHeaders"))
                     for (var i = 0; i < 3; i++) Widget(i < 2 ? typeof(GameObject) : typeof(LocText), header.transform, "label", 0);
                 break;
+            case UIWorkshop workshop:
+                // The compass finds the workshop by its tag; the modes' toggles are in their group, the guns' toggles
+                // under their line's group.
+                workshop.gameObject.tag = "Workshop";
+                // The compass is a prefab the workshop copies; its copy is shown.
+                ((Component)Get(workshop, "compassAnimScriptPrefab")).gameObject.SetActive(false);
+                var modes = Get(workshop, "modeToggleGroup");
+                foreach (var toggle in ((Component)modes).GetComponentsInChildren<Toggle>(true)) toggle.group = (ToggleGroup)Get(modes, "modeButtonsToggleGroup");
+                // The customization's set or buy button is shown with its anchor, once an item is chosen.
+                var customization = Get(workshop, "customization");
+                ((Component)Get(customization, "_setBuyCustomizationButton")).transform.SetParent(((GameObject)Get(customization, "_buttonAnchor")).transform, false);
+                var guns = Get(workshop, "cannonsUpgrade");
+                foreach (var gun in new[] { "normalCannon", "premiumCannon", "normalFalconet", "premiumFalconet" })
+                {
+                    var line = (ToggleGroup)Get(guns, gun.EndsWith("Cannon") ? "cannonsToggleGroup" : "falconetsToggleGroup");
+                    var toggle = (Toggle)Get(guns, gun + "Toggle");
+                    toggle.transform.SetParent(line.transform, false);
+                    toggle.group = line;
+                }
+                break;
             case UISettingsMenu settings:
                 // The graphics levels, low to high, are the toggles under their box.
                 for (var i = 0; i < 3; i++) Widget(typeof(Toggle), ((Component)Get(settings, "boxLevels")).transform, "level" + i, 0);
@@ -161,6 +181,9 @@ public static partial class Host
         [(typeof(UIDamageDirection), null)] = new[] { typeof(Animation) },
         // The materials button is pressed through the Tapper beside it.
         [(typeof(UIMenuMaterialsButton), null)] = new[] { typeof(Tapper) },
+        // The compass holds its script and the animator that zooms it; the part it destroys has its own animator.
+        [(typeof(UIWorkshop), "compassAnimScriptPrefab")] = new[] { typeof(CompassAnimScript), typeof(Animator) },
+        [(typeof(CompassAnimScript), "compassToDestroy")] = new[] { typeof(Animator) },
     };
 
     /// <summary>How many blank widgets a list or array holds: as many as the code indexes.</summary>
