@@ -352,14 +352,22 @@ namespace UnityEngine
             return copy;
         }
 
-        private static void Remap(Component component, Dictionary<Object, Object> map)
+        /// <summary>
+        /// References to the original hierarchy point at the copies, in the copy's fields and in the serialized class
+        /// instances a game component's copy holds (made anew by DeepCopy).
+        /// </summary>
+        private static void Remap(object component, Dictionary<Object, Object> map)
         {
-            for (var type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            for (var type = component.GetType(); type != null && type != typeof(Component) && type != typeof(object); type = type.BaseType)
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var value = field.GetValue(component);
                     if (value is Object o && map.TryGetValue(o, out var mapped)) field.SetValue(component, mapped);
+                    else if (value != null && !(value is Object) && !(value is IList) && value.GetType().IsClass
+                             && value.GetType().Assembly != typeof(Engine).Assembly && value.GetType().Assembly != typeof(object).Assembly
+                             && value.GetType().IsDefined(typeof(SerializableAttribute), false) && Serialized(field))
+                        Remap(value, map);
                     else if (value is IList list)
                     {
                         if (field.FieldType.IsArray && typeof(Object).IsAssignableFrom(field.FieldType.GetElementType()))
