@@ -80,6 +80,16 @@ public static partial class Host
                 animator.events[Animator.StringToHash("OpenChestFast")] = "StartSpinAnimationEvent";
                 Set(chest, "_animator", animator);
                 break;
+            case UIMainMenu menu:
+                // The ships' strip scrolls the container of its rows in a viewport.
+                var strip = (ScrollRect)Get(menu.shipsPanel, "scroll");
+                strip.viewport = (RectTransform)Widget(typeof(Transform), strip.transform, "viewport", 0);
+                strip.content = (RectTransform)((Component)Get(menu.shipsPanel, "shipsContainerGroup")).transform;
+                // The ship list's tabs are one group, the Shop tab on.
+                var tabs = (MainMenuTabs)Get(Get(menu.shipsPanel, "tabsPanel"), "tabs");
+                foreach (var tab in new[] { tabs.Favorites, tabs.Port }) Set(tab, "tabToggleGroup", Get(tabs.Shop, "tabToggleGroup"));
+                tabs.Shop.tabToggle.isOn = true;
+                break;
             case UIRatings ratings:
                 // A header's label is its third child.
                 foreach (var header in (List<Toggle>)Get(ratings, "topsHeaders"))
