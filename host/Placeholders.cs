@@ -73,6 +73,8 @@ public static partial class Host
             case UIPlayerStats stats:
                 // The name's field ends its edit in UpdateName.
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddListener(stats.UpdateName);
+                // The field shows its text in the name's Text.
+                ((Text)Get(stats, "textName")).GetComponent<InputField>().textComponent = (Text)Get(stats, "textName");
                 break;
             case UIChestView chest:
                 // The chest's animator is on the view; its fast opening's clip starts the spin.
