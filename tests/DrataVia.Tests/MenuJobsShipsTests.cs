@@ -1,0 +1,188 @@
+using System;
+using System.Linq;
+using InProcessPhoton;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// The menu's ship jobs as a user runs them: from the main menu that the host's start shows a returning player, by the
+    /// controls the screens bind (or that their prefabs wire), checked on the player's document and on the screen.
+    /// </summary>
+    [Collection("Engine")]
+    public class MenuJobsShipsTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public MenuJobsShipsTests()
+        {
+            Engine.Reset();
+            PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+            TestGame.StartMenu(_server);
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            PhotonServer.Reset();
+            Engine.Reset();
+        }
+
+        private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;
+
+        [Fact]
+        public void AShipWhosePartsAreBoughtForGoldIsChosenFromTheShipList()
+        {
+            var view = OpenParts(1);
+            Click(view, "buySpareParts");
+            Click(view, "buyAdditionalPartsSoft");
+            TestGame.Pump(() => App.Backend.HasShip(1), "the ship's parts did not give the ship");
+            Assert.Equal(0, Player.Money.Gold);
+
+            TestGame.Press(UIEnums.UIPopUpBuyShipSuccess_OkButton);
+            Assert.Equal(2, RowsShown());
+            ShipRow(1).ItemToggle.isOn = true;
+            TestGame.Pump(() => Player.CurrentShip == 1, "the bought ship was not chosen");
+            ShipRow(0).ItemToggle.isOn = true;
+            TestGame.Pump(() => Player.CurrentShip == 0, "the first ship was not chosen again");
+            ShipRow(1).ItemToggle.isOn = true;
+            TestGame.Pump(() => Player.CurrentShip == 1, "the second ship was not chosen again");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void PartsForTooLittleGoldOrUnpaidMoneyAreRefused()
+        {
+            var view = OpenParts(2);
+            Click(view, "buySpareParts");
+            Click(view, "buyAdditionalPartsSoft");
+            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy);
+
+            TestGame.Pump(() => App.Purchaser.InitOk, "the store did not start");
+            Click(view, "buyAdditionalPartsHardMore");
+            TestGame.Pump(() => !App.UI.Wait.gameObject.activeInHierarchy, "the store did not answer");
+            Assert.Equal(UIRoot.UIState.ShipViewFromShipYard, App.UI.State);
+            Assert.Equal(20, Player.Money.Gold);
+            Assert.False(App.Backend.HasShip(2));
+            Assert.Equal(0, App.UI.NewUiShipYard.GetCurrentSparePartFromId(2));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AShipIsFavouredAndUnfavoured()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_ShipStats_Favorite);
+            Assert.Equal(new[] { 0 }, App.Backend.FavoritedShipsList);
+            TestGame.Press(UIEnums.UIMainMenu_ShipStats_Favorite, 1);
+            Assert.Empty(App.Backend.FavoritedShipsList);
+            Assert.True(App.UIManager.GetButtonTransform(UIEnums.UIMainMenu_ShipStats_Favorite).gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheProfileSavesANameAndRefusesAnEmptyOne()
+        {
+            TestGame.Press(UIEnums.UIPlayerHeader_ShowProfile);
+            var field = ((Text)Host.Get(App.UI.PlayerStats, "textName")).GetComponent<InputField>();
+            Type(field, "Blackbeard");
+            TestGame.Pump(() => Player.Name == "Blackbeard", "the name was not saved");
+            Type(field, "");
+            Engine.Frame();
+            Assert.Equal("Blackbeard", Player.Name);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheShipyardQueuesTwoItemsAndRefusesOneForTooLittleSilver()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_ShipYard, 1);
+            var yard = App.UI.NewUiShipYard;
+            Settle(yard);
+            PressCard(yard, 1);
+            Set(yard);
+            TestGame.Pump(() => Player.Money.Silver == 450, "the ship's part was not queued");
+            Settle(yard);
+            Click(yard, "addWoodToQueueSlot");
+            Set(yard);
+            TestGame.Pump(() => Player.Money.Silver == 440, "the wood was not queued");
+            Settle(yard);
+
+            PressCard(yard, 2);
+            Set(yard);
+            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy);
+            Settle(yard);
+            Assert.Equal(440, Player.Money.Silver);
+            Assert.Equal(2, yard.LastResponse.Operations.Count);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>
+        /// The Shop tab's row of the ship, its shards button and the ship's parts screen, with its price read. The list is
+        /// made when its tab is chosen, which the menu does before the shipyard's static data comes: the tab is chosen again.
+        /// </summary>
+        private static UIShipViewFromShipYard OpenParts(int ship)
+        {
+            TestGame.Pump(() => App.UI.NewUiShipYard.GetLobbyList() != null, "the shipyard's static data did not come");
+            TestGame.Press(UIEnums.UIMainMenu_Tab, (int)MainMenuTabs.TabsIndex.Port);
+            TestGame.Press(UIEnums.UIMainMenu_Tab, (int)MainMenuTabs.TabsIndex.Shop);
+            TestGame.Pump(() => ShipRow(ship) != null, "the ship list has no row for ship " + ship);
+            ShipRow(ship).ItemToggle.isOn = true;
+            Engine.Frame();
+            TestGame.Press(UIEnums.UIMainMenu_takeShardsButton);
+            var view = App.UI.ShipViewFromShipYard;
+            TestGame.Pump(() => ((Button)Host.Get(view, "buyAllSparePartsForReal")).interactable, "the parts' prices did not come");
+            return view;
+        }
+
+        /// <summary>The ship list's rows, shown in its container.</summary>
+        private static UIMainMenuShipItem[] Rows() =>
+            ((Component)Host.Get(App.UI.MainMenu.shipsPanel, "shipsContainerGroup")).GetComponentsInChildren<UIMainMenuShipItem>();
+
+        private static int RowsShown() => Rows().Length;
+
+        private static UIMainMenuShipItem ShipRow(int ship) => Rows().FirstOrDefault(i => i.shipId == ship);
+
+        /// <summary>A button that the screen's prefab or code wires itself, pressed when shown.</summary>
+        private static void Click(object screen, string button) => Click((Button)Host.Get(screen, button));
+
+        private static void Click(Button button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+            button.OnPointerClick(null);
+            Engine.Frame();
+        }
+
+        /// <summary>A ship's card: its button calls OnClick (the prefab's wiring, which copies of the card do not keep here).</summary>
+        private static void PressCard(NewUIShipYard yard, int ship)
+        {
+            var card = yard.items.Single(c => c.shipIndex == ship);
+            Assert.True(((Button)Host.Get(card, "click")).gameObject.activeInHierarchy, "the card of ship " + ship + " is not shown");
+            card.OnClick();
+            Engine.Frame();
+        }
+
+        /// <summary>The set button of the queue's trying frame.</summary>
+        private static void Set(NewUIShipYard yard) =>
+            Click(yard.parentForQueueSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.isTryingFrame).set);
+
+        /// <summary>The shipyard syncs a few times after each change; a user waits for it to rest.</summary>
+        private static void Settle(NewUIShipYard yard)
+        {
+            for (var i = 0; i < 3; i++)
+            {
+                TestGame.Pump(() => yard.LastResponse != null && !yard.isSyncing, "the shipyard did not sync");
+                for (var f = 0; f < 20; f++) { Engine.Frame(); System.Threading.Thread.Sleep(5); }
+            }
+        }
+
+        /// <summary>A user types into the field, then it loses focus.</summary>
+        private static void Type(InputField field, string text)
+        {
+            field.text = text;
+            field.OnDeselect(null);
+            Engine.Frame();
+        }
+    }
+}
