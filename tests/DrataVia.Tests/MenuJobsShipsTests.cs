@@ -76,9 +76,14 @@ namespace DrataVia.Tests
         {
             TestGame.Press(UIEnums.UIMainMenu_ShipStats_Favorite);
             Assert.Equal(new[] { 0 }, App.Backend.FavoritedShipsList);
+            TestGame.Press(UIEnums.UIMainMenu_Tab, (int)MainMenuTabs.TabsIndex.Favorites);
+            TestGame.Pump(() => ShipRow(0) != null, "the favourites list does not show the ship");
+
             TestGame.Press(UIEnums.UIMainMenu_ShipStats_Favorite, 1);
             Assert.Empty(App.Backend.FavoritedShipsList);
-            Assert.True(App.UIManager.GetButtonTransform(UIEnums.UIMainMenu_ShipStats_Favorite).gameObject.activeInHierarchy);
+            TestGame.Pump(() => ShipRow(0) == null, "the favourites list still shows the ship");
+            Assert.True(((Component)Host.Get(App.UI.MainMenu.shipsPanel, "noFavoritesPanel")).gameObject.activeInHierarchy);
+            Assert.True(Host.Failed == null, Host.Failed);
         }
 
         [Fact]
