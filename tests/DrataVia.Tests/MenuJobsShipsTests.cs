@@ -76,6 +76,7 @@ namespace DrataVia.Tests
         {
             TestGame.Press(UIEnums.UIMainMenu_ShipStats_Favorite);
             Assert.Equal(new[] { 0 }, App.Backend.FavoritedShipsList);
+            TestGame.Pump(() => App.UI.NewUiShipYard.GetLobbyList() != null, "the shipyard's static data did not come");
             TestGame.Press(UIEnums.UIMainMenu_Tab, (int)MainMenuTabs.TabsIndex.Favorites);
             TestGame.Pump(() => ShipRow(0) != null, "the favourites list does not show the ship");
 
