@@ -107,6 +107,8 @@ public static partial class Host
             case UIPlayerStats stats:
                 // The name's field ends its edit in UpdateName.
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddListener(stats.UpdateName);
+                // The field shows its text in the name's Text.
+                ((Text)Get(stats, "textName")).GetComponent<InputField>().textComponent = (Text)Get(stats, "textName");
                 break;
             case UIChestView chest:
                 // The chest's animator is on the view; its fast opening's clip starts the spin.
@@ -130,6 +132,16 @@ public static partial class Host
             case MapEdgeView edge:
                 // The edge's wall, whose material fades as a ship comes near.
                 edge.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                break;
+            case UIMainMenu menu:
+                // The ships' strip scrolls the container of its rows in a viewport.
+                var strip = (ScrollRect)Get(menu.shipsPanel, "scroll");
+                strip.viewport = (RectTransform)Widget(typeof(Transform), strip.transform, "viewport", 0);
+                strip.content = (RectTransform)((Component)Get(menu.shipsPanel, "shipsContainerGroup")).transform;
+                // The ship list's tabs are one group, the Shop tab on.
+                var tabs = (MainMenuTabs)Get(Get(menu.shipsPanel, "tabsPanel"), "tabs");
+                foreach (var tab in new[] { tabs.Favorites, tabs.Port }) Set(tab, "tabToggleGroup", Get(tabs.Shop, "tabToggleGroup"));
+                tabs.Shop.tabToggle.isOn = true;
                 break;
             case UIRatings ratings:
                 // A header's label is its third child.
