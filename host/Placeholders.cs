@@ -80,6 +80,19 @@ public static partial class Host
                 animator.events[Animator.StringToHash("OpenChestFast")] = "StartSpinAnimationEvent";
                 Set(chest, "_animator", animator);
                 break;
+            case UIBank bank:
+                // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order.
+                Widget(typeof(FreeGoldInBank), bank.panelGold.transform, "freeGold", 0);
+                Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");
+                foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"), (typeof(UIResourceShopItem), "chest_gold") })
+                    Set(Widget(kind, bank.panelItems.transform, order, 0), "_codeName", order);
+                break;
+            case UIOffer offer:
+                // A card back of each kind, and an offer's art named after its template.
+                offer.listCard = Enum.GetValues(typeof(CardBack.CardType)).Cast<CardBack.CardType>().Select(t => new CardBack(t, new Sprite())).ToList();
+                offer.listImages = ((JObject)StaticData["purchases"]).Properties().Select(p => (string)p.Value["template"]).Where(t => t != null)
+                    .Select(t => new Sprite { name = t }).ToList();
+                break;
             case UIRatings ratings:
                 // A header's label is its third child.
                 foreach (var header in (List<Toggle>)Get(ratings, "topsHeaders"))

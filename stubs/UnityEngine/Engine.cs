@@ -345,7 +345,9 @@ namespace UnityEngine
             }
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
-            var copy = Activator.CreateInstance(type, true);
+            // Unity's serializer makes a class that has no parameterless constructor without calling one.
+            var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     field.SetValue(copy, Serialized(field) || type.IsValueType ? DeepCopy(field.GetValue(value)) : field.GetValue(copy));
