@@ -86,12 +86,20 @@ public static partial class Host
                 Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");
                 foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"), (typeof(UIResourceShopItem), "chest_gold") })
                     Set(Widget(kind, bank.panelItems.transform, order, 0), "_codeName", order);
+                // The chests tab's rows, the free chest and one bought when none is left, wake when the tab is first shown.
+                foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold) })
+                    Set(Widget(kind, bank.panelChests.transform, "chest_" + chest, 0), "_type", chest);
+                bank.panelChests.SetActive(false);
                 break;
             case UIOffer offer:
                 // A card back of each kind, and an offer's art named after its template.
                 offer.listCard = Enum.GetValues(typeof(CardBack.CardType)).Cast<CardBack.CardType>().Select(t => new CardBack(t, new Sprite())).ToList();
                 offer.listImages = ((JObject)StaticData["purchases"]).Properties().Select(p => (string)p.Value["template"]).Where(t => t != null)
                     .Select(t => new Sprite { name = t }).ToList();
+                break;
+            case UIRateStars rate:
+                // The stars a player picks from, one to four, under their row.
+                for (var i = 0; i < 4; i++) Widget(typeof(UIRateStarItem), (Transform)Get(rate, "stars"), "star" + i, 0);
                 break;
             case UIRatings ratings:
                 // A header's label is its third child.

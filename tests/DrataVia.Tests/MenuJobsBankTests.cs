@@ -134,5 +134,88 @@ namespace DrataVia.Tests
             Assert.Equal(20, Player.Money.Gold);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void AGoldChestBoughtInTheChestsTabOpensAndShowsItsRoll()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap((Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(), "_buyBtn"));
+            TestGame.Pump(() => Player.Chests.Gold == 1 && App.UI.ChestView.gameObject.activeInHierarchy, "the chest was not bought");
+
+            TestGame.Press(UIEnums.UIChestView_OpenButton);
+            TestGame.Pump(() => Player.Chests.Gold == 0, "the chest did not open");
+            Assert.True(Player.Money.Gold == 15 || App.Backend.IsPremium, "the roll's reward did not come");
+            Assert.NotEmpty(((Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheMenusStartShowsTheDailyGiftAndOnceItIsTakenTheOfferOnTheNextStart()
+        {
+            Assert.True(App.UI.DailyPanel.gameObject.activeInHierarchy);
+            Assert.False(App.UI.Offer.gameObject.activeInHierarchy);
+            var silver = Player.Money.Silver;
+            TestGame.Press(UIEnums.UIDailyPanel_OnTake);
+            TestGame.Pump(() => Player.Money.Silver > silver, "the daily reward did not come");
+
+            Engine.Reset();
+            TestGame.StartMenu(_server);
+            TestGame.Pump(() => App.UI.Offer.gameObject.activeInHierarchy, "the offer did not show");
+            Assert.False(App.UI.DailyPanel.gameObject.activeInHierarchy);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        private static void MapMenuLoaded() =>
+            ((EventHandler)Host.Get(App.Instance, nameof(App.MapMenuLoaded)))(App.Instance, EventArgs.Empty);
+
+        [Fact]
+        public void TheRateGameSendsTheStarsPicked()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (text, stack, type) => log.Add(text);
+            // A returning player past six battles is asked when the menu's map loads.
+            Settings.Inst.BattlesSinceLvl6.SetInt(6);
+            MapMenuLoaded();
+            TestGame.Press(UIEnums.UIRateGame_Stars14);
+            TestGame.Press(UIEnums.UIRateStarItem_clicked, 2);
+            TestGame.Press(UIEnums.UIRateStars_send);
+            Assert.Contains("UIRateStars: Sending 3", log);
+            Assert.False(App.UI.RateStars.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheCommunityPopupOpensItsPageAndGivesItsGold()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (text, stack, type) => log.Add(text);
+            // A player from level 1 is asked when the menu's map loads.
+            App.Backend.PlayerData.Update("experience", 100);
+            MapMenuLoaded();
+            TestGame.Press(UIEnums.UISocialPopup_Enter);
+            TestGame.Pump(() => Player.Money.Gold == 30, "the community's gold did not come");
+            Assert.Contains("Application.OpenURL: https://127.0.0.1/community", log);
+        }
+
+        [Fact]
+        public void SettingsKeepTheControlsSoundAndMusic()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            Tap((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "sliderSounds"), 0.3f);
+            Tap((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "sliderMusic"), 0.6f);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+
+            Assert.Equal(TypeControl.Steering, App.BattleInput.CurrentInput);
+            Assert.Equal(0.3f, Settings.Inst.SoundVolume.Float, 3);
+            Assert.Equal(0.6f, Settings.Inst.MusicVolume.Float, 3);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>Drags a slider to the value: only when shown.</summary>
+        private static void Tap(Slider slider, float value)
+        {
+            Assert.True(slider.gameObject.activeInHierarchy, slider.name + " is not shown");
+            slider.value = value;
+        }
     }
 }

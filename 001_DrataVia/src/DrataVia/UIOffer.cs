@@ -160,11 +160,11 @@ namespace DrataVia
 
         /// <summary>
         /// Rotates through offers: starts after the last shown index and stores the new index so
-        /// the next opening moves on.
+        /// the next opening moves on; before any offer was shown, the search starts at the first.
         /// </summary>
         private ProductData GetOfferNew()
         {
-            int lastOfferIndex = PlayerPrefs.GetInt(PLAYER_PREFS_LAST_BUNDLE_OFFER_INDEX, 0);
+            int lastOfferIndex = PlayerPrefs.GetInt(PLAYER_PREFS_LAST_BUNDLE_OFFER_INDEX, -1);
             int index = GetNextAvailableOfferIndex(lastOfferIndex);
             if (index == -1)
             {
