@@ -84,7 +84,8 @@ public static partial class Host
                 // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order.
                 Widget(typeof(FreeGoldInBank), bank.panelGold.transform, "freeGold", 0);
                 Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");
-                foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"), (typeof(UIResourceShopItem), "chest_gold") })
+                foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"),
+                    (typeof(UIResourceShopItem), "chest_gold"), (typeof(UIResourceShopItem), "chest_silver") })
                     Set(Widget(kind, bank.panelItems.transform, order, 0), "_codeName", order);
                 // The chests tab's rows, the free chest and one bought when none is left, wake when the tab is first shown.
                 foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold) })

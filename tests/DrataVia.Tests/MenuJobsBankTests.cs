@@ -21,13 +21,25 @@ namespace DrataVia.Tests
             Engine.Reset();
             PhotonServer.Reset();
             PlayerPrefs.DeleteAll();
+            Application.logMessageReceived += CountSyncs;
             TestGame.StartMenu(_server);
-            // The shipyard's first syncs, which write the server's money into the player's document, are over.
-            TestGame.Pump(() => (bool)Host.Get(App.UI.NewUiShipYard, "isInited") && !App.UI.NewUiShipYard.isSyncing, "the shipyard did not sync");
+            // The shipyard's syncs at the start (the first, and the one its level asks for), which write the server's
+            // money into the player's document, are answered: a late answer would undo a purchase's money.
+            TestGame.Pump(() => _synced >= 2 && _synced == _syncs, "the shipyard did not sync");
+        }
+
+        private int _syncs, _synced;
+
+        private void CountSyncs(string text, string stack, LogType type)
+        {
+            if (!text.Contains("api/Queue/sync")) return;
+            if (text.StartsWith("HttpAdv SendPost")) _syncs++;
+            else if (text.Contains("RECEIVED")) _synced++;
         }
 
         public void Dispose()
         {
+            Application.logMessageReceived -= CountSyncs;
             _server.Dispose();
             PhotonServer.Reset();
             Engine.Reset();
@@ -61,16 +73,35 @@ namespace DrataVia.Tests
             Tap(App.UI.Bank.itemsButton);
 
             Tap(BuyButton("bomb_5"));
-            TestGame.Pump(() => Player.Ammo.Bomb == 10, "the bombs did not come");
-            Assert.Equal(400, Player.Money.Silver);
+            TestGame.Pump(() => Player.Ammo.Bomb == 10 && Player.Money.Silver == 400, "the bombs did not come");
             Tap(BuyButton("chest_gold"));
-            TestGame.Pump(() => Player.Chests.Gold == 1, "the chest did not come");
-            Assert.Equal(0, Player.Money.Gold);
+            TestGame.Pump(() => Player.Chests.Gold == 1 && Player.Money.Gold == 0, "the chest did not come");
 
             Tap(BuyButton("chest_gold"));
             Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "no word of too little gold");
             Assert.Equal(1, Player.Chests.Gold);
             Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AChestShortOfSilverIsBoughtAfterGoldIsExchangedForTheSilverMissing()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.itemsButton);
+            Tap(BuyButton("chest_silver"));
+            TestGame.Pump(() => Player.Chests.Silver == 1, "the chest did not come");
+
+            Tap(BuyButton("chest_silver"));
+            TestGame.Press(UIEnums.UIMoneyExchangePopup_Buy);
+            TestGame.Pump(() => Player.Chests.Silver == 2 && Player.Money.Silver == 0 && Player.Money.Gold == 19, "the chest did not come after the exchange");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void FreeGoldIsGivenForAnAd()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_FreeGold);
+            TestGame.Pump(() => Player.Money.Gold == 22, "the free gold did not come");
         }
 
         [Fact]
@@ -143,8 +174,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() => Player.Chests.Gold == 1 && App.UI.ChestView.gameObject.activeInHierarchy, "the chest was not bought");
 
             TestGame.Press(UIEnums.UIChestView_OpenButton);
-            TestGame.Pump(() => Player.Chests.Gold == 0, "the chest did not open");
-            Assert.True(Player.Money.Gold == 15 || App.Backend.IsPremium, "the roll's reward did not come");
+            TestGame.Pump(() => Player.Chests.Gold == 0 && (Player.Money.Gold == 15 || App.Backend.IsPremium), "the chest did not open");
             Assert.NotEmpty(((Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt")).text);
             Assert.True(Host.Failed == null, Host.Failed);
         }
