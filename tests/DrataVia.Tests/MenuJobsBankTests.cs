@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using InProcessPhoton;
 using UnityEngine;
@@ -21,17 +22,19 @@ namespace DrataVia.Tests
             Engine.Reset();
             PhotonServer.Reset();
             PlayerPrefs.DeleteAll();
-            Application.logMessageReceived += CountSyncs;
+            Application.logMessageReceived += Logged;
             TestGame.StartMenu(_server);
             // The shipyard's syncs at the start (the first, and the one its level asks for), which write the server's
             // money into the player's document, are answered: a late answer would undo a purchase's money.
             TestGame.Pump(() => _synced >= 2 && _synced == _syncs, "the shipyard did not sync");
         }
 
+        private readonly List<string> _log = new List<string>();
         private int _syncs, _synced;
 
-        private void CountSyncs(string text, string stack, LogType type)
+        private void Logged(string text, string stack, LogType type)
         {
+            _log.Add(text);
             if (!text.Contains("api/Queue/sync")) return;
             if (text.StartsWith("HttpAdv SendPost")) _syncs++;
             else if (text.Contains("RECEIVED")) _synced++;
@@ -39,7 +42,7 @@ namespace DrataVia.Tests
 
         public void Dispose()
         {
-            Application.logMessageReceived -= CountSyncs;
+            Application.logMessageReceived -= Logged;
             _server.Dispose();
             PhotonServer.Reset();
             Engine.Reset();
@@ -201,29 +204,25 @@ namespace DrataVia.Tests
         [Fact]
         public void TheRateGameSendsTheStarsPicked()
         {
-            var log = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (text, stack, type) => log.Add(text);
             // A returning player past six battles is asked when the menu's map loads.
             Settings.Inst.BattlesSinceLvl6.SetInt(6);
             MapMenuLoaded();
             TestGame.Press(UIEnums.UIRateGame_Stars14);
             TestGame.Press(UIEnums.UIRateStarItem_clicked, 2);
             TestGame.Press(UIEnums.UIRateStars_send);
-            Assert.Contains("UIRateStars: Sending 3", log);
+            Assert.Contains("UIRateStars: Sending 3", _log);
             Assert.False(App.UI.RateStars.gameObject.activeInHierarchy);
         }
 
         [Fact]
         public void TheCommunityPopupOpensItsPageAndGivesItsGold()
         {
-            var log = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (text, stack, type) => log.Add(text);
             // A player from level 1 is asked when the menu's map loads.
             App.Backend.PlayerData.Update("experience", 100);
             MapMenuLoaded();
             TestGame.Press(UIEnums.UISocialPopup_Enter);
             TestGame.Pump(() => Player.Money.Gold == 30, "the community's gold did not come");
-            Assert.Contains("Application.OpenURL: https://127.0.0.1/community", log);
+            Assert.Contains("Application.OpenURL: https://127.0.0.1/community", _log);
         }
 
         [Fact]
