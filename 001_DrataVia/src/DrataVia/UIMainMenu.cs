@@ -782,7 +782,7 @@ namespace DrataVia {
         private void UpdateStarterKit() {
             // The offer stays hidden until IAP has initialised, so that prices are available. It
             // is rechecked every second through OnSecondTick.
-            if (BackendEx.IsOfferAvailable() && App.purchaserInitSuccess) {
+            if (App.purchaserInitSuccess && BackendEx.IsOfferAvailable()) {
                 StarterKitBoxButton.gameObject.SetActive(true);
                 var starterKit = BackendEx.GetOffer();
                 // The old price is derived from the localized price and the bonus via
