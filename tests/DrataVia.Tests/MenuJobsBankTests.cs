@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using InProcessPhoton;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// The bank, the shop and the menu's popups as a user runs them from the main menu the host's start shows a
+    /// returning player, checked on the player's document and on the screen.
+    /// </summary>
+    [Collection("Engine")]
+    public class MenuJobsBankTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public MenuJobsBankTests()
+        {
+            Engine.Reset();
+            PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+            Application.logMessageReceived += Logged;
+            TestGame.StartMenu(_server);
+            // The shipyard's syncs at the start (the first, and the one its level asks for), which write the server's
+            // money into the player's document, are answered: a late answer would undo a purchase's money.
+            TestGame.Pump(() => _synced >= 2 && _synced == _syncs, "the shipyard did not sync");
+        }
+
+        private readonly List<string> _log = new List<string>();
+        private int _syncs, _synced;
+
+        private void Logged(string text, string stack, LogType type)
+        {
+            _log.Add(text);
+            if (!text.Contains("api/Queue/sync")) return;
+            if (text.StartsWith("HttpAdv SendPost")) _syncs++;
+            else if (text.Contains("RECEIVED")) _synced++;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Logged;
+            _server.Dispose();
+            PhotonServer.Reset();
+            Engine.Reset();
+        }
+
+        private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;
+
+        /// <summary>Taps a control the screens do not bind in App.UIManager (a tab, a shop item's button): only when shown.</summary>
+        private static void Tap(Selectable control)
+        {
+            Assert.True(control.gameObject.activeInHierarchy, control.name + " is not shown");
+            if (control is Toggle toggle) toggle.isOn = true;
+            else ((Button)control).OnPointerClick(null);
+            Engine.Frame();
+        }
+
+        /// <summary>The buy button of the bank's item that sells the order.</summary>
+        private static Button BuyButton(string order) => (Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIBuyObject>()
+            .Single(item => (string)Host.Get(item, "_codeName") == order), "_buyBtn");
+
+        /// <summary>The store's stand-in has started (its restore wait over); its purchases answer unpaid.</summary>
+        private static void StoreReady() => TestGame.Pump(() => App.Purchaser.InitOk, "the store did not start");
+
+        /// <summary>A purchase asked of the store ends, unpaid: the wait it shows is hidden again.</summary>
+        private static void Unpaid() => TestGame.Pump(() => !App.UI.Wait.gameObject.activeSelf, "the store did not answer");
+
+        [Fact]
+        public void TheBankSellsAmmoForSilverAndAChestForGoldAndRefusesAChestThePlayerCannotPay()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.itemsButton);
+
+            Tap(BuyButton("bomb_5"));
+            TestGame.Pump(() => Player.Ammo.Bomb == 10 && Player.Money.Silver == 400, "the bombs did not come");
+            Tap(BuyButton("chest_gold"));
+            TestGame.Pump(() => Player.Chests.Gold == 1 && Player.Money.Gold == 0, "the chest did not come");
+
+            Tap(BuyButton("chest_gold"));
+            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "no word of too little gold");
+            Assert.Equal(1, Player.Chests.Gold);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AChestShortOfSilverIsBoughtAfterGoldIsExchangedForTheSilverMissing()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.itemsButton);
+            Tap(BuyButton("chest_silver"));
+            TestGame.Pump(() => Player.Chests.Silver == 1, "the chest did not come");
+
+            Tap(BuyButton("chest_silver"));
+            TestGame.Press(UIEnums.UIMoneyExchangePopup_Buy);
+            TestGame.Pump(() => Player.Chests.Silver == 2 && Player.Money.Silver == 0 && Player.Money.Gold == 19, "the chest did not come after the exchange");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void FreeGoldIsGivenForAnAd()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_FreeGold);
+            TestGame.Pump(() => Player.Money.Gold == 22, "the free gold did not come");
+        }
+
+        [Fact]
+        public void TheGoldTabOffersFreeGoldAndAGoldPackTheStoreLeavesUnpaid()
+        {
+            StoreReady();
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.goldButton);
+            Assert.True(App.UI.Bank.panelGold.activeInHierarchy);
+
+            Tap(BuyButton("gold_50"));
+            Unpaid();
+            Assert.Equal(20, Player.Money.Gold);
+            Assert.Equal(UIRoot.UIState.Bank, App.UI.State);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheCorsairPatentShowsItsDaysAndGoldAndTheStoreLeavesItUnpaid()
+        {
+            StoreReady();
+            TestGame.Press(UIEnums.UIMainMenu_CorsairButton);
+            Assert.StartsWith("7 ", App.UI.CorsairBuyPopup._7DaysPeriod.text);
+            Assert.StartsWith("21 ", App.UI.CorsairBuyPopup._21DaysPeriod.text);
+            TestGame.Press(UIEnums.CorsairBuyPopUp_7DaysBuy);
+
+            TestGame.Press(UIEnums.UICorsairOffer_Buy);
+            Unpaid();
+            Assert.True(App.UI.CorsairOffer.gameObject.activeInHierarchy);
+            Assert.Equal(0, App.Backend.Awards.Corsair7.Counters.Amount.GetValue(App.Backend.PlayerData));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void PremiumRefusedByTheStoreCanBeAskedAgainForThirtyDays()
+        {
+            StoreReady();
+            TestGame.Press(UIEnums.UIMainMenu_PremiumBuyButton);
+            TestGame.Press(UIEnums.UIPopUpPremium_Buy10DaysPremium);
+            Unpaid();
+
+            TestGame.Press(UIEnums.UIMainMenu_PremiumBuyButton);
+            TestGame.Press(UIEnums.UIPopUpPremium_Buy30DaysPremium);
+            Unpaid();
+            Assert.False(App.Backend.IsPremium);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheStarterKitShowsItsGoodsAndItsShipAndClosesUnpaid()
+        {
+            StoreReady();
+            TestGame.Press(UIEnums.UIMainMenu_StarterKitBox);
+            Assert.True(App.UI.Offer.gameObject.activeInHierarchy);
+            Assert.Equal(App.Backend.Ships[1].Name, App.UI.Offer.ShipName.text);
+            Assert.Equal(2, App.UI.Offer.ScrollItems.childCount);
+
+            TestGame.Press(UIEnums.UIOffer_OnBuy);
+            Unpaid();
+            Assert.False(App.UI.Offer.gameObject.activeInHierarchy);
+            Assert.Equal(20, Player.Money.Gold);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AGoldChestBoughtInTheChestsTabOpensAndShowsItsRoll()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap((Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(), "_buyBtn"));
+            TestGame.Pump(() => Player.Chests.Gold == 1 && App.UI.ChestView.gameObject.activeInHierarchy, "the chest was not bought");
+
+            TestGame.Press(UIEnums.UIChestView_OpenButton);
+            TestGame.Pump(() => Player.Chests.Gold == 0 && (Player.Money.Gold == 15 || App.Backend.IsPremium), "the chest did not open");
+            Assert.NotEmpty(((Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheMenusStartShowsTheDailyGiftAndOnceItIsTakenTheOfferOnTheNextStart()
+        {
+            Assert.True(App.UI.DailyPanel.gameObject.activeInHierarchy);
+            Assert.False(App.UI.Offer.gameObject.activeInHierarchy);
+            var silver = Player.Money.Silver;
+            TestGame.Press(UIEnums.UIDailyPanel_OnTake);
+            TestGame.Pump(() => Player.Money.Silver > silver, "the daily reward did not come");
+
+            Engine.Reset();
+            TestGame.StartMenu(_server);
+            TestGame.Pump(() => App.UI.Offer.gameObject.activeInHierarchy, "the offer did not show");
+            Assert.False(App.UI.DailyPanel.gameObject.activeInHierarchy);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        private static void MapMenuLoaded() =>
+            ((EventHandler)Host.Get(App.Instance, nameof(App.MapMenuLoaded)))(App.Instance, EventArgs.Empty);
+
+        [Fact]
+        public void TheRateGameSendsTheStarsPicked()
+        {
+            // A returning player past six battles is asked when the menu's map loads.
+            Settings.Inst.BattlesSinceLvl6.SetInt(6);
+            MapMenuLoaded();
+            TestGame.Press(UIEnums.UIRateGame_Stars14);
+            TestGame.Press(UIEnums.UIRateStarItem_clicked, 2);
+            TestGame.Press(UIEnums.UIRateStars_send);
+            Assert.Contains("UIRateStars: Sending 3", _log);
+            Assert.False(App.UI.RateStars.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheCommunityPopupOpensItsPageAndGivesItsGold()
+        {
+            // A player from level 1 is asked when the menu's map loads.
+            App.Backend.PlayerData.Update("experience", 100);
+            MapMenuLoaded();
+            TestGame.Press(UIEnums.UISocialPopup_Enter);
+            TestGame.Pump(() => Player.Money.Gold == 30, "the community's gold did not come");
+            Assert.Contains("Application.OpenURL: https://127.0.0.1/community", _log);
+        }
+
+        [Fact]
+        public void SettingsKeepTheControlsSoundAndMusic()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            Tap((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "sliderSounds"), 0.3f);
+            Tap((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "sliderMusic"), 0.6f);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+
+            Assert.Equal(TypeControl.Steering, App.BattleInput.CurrentInput);
+            Assert.Equal(0.3f, Settings.Inst.SoundVolume.Float, 3);
+            Assert.Equal(0.6f, Settings.Inst.MusicVolume.Float, 3);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>Drags a slider to the value: only when shown.</summary>
+        private static void Tap(Slider slider, float value)
+        {
+            Assert.True(slider.gameObject.activeInHierarchy, slider.name + " is not shown");
+            slider.value = value;
+        }
+    }
+}
