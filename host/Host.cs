@@ -183,6 +183,8 @@ public static partial class Host
         child.transform.SetParent(parent, false);
         var widget = kind == typeof(GameObject) ? child : kind == typeof(Transform) ? child.transform : (object)Fill(child.AddComponent(kind), depth + 1);
         foreach (var other in held.Concat(Holds(kind, null))) Fill(child.AddComponent(other), depth + 1);
+        // A widget of a class holds what a placeholder of that class holds.
+        if (widget is Component component && !(widget is Transform)) Content(component);
         child.SetActive(true);
         return widget;
     }

@@ -106,9 +106,13 @@ public static partial class Host
                 break;
             case UIPlayerStats stats:
                 // The name's field ends its edit in UpdateName.
-                ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddListener(stats.UpdateName);
+                ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddPersistentListener(stats, nameof(stats.UpdateName));
                 // The field shows its text in the name's Text.
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().textComponent = (Text)Get(stats, "textName");
+                break;
+            case ShipInYard card:
+                // A ship's card is pressed through its button.
+                ((Button)Get(card, "click")).onClick.AddPersistentListener(card, nameof(card.OnClick));
                 break;
             case UIChestView chest:
                 // The chest's animator is on the view; its fast opening's clip starts the spin.

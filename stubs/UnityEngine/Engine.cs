@@ -366,6 +366,7 @@ namespace UnityEngine
                 {
                     var value = field.GetValue(component);
                     if (value is Object o && map.TryGetValue(o, out var mapped)) field.SetValue(component, mapped);
+                    else if (value is Events.UnityEventBase wired) wired.RemapPersistent(target => map.TryGetValue(target, out var m) ? m : target);
                     else if (value != null && !(value is Object) && !(value is IList) && value.GetType().IsClass
                              && value.GetType().Assembly != typeof(Engine).Assembly && value.GetType().Assembly != typeof(object).Assembly
                              && value.GetType().IsDefined(typeof(SerializableAttribute), false) && Serialized(field))

@@ -1,6 +1,8 @@
-// Stands in for the Unity engine (UnityEngine.Events): written from the game's calls; events keep runtime listeners and invoke them in order.
+// Stands in for the Unity engine (UnityEngine.Events): written from the game's calls; events keep the calls a scene or prefab wires and
+// runtime listeners, and invoke them in that order.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -18,6 +20,37 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] private List<Delegate> _listeners = new List<Delegate>();
+
+        /// <summary>The calls a scene or prefab wires: a method of one of its objects, by name.</summary>
+        private List<(Object Target, string Method)> _persistent = new List<(Object, string)>();
+
+        /// <summary>Wires the event to a method of an object, as the inspector does; a copy keeps it, pointed at the copy.</summary>
+        public void AddPersistentListener(Object target, string method) => _persistent.Add((target, method));
+
+        /// <summary>A new event of the same kind holding the persistent calls only, as Instantiate gives a copy.</summary>
+        internal T CopyPersistent<T>() where T : UnityEventBase, new()
+        {
+            var copy = new T();
+            copy._persistent.AddRange(_persistent);
+            return copy;
+        }
+
+        /// <summary>Points the persistent calls at the copies of their targets.</summary>
+        internal void RemapPersistent(Func<Object, Object> map)
+        {
+            for (var i = 0; i < _persistent.Count; i++) _persistent[i] = (map(_persistent[i].Target), _persistent[i].Method);
+        }
+
+        /// <summary>The persistent calls first, with the event's arguments where the method takes them, as Unity runs them.</summary>
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (var (target, method) in _persistent.ToArray())
+            {
+                var info = target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .First(m => m.Name == method && (m.GetParameters().Length == args.Length || m.GetParameters().Length == 0));
+                info.Invoke(target, info.GetParameters().Length == 0 ? null : args);
+            }
+        }
 
         private List<Delegate> Listeners => _listeners ?? (_listeners = new List<Delegate>());
 
@@ -48,6 +81,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (var listener in Snapshot()) ((UnityAction)listener)();
         }
     }
@@ -60,6 +94,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (var listener in Snapshot()) ((UnityAction<T0>)listener)(arg0);
         }
     }
@@ -72,6 +107,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(arg0, arg1);
             foreach (var listener in Snapshot()) ((UnityAction<T0, T1>)listener)(arg0, arg1);
         }
     }

@@ -187,7 +187,7 @@ namespace UnityEngine.UI
         internal override Object MemberwiseCopy()
         {
             var copy = (Button)base.MemberwiseCopy();
-            copy.m_OnClick = new ButtonClickedEvent();
+            copy.m_OnClick = m_OnClick.CopyPersistent<ButtonClickedEvent>();
             return copy;
         }
     }
@@ -259,7 +259,7 @@ namespace UnityEngine.UI
         internal override Object MemberwiseCopy()
         {
             var copy = (Toggle)base.MemberwiseCopy();
-            copy.m_OnValueChanged = new ToggleEvent();
+            copy.m_OnValueChanged = m_OnValueChanged.CopyPersistent<ToggleEvent>();
             return copy;
         }
     }
@@ -397,7 +397,7 @@ namespace UnityEngine.UI
         internal override Object MemberwiseCopy()
         {
             var copy = (Slider)base.MemberwiseCopy();
-            copy.m_OnValueChanged = new SliderEvent();
+            copy.m_OnValueChanged = m_OnValueChanged.CopyPersistent<SliderEvent>();
             return copy;
         }
     }
@@ -418,6 +418,15 @@ namespace UnityEngine.UI
 
         /// <summary>The field loses the focus: the edit ends with the text typed.</summary>
         public void OnDeselect(EventSystems.BaseEventData eventData) => m_OnEndEdit.Invoke(m_Text);
+
+        // A copy made by Instantiate starts with no runtime listeners, as in Unity.
+        internal override Object MemberwiseCopy()
+        {
+            var copy = (InputField)base.MemberwiseCopy();
+            copy.m_OnValueChanged = m_OnValueChanged.CopyPersistent<OnChangeEvent>();
+            copy.m_OnEndEdit = m_OnEndEdit.CopyPersistent<OnChangeEvent>();
+            return copy;
+        }
 
         public Text textComponent
         {
@@ -446,13 +455,6 @@ namespace UnityEngine.UI
         private void UpdateLabel()
         {
             if (m_TextComponent != null) m_TextComponent.text = m_Text;
-        }
-
-        internal override Object MemberwiseCopy()
-        {
-            var copy = (InputField)base.MemberwiseCopy();
-            copy.m_OnValueChanged = new OnChangeEvent();
-            return copy;
         }
     }
 

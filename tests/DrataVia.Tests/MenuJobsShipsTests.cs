@@ -160,12 +160,12 @@ namespace DrataVia.Tests
             Engine.Frame();
         }
 
-        /// <summary>A ship's card: its button calls OnClick (the prefab's wiring, which copies of the card do not keep here).</summary>
+        /// <summary>A ship's card, pressed through its button.</summary>
         private static void PressCard(NewUIShipYard yard, int ship)
         {
-            var card = yard.items.Single(c => c.shipIndex == ship);
-            Assert.True(((Button)Host.Get(card, "click")).gameObject.activeInHierarchy, "the card of ship " + ship + " is not shown");
-            card.OnClick();
+            var button = (Button)Host.Get(yard.items.Single(c => c.shipIndex == ship), "click");
+            Assert.True(button.gameObject.activeInHierarchy, "the card of ship " + ship + " is not shown");
+            button.OnPointerClick(null);
             Engine.Frame();
         }
 
