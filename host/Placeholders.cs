@@ -150,6 +150,10 @@ public static partial class Host
                 foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"),
                     (typeof(UIResourceShopItem), "chest_gold"), (typeof(UIResourceShopItem), "chest_silver") })
                     Set(Widget(kind, bank.panelItems.transform, order, 0), "_codeName", order);
+                // The speed buff, sold for gold, counts the player's speed buffs.
+                var buff = Widget(typeof(UIConsumableShopItem), bank.panelItems.transform, "buff_speed", 0);
+                Set(buff, "_codeName", "buff_speed");
+                Set(buff, "_type", Enum.Parse(Get(buff, "_type").GetType(), "SpeedBuff"));
                 // The chests tab's rows, the free chest and one bought when none is left, wake when the tab is first shown.
                 foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold) })
                     Set(Widget(kind, bank.panelChests.transform, "chest_" + chest, 0), "_type", chest);

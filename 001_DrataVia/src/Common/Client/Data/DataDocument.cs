@@ -1,11 +1,13 @@
 using Common.Client.Serializers;
+using System;
 using Newtonsoft.Json.Linq;
 
 namespace Common.Client.Data
 {
     /// <summary>
     /// A JSON document read and written by slash paths: "ships/3/hull" is the member hull of the
-    /// member 3 of ships.
+    /// member 3 of ships. A segment names a member whatever its case, as the JSON reader binds
+    /// members: a reward's kind "Plank" is the document's "plank".
     /// </summary>
     public abstract class DataDocument
     {
@@ -31,7 +33,7 @@ namespace Common.Client.Data
             {
                 token = token is JArray array && int.TryParse(segment, out var index)
                     ? (index >= 0 && index < array.Count ? array[index] : null)
-                    : (token as JObject)?[segment];
+                    : (token as JObject)?.GetValue(segment, StringComparison.OrdinalIgnoreCase);
                 if (token == null)
                 {
                     return default(T);
@@ -50,7 +52,7 @@ namespace Common.Client.Data
             JToken parent = Document;
             for (var i = 0; i < segments.Length - 1; i++)
             {
-                var child = parent is JArray array ? array[int.Parse(segments[i])] : parent[segments[i]];
+                var child = parent is JArray array ? array[int.Parse(segments[i])] : parent[Member(parent, segments[i])];
                 if (child == null || child.Type == JTokenType.Null)
                 {
                     if (value == null)
@@ -63,7 +65,7 @@ namespace Common.Client.Data
                 parent = child;
             }
 
-            var last = segments[segments.Length - 1];
+            var last = Member(parent, segments[segments.Length - 1]);
             if (value == null)
             {
                 (parent as JObject)?.Remove(last);
@@ -79,6 +81,14 @@ namespace Common.Client.Data
             {
                 parent[last] = token;
             }
+        }
+
+        /// <summary>
+        /// The name of the object's member that the segment names, as the document spells it; the segment when none.
+        /// </summary>
+        private static string Member(JToken parent, string segment)
+        {
+            return (parent as JObject)?.Property(segment, StringComparison.OrdinalIgnoreCase)?.Name ?? segment;
         }
     }
 }

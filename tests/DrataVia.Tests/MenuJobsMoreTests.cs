@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using InProcessPhoton;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// More of the menu's jobs as a user runs them from the main menu the host's start shows a returning player, checked
+    /// on the player's document and on the screen: the bank's consumables.
+    /// </summary>
+    [Collection("Engine")]
+    public class MenuJobsMoreTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public MenuJobsMoreTests()
+        {
+            Engine.Reset();
+            PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+            TestGame.StartMenuSynced(_server);
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            PhotonServer.Reset();
+            Engine.Reset();
+        }
+
+        private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;
+
+        /// <summary>Taps the buy button of the bank's item that sells the order: only when shown.</summary>
+        private static void Buy(string order)
+        {
+            var button = (Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIBuyObject>()
+                .Single(item => (string)Host.Get(item, "_codeName") == order), "_buyBtn");
+            Assert.True(button.gameObject.activeInHierarchy, order + " is not shown");
+            button.OnPointerClick(null);
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void TheBankSellsAHullRepairForSilverAndRefusesASpeedBuffThePlayerCannotPay()
+        {
+            TestGame.Press(UIEnums.UIMenuMaterialsButton_Btn);
+            Assert.True(App.UI.Bank.panelItems.activeInHierarchy);
+
+            Buy("repair_hull");
+            TestGame.Pump(() => Player.Consumables.Plank == 3 && Player.Money.Silver == 480, "the hull repair did not come");
+            Buy("chest_gold");
+            TestGame.Pump(() => Player.Money.Gold == 0, "the chest did not come");
+
+            Buy("buff_speed");
+            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "no word of too little gold");
+            Assert.Equal(1, Player.Consumables.SpeedBuff);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+    }
+}
