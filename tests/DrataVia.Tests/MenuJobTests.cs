@@ -19,7 +19,7 @@ namespace DrataVia.Tests
             Engine.Reset();
             PhotonServer.Reset();
             PlayerPrefs.DeleteAll();
-            TestGame.StartMenu(_server);
+            TestGame.StartMenuSynced(_server);
         }
 
         public void Dispose()
@@ -38,6 +38,7 @@ namespace DrataVia.Tests
             var silver = Silver;
             TestGame.Press(UIEnums.UIDailyPanel_OnTake);
             TestGame.Pump(() => Silver > silver, "the daily reward did not come");
+            Assert.Equal(silver + 100, Silver);
 
             TestGame.Press(UIEnums.UIMainMenu_DailyPanel);
             Assert.False(App.UIManager.GetButtonTransform(UIEnums.UIDailyPanel_OnTake).gameObject.activeInHierarchy);

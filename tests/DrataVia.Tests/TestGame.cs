@@ -76,6 +76,32 @@ namespace DrataVia.Tests
             Host.Failed = null;
         }
 
+        /// <summary>
+        /// The start as StartMenu runs it, until the shipyard's syncs at the start (the first, and the one its level asks
+        /// for) are answered: each answer writes the server's money into the player's document, so a late one would undo
+        /// (or count twice) money that a job has just changed.
+        /// </summary>
+        public static void StartMenuSynced(GameServer.GameServer server)
+        {
+            int syncs = 0, synced = 0;
+            Application.LogCallback count = (text, stack, type) =>
+            {
+                if (!text.Contains("api/Queue/sync")) return;
+                if (text.StartsWith("HttpAdv SendPost")) syncs++;
+                else if (text.Contains("RECEIVED")) synced++;
+            };
+            Application.logMessageReceived += count;
+            try
+            {
+                StartMenu(server);
+                Pump(() => synced >= 2 && synced == syncs, "the shipyard did not sync");
+            }
+            finally
+            {
+                Application.logMessageReceived -= count;
+            }
+        }
+
         /// <summary>Presses the control bound to the atom as a user does: only when it is shown.</summary>
         public static void Press(UIEnums atom, int id = 0)
         {
