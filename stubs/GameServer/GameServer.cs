@@ -22,6 +22,7 @@ using Warship.Models.Data;
 using Warship.Models.Data.Awards;
 using Warship.Models.Data.Market;
 using Warship.Models.IO;
+using Warship.Models.Messages;
 using Warship.Models.Tops;
 using Warship.Rest.Contracts.Requests.Commands;
 using Warship.Rest.Contracts.Responses.CommunityPopups;
@@ -131,6 +132,7 @@ namespace GameServer
         private (int, string) Answer(string method, string path, string body, string token)
         {
             var server = _static.Read<Settings>("server");
+            AwardTops();
             switch (path)
             {
                 case "current":
@@ -332,6 +334,32 @@ namespace GameServer
 
             player.Update("joinCommunity", views + 1);
             return new MoneyReward { Kind = popup.Award.TypeResponse.ToString().ToLower(), Value = popup.Award.Value }.Award(player).Success;
+        }
+
+        /// <summary>
+        /// A top's period that has ended is awarded: of its players (those whose entry ends with it), ranked by their
+        /// score of that period, each of the first Awarded places at MinScore or more is sent a message of their place;
+        /// the top's rule then starts their next period.
+        /// </summary>
+        private void AwardTops()
+        {
+            foreach (var (name, data) in _static.Read<TopsData>("tops"))
+            {
+                var ended = _accounts.Select(account => (account.Player, State: account.Player.Read<CachedValue>(data.Path)))
+                    .Where(entry => entry.State != null && entry.State.EndTime < DateTime.UtcNow).ToList();
+                foreach (var period in ended.GroupBy(entry => entry.State.EndTime))
+                {
+                    var ranked = period.Select(entry => (entry.Player, Score: entry.Player.Read<int>(data.Cache) - entry.State.Value))
+                        .Where(entry => entry.Score >= data.MinScore).OrderByDescending(entry => entry.Score).Take(data.Awarded).ToList();
+                    for (var place = 0; place < ranked.Count; place++)
+                    {
+                        var award = new DrataVia.TopAwardMessageView { Top = name, Prize = place };
+                        ranked[place].Player.Change<List<Message>>("messages", messages => (messages ?? new List<Message>()).Append(award).ToList());
+                    }
+                }
+
+                ended.ForEach(entry => data.GetValue(entry.Player));
+            }
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace DrataVia.Tests
 {
     /// <summary>
     /// More of the menu's jobs as a user runs them from the main menu the host's start shows a returning player, checked
-    /// on the player's document and on the screen: the bank's consumables.
+    /// on the player's document and on the screen: the bank's consumables, the server's messages.
     /// </summary>
     [Collection("Engine")]
     public class MenuJobsMoreTests : IDisposable
@@ -57,6 +57,33 @@ namespace DrataVia.Tests
             Buy("buff_speed");
             Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "no word of too little gold");
             Assert.Equal(1, Player.Consumables.SpeedBuff);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+    
+        [Fact]
+        public void ALastWeeksTopAwardIsShownAtTheMenusStartAndAppliedWhenClosed()
+        {
+            // The player dealt 500 damage in last week's damage top, whose period has now ended (the server's copy as a
+            // returning player's would be).
+            var accounts = (System.Collections.IList)Host.Get(_server, "_accounts");
+            var top = App.Backend.GetTopData("damage");
+            lock (accounts)
+            {
+                var player = (Common.Client.Data.PlayerData)Host.Get(accounts[0], "<Player>k__BackingField");
+                player.Update("statistics/damage", 500);
+                player.Update("tops/damage", new Warship.Models.Tops.CachedValue { EndTime = Warship.Models.Tops.TopData.NextEnd(top.FirstEnd, top.Period).AddMinutes(-top.Period) });
+            }
+
+            Engine.Reset();
+            TestGame.StartMenu(_server);
+            TestGame.Pump(() => App.UI.DialogWindow.gameObject.activeInHierarchy, "the top's award was not shown");
+            Assert.Single(Player.Messages);
+            var close = (Button)Host.Get(App.UI.DialogWindow, "_closeBtn");
+            Assert.True(close.gameObject.activeInHierarchy);
+            close.OnPointerClick(null);
+
+            TestGame.Pump(() => Player.Money.Gold == 120 && Player.Messages.Count == 0, "the top's award was not applied");
+            TestGame.Pump(() => App.UI.DailyPanel.gameObject.activeInHierarchy, "the starting screens did not follow");
             Assert.True(Host.Failed == null, Host.Failed);
         }
     }

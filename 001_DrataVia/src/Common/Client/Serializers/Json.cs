@@ -104,7 +104,7 @@ namespace Common.Client.Serializers
             Effects.Register<ShipEffect>("ship");
             Effects.Register<BattleRewardEffect>("battle_reward");
 
-            Messages.Register<TopAwardMessage>("top_award");
+            Messages.Register<TopAwardMessageView>("top_award");
         }
 
         public static T Deserialize<T>(string json)
