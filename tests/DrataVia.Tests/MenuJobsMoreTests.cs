@@ -75,8 +75,8 @@ namespace DrataVia.Tests
             }
 
             Engine.Reset();
-            TestGame.StartMenu(_server);
-            TestGame.Pump(() => App.UI.DialogWindow.gameObject.activeInHierarchy, "the top's award was not shown");
+            TestGame.StartMenuSynced(_server);
+            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "the top's award was not shown");
             Assert.Single(Player.Messages);
             var close = (Button)Host.Get(App.UI.DialogWindow, "_closeBtn");
             Assert.True(close.gameObject.activeInHierarchy);
