@@ -248,12 +248,13 @@ public static partial class Host
         var go = new GameObject(name);
         go.SetActive(false);
         var map = Fill(go.AddComponent<MapBattle>());
-        // Two rows sailing side by side, in gun range of each other.
+        // Two rows sailing side by side, in gun range of each other; the second two places astern, so that its ships,
+        // sailing ahead from the start, come abeam of the first's.
         for (var team = 0; team < 2; team++)
         {
             var spawns = (Transform)Widget(typeof(Transform), (Transform)Get(map, "teamSpawns"), "team" + team, 0);
             for (var i = 0; i < 6; i++)
-                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3(team == 0 ? -75 : 75, 0, (i - 2.5f) * 50);
+                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3(team == 0 ? -75 : 75, 0, (i - 2.5f - 2 * team) * 50);
         }
         // The sea, on the Water layer, which the aim's ray meets.
         var sea = (BoxCollider)Widget(typeof(BoxCollider), go.transform, "sea", 0);

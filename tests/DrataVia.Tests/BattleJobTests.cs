@@ -56,5 +56,64 @@ namespace DrataVia.Tests
             Assert.True(Vector3.Dot(ship.transform.position - start, ship.transform.forward) > 0);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>The on-screen fire button, pressed for one frame.</summary>
+        private static void Fire()
+        {
+            CnControls.CnInputManager.ButtonsDown.Add("Fire");
+            Host.Frame();
+            CnControls.CnInputManager.ButtonsDown.Clear();
+        }
+
+        /// <summary>
+        /// An enemy that will be straight out of the ship's right side, in its guns' range, when a ball fired now gets
+        /// there: the player leads the shot.
+        /// </summary>
+        private static Ship EnemyAbeam(Ship ship) => App.PlayersHolder.AllShips.FirstOrDefault(e =>
+        {
+            if (!e.IsEnemyToSelf || e.Dead || e.GetComponent<Rigidbody>().velocity.magnitude < 5) return false;
+            var distance = Vector3.Distance(ship.transform.position, e.transform.position);
+            var ahead = ship.transform.InverseTransformPoint(e.transform.position + e.GetComponent<Rigidbody>().velocity * (distance / App.Backend.GetBallSpeed(CannonballType.Normal)));
+            return Mathf.Abs(ahead.z) < 6 && ahead.x > 0 && ahead.x < ship.Dummy.Main.MaxRange - 20;
+        });
+
+        /// <summary>The player keeps the camera turned to the right side, which picks the right broadside.</summary>
+        private static bool AimRight(Ship ship)
+        {
+            CnControls.CnInputManager.Axes["CamX"] = ship.Weapon.Sector == Broadside.Right ? 0 : 4;
+            return ship.Weapon.Sector == Broadside.Right;
+        }
+
+        [Fact]
+        public void ABroadsideFiredAtAnEnemyAbeamHitsItAndAShotWhileReloadingIsRefused()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
+            var enemies = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf).ToList();
+            var health = enemies.Sum(e => e.HullHealth);
+
+            Fire();
+            TestGame.Pump(() => ship.Weapon.State == WeaponState.Loading, "the broadside was not fired");
+            Fire();
+            Assert.Equal(WeaponState.Loading, ship.Weapon.State);
+            TestGame.Pump(() => App.Match.ShipDamage > 0 && enemies.Sum(e => e.HullHealth) < health, "the broadside missed");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void BotsSailAndSinkThePlayerWhoThenSpectates()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var bot = App.PlayersHolder.AllShips.First(e => e.IsEnemyToSelf);
+            var start = bot.transform.position;
+
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            Assert.True(Vector3.Distance(bot.transform.position, start) > 50);
+            Assert.True(ship.Dead && App.Match.PlayerIsDead);
+            TestGame.Press(UIEnums.UIDeath_ShowSpectator);
+            Assert.Equal(UIRoot.UIState.Spectator, App.UI.State);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
