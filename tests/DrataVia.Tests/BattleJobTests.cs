@@ -111,8 +111,31 @@ namespace DrataVia.Tests
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
             Assert.True(Vector3.Distance(bot.transform.position, start) > 50);
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
+            // The finish's analytics tell how long the ship sailed (the time runs faster than the clock here).
+            var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
+            Assert.InRange((int)finish["ship_lifetime"], 1, 60);
+            Assert.Equal(finish["ship_lifetime"], finish["duration"]);
             TestGame.Press(UIEnums.UIDeath_ShowSpectator);
             Assert.Equal(UIRoot.UIState.Spectator, App.UI.State);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void LeavingByThePauseButtonRecordsTheBattleAndShowsTheMenu()
+        {
+            EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            TestGame.Pump(() => clock.Elapsed.TotalSeconds > 2, "");
+
+            TestGame.Press(UIEnums.UIMatch_Menu);
+            TestGame.Press(UIEnums.UISettingsBattle_leave);
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
+            Assert.False(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults").Single().Stats.Win);
+            var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
+            Assert.Equal("Leave", finish["finish_reason"]);
+            // The time in the battle, from its start.
+            Assert.InRange((int)finish["duration"], 1, 10);
             Assert.True(Host.Failed == null, Host.Failed);
         }
     }

@@ -1040,9 +1040,10 @@ namespace DrataVia
                 
                 // With no ships left to choose, this death ends the battle for the player, so the
                 // end analytics and performance statistics are sent now instead of waiting for the
-                // finish.
+                // finish; the ship's life and the player's match end at this death.
                 if (App.UI.UIChooseShip.availableShipsCount <= 0 && App.Match != null && App.Match.InGame)
                 {
+                    MatchSelfDeathTime = MatchEndTime = App.Backend.PlayerData.Now;
                     AnalyticsData.BattleEnd(this, AnalyticsData.QuitReason.Normal);
                     battlePerfomance?.StopWatch();
                     battlePerfomance?.SendStatistics();
