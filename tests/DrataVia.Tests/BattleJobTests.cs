@@ -138,5 +138,19 @@ namespace DrataVia.Tests
             Assert.InRange((int)finish["duration"], 1, 10);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void AVeteranWhoseShipSinksSailsAgainInTheShipPicked()
+        {
+            // More than six battles: the room lets a sunk player sail again.
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            var ship = EnterBattle();
+
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
+            TestGame.Pump(() => App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle, "the player did not sail again");
+            Assert.False(App.PlayersHolder.SelfShip.Dead);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }

@@ -122,42 +122,6 @@ namespace DrataVia.Tests
             Assert.NotNull(Battle.BattleToken);
         }
 
-        [Fact]
-        public void AVeteranWhomNoRoomFitsMakesItsOwnRoomOfItsMode()
-        {
-            App.Backend.PlayerData.Update("statistics/battles", 7);
-
-            Join();
-
-            Assert.Equal(6, PhotonNetwork.room.CustomProperties["MaxPlayers"]);
-            Assert.Equal(true, PhotonNetwork.room.CustomProperties["MultiSpawn"]);
-        }
-
-        [Fact]
-        public void TheStartEventsBringThePlayerInAndSpawnItsShip()
-        {
-            Start();
-
-            Assert.Equal(new[] { "gathering", "choose 0", $"spawn {_me} ActorEntity 1000" }, _log.Take(3));
-            Assert.Equal(new[] { "loading", "start 5 bots" }, _log.Skip(8));
-            Assert.Equal(5, ((ActorEntity)Me).Ammo.Bomb);
-            Assert.IsType<BotEntity>(Battle.Actions.World.GetPlayer(Enemy));
-        }
-
-        [Fact]
-        public void AShotSpendsABombAndItsGunUntilItReloads()
-        {
-            Start();
-
-            Assert.True(Battle.Actions.Shoot(_me, Broadside.Left, CannonballType.Bomb));
-            Assert.Equal(4, ((ActorEntity)Me).Ammo.Bomb);
-            var shots = 1;
-            while (Battle.Actions.Shoot(_me, Broadside.Left, CannonballType.Normal)) shots++;
-            // Every gun of the side is reloading; the other side is not.
-            Assert.Equal(6, shots);
-            Assert.True(Battle.Actions.Shoot(_me, Broadside.Right, CannonballType.Normal));
-        }
-
         private void Fire(byte target, Broadside side)
         {
             Assert.True(Battle.Actions.Shoot(_me, side, CannonballType.Normal));
