@@ -152,5 +152,17 @@ namespace DrataVia.Tests
             Assert.False(App.PlayersHolder.SelfShip.Dead);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void ASunkPlayerSeesTheResultsFromTheDeathScreen()
+        {
+            EnterBattle();
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+
+            TestGame.Press(UIEnums.UIDeath_ShowReward);
+            Assert.Equal(UIRoot.UIState.TableReward, App.UI.State);
+            Assert.Equal(BattleResult.Defeat, App.Match.Result);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
