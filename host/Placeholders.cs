@@ -260,14 +260,21 @@ public static partial class Host
         (sea.size, sea.isTrigger, sea.gameObject.layer) = (new Vector3(2000, 0, 2000), true, 4);
         foreach (var corner in new[] { new Vector3(-250, 0, -250), new Vector3(250, 0, -250), new Vector3(250, 0, 250), new Vector3(-250, 0, 250) })
             ((Transform)Widget(typeof(Transform), (Transform)Get(map, "botWaypointsParent"), "waypoint", 0)).position = corner;
+        // The tutorial's shore off the right of the players' row, which its step 10 measures to place the enemy in range.
+        if (name == "Map_Battle_Tutorial")
+        {
+            var shore = (BoxCollider)Widget(typeof(BoxCollider), go.transform, "shore", 0);
+            (shore.size, shore.transform.position) = (new Vector3(20, 40, 2000), new Vector3(110, 0, 0));
+        }
         var markers = new[] { (map.marker_1_for_look, new Vector3(-150, 0, -100), true), (map.marker_2_for_look, new Vector3(150, 0, -100), true),
-            (map.marker_3_for_look, new Vector3(0, 0, 0), true), (map.marker_1_for_ship, new Vector3(0, 0, -120), false), (map.marker_2_for_ship, new Vector3(0, 0, -40), false) };
+            (map.marker_3_for_look, new Vector3(0, 0, 0), true), (map.marker_1_for_ship, new Vector3(-75, 0, -40), false), (map.marker_2_for_ship, new Vector3(-75, 0, 40), false) };
         foreach (var (marker, position, look) in markers)
         {
             marker.position = position;
             marker.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 40, 40);
             marker.GetComponent<BoxCollider>().isTrigger = !look;
             marker.gameObject.AddComponent<AreaTrigger>().isRaycastTarget = look;
+            if (look) marker.gameObject.layer = 18;
             marker.gameObject.SetActive(false);
         }
         go.SetActive(true);

@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using InProcessPhoton;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// A new player's tutorial as a user plays it, through the host's start: the first battle's steps on the player's
+    /// own controls, the menu's steps from the progress a relaunch reads, its end and the menu.
+    /// </summary>
+    [Collection("Engine")]
+    public class TutorialJobTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public TutorialJobTests()
+        {
+            Engine.Reset();
+            PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+            TestGame.NewProcess();
+        }
+
+        public void Dispose()
+        {
+            CnControls.CnInputManager.Axes.Clear();
+            CnControls.CnInputManager.ButtonsDown.Clear();
+            Input.MouseButtonsDown.Clear();
+            _server.Dispose();
+            PhotonServer.Reset();
+            Engine.Reset();
+        }
+
+        private static TutorialEnums Step => App.TutorialProgress.CurrentStep;
+
+        /// <summary>Frames until the step is left; the step the tutorial went on to.</summary>
+        private static TutorialEnums After(TutorialEnums step)
+        {
+            TestGame.Pump(() => Step != step, step + " did not end: " + Host.Failed);
+            return Step;
+        }
+
+        /// <summary>The host's start with the progress a relaunch reads, up to the step shown.</summary>
+        private void StartAt(TutorialEnums step)
+        {
+            PlayerPrefs.SetString("terms_of_use_accepted", "true");
+            new TutorialProgress().CurrentStep = step;
+            PlayerPrefs.SetInt("TutorialSavedStep", (int)step);
+            Host.Start(_server);
+            TestGame.Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
+        }
+
+        /// <summary>A tap on the screen, one frame.</summary>
+        private static void Tap()
+        {
+            Input.MouseButtonsDown.Add(0);
+            Engine.Frame();
+            Input.MouseButtonsDown.Clear();
+        }
+
+        /// <summary>The camera stick held to a side until the step is left.</summary>
+        private static TutorialEnums LookAround(TutorialEnums step, float side)
+        {
+            CnControls.CnInputManager.Axes["CamX"] = side;
+            var next = After(step);
+            CnControls.CnInputManager.Axes.Clear();
+            return next;
+        }
+
+        private static UnityEngine.UI.Slider SpeedControl() =>
+            (UnityEngine.UI.Slider)Host.Get(((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponent<MoveHelper>(), "_slider");
+
+        [Fact]
+        public void TheFirstBattlesStepsAdvanceOnThePlayersControls()
+        {
+            // A first launch: the terms accepted as the host does, then the first battle's step 1 ends as the ships start.
+            Host.Start(_server);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!(Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2))
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "no step 2: " + Host.Failed);
+                Host.Frame();
+            }
+            var ship = App.PlayersHolder.SelfShip;
+
+            // The camera turned onto the markers to look at.
+            Assert.Equal(TutorialEnums.step_3, LookAround(TutorialEnums.step_2, -1));
+            Assert.Equal(TutorialEnums.step_4, LookAround(TutorialEnums.step_3, 1));
+            // The speed up, the ship sails into the marker ahead and stops.
+            SpeedControl().value = 3;
+            Assert.Equal(TutorialEnums.step_5, After(TutorialEnums.step_4));
+            var start = ship.transform.position.z;
+            Assert.Equal(TutorialEnums.step_6, After(TutorialEnums.step_5));
+            Assert.True(ship.transform.position.z > start + 20);
+            Assert.Equal(6, PlayerPrefs.GetInt("TutorialSavedStep"));
+            Assert.Equal(TutorialEnums.step_7, LookAround(TutorialEnums.step_6, -1));
+            SpeedControl().value = 3;
+            Assert.Equal(TutorialEnums.step_8, After(TutorialEnums.step_7));
+            Assert.Equal(TutorialEnums.step_9, After(TutorialEnums.step_8));
+            // A tap anywhere, then the enemy's lock icon.
+            Engine.Frame();
+            Tap();
+            Assert.Equal(TutorialEnums.step_10, After(TutorialEnums.step_9));
+            TestGame.Pump(() => ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Count == 1, "no lock icon");
+            var icon = ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Values.Cast<UIBattleTargetButton>().Single();
+            ((UnityEngine.UI.Toggle)Host.Get(icon, "toggle")).isOn = true;
+            Assert.Equal(TutorialEnums.step_11, After(TutorialEnums.step_10));
+        }
+
+        [Fact]
+        public void AClickOffALockedMenuStepIsRefused()
+        {
+            StartAt(TutorialEnums.step_17);
+
+            // Step 17 points at the battle button: the ship's upgrade is refused, the battle button is not.
+            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
+            Assert.Equal(UIRoot.UIState.Main, App.UI.State);
+            Assert.Equal(TutorialEnums.step_17, Step);
+            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            Assert.Equal(TutorialEnums.step_18, Step);
+        }
+
+        [Fact]
+        public void TheLastStepEndsTheTutorialAndTheMenuFollows()
+        {
+            StartAt(TutorialEnums.step_35);
+            var done = 0;
+            App.TutorialHandler.TutorialDone += (s, e) => done++;
+
+            Engine.Frame();
+            Tap();
+            TestGame.Pump(() => done > 0, "the tutorial did not end");
+            Assert.False(App.TutorialHandler.IsActive);
+            Assert.Equal(TutorialEnums.Finished, new TutorialProgress().CurrentStep);
+            for (var i = 0; i < 30; i++) Engine.Frame();
+            Assert.Equal(UIRoot.UIState.Main, App.UI.State);
+            Assert.False(App.UI.TutorialWindow.Showed);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+    }
+}
