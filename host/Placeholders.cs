@@ -48,6 +48,10 @@ public static partial class Host
                 Set(view, "chestUIStates", ((JObject)StaticData["chests"]).Properties()
                     .Select(c => new ChestUIStates { name = "chest_" + c.Name, icon = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() } }).ToList());
                 break;
+            case UIReward reward:
+                // A slot for each kind of reward: experience, silver, gold, points, chests.
+                for (var i = 0; i < 5; i++) Widget(typeof(UIRewardItem), (Transform)Get(reward, "itemsBox"), "item" + i, 0);
+                break;
             case UnityCamera camera:
                 // The camera that Boot places in each map's slot is the main camera.
                 camera.gameObject.tag = "MainCamera";

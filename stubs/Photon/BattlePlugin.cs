@@ -19,7 +19,7 @@ namespace InProcessPhoton
 {
     /// <summary>
     /// One battle: the first entered player starts the gathering (GatheringTime); then bots fill the room up to
-    /// MaxPlayers and every player is offered its ship ("ship" property) for LoadingTime seconds; the spawns and the
+    /// MaxPlayers (a tutorial room: one bot) and every player is offered its ship ("ship" property) for LoadingTime seconds; the spawns and the
     /// loading follow once all have chosen, the start once all are ready (or LoadingTime is up), and the finish after
     /// StartTime + MatchTime or as soon as a team has no ship left to sail. With MultiSpawn a sunk player is offered its
     /// ship again. A hit deals the gun's damage, full up to its effective range and down to none at its maximum range,
@@ -133,7 +133,9 @@ namespace InProcessPhoton
         {
             _phase = Phase.Choosing;
             var humans = Humans.ToList();
-            var total = _room.CustomProperties["MaxPlayers"] is int max ? max : _room.MaxPlayers;
+            // A tutorial room: the player against the one bot its steps take (TutorialStep13).
+            var total = _room.CustomProperties.ContainsKey("tutorial") ? humans.Count + 1
+                : _room.CustomProperties["MaxPlayers"] is int max ? max : _room.MaxPlayers;
             for (var i = 0; humans.Count > 0 && _fighters.Count < total; i++)
             {
                 var team = _fighters.Count(f => f.Team == Team.TeamA) <= _fighters.Count(f => f.Team == Team.TeamB) ? Team.TeamA : Team.TeamB;

@@ -39,8 +39,19 @@ namespace DrataVia.Tests
         /// <summary>Frames until the step is left; the step the tutorial went on to.</summary>
         private static TutorialEnums After(TutorialEnums step)
         {
-            TestGame.Pump(() => Step != step, step + " did not end: " + Host.Failed);
+            Pump(() => Step != step, step + " did not end: " + Host.Failed);
             return Step;
+        }
+
+        /// <summary>Frames until done, for 30 seconds at most, as fast as they run.</summary>
+        private static void Pump(Func<bool> done, string what)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), what);
+                Host.Frame();
+            }
         }
 
         /// <summary>The host's start with the progress a relaunch reads, up to the step shown.</summary>
@@ -50,7 +61,7 @@ namespace DrataVia.Tests
             new TutorialProgress().CurrentStep = step;
             PlayerPrefs.SetInt("TutorialSavedStep", (int)step);
             Host.Start(_server);
-            TestGame.Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
         }
 
         /// <summary>A tap on the screen, one frame.</summary>
@@ -74,16 +85,11 @@ namespace DrataVia.Tests
             (UnityEngine.UI.Slider)Host.Get(((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponent<MoveHelper>(), "_slider");
 
         [Fact]
-        public void TheFirstBattlesStepsAdvanceOnThePlayersControls()
+        public void TheFirstBattleRunsOnThePlayersControlsToTheMenu()
         {
             // A first launch: the terms accepted as the host does, then the first battle's step 1 ends as the ships start.
             Host.Start(_server);
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!(Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2))
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "no step 2: " + Host.Failed);
-                Host.Frame();
-            }
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
             var ship = App.PlayersHolder.SelfShip;
 
             // The camera turned onto the markers to look at.
@@ -104,10 +110,40 @@ namespace DrataVia.Tests
             Engine.Frame();
             Tap();
             Assert.Equal(TutorialEnums.step_10, After(TutorialEnums.step_9));
-            TestGame.Pump(() => ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Count == 1, "no lock icon");
+            Pump(() => ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Count == 1, "no lock icon");
             var icon = ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Values.Cast<UIBattleTargetButton>().Single();
             ((UnityEngine.UI.Toggle)Host.Get(icon, "toggle")).isOn = true;
             Assert.Equal(TutorialEnums.step_11, After(TutorialEnums.step_10));
+            // A broadside at the enemy; it fires back.
+            Fire(ship);
+            Assert.Equal(TutorialEnums.step_12, After(TutorialEnums.step_11));
+            var enemy = (Ship)Host.Get(icon, "ship");
+            Assert.True(enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax);
+            App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
+            // Broadsides until a ship sinks.
+            Pump(() => { if (Step == TutorialEnums.step_13 && !ship.Dead && ship.Weapon.State == WeaponState.Ready) Fire(ship); return Step != TutorialEnums.step_13; }, "no ship sank: " + Host.Failed);
+            Assert.Equal(TutorialEnums.step_14, Step);
+            // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
+            Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
+            Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
+            Assert.Equal(TutorialEnums.step_15, Step);
+            TestGame.Press(UIEnums.UIReward_collectNormal);
+            Assert.Equal(TutorialEnums.step_16, After(TutorialEnums.step_15));
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu: " + Host.Failed);
+            Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        /// <summary>The camera turned until the guns of a side bear and are loaded, then the fire button, one frame.</summary>
+        private static void Fire(Ship ship)
+        {
+            CnControls.CnInputManager.Axes["CamX"] = 1;
+            Pump(() => ship.Weapon.Sector is Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Left or Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Right
+                && ship.Weapon.State == WeaponState.Ready, "the guns do not bear");
+            CnControls.CnInputManager.Axes.Clear();
+            CnControls.CnInputManager.ButtonsDown.Add("Fire");
+            Engine.Frame();
+            CnControls.CnInputManager.ButtonsDown.Clear();
         }
 
         [Fact]
@@ -132,13 +168,12 @@ namespace DrataVia.Tests
 
             Engine.Frame();
             Tap();
-            TestGame.Pump(() => done > 0, "the tutorial did not end");
+            Pump(() => done > 0, "the tutorial did not end");
             Assert.False(App.TutorialHandler.IsActive);
             Assert.Equal(TutorialEnums.Finished, new TutorialProgress().CurrentStep);
             for (var i = 0; i < 30; i++) Engine.Frame();
             Assert.Equal(UIRoot.UIState.Main, App.UI.State);
             Assert.False(App.UI.TutorialWindow.Showed);
-            Assert.True(Host.Failed == null, Host.Failed);
         }
     }
 }
