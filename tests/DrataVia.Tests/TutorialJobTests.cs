@@ -29,6 +29,8 @@ namespace DrataVia.Tests
             CnControls.CnInputManager.Axes.Clear();
             CnControls.CnInputManager.ButtonsDown.Clear();
             Input.MouseButtonsDown.Clear();
+            // One App a process: the store that started in this one is not up in the next.
+            App.purchaserInitSuccess = false;
             _server.Dispose();
             PhotonServer.Reset();
             Engine.Reset();
@@ -174,6 +176,27 @@ namespace DrataVia.Tests
             for (var i = 0; i < 30; i++) Engine.Frame();
             Assert.Equal(UIRoot.UIState.Main, App.UI.State);
             Assert.False(App.UI.TutorialWindow.Showed);
+        }
+
+        [Fact]
+        public void TheWorkshopStepsAdvanceOnTheirButtonsToTheSecondBattle()
+        {
+            StartAt(TutorialEnums.step_19);
+
+            // The upgrade button opens the workshop, where the hull's upgrade is started and its time skipped.
+            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
+            Assert.Equal((TutorialEnums.step_20, UIRoot.UIState.Workshop), (After(TutorialEnums.step_19), App.UI.State));
+            TestGame.Press(UIEnums.UIWorkshop_StartUpgradeButton);
+            Assert.Equal(TutorialEnums.step_21, After(TutorialEnums.step_20));
+            // The server's answer that the upgrade runs.
+            for (var i = 0; i < 60; i++) Host.Frame();
+            TestGame.Press(UIEnums.UIWorkshop_SkipUpgradeButton);
+            Assert.Equal(TutorialEnums.step_22, After(TutorialEnums.step_21));
+            Pump(() => App.Backend.PlayerData.Player.Ships[0].Hull.Level == 1, "the hull was not upgraded");
+            // Back on the menu, the next segment points at the battle button.
+            TestGame.Press(UIEnums.UIWorkshop_backbutton);
+            Assert.Equal((TutorialEnums.step_23, UIRoot.UIState.Main), (After(TutorialEnums.step_22), App.UI.State));
+            Assert.Equal(23, PlayerPrefs.GetInt("TutorialSavedStep"));
         }
     }
 }
