@@ -162,15 +162,22 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void TheLastStepEndsTheTutorialAndTheMenuFollows()
+        public void TheLastStepsEndOnATapAndTheLastEndsTheTutorialOnTheMenu()
         {
-            StartAt(TutorialEnums.step_35);
+            StartAt(TutorialEnums.step_29);
             var done = 0;
             App.TutorialHandler.TutorialDone += (s, e) => done++;
 
-            Engine.Frame();
-            Tap();
-            Pump(() => done > 0, "the tutorial did not end");
+            // Steps 29-35 each end on a tap anywhere; after the last one the tutorial is done.
+            for (var step = TutorialEnums.step_29; step <= TutorialEnums.step_35; step++)
+            {
+                Assert.Equal((step, 0), (Step, done));
+                Pump(() => App.UI.TutorialWindow.Showed, step + " is not shown");
+                Engine.Frame();
+                Tap();
+                After(step);
+            }
+            Assert.Equal(1, done);
             Assert.False(App.TutorialHandler.IsActive);
             Assert.Equal(TutorialEnums.Finished, new TutorialProgress().CurrentStep);
             for (var i = 0; i < 30; i++) Engine.Frame();
