@@ -136,12 +136,15 @@ namespace DrataVia.Tests
             Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
         }
 
-        /// <summary>The camera turned until the guns of a side bear and are loaded, then the fire button, one frame.</summary>
+        /// <summary>The camera turned, while the guns of no side bear, until a side's guns bear loaded; then the fire button, one frame.</summary>
         private static void Fire(Ship ship)
         {
-            CnControls.CnInputManager.Axes["CamX"] = 1;
-            Pump(() => ship.Weapon.Sector is Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Left or Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Right
-                && ship.Weapon.State == WeaponState.Ready, "the guns do not bear");
+            Pump(() =>
+            {
+                var bears = ship.Weapon.Sector is Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Left or Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Right;
+                CnControls.CnInputManager.Axes["CamX"] = bears ? 0 : 1;
+                return bears && ship.Weapon.State == WeaponState.Ready;
+            }, "the guns do not bear");
             CnControls.CnInputManager.Axes.Clear();
             CnControls.CnInputManager.ButtonsDown.Add("Fire");
             Engine.Frame();
