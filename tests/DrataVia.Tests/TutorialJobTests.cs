@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using InProcessPhoton;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace DrataVia.Tests
+{
+    /// <summary>
+    /// A new player's tutorial as a user plays it, through the host's start: the first battle's steps on the player's
+    /// own controls, the menu's steps from the progress a relaunch reads, its end and the menu.
+    /// </summary>
+    [Collection("Engine")]
+    public class TutorialJobTests : IDisposable
+    {
+        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
+
+        public TutorialJobTests()
+        {
+            Engine.Reset();
+            PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+            TestGame.NewProcess();
+        }
+
+        public void Dispose()
+        {
+            CnControls.CnInputManager.Axes.Clear();
+            CnControls.CnInputManager.ButtonsDown.Clear();
+            Input.MouseButtonsDown.Clear();
+            // One App a process: the store that started in this one is not up in the next.
+            App.purchaserInitSuccess = false;
+            _server.Dispose();
+            PhotonServer.Reset();
+            Engine.Reset();
+        }
+
+        private static TutorialEnums Step => App.TutorialProgress.CurrentStep;
+
+        /// <summary>Frames until the step is left; the step the tutorial went on to.</summary>
+        private static TutorialEnums After(TutorialEnums step)
+        {
+            Pump(() => Step != step, step + " did not end: " + Host.Failed);
+            return Step;
+        }
+
+        /// <summary>Frames until done, for 30 seconds at most, as fast as they run.</summary>
+        private static void Pump(Func<bool> done, string what)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), what);
+                Host.Frame();
+            }
+        }
+
+        /// <summary>The host's start with the progress a relaunch reads, up to the step shown.</summary>
+        private void StartAt(TutorialEnums step)
+        {
+            PlayerPrefs.SetString("terms_of_use_accepted", "true");
+            new TutorialProgress().CurrentStep = step;
+            PlayerPrefs.SetInt("TutorialSavedStep", (int)step);
+            Host.Start(_server);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
+        }
+
+        /// <summary>A tap on the screen, one frame.</summary>
+        private static void Tap()
+        {
+            Input.MouseButtonsDown.Add(0);
+            Engine.Frame();
+            Input.MouseButtonsDown.Clear();
+        }
+
+        /// <summary>The camera stick held to a side until the step is left.</summary>
+        private static TutorialEnums LookAround(TutorialEnums step, float side)
+        {
+            CnControls.CnInputManager.Axes["CamX"] = side;
+            var next = After(step);
+            CnControls.CnInputManager.Axes.Clear();
+            return next;
+        }
+
+        private static UnityEngine.UI.Slider SpeedControl() =>
+            (UnityEngine.UI.Slider)Host.Get(((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponent<MoveHelper>(), "_slider");
+
+        [Fact]
+        public void TheFirstBattleRunsOnThePlayersControlsToTheMenu()
+        {
+            // A first launch: the terms accepted as the host does, then the first battle's step 1 ends as the ships start.
+            Host.Start(_server);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
+            var ship = App.PlayersHolder.SelfShip;
+
+            // The camera turned onto the markers to look at.
+            Assert.Equal(TutorialEnums.step_3, LookAround(TutorialEnums.step_2, -1));
+            Assert.Equal(TutorialEnums.step_4, LookAround(TutorialEnums.step_3, 1));
+            // The speed up, the ship sails into the marker ahead and stops.
+            SpeedControl().value = 3;
+            Assert.Equal(TutorialEnums.step_5, After(TutorialEnums.step_4));
+            var start = ship.transform.position.z;
+            Assert.Equal(TutorialEnums.step_6, After(TutorialEnums.step_5));
+            Assert.True(ship.transform.position.z > start + 20);
+            Assert.Equal(6, PlayerPrefs.GetInt("TutorialSavedStep"));
+            Assert.Equal(TutorialEnums.step_7, LookAround(TutorialEnums.step_6, -1));
+            SpeedControl().value = 3;
+            Assert.Equal(TutorialEnums.step_8, After(TutorialEnums.step_7));
+            Assert.Equal(TutorialEnums.step_9, After(TutorialEnums.step_8));
+            // A tap anywhere, then the enemy's lock icon.
+            Engine.Frame();
+            Tap();
+            Assert.Equal(TutorialEnums.step_10, After(TutorialEnums.step_9));
+            Pump(() => ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Count == 1, "no lock icon");
+            var icon = ((System.Collections.IDictionary)Host.Get(App.UI.Battle, "targetsDict")).Values.Cast<UIBattleTargetButton>().Single();
+            ((UnityEngine.UI.Toggle)Host.Get(icon, "toggle")).isOn = true;
+            Assert.Equal(TutorialEnums.step_11, After(TutorialEnums.step_10));
+            // A broadside at the enemy; it fires back.
+            Fire(ship);
+            Assert.Equal(TutorialEnums.step_12, After(TutorialEnums.step_11));
+            var enemy = (Ship)Host.Get(icon, "ship");
+            Assert.True(enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax);
+            App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
+            // Broadsides until a ship sinks.
+            Pump(() => { if (Step == TutorialEnums.step_13 && !ship.Dead && ship.Weapon.State == WeaponState.Ready) Fire(ship); return Step != TutorialEnums.step_13; }, "no ship sank: " + Host.Failed);
+            Assert.Equal(TutorialEnums.step_14, Step);
+            // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
+            Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
+            Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
+            Assert.Equal(TutorialEnums.step_15, Step);
+            TestGame.Press(UIEnums.UIReward_collectNormal);
+            Assert.Equal(TutorialEnums.step_16, After(TutorialEnums.step_15));
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu: " + Host.Failed);
+            Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        /// <summary>The camera turned, while the guns of no side bear, until a side's guns bear loaded; then the fire button, one frame.</summary>
+        private static void Fire(Ship ship)
+        {
+            Pump(() =>
+            {
+                var bears = ship.Weapon.Sector is Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Left or Warship.PhotonPlugin.Client.Contracts.Enums.Broadside.Right;
+                CnControls.CnInputManager.Axes["CamX"] = bears ? 0 : 1;
+                return bears && ship.Weapon.State == WeaponState.Ready;
+            }, "the guns do not bear");
+            CnControls.CnInputManager.Axes.Clear();
+            CnControls.CnInputManager.ButtonsDown.Add("Fire");
+            Engine.Frame();
+            CnControls.CnInputManager.ButtonsDown.Clear();
+        }
+
+        [Fact]
+        public void AClickOffALockedMenuStepIsRefused()
+        {
+            StartAt(TutorialEnums.step_17);
+
+            // Step 17 points at the battle button: the ship's upgrade is refused, the battle button is not.
+            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
+            Assert.Equal(UIRoot.UIState.Main, App.UI.State);
+            Assert.Equal(TutorialEnums.step_17, Step);
+            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            Assert.Equal(TutorialEnums.step_18, Step);
+        }
+
+        [Fact]
+        public void TheLastStepsEndOnATapAndTheLastEndsTheTutorialOnTheMenu()
+        {
+            StartAt(TutorialEnums.step_29);
+            var done = 0;
+            App.TutorialHandler.TutorialDone += (s, e) => done++;
+
+            // Steps 29-35 each end on a tap anywhere; after the last one the tutorial is done.
+            for (var step = TutorialEnums.step_29; step <= TutorialEnums.step_35; step++)
+            {
+                Assert.Equal((step, 0), (Step, done));
+                Pump(() => App.UI.TutorialWindow.Showed, step + " is not shown");
+                Engine.Frame();
+                Tap();
+                After(step);
+            }
+            Assert.Equal(1, done);
+            Assert.False(App.TutorialHandler.IsActive);
+            Assert.Equal(TutorialEnums.Finished, new TutorialProgress().CurrentStep);
+            for (var i = 0; i < 30; i++) Engine.Frame();
+            Assert.Equal(UIRoot.UIState.Main, App.UI.State);
+            Assert.False(App.UI.TutorialWindow.Showed);
+        }
+
+        [Fact]
+        public void TheWorkshopStepsAdvanceOnTheirButtonsToTheSecondBattle()
+        {
+            StartAt(TutorialEnums.step_19);
+
+            // The upgrade button opens the workshop, where the hull's upgrade is started and its time skipped.
+            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
+            Assert.Equal((TutorialEnums.step_20, UIRoot.UIState.Workshop), (After(TutorialEnums.step_19), App.UI.State));
+            TestGame.Press(UIEnums.UIWorkshop_StartUpgradeButton);
+            Assert.Equal(TutorialEnums.step_21, After(TutorialEnums.step_20));
+            // The server's answer that the upgrade runs.
+            for (var i = 0; i < 60; i++) Host.Frame();
+            TestGame.Press(UIEnums.UIWorkshop_SkipUpgradeButton);
+            Assert.Equal(TutorialEnums.step_22, After(TutorialEnums.step_21));
+            Pump(() => App.Backend.PlayerData.Player.Ships[0].Hull.Level == 1, "the hull was not upgraded");
+            // Back on the menu, the next segment points at the battle button.
+            TestGame.Press(UIEnums.UIWorkshop_backbutton);
+            Assert.Equal((TutorialEnums.step_23, UIRoot.UIState.Main), (After(TutorialEnums.step_22), App.UI.State));
+            Assert.Equal(23, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+    }
+}
