@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using InProcessPhoton;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using UnityEngine;
 using Xunit;
@@ -12,24 +11,11 @@ namespace DrataVia.Tests
     /// the battle map the host's registry holds, against the battle plug-in's stand-in and its bots.
     /// </summary>
     [Collection("Engine")]
-    public class BattleJobTests : IDisposable
+    public class BattleJobTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public BattleJobTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-            TestGame.StartMenu(_server);
-        }
-
-        public void Dispose()
-        {
-            CnControls.CnInputManager.Axes.Clear();
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            TestGame.StartMenu(Server);
         }
 
         /// <summary>The battle button, then frames until the player's own ship sails in the battle map.</summary>

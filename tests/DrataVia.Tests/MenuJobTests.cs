@@ -1,5 +1,4 @@
 using System;
-using InProcessPhoton;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +9,11 @@ namespace DrataVia.Tests
     /// controls the screens bind, checked on the player's document and on the screen.
     /// </summary>
     [Collection("Engine")]
-    public class MenuJobTests : IDisposable
+    public class MenuJobTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public MenuJobTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-            TestGame.StartMenuSynced(_server);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            TestGame.StartMenuSynced(Server);
         }
 
         private static int Silver => App.Backend.PlayerData.Player.Money.Silver;

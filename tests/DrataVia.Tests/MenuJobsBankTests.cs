@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using InProcessPhoton;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,39 +12,22 @@ namespace DrataVia.Tests
     /// returning player, checked on the player's document and on the screen.
     /// </summary>
     [Collection("Engine")]
-    public class MenuJobsBankTests : IDisposable
+    public class MenuJobsBankTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public MenuJobsBankTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
             Application.logMessageReceived += Logged;
-            TestGame.StartMenu(_server);
-            // The shipyard's syncs at the start (the first, and the one its level asks for), which write the server's
-            // money into the player's document, are answered: a late answer would undo a purchase's money.
-            TestGame.Pump(() => _synced >= 2 && _synced == _syncs, "the shipyard did not sync");
+            TestGame.StartMenuSynced(Server);
         }
 
         private readonly List<string> _log = new List<string>();
-        private int _syncs, _synced;
 
-        private void Logged(string text, string stack, LogType type)
-        {
-            _log.Add(text);
-            if (!text.Contains("api/Queue/sync")) return;
-            if (text.StartsWith("HttpAdv SendPost")) _syncs++;
-            else if (text.Contains("RECEIVED")) _synced++;
-        }
+        private void Logged(string text, string stack, LogType type) => _log.Add(text);
 
-        public void Dispose()
+        public override void Dispose()
         {
             Application.logMessageReceived -= Logged;
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            base.Dispose();
         }
 
         private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;
@@ -192,7 +174,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() => Player.Money.Silver > silver, "the daily reward did not come");
 
             Engine.Reset();
-            TestGame.StartMenu(_server);
+            TestGame.StartMenu(Server);
             TestGame.Pump(() => App.UI.Offer.gameObject.activeInHierarchy, "the offer did not show");
             Assert.False(App.UI.DailyPanel.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using InProcessPhoton;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,23 +11,11 @@ namespace DrataVia.Tests
     /// on the player's document and on the screen: the bank's consumables, the server's messages.
     /// </summary>
     [Collection("Engine")]
-    public class MenuJobsMoreTests : IDisposable
+    public class MenuJobsMoreTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public MenuJobsMoreTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-            TestGame.StartMenuSynced(_server);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            TestGame.StartMenuSynced(Server);
         }
 
         private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;
@@ -65,7 +52,7 @@ namespace DrataVia.Tests
         {
             // The player dealt 500 damage in last week's damage top, whose period has now ended (the server's copy as a
             // returning player's would be).
-            var accounts = (System.Collections.IList)Host.Get(_server, "_accounts");
+            var accounts = (System.Collections.IList)Host.Get(Server, "_accounts");
             var top = App.Backend.GetTopData("damage");
             lock (accounts)
             {
@@ -75,7 +62,7 @@ namespace DrataVia.Tests
             }
 
             Engine.Reset();
-            TestGame.StartMenuSynced(_server);
+            TestGame.StartMenuSynced(Server);
             Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "the top's award was not shown");
             Assert.Single(Player.Messages);
             var close = (Button)Host.Get(App.UI.DialogWindow, "_closeBtn");

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using InProcessPhoton;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,23 +11,11 @@ namespace DrataVia.Tests
     /// controls the screens bind (or that their prefabs wire), checked on the player's document and on the screen.
     /// </summary>
     [Collection("Engine")]
-    public class MenuJobsShipsTests : IDisposable
+    public class MenuJobsShipsTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public MenuJobsShipsTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-            TestGame.StartMenu(_server);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            TestGame.StartMenu(Server);
         }
 
         private static Warship.Models.State.Player Player => App.Backend.PlayerData.Player;

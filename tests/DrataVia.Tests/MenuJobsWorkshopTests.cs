@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using InProcessPhoton;
 using UnityEngine;
 using Warship.Models.State.ShipState;
 using Xunit;
@@ -13,23 +12,11 @@ namespace DrataVia.Tests
     /// ship's skins and flags; checked on the player's document and on the screen.
     /// </summary>
     [Collection("Engine")]
-    public class MenuJobsWorkshopTests : IDisposable
+    public class MenuJobsWorkshopTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public MenuJobsWorkshopTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-            TestGame.StartMenu(_server);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
+            TestGame.StartMenu(Server);
         }
 
         private static int Silver => App.Backend.PlayerData.Player.Money.Silver;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using InProcessPhoton;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -14,23 +13,8 @@ namespace DrataVia.Tests
     /// tutorial for a new player and the main menu for a returning one.
     /// </summary>
     [Collection("Engine")]
-    public class StartTests : IDisposable
+    public class StartTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
-        public StartTests()
-        {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
-        }
 
         private static void Pump(Func<bool> done)
         {
@@ -47,18 +31,18 @@ namespace DrataVia.Tests
         public void FirstLaunchAsksTheTermsOnceAndStartsTheTutorial()
         {
             Host.TermsAsked = 0;
-            Host.Start(_server);
+            Host.Start(Server);
             // A new player: App starts the tutorial's first step, whose battle is made next.
             Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive);
 
             Assert.Equal(TutorialEnums.step_1, App.TutorialProgress.CurrentStep);
             Assert.Equal(1, Host.TermsAsked);
             Assert.Equal("true", PlayerPrefs.GetString("terms_of_use_accepted"));
-            Assert.Equal(_server.Url, App.BackendServer);
+            Assert.Equal(Server.Url, App.BackendServer);
             Assert.False(string.IsNullOrEmpty(App.Backend.PlayerData.Player.Id));
 
             Engine.Reset();
-            Host.Start(_server);
+            Host.Start(Server);
             Pump(() => Object.FindObjectOfType<App>());
             Assert.Equal(1, Host.TermsAsked);
         }
@@ -70,7 +54,7 @@ namespace DrataVia.Tests
             PlayerPrefs.SetString("terms_of_use_accepted", "true");
             new TutorialProgress().CurrentStep = TutorialEnums.step_11;
             PlayerPrefs.SetInt("TutorialSavedStep", (int)TutorialEnums.step_11);
-            Host.Start(_server);
+            Host.Start(Server);
             Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive);
 
             // The first battle's segment restarts after a relaunch: its first step, and its battle.
@@ -83,7 +67,7 @@ namespace DrataVia.Tests
         {
             // What a finished tutorial leaves in the settings.
             new TutorialProgress().CurrentStep = TutorialEnums.Finished;
-            Host.Start(_server);
+            Host.Start(Server);
             Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);
             for (var i = 0; i < 100; i++) Host.Frame();
 

@@ -10,6 +10,33 @@ using Object = UnityEngine.Object;
 namespace DrataVia.Tests
 {
     /// <summary>
+    /// A test of jobs that run from the host's start: the server's stand-in on a free port, the engine, Photon and the
+    /// settings fresh; the input the test set and the store's start are let go when it ends, as in a new process.
+    /// </summary>
+    public abstract class HostedTest : IDisposable
+    {
+        protected readonly GameServer.GameServer Server = new GameServer.GameServer().Start();
+
+        protected HostedTest()
+        {
+            Engine.Reset();
+            InProcessPhoton.PhotonServer.Reset();
+            PlayerPrefs.DeleteAll();
+        }
+
+        public virtual void Dispose()
+        {
+            CnControls.CnInputManager.Axes.Clear();
+            CnControls.CnInputManager.ButtonsDown.Clear();
+            Input.MouseButtonsDown.Clear();
+            App.purchaserInitSuccess = false;
+            Server.Dispose();
+            InProcessPhoton.PhotonServer.Reset();
+            Engine.Reset();
+        }
+    }
+
+    /// <summary>
     /// The game as the host places it, for the tests of the jobs that run through App.
     /// </summary>
     public static class TestGame

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using InProcessPhoton;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -12,28 +11,11 @@ namespace DrataVia.Tests
     /// own controls, the menu's steps from the progress a relaunch reads, its end and the menu.
     /// </summary>
     [Collection("Engine")]
-    public class TutorialJobTests : IDisposable
+    public class TutorialJobTests : HostedTest
     {
-        private readonly GameServer.GameServer _server = new GameServer.GameServer().Start();
-
         public TutorialJobTests()
         {
-            Engine.Reset();
-            PhotonServer.Reset();
-            PlayerPrefs.DeleteAll();
             TestGame.NewProcess();
-        }
-
-        public void Dispose()
-        {
-            CnControls.CnInputManager.Axes.Clear();
-            CnControls.CnInputManager.ButtonsDown.Clear();
-            Input.MouseButtonsDown.Clear();
-            // One App a process: the store that started in this one is not up in the next.
-            App.purchaserInitSuccess = false;
-            _server.Dispose();
-            PhotonServer.Reset();
-            Engine.Reset();
         }
 
         private static TutorialEnums Step => App.TutorialProgress.CurrentStep;
@@ -62,7 +44,7 @@ namespace DrataVia.Tests
             PlayerPrefs.SetString("terms_of_use_accepted", "true");
             new TutorialProgress().CurrentStep = step;
             PlayerPrefs.SetInt("TutorialSavedStep", (int)step);
-            Host.Start(_server);
+            Host.Start(Server);
             Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
         }
 
@@ -90,7 +72,7 @@ namespace DrataVia.Tests
         public void TheFirstBattleRunsOnThePlayersControlsToTheMenu()
         {
             // A first launch: the terms accepted as the host does, then the first battle's step 1 ends as the ships start.
-            Host.Start(_server);
+            Host.Start(Server);
             Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
             var ship = App.PlayersHolder.SelfShip;
 
