@@ -47,6 +47,8 @@ namespace GameServer
         private readonly ShipyardResponse _shipyard;
         private readonly List<Account> _accounts = new List<Account>();
         private readonly HashSet<string> _paidReceipts = new HashSet<string>();
+        /// <summary>The battle tokens given out, each to the player whose battle's result it later brings.</summary>
+        private readonly Dictionary<string, Account> _battles = new Dictionary<string, Account>();
         private readonly System.Random _random = new System.Random();
 
         public GameServer(int port = 0)
@@ -80,6 +82,26 @@ namespace GameServer
         public void MarkReceiptPaid(string receipt)
         {
             _paidReceipts.Add(receipt);
+        }
+
+        /// <summary>
+        /// The battle's server tells a player's result, under the battle token the player entered with: it is stored
+        /// in the player's document, where the player's "apply_result" action finds it.
+        /// </summary>
+        public void StoreBattleResult(string battleToken, int ship, int mode, int damage, int kills, bool win)
+        {
+            lock (_accounts)
+            {
+                if (!_battles.TryGetValue(battleToken, out var account)) return;
+                var result = new Warship.Runtime.IO.BattleStoreResult
+                {
+                    Ship = ship,
+                    Mode = mode,
+                    Stats = new Warship.Runtime.IO.BattleStatistics { Damage = damage, Kills = kills, Win = win },
+                    FinishTime = account.Player.Now
+                };
+                account.Player.Transaction<List<Warship.Runtime.IO.BattleStoreResult>>("battleResults", results => (results ?? new List<Warship.Runtime.IO.BattleStoreResult>()).Append(result).ToList());
+            }
         }
 
         private static int FreePort()
@@ -193,7 +215,9 @@ namespace GameServer
                 case "api/player/adv":
                     return Ok(new { advDailyViews = _static.Read<FreeGoldRewardData>("awards/freeGold").Counters.PerDay.GetValue(player.Player) });
                 case "api/auth/service_tokens":
-                    return Ok(new ServiceTokenResponse { battle_token = Guid.NewGuid().ToString("N"), profile_token = player.Id, can_battle = server.CanBattle });
+                    var battle = Guid.NewGuid().ToString("N");
+                    _battles[battle] = player;
+                    return Ok(new ServiceTokenResponse { battle_token = battle, profile_token = player.Id, can_battle = server.CanBattle });
             }
 
             return (404, "No such address: " + path);

@@ -45,6 +45,8 @@ namespace InProcessPhoton
             public ShipEntity Ship;
             public bool Alive, Chosen, Ready, Left;
             public int Damage, Kills;
+            public string Token;
+            public bool Reported;
         }
 
         private readonly Func<int, ShipEntity> _ships;
@@ -58,10 +60,23 @@ namespace InProcessPhoton
 
         /// <param name="ships">The ship of a ship id, as the static data holds it.</param>
         /// <param name="consumables">A consumable's restored amount and its duration in seconds.</param>
-        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables)
+        /// <param name="results">Told a player's result once the battle is over for the player (sunk for good, left, or
+        /// the finish): the battle token, the ship, the room's mode, damage, kills and win.</param>
+        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables,
+            Action<string, int, int, int, int, bool> results = null)
         {
             _ships = ships;
             _consumables = consumables;
+            _results = results;
+        }
+
+        private readonly Action<string, int, int, int, int, bool> _results;
+
+        private void Report(Fighter fighter, bool win)
+        {
+            if (fighter.Actor == 0 || fighter.Reported) return;
+            fighter.Reported = true;
+            _results?.Invoke(fighter.Token, fighter.ShipId, _room.CustomProperties["mode"] is int mode ? mode : 0, fighter.Damage, fighter.Kills, win);
         }
 
         private int Now => _room.Server.ServerTimestamp;
@@ -103,6 +118,7 @@ namespace InProcessPhoton
             }
             fighter.Left = true;
             fighter.Alive = false;
+            if (_phase == Phase.Started) Report(fighter, false);
             Broadcast(new LeaveEvent { PlayerId = fighter.Id });
             if (_phase == Phase.Choosing && Humans.All(f => f.Chosen)) SpawnAll();
             else if (_phase == Phase.Loading && Humans.All(f => f.Ready)) Start();
@@ -117,7 +133,8 @@ namespace InProcessPhoton
                 Id = (byte)actor,
                 Actor = actor,
                 Team = (Team)(_fighters.Count % 2),
-                ShipId = _room.GetActor(actor)?.CustomProperties["ship"] is int ship ? ship : 0
+                ShipId = _room.GetActor(actor)?.CustomProperties["ship"] is int ship ? ship : 0,
+                Token = operation.BattleToken
             };
             _fighters.Add(fighter);
             if (_timer == null)
@@ -256,6 +273,7 @@ namespace InProcessPhoton
             Send(shooter, new StatsEvent { PlayerId = shooter.Id, Damage = shooter.Damage, Kills = shooter.Kills });
             if (!sunk) return;
             if (MultiSpawn && target.Actor != 0) OfferShip(target);
+            else Report(target, false);
             FinishIfATeamIsGone();
         }
 
@@ -288,6 +306,7 @@ namespace InProcessPhoton
             {
                 var win = fighter.Team == Team.TeamA ? teamA > teamB : teamB > teamA;
                 Send(fighter, new FinishEvent { PlayerId = fighter.Id, Win = win, Damage = fighter.Damage, Kills = fighter.Kills });
+                Report(fighter, win);
             }
         }
 
