@@ -114,6 +114,14 @@ public static partial class Host
                 // The field shows its text in the name's Text.
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().textComponent = (Text)Get(stats, "textName");
                 break;
+            case UIAdditionalReward extra:
+                // Its ad buttons and the free ones after a forced ad take gold, twice the reward or a silver chest; the
+                // button under the "next" label goes on.
+                foreach (var buttons in new[] { "buttons", "freeButtons" })
+                    for (var i = 0; i < 3; i++)
+                        ((Button[])Get(extra, buttons))[i].onClick.AddPersistentListener(extra, new[] { nameof(extra.ClickGold), nameof(extra.ClickX2), nameof(extra.ClickSilverChest) }[i]);
+                ((Text)Get(extra, "next")).gameObject.AddComponent<Button>().onClick.AddPersistentListener(extra, nameof(extra.GoToMenu));
+                break;
             case ShipInYard card:
                 // A ship's card is pressed through its button.
                 ((Button)Get(card, "click")).onClick.AddPersistentListener(card, nameof(card.OnClick));
@@ -243,6 +251,8 @@ public static partial class Host
         [(typeof(UISettingsBattle), "_btnControl")] = 3,
         [(typeof(UISettingsBattle), "_selections")] = 3,
         [(typeof(UIBattle), "_controls")] = 3,
+        [(typeof(UIAdditionalReward), "buttons")] = 3,
+        [(typeof(UIAdditionalReward), "freeButtons")] = 3,
         // A ship's sound sources that its shots take in turn.
         [(typeof(ShipAudio), "shots")] = 1,
         [(typeof(ShipAudio), "supportShots")] = 1,

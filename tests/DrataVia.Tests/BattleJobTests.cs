@@ -140,14 +140,40 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void ASunkPlayerSeesTheResultsFromTheDeathScreen()
+        public void ASunkPlayerWhoHitAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
         {
-            EnterBattle();
+            // A point short of the first level (100).
+            App.Backend.PlayerData.Update("experience", 99);
+            var ship = EnterBattle();
+            TestGame.Pump(() => AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
+            Fire();
+            TestGame.Pump(() => App.Match.Damage > 0, "the broadside missed");
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
             Assert.Equal(UIRoot.UIState.TableReward, App.UI.State);
             Assert.Equal(BattleResult.Defeat, App.Match.Result);
+            TestGame.Press(UIEnums.UITableReward_next);
+            Assert.Equal(UIRoot.UIState.AdditionalReward, App.UI.State);
+            // A new player watches an ad as the extra reward opens; its free button then doubles the reward.
+            var doubled = (UnityEngine.UI.Button[])Host.Get(App.UI.AdditionalReward, "freeButtons");
+            TestGame.Pump(() => doubled[1].gameObject.activeInHierarchy, "the doubled reward was not offered");
+            var earned = BackendEx.CalcRewards(App.Match.Damage, App.Match.Kills).money.Silver;
+            doubled[1].OnPointerClick(null);
+            TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Silver > silver, "the doubled reward was not paid");
+
+            ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            Assert.Equal(UIRoot.UIState.Reward, App.UI.State);
+            TestGame.Press(UIEnums.UIReward_collectNormal);
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
+            // Twice the silver the screens show (which round the half the server drops).
+            Assert.InRange(App.Backend.PlayerData.Player.Money.Silver - silver, 2 * earned - 1, 2 * earned);
+            // The battle's experience made the first level, whose window the menu shows.
+            Assert.Equal(1, App.Backend.PlayerLevel);
+            Assert.True(App.UI.NewLevel.gameObject.activeInHierarchy, "no level-up window");
+            // The battle's result, stored by the battle's server, was applied once.
+            Assert.Empty(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults"));
             Assert.True(Host.Failed == null, Host.Failed);
         }
     }

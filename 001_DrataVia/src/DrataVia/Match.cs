@@ -222,12 +222,9 @@ namespace DrataVia
                 return;
             }
 
-            // Without the commercial flag, the battle is finished and the result applied. This
-            // happens only while isTakedX2 is false.
-            if(!commercialViewId)
-            {
-                _battle.Finish(false);
-            }
+            // The battle is finished (once) and its result stored before either reward applies it; the plain result
+            // is applied only while isTakedX2 is false.
+            _battle.Finish(false);
 
             // With the commercial flag, isTakedX2 is set before the result is applied, so this
             // path applies it only once.

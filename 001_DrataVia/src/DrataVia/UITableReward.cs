@@ -1,3 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace DrataVia
 {
     /// <summary>
@@ -8,6 +11,19 @@ namespace DrataVia
     {
         public bool waitForReward;
         private bool firstTime;
+
+        [SerializeField] private Button next;
+
+        protected override void OnSpawn()
+        {
+            // Right after the battle the table leads on to the extra reward, whose way on is the reward screen; reopened
+            // from the reward screen, it leads back there.
+            App.UIManager.Bind(next, UIEnums.UITableReward_next, () =>
+            {
+                if (firstTime) App.UI.ShowAdditionalReward();
+                else App.UI.ShowReward();
+            });
+        }
 
         public void SetFirstTime(bool firstTime)
         {
