@@ -107,10 +107,15 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void LeavingByThePauseButtonRecordsTheBattleAndShowsTheMenu()
+        public void TheStatsTableOpensAndClosesAndLeavingByThePauseButtonRecordsTheBattleAndShowsTheMenu()
         {
             EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
+            TestGame.Press(UIEnums.UIMatch_Stats);
+            Assert.True(App.UI.TableBattle.gameObject.activeSelf && App.UI.Table.gameObject.activeSelf);
+            TestGame.Press(UIEnums.UITableBattle_close);
+            Assert.False(App.UI.TableBattle.gameObject.activeSelf || App.UI.Table.gameObject.activeSelf);
+            Assert.Equal(UIRoot.UIState.Battle, App.UI.State);
             var clock = System.Diagnostics.Stopwatch.StartNew();
             TestGame.Pump(() => clock.Elapsed.TotalSeconds > 2, "");
 

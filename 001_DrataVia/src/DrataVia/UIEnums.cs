@@ -145,6 +145,7 @@ namespace DrataVia
         UISocialPopup_Enter,
         UISplash_Feedback,
         UISplash_button,
+        UITableBattle_close,
         UITableReward_next,
         UIWorkshop_BuyPremiumCannon,
         UIWorkshop_CannonChange,
