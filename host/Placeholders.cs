@@ -15,8 +15,8 @@ public static partial class Host
 {
     static readonly JObject StaticData = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "static_data.json")));
 
-    /// <summary>The ship templates, the guns and the named kinds (money, consumables, ammo, chests) the static data gives.</summary>
-    static IEnumerable<string> Templates => StaticData["ships"].Select(s => (string)s["template"]);
+    /// <summary>The ship templates (a fake ship, listed for its place, has none), the guns and the named kinds (money, consumables, ammo, chests) the static data gives.</summary>
+    static IEnumerable<string> Templates => StaticData["ships"].Select(s => (string)s["template"]).Where(t => t != null);
     /// <summary>The gun views the ships' anchors name: the heavy main guns and the small support guns.</summary>
     static readonly string[] Guns = { "Gun_caliber_36_heavy", "Gun_caliber_8_small" };
     static IEnumerable<string> Kinds => new[] { "gold", "silver", "point", "premium" }

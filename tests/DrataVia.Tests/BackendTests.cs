@@ -76,7 +76,7 @@ namespace DrataVia.Tests
             Assert.False(string.IsNullOrEmpty(id));
             Assert.Equal(500, Money("silver"));
             Assert.True(_backend.IsNewUser);
-            Assert.Equal("Sloop", _backend.GetShipName(0));
+            Assert.Equal("Dover", _backend.GetShipName(0));
             Assert.IsType<RouletteReward>(_backend.Chests["silver"].Reward);
 
             SignIn();

@@ -133,23 +133,65 @@ namespace DrataVia.Tests
             CnControls.CnInputManager.ButtonsDown.Clear();
         }
 
-        [Fact]
-        public void AClickOffALockedMenuStepIsRefused()
+        /// <summary>A battle from the menu's battle button, left by its pause button once it started.</summary>
+        private static void BattleAndLeave(TutorialEnums step)
         {
-            StartAt(TutorialEnums.step_17);
+            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            Assert.Equal(step + 1, After(step));
+            Pump(() => App.IsMapBattle && App.Match.Started, "no battle: " + Host.Failed);
+            TestGame.Press(UIEnums.UIMatch_Menu);
+            TestGame.Press(UIEnums.UISettingsBattle_leave);
+        }
+
+        [Fact]
+        public void AClickOffALockedMenuStepIsRefusedAndTheBattleItAsksForLeadsBackToThePlayersShip()
+        {
+            StartAt(TutorialEnums.step_16);
+            Engine.Frame();
+            Tap();
+            Assert.Equal(TutorialEnums.step_17, After(TutorialEnums.step_16));
+            Pump(() => App.UI.TutorialWindow.Showed, "step 17 is not shown");
 
             // Step 17 points at the battle button: the ship's upgrade is refused, the battle button is not.
             TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
             Assert.Equal(UIRoot.UIState.Main, App.UI.State);
             Assert.Equal(TutorialEnums.step_17, Step);
-            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
-            Assert.Equal(TutorialEnums.step_18, Step);
+            // Step 18 welcomes the player back from that battle; step 19 shows the player's ship, Dover, on the Port tab.
+            BattleAndLeave(TutorialEnums.step_17);
+            Assert.Equal(TutorialEnums.step_19, After(TutorialEnums.step_18));
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "step 19 is not shown");
+            Engine.Frame();
+            Assert.Equal(MainMenuTabs.TabsIndex.Port, App.UI.MainMenu.shipsPanel.CurrentTab);
+            Assert.Equal(Boot.Localization.Get("tutor_step_19"), ((UnityEngine.UI.Text)Host.Get(App.UI.TutorialWindow, "description")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
         }
 
         [Fact]
-        public void TheLastStepsEndOnATapAndTheLastEndsTheTutorialOnTheMenu()
+        public void TheSecondBattleAndTheShipyardStepsLeadToTheLastStepsThatEndTheTutorialOnTheMenu()
         {
-            StartAt(TutorialEnums.step_29);
+            StartAt(TutorialEnums.step_23);
+            // The second battle, left by the pause button: back on the menu, step 24 ends.
+            BattleAndLeave(TutorialEnums.step_23);
+            Assert.Equal(TutorialEnums.step_25, After(TutorialEnums.step_24));
+            // The shipyard's widget on the menu opens it; the tutorial's ship is picked and its part queued.
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "step 25 is not shown");
+            TestGame.Press(UIEnums.UIMainMenu_ShipYard);
+            Assert.Equal((TutorialEnums.step_26, UIRoot.UIState.NewShipYard), (After(TutorialEnums.step_25), App.UI.State));
+            var yard = App.UI.NewUiShipYard;
+            Pump(() => yard.items.Any(c => c.isTutorialShip) && !yard.isSyncing, "no tutorial ship in the shipyard");
+            var card = (UnityEngine.UI.Button)Host.Get(yard.items.Single(c => c.isTutorialShip), "click");
+            Assert.True(card.gameObject.activeInHierarchy);
+            card.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_27, After(TutorialEnums.step_26));
+            var set = yard.parentForQueueSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.isTryingFrame).set;
+            set.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_28, After(TutorialEnums.step_27));
+            Pump(() => yard.LastResponse.Operations.Count == 1 && App.Backend.PlayerData.Player.Money.Silver == 450, "the part was not queued");
+            // Step 28 asks for a battle while the part is built; the window's next button goes on.
+            Pump(() => App.UI.TutorialWindow.Showed, "step 28 is not shown");
+            ((UnityEngine.UI.Button)Host.Get(App.UI.TutorialWindow, "next")).OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_29, After(TutorialEnums.step_28));
+            ((UnityEngine.UI.Button)Host.Get(yard, "backButton")).OnPointerClick(null);
             var done = 0;
             App.TutorialHandler.TutorialDone += (s, e) => done++;
 
