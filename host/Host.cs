@@ -48,7 +48,8 @@ public static partial class Host
         Application.logMessageReceived += Log;
         PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
             id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
-            type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
+            type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
+            type => App.Backend.GetBallSpeed(type));
         var localization = Resources.Load<TextAsset>("localization");
         Resources.PlaceholderMade = Placeholder;
 

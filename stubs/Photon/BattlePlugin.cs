@@ -23,7 +23,8 @@ namespace InProcessPhoton
     /// loading follow once all have chosen, the start once all are ready (or LoadingTime is up), and the finish after
     /// StartTime + MatchTime or as soon as a team has no ship left to sail. With MultiSpawn a sunk player is offered its
     /// ship again. A hit deals the gun's damage, full up to its effective range and down to none at its maximum range,
-    /// and needs a shot of that ammo before it (a hull hit spends the shot; a ball that tears the sails flies on).
+    /// and needs a shot of that ammo whose ball still flies (its range over the ball's speed, as the game's GunsEntity
+    /// keeps it; a hull hit spends the shot; a ball that tears the sails flies on).
     /// </summary>
     public sealed class BattlePlugin : IRoomPlugin
     {
@@ -50,7 +51,9 @@ namespace InProcessPhoton
         private readonly Func<int, ShipEntity> _ships;
         private readonly Func<ConsumeType, (int Amount, int Duration)> _consumables;
         private readonly List<Fighter> _fighters = new List<Fighter>();
-        private readonly Dictionary<(byte, CannonballType), int> _shots = new Dictionary<(byte, CannonballType), int>();
+        private readonly Func<CannonballType, int> _ballSpeed;
+        /// <summary>Each shot's end of flight (server time), in firing order.</summary>
+        private readonly Dictionary<(byte, CannonballType), Queue<int>> _shots = new Dictionary<(byte, CannonballType), Queue<int>>();
         private ServerRoom _room;
         private Phase _phase;
         private object _timer;
@@ -58,10 +61,12 @@ namespace InProcessPhoton
 
         /// <param name="ships">The ship of a ship id, as the static data holds it.</param>
         /// <param name="consumables">A consumable's restored amount and its duration in seconds.</param>
-        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables)
+        /// <param name="ballSpeed">A ball's speed by its ammo; without it a ball flies for ever.</param>
+        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables, Func<CannonballType, int> ballSpeed = null)
         {
             _ships = ships;
             _consumables = consumables;
+            _ballSpeed = ballSpeed;
         }
 
         private int Now => _room.Server.ServerTimestamp;
@@ -222,8 +227,9 @@ namespace InProcessPhoton
         {
             var shooter = Shooter(actor, shoot.PlayerId);
             if (shooter == null) return;
-            _shots.TryGetValue((shooter.Id, shoot.AmmoType), out var shots);
-            _shots[(shooter.Id, shoot.AmmoType)] = shots + 1;
+            if (!_shots.TryGetValue((shooter.Id, shoot.AmmoType), out var shots)) _shots[(shooter.Id, shoot.AmmoType)] = shots = new Queue<int>();
+            var range = shoot.AmmoType == CannonballType.Support ? shooter.Ship.Support.MaxRange : shooter.Ship.Main.MaxRange;
+            shots.Enqueue(_ballSpeed == null ? int.MaxValue : Now + 1000 * (int)Math.Ceiling(range / (double)_ballSpeed(shoot.AmmoType)));
         }
 
         private void Hit(int actor, HitEvent hit)
@@ -231,10 +237,12 @@ namespace InProcessPhoton
             var shooter = Shooter(actor, hit.PlayerId);
             var target = _fighters.FirstOrDefault(f => f.Id == hit.TargetPlayerId);
             if (shooter == null || target == null || !target.Alive || target.Team == shooter.Team) return;
-            if (!_shots.TryGetValue((shooter.Id, hit.AmmoType), out var shots) || shots <= 0) return;
+            if (!_shots.TryGetValue((shooter.Id, hit.AmmoType), out var shots)) return;
+            while (shots.Count > 0 && shots.Peek() <= Now) shots.Dequeue();
+            if (shots.Count == 0) return;
             DamagedEntity part = hit.Part == PartType.Hull ? (DamagedEntity)target.Ship.Hull : target.Ship.Sail;
             if (part.GetHealth(Now) <= 0) return;
-            if (hit.Part == PartType.Hull) _shots[(shooter.Id, hit.AmmoType)] = shots - 1;
+            if (hit.Part == PartType.Hull) shots.Dequeue();
 
             var support = hit.AmmoType == CannonballType.Support;
             var damage = support ? shooter.Ship.Support.Damage : shooter.Ship.Main.Damage;

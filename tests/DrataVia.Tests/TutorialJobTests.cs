@@ -105,9 +105,10 @@ namespace DrataVia.Tests
             Assert.True(enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax);
             App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
             Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
-            // Broadsides until a ship sinks.
-            Pump(() => { if (Step == TutorialEnums.step_13 && !ship.Dead && ship.Weapon.State == WeaponState.Ready) Fire(ship); return Step != TutorialEnums.step_13; }, "no ship sank: " + Host.Failed);
+            // The bot sails round the player, whose broadsides, led to meet it abeam, sink it.
+            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed);
             Assert.Equal(TutorialEnums.step_14, Step);
+            Assert.True(enemy.Dead && !ship.Dead);
             // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
             Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
             Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
@@ -116,6 +117,17 @@ namespace DrataVia.Tests
             Assert.Equal(TutorialEnums.step_16, After(TutorialEnums.step_15));
             Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu: " + Host.Failed);
             Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        /// <summary>
+        /// The enemy, under way, will be straight out of a side, in its guns' range, when a ball fired now gets there; the
+        /// guns are loaded. The player leads the shot.
+        /// </summary>
+        private static bool Abeam(Ship ship, Ship enemy)
+        {
+            var distance = Vector3.Distance(ship.transform.position, enemy.transform.position);
+            var ahead = ship.transform.InverseTransformPoint(enemy.transform.position + enemy.GetComponent<Rigidbody>().velocity * (distance / App.Backend.GetBallSpeed(Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Normal)));
+            return ship.Weapon.State == WeaponState.Ready && enemy.GetComponent<Rigidbody>().velocity.magnitude > 5 && Mathf.Abs(ahead.z) < 6 && Mathf.Abs(ahead.x) < ship.Dummy.Main.MaxRange - 20;
         }
 
         /// <summary>The camera turned, while the guns of no side bear, until a side's guns bear loaded; then the fire button, one frame.</summary>
