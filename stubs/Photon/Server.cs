@@ -56,6 +56,16 @@ namespace InProcessPhoton
             if (peer.Actor != null) peer.Actor.Room.Leave(peer.Actor, true);
         }
 
+        /// <summary>The network fails: every connection is dropped with the cause its client is told (a timeout, say).</summary>
+        public void DropConnections(DisconnectCause cause)
+        {
+            foreach (var peer in _peers.ToList())
+            {
+                Disconnected(peer);
+                Dispatcher.Post(() => peer.OnDisconnected(cause));
+            }
+        }
+
         internal ServerRoom CreateRoom(string name, RoomOptions options, TypedLobby lobby, bool cleanupCacheOnLeave, out short code, out string message)
         {
             code = 0;

@@ -119,6 +119,26 @@ namespace DrataVia.Tests
             Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
         }
 
+        [Fact]
+        public void AConnectionLostInTheFirstBattleStartsItAgainOnTheReconnectAnswer()
+        {
+            Host.Start(Server);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
+            Assert.Equal(TutorialEnums.step_3, LookAround(TutorialEnums.step_2, -1));
+            var room = PhotonNetwork.room.Name;
+
+            // The connection drops: the battle is left for the menu, which asks whether to connect again.
+            InProcessPhoton.PhotonServer.Instance.DropConnections(DisconnectCause.DisconnectByServerTimeout);
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.DialogWindow.gameObject.activeInHierarchy, "no question to connect again: " + Host.Failed);
+            Assert.False(App.UI.TutorialWindow.Showed);
+            // Yes: the first battle's segment starts again from step 1, in a new tutorial room on the tutorial's map.
+            ((UnityEngine.UI.Button)Host.Get(App.UI.DialogWindow, "_yesBtn")).OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_1, Step);
+            Pump(() => App.IsMapBattle && PhotonNetwork.inRoom && PhotonNetwork.room.Name != room && App.UI.State == UIRoot.UIState.Battle, "the first battle did not start again: " + Host.Failed);
+            Assert.Equal(MapsBattle.Map_Battle_Tutorial, (MapsBattle)(int)PhotonNetwork.room.CustomProperties["map"]);
+            Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("tutorial"));
+        }
+
         /// <summary>
         /// The enemy, under way, will be straight out of a side, in its guns' range, when a ball fired now gets there; the
         /// guns are loaded. The player leads the shot.

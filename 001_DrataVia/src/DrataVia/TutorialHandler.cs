@@ -282,7 +282,7 @@ namespace DrataVia
                 }
                 else
                 {
-                    Start(loadedStep);
+                    Start((int)GetSegmentStartingStep((TutorialEnums)loadedStep));
                 }
 
                 // Start has already built the new step, so StartBattle reflects the step being
