@@ -49,6 +49,7 @@ public static partial class Host
         PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
             id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
+            type => App.Backend.GetBallSpeed(type),
             server.StoreBattleResult);
         var localization = Resources.Load<TextAsset>("localization");
         Resources.PlaceholderMade = Placeholder;

@@ -105,9 +105,10 @@ namespace DrataVia.Tests
             Assert.True(enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax);
             App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
             Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
-            // Broadsides until a ship sinks.
-            Pump(() => { if (Step == TutorialEnums.step_13 && !ship.Dead && ship.Weapon.State == WeaponState.Ready) Fire(ship); return Step != TutorialEnums.step_13; }, "no ship sank: " + Host.Failed);
+            // The bot sails round the player, whose broadsides, led to meet it abeam, sink it.
+            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed);
             Assert.Equal(TutorialEnums.step_14, Step);
+            Assert.True(enemy.Dead && !ship.Dead);
             // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
             Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
             Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
@@ -116,6 +117,37 @@ namespace DrataVia.Tests
             Assert.Equal(TutorialEnums.step_16, After(TutorialEnums.step_15));
             Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu: " + Host.Failed);
             Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
+        }
+
+        [Fact]
+        public void AConnectionLostInTheFirstBattleStartsItAgainOnTheReconnectAnswer()
+        {
+            Host.Start(Server);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
+            Assert.Equal(TutorialEnums.step_3, LookAround(TutorialEnums.step_2, -1));
+            var room = PhotonNetwork.room.Name;
+
+            // The connection drops: the battle is left for the menu, which asks whether to connect again.
+            InProcessPhoton.PhotonServer.Instance.DropConnections(DisconnectCause.DisconnectByServerTimeout);
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.DialogWindow.gameObject.activeInHierarchy, "no question to connect again: " + Host.Failed);
+            Assert.False(App.UI.TutorialWindow.Showed);
+            // Yes: the first battle's segment starts again from step 1, in a new tutorial room on the tutorial's map.
+            ((UnityEngine.UI.Button)Host.Get(App.UI.DialogWindow, "_yesBtn")).OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_1, Step);
+            Pump(() => App.IsMapBattle && PhotonNetwork.inRoom && PhotonNetwork.room.Name != room && App.UI.State == UIRoot.UIState.Battle, "the first battle did not start again: " + Host.Failed);
+            Assert.Equal(MapsBattle.Map_Battle_Tutorial, (MapsBattle)(int)PhotonNetwork.room.CustomProperties["map"]);
+            Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("tutorial"));
+        }
+
+        /// <summary>
+        /// The enemy, under way, will be straight out of a side, in its guns' range, when a ball fired now gets there; the
+        /// guns are loaded. The player leads the shot.
+        /// </summary>
+        private static bool Abeam(Ship ship, Ship enemy)
+        {
+            var distance = Vector3.Distance(ship.transform.position, enemy.transform.position);
+            var ahead = ship.transform.InverseTransformPoint(enemy.transform.position + enemy.GetComponent<Rigidbody>().velocity * (distance / App.Backend.GetBallSpeed(Warship.PhotonPlugin.Client.Contracts.Enums.CannonballType.Normal)));
+            return ship.Weapon.State == WeaponState.Ready && enemy.GetComponent<Rigidbody>().velocity.magnitude > 5 && Mathf.Abs(ahead.z) < 6 && Mathf.Abs(ahead.x) < ship.Dummy.Main.MaxRange - 20;
         }
 
         /// <summary>The camera turned, while the guns of no side bear, until a side's guns bear loaded; then the fire button, one frame.</summary>
@@ -133,23 +165,65 @@ namespace DrataVia.Tests
             CnControls.CnInputManager.ButtonsDown.Clear();
         }
 
-        [Fact]
-        public void AClickOffALockedMenuStepIsRefused()
+        /// <summary>A battle from the menu's battle button, left by its pause button once it started.</summary>
+        private static void BattleAndLeave(TutorialEnums step)
         {
-            StartAt(TutorialEnums.step_17);
+            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            Assert.Equal(step + 1, After(step));
+            Pump(() => App.IsMapBattle && App.Match.Started, "no battle: " + Host.Failed);
+            TestGame.Press(UIEnums.UIMatch_Menu);
+            TestGame.Press(UIEnums.UISettingsBattle_leave);
+        }
+
+        [Fact]
+        public void AClickOffALockedMenuStepIsRefusedAndTheBattleItAsksForLeadsBackToThePlayersShip()
+        {
+            StartAt(TutorialEnums.step_16);
+            Engine.Frame();
+            Tap();
+            Assert.Equal(TutorialEnums.step_17, After(TutorialEnums.step_16));
+            Pump(() => App.UI.TutorialWindow.Showed, "step 17 is not shown");
 
             // Step 17 points at the battle button: the ship's upgrade is refused, the battle button is not.
             TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
             Assert.Equal(UIRoot.UIState.Main, App.UI.State);
             Assert.Equal(TutorialEnums.step_17, Step);
-            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
-            Assert.Equal(TutorialEnums.step_18, Step);
+            // Step 18 welcomes the player back from that battle; step 19 shows the player's ship, Dover, on the Port tab.
+            BattleAndLeave(TutorialEnums.step_17);
+            Assert.Equal(TutorialEnums.step_19, After(TutorialEnums.step_18));
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "step 19 is not shown");
+            Engine.Frame();
+            Assert.Equal(MainMenuTabs.TabsIndex.Port, App.UI.MainMenu.shipsPanel.CurrentTab);
+            Assert.Equal(Boot.Localization.Get("tutor_step_19"), ((UnityEngine.UI.Text)Host.Get(App.UI.TutorialWindow, "description")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
         }
 
         [Fact]
-        public void TheLastStepsEndOnATapAndTheLastEndsTheTutorialOnTheMenu()
+        public void TheSecondBattleAndTheShipyardStepsLeadToTheLastStepsThatEndTheTutorialOnTheMenu()
         {
-            StartAt(TutorialEnums.step_29);
+            StartAt(TutorialEnums.step_23);
+            // The second battle, left by the pause button: back on the menu, step 24 ends.
+            BattleAndLeave(TutorialEnums.step_23);
+            Assert.Equal(TutorialEnums.step_25, After(TutorialEnums.step_24));
+            // The shipyard's widget on the menu opens it; the tutorial's ship is picked and its part queued.
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "step 25 is not shown");
+            TestGame.Press(UIEnums.UIMainMenu_ShipYard);
+            Assert.Equal((TutorialEnums.step_26, UIRoot.UIState.NewShipYard), (After(TutorialEnums.step_25), App.UI.State));
+            var yard = App.UI.NewUiShipYard;
+            Pump(() => yard.items.Any(c => c.isTutorialShip) && !yard.isSyncing, "no tutorial ship in the shipyard");
+            var card = (UnityEngine.UI.Button)Host.Get(yard.items.Single(c => c.isTutorialShip), "click");
+            Assert.True(card.gameObject.activeInHierarchy);
+            card.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_27, After(TutorialEnums.step_26));
+            var set = yard.parentForQueueSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.isTryingFrame).set;
+            set.OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_28, After(TutorialEnums.step_27));
+            Pump(() => yard.LastResponse.Operations.Count == 1 && App.Backend.PlayerData.Player.Money.Silver == 450, "the part was not queued");
+            // Step 28 asks for a battle while the part is built; the window's next button goes on.
+            Pump(() => App.UI.TutorialWindow.Showed, "step 28 is not shown");
+            ((UnityEngine.UI.Button)Host.Get(App.UI.TutorialWindow, "next")).OnPointerClick(null);
+            Assert.Equal(TutorialEnums.step_29, After(TutorialEnums.step_28));
+            ((UnityEngine.UI.Button)Host.Get(yard, "backButton")).OnPointerClick(null);
             var done = 0;
             App.TutorialHandler.TutorialDone += (s, e) => done++;
 
