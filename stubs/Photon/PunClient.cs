@@ -154,9 +154,12 @@ internal sealed class PunClient
         _linked = false;
         _outgoing.Clear();
         _pausedAt = null;
-        if (CurrentRoom != null) LeftRoomCleanup();
+        var inRoom = CurrentRoom != null;
+        if (inRoom) LeftRoomCleanup();
         State = ClientState.Disconnected;
         if (cause.HasValue) SendMonoMessage(nameof(IPunCallbacks.OnConnectionFail), cause.Value);
+        // A room's cleanup tells the room is left, however it was left.
+        if (inRoom) SendMonoMessage(nameof(IPunCallbacks.OnLeftRoom));
         SendMonoMessage(nameof(IPunCallbacks.OnDisconnectedFromPhoton));
     }
 

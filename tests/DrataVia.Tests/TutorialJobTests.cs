@@ -137,6 +137,10 @@ namespace DrataVia.Tests
             Pump(() => App.IsMapBattle && PhotonNetwork.inRoom && PhotonNetwork.room.Name != room && App.UI.State == UIRoot.UIState.Battle, "the first battle did not start again: " + Host.Failed);
             Assert.Equal(MapsBattle.Map_Battle_Tutorial, (MapsBattle)(int)PhotonNetwork.room.CustomProperties["map"]);
             Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("tutorial"));
+            // The lost room's ships are gone: the new battle holds the player and its one bot, and goes on to step 2.
+            Pump(() => Step == TutorialEnums.step_2, "no step 2 again: " + Host.Failed);
+            Assert.Equal(2, App.PlayersHolder.AllShips.Count());
+            Assert.True(Host.Failed == null, Host.Failed);
         }
 
         /// <summary>
