@@ -121,8 +121,9 @@ namespace DrataVia.Tests
 
             TestGame.Press(UIEnums.UIMatch_Menu);
             TestGame.Press(UIEnums.UISettingsBattle_leave);
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
+            // Recorded as lost at once, before the server's answer applies it.
             Assert.False(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults").Single().Stats.Win);
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
             var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
             Assert.Equal("Leave", finish["finish_reason"]);
             // The time in the battle, from its start.
