@@ -137,6 +137,11 @@ public static partial class Host
                 // Each control scheme, TypeControl's order, holds its speed control.
                 foreach (var control in (Transform[])Get(battle, "_controls")) Fill(control.gameObject.AddComponent<MoveHelper>());
                 break;
+            case UIDraggHandler wheel:
+                // The wheel's drag area is an image that catches the pointer; a drag across its width turns the helm hard over.
+                wheel.gameObject.AddComponent<Image>();
+                ((RectTransform)wheel.transform).sizeDelta = new Vector2(300, 300);
+                break;
             case MapEdgeView edge:
                 // The edge's wall, whose material fades as a ship comes near.
                 edge.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));

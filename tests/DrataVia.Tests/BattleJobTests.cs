@@ -150,5 +150,34 @@ namespace DrataVia.Tests
             Assert.Equal(BattleResult.Defeat, App.Match.Result);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>The wheel of the steering scheme, dragged by a finger from its middle sideways by dx and held.</summary>
+        private static void DragTheWheel(float dx)
+        {
+            var wheel = (UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler");
+            Assert.True(wheel.gameObject.activeInHierarchy, "the wheel is not shown");
+            var touch = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(500, 100) };
+            wheel.OnPointerDown(touch);
+            wheel.OnBeginDrag(touch);
+            wheel.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = touch.position + new Vector2(dx, 0), delta = new Vector2(dx, 0) });
+        }
+
+        [Fact]
+        public void TheWheelOfTheSteeringSchemeTurnsTheShip()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > 3, "the ship did not sail");
+            var heading = ship.transform.forward;
+
+            // To starboard: the bow swings to the right.
+            DragTheWheel(150);
+            TestGame.Pump(() => Vector3.SignedAngle(heading, ship.transform.forward, Vector3.up) > 10, "the ship did not turn");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
