@@ -134,13 +134,21 @@ public static partial class Host
                 Set(mini, "shipTypes", Enum.GetValues(typeof(Warship.PhotonPlugin.Common.ShipCategory)).Cast<object>().Select(_ => new Sprite()).ToList());
                 break;
             case UIBattle battle:
-                // Each control scheme, TypeControl's order, holds its speed control.
-                foreach (var control in (Transform[])Get(battle, "_controls")) Fill(control.gameObject.AddComponent<MoveHelper>());
+                // Each control scheme, TypeControl's order, holds its speed control, whose slider steps from stop to full sail.
+                foreach (var control in (Transform[])Get(battle, "_controls"))
+                {
+                    var slider = (Slider)Get(Fill(control.gameObject.AddComponent<MoveHelper>()), "_slider");
+                    (slider.maxValue, slider.wholeNumbers) = (Ship.MaxSpeedLevel, true);
+                }
                 break;
             case UIDraggHandler wheel:
                 // The wheel's drag area is an image that catches the pointer; a drag across its width turns the helm hard over.
                 wheel.gameObject.AddComponent<Image>();
                 ((RectTransform)wheel.transform).sizeDelta = new Vector2(300, 300);
+                break;
+            case WindSpark spark:
+                // A wind's spark fades in and out over its life.
+                Set(spark, "alphaInLifetime", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 1), new Keyframe(0.8f, 1), new Keyframe(1, 0)));
                 break;
             case MapEdgeView edge:
                 // The edge's wall, whose material fades as a ship comes near.

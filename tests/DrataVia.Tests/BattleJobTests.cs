@@ -179,5 +179,19 @@ namespace DrataVia.Tests
             TestGame.Pump(() => Vector3.SignedAngle(heading, ship.transform.forward, Vector3.up) > 10, "the ship did not turn");
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void TheWindFromTheBeamDrivesTheShipPastItsSailsTopSpeed()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            // The battle's first wind blows from the left or the right.
+            Assert.Equal(1, Mathf.Abs(App.Match.windDirection.x), 3);
+            Assert.Equal(0, App.Match.windDirection.z, 3);
+
+            SpeedControl().value = 3;
+            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > ship.Dummy.Sail.MaxSpeed * 1.5f, "the wind did not drive the ship");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }

@@ -128,8 +128,8 @@ namespace DrataVia
             // Для первого обновления ветра, берем случайное значение влево или вправо, чтобы корабли выровнялись относительно ветра (паруса по диагонали)
             if (isInit)
             { //инициализация направления ветра
-                // Range(int, int) excludes the upper bound, so the result is only -1, 0 or 1.
-                var randNum = UnityEngine.Random.Range(-1, 2);
+                // Range(int, int) excludes the upper bound: 0 or 1, made -1 or 1.
+                var randNum = UnityEngine.Random.Range(0, 2) * 2 - 1;
                 var windDirection = Vector3.right * randNum;
                 PhotonView.RPC("ChangeWindDirection", PhotonTargets.All, windDirection);
             }
