@@ -193,5 +193,33 @@ namespace DrataVia.Tests
             TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > ship.Dummy.Sail.MaxSpeed * 1.5f, "the wind did not drive the ship");
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam.</summary>
+        private static void CloseIn(Ship ship, float range)
+        {
+            var enemy = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf && !e.Dead).OrderBy(e => Vector3.Distance(e.transform.position, ship.transform.position)).First();
+            var local = ship.transform.InverseTransformPoint(enemy.transform.position);
+            var bearing = Vector3.SignedAngle(Vector3.forward, new Vector3(local.x, 0, local.z), Vector3.up);
+            DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
+        }
+
+        [Fact]
+        public void TheSupportGunsFireAtAnEnemyCloseAboard()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+
+            // The small guns fire on their own, with nothing pressed.
+            TestGame.Pump(() =>
+            {
+                if (!ship.Dead) CloseIn(ship, ship.Dummy.Support.MaxRange - 20);
+                return UnityEngine.Object.FindObjectsOfType<Ball>().Any(b => (Ship)Host.Get(b, "ship") == ship && (CannonballType)Host.Get(b, "type") == CannonballType.Support);
+            }, "no support gun fired");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
