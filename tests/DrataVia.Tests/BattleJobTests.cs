@@ -221,5 +221,28 @@ namespace DrataVia.Tests
             }, "no support gun fired");
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void AShipSailingOutOfTheMapSeesItsEdgeAndTurnsBack()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+            var edge = UnityEngine.Object.FindObjectsOfType<MapEdgeView>().First().GetComponent<Renderer>().sharedMaterial;
+
+            // To port until the bow points west, away from the enemies, then the wheel let go.
+            DragTheWheel(-150);
+            TestGame.Pump(() => ship.transform.forward.x < -0.97f, "the ship did not turn west");
+            ((UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler")).OnPointerUp(null);
+            Assert.Equal(0, edge.GetColor(Constants.Shader_Color).a);
+            TestGame.Pump(() => edge.GetColor(Constants.Shader_Color).a > 0.5f, "the map's edge did not show");
+            // Past the edge, the ship turns back in on its own.
+            TestGame.Pump(() => ship.transform.position.x < -App.MapBattle.MapHalfSize.x, "the ship did not reach the edge");
+            TestGame.Pump(() => ship.transform.forward.x > 0.5f, "the ship did not turn back");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }

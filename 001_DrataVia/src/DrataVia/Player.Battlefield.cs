@@ -9,8 +9,8 @@ namespace DrataVia
     public partial class Player
     {
         /// <summary>
-        /// True while the ship is past the battle map's bounds and not yet heading back in; side is the side of the
-        /// ship that faces the way out (Front when it sails straight out).
+        /// True while the ship is past the battle map's bounds and not yet heading back in; side tells OnUpdate which way to
+        /// turn away: Left when the way out is on the ship's left (it turns to starboard), else Front (it turns to port).
         /// </summary>
         bool IsLeavingBattlefield(out Broadside side)
         {
@@ -27,7 +27,7 @@ namespace DrataVia
             if (Mathf.Abs(angle) >= 135)
                 return false;
 
-            side = Mathf.Abs(angle) < 45 ? Broadside.Front : angle > 0 ? Broadside.Right : Broadside.Left;
+            side = angle < 0 ? Broadside.Left : Broadside.Front;
             return true;
         }
     }
