@@ -182,5 +182,99 @@ namespace DrataVia.Tests
             Assert.Empty(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults"));
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        /// <summary>The wheel of the steering scheme, dragged by a finger from its middle sideways by dx and held.</summary>
+        private static void DragTheWheel(float dx)
+        {
+            var wheel = (UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler");
+            Assert.True(wheel.gameObject.activeInHierarchy, "the wheel is not shown");
+            var touch = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(500, 100) };
+            wheel.OnPointerDown(touch);
+            wheel.OnBeginDrag(touch);
+            wheel.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = touch.position + new Vector2(dx, 0), delta = new Vector2(dx, 0) });
+        }
+
+        [Fact]
+        public void TheWheelOfTheSteeringSchemeTurnsTheShip()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > 3, "the ship did not sail");
+            var heading = ship.transform.forward;
+
+            // To starboard: the bow swings to the right.
+            DragTheWheel(150);
+            TestGame.Pump(() => Vector3.SignedAngle(heading, ship.transform.forward, Vector3.up) > 10, "the ship did not turn");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheWindFromTheBeamDrivesTheShipPastItsSailsTopSpeed()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            // The battle's first wind blows from the left or the right.
+            Assert.Equal(1, Mathf.Abs(App.Match.windDirection.x), 3);
+            Assert.Equal(0, App.Match.windDirection.z, 3);
+
+            SpeedControl().value = 3;
+            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > ship.Dummy.Sail.MaxSpeed * 1.5f, "the wind did not drive the ship");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam.</summary>
+        private static void CloseIn(Ship ship, float range)
+        {
+            var enemy = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf && !e.Dead).OrderBy(e => Vector3.Distance(e.transform.position, ship.transform.position)).First();
+            var local = ship.transform.InverseTransformPoint(enemy.transform.position);
+            var bearing = Vector3.SignedAngle(Vector3.forward, new Vector3(local.x, 0, local.z), Vector3.up);
+            DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
+        }
+
+        [Fact]
+        public void TheSupportGunsFireAtAnEnemyCloseAboard()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+
+            // The small guns fire on their own, with nothing pressed.
+            TestGame.Pump(() =>
+            {
+                if (!ship.Dead) CloseIn(ship, ship.Dummy.Support.MaxRange - 20);
+                return UnityEngine.Object.FindObjectsOfType<Ball>().Any(b => (Ship)Host.Get(b, "ship") == ship && (CannonballType)Host.Get(b, "type") == CannonballType.Support);
+            }, "no support gun fired");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AShipSailingOutOfTheMapSeesItsEdgeAndTurnsBack()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            SpeedControl().value = 3;
+            var edge = UnityEngine.Object.FindObjectsOfType<MapEdgeView>().First().GetComponent<Renderer>().sharedMaterial;
+
+            // To port until the bow points west, away from the enemies, then the wheel let go.
+            DragTheWheel(-150);
+            TestGame.Pump(() => ship.transform.forward.x < -0.97f, "the ship did not turn west");
+            ((UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler")).OnPointerUp(null);
+            Assert.Equal(0, edge.GetColor(Constants.Shader_Color).a);
+            TestGame.Pump(() => edge.GetColor(Constants.Shader_Color).a > 0.5f, "the map's edge did not show");
+            // Past the edge, the ship turns back in on its own.
+            TestGame.Pump(() => ship.transform.position.x < -App.MapBattle.MapHalfSize.x, "the ship did not reach the edge");
+            TestGame.Pump(() => ship.transform.forward.x > 0.5f, "the ship did not turn back");
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
     }
 }
