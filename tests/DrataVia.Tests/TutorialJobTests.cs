@@ -109,6 +109,8 @@ namespace DrataVia.Tests
             Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed);
             Assert.Equal(TutorialEnums.step_14, Step);
             Assert.True(enemy.Dead && !ship.Dead);
+            // The sinking counts as the player's kill.
+            Assert.Equal(1, App.Match.ShipKills);
             // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
             Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
             Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
