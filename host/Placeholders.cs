@@ -148,6 +148,9 @@ public static partial class Host
                     var slider = (Slider)Get(Fill(control.gameObject.AddComponent<MoveHelper>()), "_slider");
                     (slider.maxValue, slider.wholeNumbers) = (Ship.MaxSpeedLevel, true);
                 }
+                // The classic and hybrid schemes steer with a stick, an image 300 wide that catches the finger.
+                for (var i = 0; i < 2; i++)
+                    ((RectTransform)((Component)Widget(typeof(UIStick), ((Transform[])Get(battle, "_controls"))[i], "stick", 0, typeof(Image))).transform).sizeDelta = new Vector2(300, 300);
                 break;
             case UIDraggHandler wheel:
                 // The wheel's drag area is an image that catches the pointer; a drag across its width turns the helm hard over.

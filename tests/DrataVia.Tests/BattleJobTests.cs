@@ -31,7 +31,7 @@ namespace DrataVia.Tests
             (UnityEngine.UI.Slider)Host.Get(((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponent<MoveHelper>(), "_slider");
 
         [Fact]
-        public void TheSpeedControlSailsTheShipForward()
+        public void TheSpeedControlSailsTheShipForwardAndTheStickTurnsIt()
         {
             var ship = EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
@@ -40,6 +40,13 @@ namespace DrataVia.Tests
             SpeedControl().value = 3;
             TestGame.Pump(() => Vector3.Distance(ship.transform.position, start) > 10, "the ship stayed");
             Assert.True(Vector3.Dot(ship.transform.position - start, ship.transform.forward) > 0);
+
+            // The stick of the scheme shown (hybrid, the first launch's), pressed and dragged to port: the bow swings left.
+            var stick = ((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponentInChildren<UIStick>();
+            var heading = ship.transform.forward;
+            stick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(200, 100) });
+            stick.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(50, 100) });
+            TestGame.Pump(() => Vector3.SignedAngle(heading, ship.transform.forward, Vector3.up) < -10, "the ship did not turn");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
