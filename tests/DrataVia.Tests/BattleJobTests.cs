@@ -201,8 +201,8 @@ namespace DrataVia.Tests
             wheel.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = touch.position + new Vector2(dx, 0), delta = new Vector2(dx, 0) });
         }
 
-        [Fact]
-        public void TheWheelOfTheSteeringSchemeTurnsTheShip()
+        /// <summary>The steering scheme chosen in the menu's settings, then the battle, sailing at full speed once it starts.</summary>
+        private static Ship SailInTheSteeringScheme()
         {
             TestGame.Press(UIEnums.UIMainMenu_Settings);
             TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
@@ -210,6 +210,13 @@ namespace DrataVia.Tests
             var ship = EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
             SpeedControl().value = 3;
+            return ship;
+        }
+
+        [Fact]
+        public void TheWheelOfTheSteeringSchemeTurnsTheShip()
+        {
+            var ship = SailInTheSteeringScheme();
             TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > 3, "the ship did not sail");
             var heading = ship.transform.forward;
 
@@ -245,12 +252,7 @@ namespace DrataVia.Tests
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
-            TestGame.Press(UIEnums.UIMainMenu_Settings);
-            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
-            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
-            var ship = EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
-            SpeedControl().value = 3;
+            var ship = SailInTheSteeringScheme();
 
             // The small guns fire on their own, with nothing pressed.
             TestGame.Pump(() =>
@@ -264,12 +266,7 @@ namespace DrataVia.Tests
         [Fact]
         public void AShipSailingOutOfTheMapSeesItsEdgeAndTurnsBack()
         {
-            TestGame.Press(UIEnums.UIMainMenu_Settings);
-            TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
-            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
-            var ship = EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
-            SpeedControl().value = 3;
+            var ship = SailInTheSteeringScheme();
             var edge = UnityEngine.Object.FindObjectsOfType<MapEdgeView>().First().GetComponent<Renderer>().sharedMaterial;
 
             // To port until the bow points west, away from the enemies, then the wheel let go.
