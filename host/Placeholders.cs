@@ -142,20 +142,21 @@ public static partial class Host
                 Set(mini, "shipTypes", Enum.GetValues(typeof(Warship.PhotonPlugin.Common.ShipCategory)).Cast<object>().Select(_ => new Sprite()).ToList());
                 break;
             case UIBattle battle:
-                // Each control scheme, TypeControl's order, holds its speed control, whose slider steps from stop to full sail.
-                foreach (var control in (Transform[])Get(battle, "_controls"))
+                // Each control scheme, TypeControl's order, holds its speed control, whose slider steps from stop to full sail;
+                // the classic and hybrid schemes steer with a stick.
+                var controls = (Transform[])Get(battle, "_controls");
+                foreach (var control in controls)
                 {
                     var slider = (Slider)Get(Fill(control.gameObject.AddComponent<MoveHelper>()), "_slider");
                     (slider.maxValue, slider.wholeNumbers) = (Ship.MaxSpeedLevel, true);
                 }
-                // The classic and hybrid schemes steer with a stick, an image 300 wide that catches the finger.
-                for (var i = 0; i < 2; i++)
-                    ((RectTransform)((Component)Widget(typeof(UIStick), ((Transform[])Get(battle, "_controls"))[i], "stick", 0, typeof(Image))).transform).sizeDelta = new Vector2(300, 300);
+                for (var i = 0; i < 2; i++) Widget(typeof(UIStick), controls[i], "stick", 0);
                 break;
-            case UIDraggHandler wheel:
-                // The wheel's drag area is an image that catches the pointer; a drag across its width turns the helm hard over.
-                wheel.gameObject.AddComponent<Image>();
-                ((RectTransform)wheel.transform).sizeDelta = new Vector2(300, 300);
+            case Component pad when pad is UIDraggHandler || pad is UIStick:
+                // The steering scheme's wheel and the others' stick: an image 300 wide that catches the pointer; a drag
+                // across its width turns the helm hard over.
+                pad.gameObject.AddComponent<Image>();
+                ((RectTransform)pad.transform).sizeDelta = new Vector2(300, 300);
                 break;
             case WindSpark spark:
                 // A wind's spark fades in and out over its life.

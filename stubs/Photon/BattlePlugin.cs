@@ -54,6 +54,7 @@ namespace InProcessPhoton
         private readonly Func<ConsumeType, (int Amount, int Duration)> _consumables;
         private readonly List<Fighter> _fighters = new List<Fighter>();
         private readonly Func<CannonballType, int> _ballSpeed;
+        private readonly Action<string, int, int, int, int, bool> _results;
         /// <summary>Each shot's end of flight (server time), in firing order.</summary>
         private readonly Dictionary<(byte, CannonballType), Queue<int>> _shots = new Dictionary<(byte, CannonballType), Queue<int>>();
         private ServerRoom _room;
@@ -74,8 +75,6 @@ namespace InProcessPhoton
             _ballSpeed = ballSpeed;
             _results = results;
         }
-
-        private readonly Action<string, int, int, int, int, bool> _results;
 
         private void Report(Fighter fighter, bool win)
         {
