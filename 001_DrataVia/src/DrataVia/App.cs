@@ -945,11 +945,9 @@ namespace DrataVia
 
                     if (TutorialProgress.CurrentStep != TutorialEnums.step_1)
                     {
-                        TutorialProgress.CurrentStep = (TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1);
+                        // A step whose segment restarts after a relaunch gives the segment's first step.
+                        TutorialProgress.CurrentStep = _tutorialHandler.GetSegmentStartingStep((TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1));
                     }
-
-                    // A step whose segment restarts after a relaunch gives the segment's first step.
-                    TutorialProgress.CurrentStep = _tutorialHandler.GetSegmentStartingStep((TutorialEnums)PlayerPrefs.GetInt("TutorialSavedStep", 1));
 
                     Debug.Log($"App FinishInit: Starting tutorial on step = {TutorialProgress.CurrentStep}");
 
