@@ -8,10 +8,10 @@ public class BaseObj : BaseBehaviour
     private TypedPool pool;
 
     /// <summary>
-    /// How many instances the pool makes at first: one, as a screen, whose Awake binds its controls once, is one; the
-    /// pooled objects that are many say how many.
+    /// How many instances the pool makes at first; zero leaves it to the pool, and the pooled objects that are many say
+    /// how many.
     /// </summary>
-    public virtual int PreSpawn => 1;
+    public virtual int PreSpawn => 0;
 
     public void Spawn(TypedPool from)
     {

@@ -13,6 +13,9 @@ public class BaseUI : BaseObj
 
     public RectTransform Rect => transform as RectTransform;
 
+    /// <summary>A screen, whose Awake binds its controls once, is made once.</summary>
+    public override int PreSpawn => 1;
+
     public void Show()
     {
         Enable();
