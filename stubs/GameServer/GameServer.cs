@@ -1,7 +1,6 @@
 // Stands in for the game's REST server: an HTTP server on 127.0.0.1 that signs players in, serves the static
 // data it ships (static_data.json), keeps each player's document and runs their actions with the game's own
-// rules (Common.Models, Warship.Models) on its copy. Its receipt check answers unpaid unless a test's own call
-// (MarkReceiptPaid) says otherwise.
+// rules (Common.Models, Warship.Models) on its copy. Its receipt check answers unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +45,6 @@ namespace GameServer
         private readonly string _staticJson;
         private readonly ShipyardResponse _shipyard;
         private readonly List<Account> _accounts = new List<Account>();
-        private readonly HashSet<string> _paidReceipts = new HashSet<string>();
         /// <summary>The battle tokens given out, each to the player whose battle's result it later brings.</summary>
         private readonly Dictionary<string, Account> _battles = new Dictionary<string, Account>();
         private readonly System.Random _random = new System.Random();
@@ -74,14 +72,6 @@ namespace GameServer
         public void Dispose()
         {
             _listener.Close();
-        }
-
-        /// <summary>
-        /// For tests: the store's receipt counts as paid from now on.
-        /// </summary>
-        public void MarkReceiptPaid(string receipt)
-        {
-            _paidReceipts.Add(receipt);
         }
 
         /// <summary>
@@ -330,18 +320,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Gives the product once the store's receipt is paid.
+        /// The store's receipt check, a billing service's: no receipt is paid here, so no product is given.
         /// </summary>
         private (int, string) Purchase(PlayerData player, CommandRequest request)
         {
-            var product = (string)request.parameters[0];
-            if (request.command != "purchase" || !_paidReceipts.Contains((string)request.parameters[1]))
-            {
-                return (402, "Receipt not paid: " + product);
-            }
-
-            var result = _static.Read<PurchaseItem>("purchases/" + product).Buy(player);
-            return result.Success ? Ok(result) : (400, result.Message);
+            return (402, "Receipt not paid: " + (string)request.parameters[0]);
         }
 
         /// <summary>

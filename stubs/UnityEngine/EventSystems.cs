@@ -16,14 +16,12 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled && !gameObject.IsPrefab;
     }
 
-    /// <summary>The scene's event system: the last enabled one is current; it remembers the selected object.</summary>
+    /// <summary>The scene's event system: the last enabled one is current.</summary>
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> Systems = new List<EventSystem>();
 
         public static EventSystem current => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
-
-        public void SetSelectedGameObject(GameObject selected) { }
 
         protected override void OnEnable()
         {

@@ -154,12 +154,7 @@ namespace UnityEngine.UI
             return true;
         }
 
-        /// <summary>A left press on an interactable control selects it in the current EventSystem.</summary>
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (!LeftButton(eventData)) return;
-            if (IsActive() && IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
 
         public virtual void OnPointerUp(PointerEventData eventData) { }
 
