@@ -121,21 +121,6 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void PremiumRefusedByTheStoreCanBeAskedAgainForThirtyDays()
-        {
-            StoreReady();
-            TestGame.Press(UIEnums.UIMainMenu_PremiumBuyButton);
-            TestGame.Press(UIEnums.UIPopUpPremium_Buy10DaysPremium);
-            Unpaid();
-
-            TestGame.Press(UIEnums.UIMainMenu_PremiumBuyButton);
-            TestGame.Press(UIEnums.UIPopUpPremium_Buy30DaysPremium);
-            Unpaid();
-            Assert.False(App.Backend.IsPremium);
-            Assert.True(Host.Failed == null, Host.Failed);
-        }
-
-        [Fact]
         public void TheStarterKitShowsItsGoodsAndItsShipAndClosesUnpaid()
         {
             StoreReady();

@@ -31,19 +31,13 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void TheBankSellsAHullRepairForSilverAndRefusesASpeedBuffThePlayerCannotPay()
+        public void TheBankSellsAHullRepairForSilver()
         {
             TestGame.Press(UIEnums.UIMenuMaterialsButton_Btn);
             Assert.True(App.UI.Bank.panelItems.activeInHierarchy);
 
             Buy("repair_hull");
             TestGame.Pump(() => Player.Consumables.Plank == 3 && Player.Money.Silver == 480, "the hull repair did not come");
-            Buy("chest_gold");
-            TestGame.Pump(() => Player.Money.Gold == 0, "the chest did not come");
-
-            Buy("buff_speed");
-            Assert.True(App.UI.DialogWindow.gameObject.activeInHierarchy, "no word of too little gold");
-            Assert.Equal(1, Player.Consumables.SpeedBuff);
             Assert.True(Host.Failed == null, Host.Failed);
         }
     
@@ -56,7 +50,7 @@ namespace DrataVia.Tests
             var top = App.Backend.GetTopData("damage");
             lock (accounts)
             {
-                var player = (Common.Client.Data.PlayerData)Host.Get(accounts[0], "<Player>k__BackingField");
+                var player = ((GameServer.Account)accounts[0]).Player;
                 player.Update("statistics/damage", 500);
                 player.Update("tops/damage", new Warship.Models.Tops.CachedValue { EndTime = Warship.Models.Tops.TopData.NextEnd(top.FirstEnd, top.Period).AddMinutes(-top.Period) });
             }

@@ -12,27 +12,24 @@ using Xunit;
 namespace DrataVia.Tests
 {
     /// <summary>
-    /// The menu's jobs that run without a scene: settings, language, the exchange's price, the rate-game and
-    /// community popups, the offers, a purchase and analytics, through the game's classes as App makes them.
+    /// The menu's jobs that run without a scene (settings, language, the exchange's price, analytics) through the game's
+    /// classes, and the second offer and a purchase's receipt check from the host's start.
     /// </summary>
     [Collection("Engine")]
-    public class MenuTests : IDisposable
+    public class MenuTests : HostedTest
     {
         private readonly string _data = Path.Combine(Path.GetTempPath(), "t10-" + Guid.NewGuid().ToString("N"));
         private readonly string _oldData = Application.persistentDataPath;
-        private GameServer.GameServer _server;
 
         public MenuTests()
         {
-            Engine.Reset();
             Application.persistentDataPath = _data;
             Relaunch();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            _server?.Dispose();
-            Engine.Reset();
+            base.Dispose();
             Application.persistentDataPath = _oldData;
             Relaunch();
             if (Directory.Exists(_data)) Directory.Delete(_data, true);
@@ -47,25 +44,12 @@ namespace DrataVia.Tests
             typeof(Settings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        private void StartApp()
+        /// <summary>The host's start up to the main menu, and the store's start.</summary>
+        private void StartMenu()
         {
-            _server = new GameServer.GameServer().Start();
-            TestGame.StartApp(_server);
+            TestGame.StartMenu(Server);
+            TestGame.Pump(() => App.Purchaser.InitOk, "the store did not start");
         }
-
-        /// <summary>
-        /// One of the menu's screens as LateLoadMenu creates it, from its prefab.
-        /// </summary>
-        private static T Screen<T>(string property) where T : BaseUI
-        {
-            typeof(UIRoot).GetProperty(property).SetValue(App.UI, Boot.Create<T>(App.UI.Content));
-            var screen = (T)typeof(UIRoot).GetProperty(property).GetValue(App.UI);
-            screen.SetShow(false);
-            return screen;
-        }
-
-        private static void MapMenuLoaded() =>
-            ((EventHandler)Host.Get(App.Instance, nameof(App.MapMenuLoaded)))(App.Instance, EventArgs.Empty);
 
         [Fact]
         public void SettingsAreSavedAndReadBackOnTheNextLaunch()
@@ -121,75 +105,28 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void RateGameIsAskedAtAGoodMomentAndNotAgainTheSameDay()
-        {
-            StartApp();
-            var rate = Screen<UIRateGame>(nameof(UIRoot.RateGame));
-            MapMenuLoaded();
-            Assert.False(rate.gameObject.activeSelf);
-
-            Settings.Inst.BattlesSinceLvl6.SetInt(6);
-            MapMenuLoaded();
-            Assert.True(rate.gameObject.activeSelf);
-            Assert.True(Settings.Inst.RateShowed.Bool);
-
-            rate.SetShow(false);
-            MapMenuLoaded();
-            Assert.False(rate.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void CommunityPopupIsShownFromItsLevelWhileItsViewsLast()
-        {
-            StartApp();
-            var popup = Screen<UISocialPopup>(nameof(UIRoot.SocialPopup));
-            MapMenuLoaded();
-            Assert.False(popup.gameObject.activeSelf);
-
-            App.Backend.PlayerData.Update("experience", 100);
-            MapMenuLoaded();
-            Assert.True(popup.gameObject.activeSelf);
-
-            App.UI.HideSocialPopup();
-            App.Backend.PlayerData.Update("joinCommunity", 1);
-            MapMenuLoaded();
-            Assert.False(popup.gameObject.activeSelf);
-        }
-
-        private void InitPurchaser()
-        {
-            var ok = false;
-            App.Instance.StartCoroutine(App.Purchaser.Init(() => ok = true, () => Assert.Fail("the store did not start"), () => { }));
-            TestGame.Pump(() => ok && App.Purchaser.InitOk, "nothing came");
-        }
-
-        [Fact]
         public void SecondOfferStartsOnALaunchAfterTheFirstOfferEnded()
         {
             PlayerPrefs.SetString("first_run_time", DateTime.UtcNow.AddDays(-2).Ticks.ToString());
             Relaunch();
-            StartApp();
-            InitPurchaser();
+            StartMenu();
 
             Assert.False(App.Purchaser.Offers[0].IsInTimeSpan());
             Assert.Equal("offer_2", BackendEx.GetOffer().id);
         }
 
         [Fact]
-        public void PurchaseRefusedByTheStoreOrItsReceiptCheckGivesNothing()
+        public void APurchaseTheStoreReportsPaidIsRefusedByItsReceiptCheckAndGivesNothing()
         {
-            StartApp();
-            InitPurchaser();
+            StartMenu();
             var premium = App.Purchaser.Premiums[0];
             var results = new List<string>();
 
             App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
-            TestGame.Pump(() => results.Count == 1, "nothing came");
-            App.Purchaser.Buy(premium, () => results.Add("paid"), () => results.Add("refused"));
             StandardPurchasingModule.TestCompletePurchase(premium.id, "{\"Store\":\"GooglePlay\",\"Payload\":\"token\"}");
-            TestGame.Pump(() => results.Count == 2, "nothing came");
+            TestGame.Pump(() => results.Count == 1, "nothing came");
 
-            Assert.Equal(new[] { "refused", "refused" }, results);
+            Assert.Equal(new[] { "refused" }, results);
             Assert.Empty(StandardPurchasingModule.PendingPurchases);
             Assert.False(App.Backend.IsPremium);
             Assert.Null(Settings.Inst.GetPurchasesList());

@@ -54,42 +54,6 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// The boot scene's Bootstrapper and the object holding Boot and App as the start scene places them, UIRoot in App's
-        /// inspector field; App.Init builds App's services, InitImpl the rest; Backend signs in to the server's stand-in.
-        /// </summary>
-        public static void StartApp(GameServer.GameServer server, Action prefabs = null)
-        {
-            NewProcess();
-            App.BackendServer = server.Url;
-            Resources.PlaceholderMade = Host.Placeholder;
-            var text = Resources.Load<TextAsset>("localization");
-            var bootstrapper = new GameObject("Bootstrapper");
-            bootstrapper.SetActive(false);
-            var loader = Host.Fill(bootstrapper.AddComponent<Bootstrapper>());
-            loader.loc = bootstrapper.AddComponent<Localization>();
-            Host.Set(loader, "localizationText", text);
-            bootstrapper.SetActive(true);
-            var boot = new GameObject("Boot");
-            boot.SetActive(false);
-            boot.AddComponent<Boot>();
-            var app = boot.AddComponent<App>();
-            app.mixer = Host.Mixer();
-            var ui = new GameObject("UIRoot").AddComponent<UIRoot>();
-            ui.transform.SetParent(boot.transform, false);
-            Host.Fill(ui);
-            foreach (var (field, value) in new (string, object)[] { ("uiRoot", ui), ("localization", text), ("androidSettings", new AppSettings { servers = new List<ServerConfig>() }) })
-                Host.Set(app, field, value);
-            prefabs?.Invoke();
-            boot.SetActive(true);
-            Engine.Frame();
-            Engine.Frame();
-            var initialized = false;
-            App.Backend.Initialized += (s, e) => initialized = true;
-            App.Backend.Initialize();
-            Pump(() => initialized, "Backend did not start");
-        }
-
-        /// <summary>
         /// The start as the host runs it (its scenes and placeholders) for a returning player, whose terms are accepted and
         /// whose tutorial is finished, up to the main menu with its map.
         /// </summary>
