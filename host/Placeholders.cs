@@ -177,6 +177,9 @@ public static partial class Host
                 tabs.Shop.tabToggle.isOn = true;
                 break;
             case UIBank bank:
+                // The tabs are one group: a tab tapped hides the others.
+                var group = (ToggleGroup)Widget(typeof(ToggleGroup), bank.transform, "tabs", 0);
+                foreach (var tab in new[] { bank.salesButton, bank.silverButton, bank.goldButton, bank.rubyButton, bank.itemsButton, bank.chestsButton }) tab.group = group;
                 // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order.
                 Widget(typeof(FreeGoldInBank), bank.panelGold.transform, "freeGold", 0);
                 Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");

@@ -52,6 +52,21 @@ namespace DrataVia.Tests
         private static void Unpaid() => TestGame.Pump(() => !App.UI.Wait.gameObject.activeSelf, "the store did not answer");
 
         [Fact]
+        public void ABankTabTappedHidesTheOthers()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            var bank = App.UI.Bank;
+            var tabs = new[] { (bank.salesButton, bank.panelSales), (bank.silverButton, bank.panelSilver), (bank.goldButton, bank.panelGold),
+                (bank.rubyButton, bank.panelRuby), (bank.itemsButton, bank.panelItems), (bank.chestsButton, bank.panelChests) };
+            foreach (var (tab, panel) in tabs)
+            {
+                Tap(tab);
+                Assert.Equal(new[] { panel }, tabs.Select(t => t.Item2).Where(p => p.activeInHierarchy));
+            }
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
         public void TheBankSellsAmmoForSilverAndAChestForGoldAndRefusesAChestThePlayerCannotPay()
         {
             TestGame.Press(UIEnums.UIMainMenu_Chests);
