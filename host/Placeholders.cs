@@ -190,8 +190,10 @@ public static partial class Host
                 var buff = Widget(typeof(UIConsumableShopItem), bank.panelItems.transform, "buff_speed", 0);
                 Set(buff, "_codeName", "buff_speed");
                 Set(buff, "_type", Enum.Parse(Get(buff, "_type").GetType(), "SpeedBuff"));
-                // The chests tab's rows, the free chest and one bought when none is left, wake when the tab is first shown.
-                foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold) })
+                // The chests tab's rows, the free chest, those bought when none is left and the VIP chest's points, wake when
+                // the tab is first shown.
+                foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold),
+                    (typeof(UIChestBuyItem), ChestsType.silver), (typeof(UIChestProgressItem), ChestsType.vip) })
                     Set(Widget(kind, bank.panelChests.transform, "chest_" + chest, 0), "_type", chest);
                 bank.panelChests.SetActive(false);
                 break;

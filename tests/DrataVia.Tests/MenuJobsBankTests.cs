@@ -170,12 +170,31 @@ namespace DrataVia.Tests
         public void AGoldChestBoughtInTheChestsTabOpensAndShowsItsRoll()
         {
             TestGame.Press(UIEnums.UIMainMenu_Chests);
-            Tap((Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(), "_buyBtn"));
+            Tap((Button)Host.Get(ChestRow(ChestsType.gold), "_buyBtn"));
             TestGame.Pump(() => Player.Chests.Gold == 1 && App.UI.ChestView.gameObject.activeInHierarchy, "the chest was not bought");
 
             TestGame.Press(UIEnums.UIChestView_OpenButton);
             TestGame.Pump(() => Player.Chests.Gold == 0 && (Player.Money.Gold == 15 || App.Backend.IsPremium), "the chest did not open");
             Assert.NotEmpty(((Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>The chests tab's row of a chest bought when none is left.</summary>
+        private static UIChestBuyItem ChestRow(ChestsType type) =>
+            App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(row => (ChestsType)Host.Get(row, "_type") == type);
+
+        [Fact]
+        public void AnOwnedSilverChestOpensFromItsRow()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.itemsButton);
+            Tap(BuyButton("chest_silver"));
+            TestGame.Pump(() => Player.Chests.Silver == 1, "the chest did not come");
+
+            Tap(App.UI.Bank.chestsButton);
+            Tap((Button)Host.Get(ChestRow(ChestsType.silver), "_openBtn"));
+            var roll = (Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt");
+            TestGame.Pump(() => Player.Chests.Silver == 0 && roll.text != "", "the chest did not open");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
