@@ -233,8 +233,18 @@ public static partial class Host
                 }
                 break;
             case UISettingsMenu settings:
-                // The graphics levels, low to high, are the toggles under their box.
+                // The graphics levels, low to high, are the toggles under their box; the slider steps through them.
                 for (var i = 0; i < 3; i++) Widget(typeof(Toggle), ((Component)Get(settings, "boxLevels")).transform, "level" + i, 0);
+                var graphics = (Slider)Get(settings, "graphicSettings");
+                (graphics.maxValue, graphics.wholeNumbers) = (2, true);
+                // A flag for each language under their box, in its group.
+                var flags = (Toggler)Get(settings, "boxFlags");
+                foreach (var language in Enum.GetValues(typeof(LocLang)).Cast<LocLang>().Where(l => l != LocLang.unknown))
+                {
+                    var flag = Widget(typeof(UILangFlag), flags.transform, language.ToString(), 0, typeof(Toggle));
+                    Set(flag, "language", language);
+                    ((Component)flag).GetComponent<Toggle>().group = flags;
+                }
                 break;
         }
     }

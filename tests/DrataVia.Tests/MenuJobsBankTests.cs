@@ -256,6 +256,31 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
+        [Fact]
+        public void GraphicsLevelTwoAndALanguagePickedByItsFlagAreKeptOnTheNextStart()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            var graphics = (Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "graphicSettings");
+            Tap(graphics, 0);
+            Tap(graphics, 2);
+            Tap(Flag(LocLang.ru));
+            Assert.Equal("Уровень 1", App.UI.PlayerHeader.rank.text);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+
+            Engine.Reset();
+            TestGame.StartMenu(Server);
+            Assert.Equal(2, QualitySettings.currentLevel);
+            Assert.Equal("Уровень 1", App.UI.PlayerHeader.rank.text);
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            Assert.Equal(2, ((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "graphicSettings")).value);
+            Assert.True(Flag(LocLang.ru).isOn);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>The settings' flag of the language.</summary>
+        private static Toggle Flag(LocLang language) => ((Component)Host.Get(Host.Get(App.UI, "settingsMenu"), "boxFlags"))
+            .GetComponentsInChildren<UILangFlag>(true).Single(flag => flag.Language == language).GetComponent<Toggle>();
+
         /// <summary>Drags a slider to the value: only when shown.</summary>
         private static void Tap(Slider slider, float value)
         {

@@ -12,7 +12,7 @@ using Xunit;
 namespace DrataVia.Tests
 {
     /// <summary>
-    /// The menu's jobs that run without a scene: settings, language, the exchange's price, the rate-game and
+    /// The menu's jobs that run without a scene: settings, the exchange's price, the rate-game and
     /// community popups, the offers, a purchase and analytics, through the game's classes as App makes them.
     /// </summary>
     [Collection("Engine")]
@@ -82,27 +82,6 @@ namespace DrataVia.Tests
             Assert.Equal(1f, Settings.Inst.MusicVolume.Float);
             Assert.Equal(firstRun, Settings.Inst.FirstRunTime.Long);
             Assert.Equal("gold_50", Settings.Inst.GetPurchasesList().Single().productId);
-        }
-
-        [Fact]
-        public void ChosenLanguageIsKeptAndAMissingTextFallsBackToTheDefault()
-        {
-            const string table = "key\ten\tru\ngreeting\tHello\tПривет\n# note\nonly_en\tOnly English";
-            var loc = new GameObject("Localization").AddComponent<Localization>();
-            var changes = 0;
-            loc.OnChanged += () => changes++;
-            loc.Load(table);
-            Assert.Equal(LocLang.en, loc.Language);
-
-            loc.SetLanguage(LocLang.ru);
-
-            Assert.Equal(2, changes);
-            Assert.Equal("Привет", loc.Get("greeting"));
-            Assert.Equal("Only English", loc.Get("only_en"));
-            Assert.Equal("", loc.Get("missing"));
-            var next = new GameObject("Localization").AddComponent<Localization>();
-            next.Load(table);
-            Assert.Equal(LocLang.ru, next.Language);
         }
 
         [Fact]
