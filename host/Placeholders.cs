@@ -177,6 +177,9 @@ public static partial class Host
                 tabs.Shop.tabToggle.isOn = true;
                 break;
             case UIBank bank:
+                // The tabs are one group: a tab tapped hides the others.
+                var group = (ToggleGroup)Widget(typeof(ToggleGroup), bank.transform, "tabs", 0);
+                foreach (var tab in new[] { bank.salesButton, bank.silverButton, bank.goldButton, bank.rubyButton, bank.itemsButton, bank.chestsButton }) tab.group = group;
                 // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order.
                 Widget(typeof(FreeGoldInBank), bank.panelGold.transform, "freeGold", 0);
                 Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");
@@ -187,8 +190,10 @@ public static partial class Host
                 var buff = Widget(typeof(UIConsumableShopItem), bank.panelItems.transform, "buff_speed", 0);
                 Set(buff, "_codeName", "buff_speed");
                 Set(buff, "_type", Enum.Parse(Get(buff, "_type").GetType(), "SpeedBuff"));
-                // The chests tab's rows, the free chest and one bought when none is left, wake when the tab is first shown.
-                foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold) })
+                // The chests tab's rows, the free chest, those bought when none is left and the VIP chest's points, wake when
+                // the tab is first shown.
+                foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold),
+                    (typeof(UIChestBuyItem), ChestsType.silver), (typeof(UIChestProgressItem), ChestsType.vip) })
                     Set(Widget(kind, bank.panelChests.transform, "chest_" + chest, 0), "_type", chest);
                 bank.panelChests.SetActive(false);
                 break;
@@ -228,8 +233,18 @@ public static partial class Host
                 }
                 break;
             case UISettingsMenu settings:
-                // The graphics levels, low to high, are the toggles under their box.
+                // The graphics levels, low to high, are the toggles under their box; the slider steps through them.
                 for (var i = 0; i < 3; i++) Widget(typeof(Toggle), ((Component)Get(settings, "boxLevels")).transform, "level" + i, 0);
+                var graphics = (Slider)Get(settings, "graphicSettings");
+                (graphics.maxValue, graphics.wholeNumbers) = (2, true);
+                // A flag for each language under their box, in its group.
+                var flags = (Toggler)Get(settings, "boxFlags");
+                foreach (var language in Enum.GetValues(typeof(LocLang)).Cast<LocLang>().Where(l => l != LocLang.unknown))
+                {
+                    var flag = Widget(typeof(UILangFlag), flags.transform, language.ToString(), 0, typeof(Toggle));
+                    Set(flag, "language", language);
+                    ((Component)flag).GetComponent<Toggle>().group = flags;
+                }
                 break;
         }
     }

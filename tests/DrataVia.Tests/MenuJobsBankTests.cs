@@ -52,6 +52,21 @@ namespace DrataVia.Tests
         private static void Unpaid() => TestGame.Pump(() => !App.UI.Wait.gameObject.activeSelf, "the store did not answer");
 
         [Fact]
+        public void ABankTabTappedHidesTheOthers()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            var bank = App.UI.Bank;
+            var tabs = new[] { (bank.salesButton, bank.panelSales), (bank.silverButton, bank.panelSilver), (bank.goldButton, bank.panelGold),
+                (bank.rubyButton, bank.panelRuby), (bank.itemsButton, bank.panelItems), (bank.chestsButton, bank.panelChests) };
+            foreach (var (tab, panel) in tabs)
+            {
+                Tap(tab);
+                Assert.Equal(new[] { panel }, tabs.Select(t => t.Item2).Where(p => p.activeInHierarchy));
+            }
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
         public void TheBankSellsAmmoForSilverAndAChestForGoldAndRefusesAChestThePlayerCannotPay()
         {
             TestGame.Press(UIEnums.UIMainMenu_Chests);
@@ -140,12 +155,31 @@ namespace DrataVia.Tests
         public void AGoldChestBoughtInTheChestsTabOpensAndShowsItsRoll()
         {
             TestGame.Press(UIEnums.UIMainMenu_Chests);
-            Tap((Button)Host.Get(App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(), "_buyBtn"));
+            Tap((Button)Host.Get(ChestRow(ChestsType.gold), "_buyBtn"));
             TestGame.Pump(() => Player.Chests.Gold == 1 && App.UI.ChestView.gameObject.activeInHierarchy, "the chest was not bought");
 
             TestGame.Press(UIEnums.UIChestView_OpenButton);
             TestGame.Pump(() => Player.Chests.Gold == 0 && (Player.Money.Gold == 15 || App.Backend.IsPremium), "the chest did not open");
             Assert.NotEmpty(((Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt")).text);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>The chests tab's row of a chest bought when none is left.</summary>
+        private static UIChestBuyItem ChestRow(ChestsType type) =>
+            App.UI.Bank.GetComponentsInChildren<UIChestBuyItem>().Single(row => (ChestsType)Host.Get(row, "_type") == type);
+
+        [Fact]
+        public void AnOwnedSilverChestOpensFromItsRow()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Chests);
+            Tap(App.UI.Bank.itemsButton);
+            Tap(BuyButton("chest_silver"));
+            TestGame.Pump(() => Player.Chests.Silver == 1, "the chest did not come");
+
+            Tap(App.UI.Bank.chestsButton);
+            Tap((Button)Host.Get(ChestRow(ChestsType.silver), "_openBtn"));
+            var roll = (Text)Host.Get(App.UI.ChestView, "_resultSpecialValueTxt");
+            TestGame.Pump(() => Player.Chests.Silver == 0 && roll.text != "", "the chest did not open");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -206,6 +240,31 @@ namespace DrataVia.Tests
             Assert.Equal(0.6f, Settings.Inst.MusicVolume.Float, 3);
             Assert.True(Host.Failed == null, Host.Failed);
         }
+
+        [Fact]
+        public void GraphicsLevelTwoAndALanguagePickedByItsFlagAreKeptOnTheNextStart()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            var graphics = (Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "graphicSettings");
+            Tap(graphics, 0);
+            Tap(graphics, 2);
+            Tap(Flag(LocLang.ru));
+            Assert.Equal("Уровень 1", App.UI.PlayerHeader.rank.text);
+            TestGame.Press(UIEnums.UISettingsMenu_btnClose);
+
+            Engine.Reset();
+            TestGame.StartMenu(Server);
+            Assert.Equal(2, QualitySettings.currentLevel);
+            Assert.Equal("Уровень 1", App.UI.PlayerHeader.rank.text);
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            Assert.Equal(2, ((Slider)Host.Get(Host.Get(App.UI, "settingsMenu"), "graphicSettings")).value);
+            Assert.True(Flag(LocLang.ru).isOn);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        /// <summary>The settings' flag of the language.</summary>
+        private static Toggle Flag(LocLang language) => ((Component)Host.Get(Host.Get(App.UI, "settingsMenu"), "boxFlags"))
+            .GetComponentsInChildren<UILangFlag>(true).Single(flag => flag.Language == language).GetComponent<Toggle>();
 
         /// <summary>Drags a slider to the value: only when shown.</summary>
         private static void Tap(Slider slider, float value)
