@@ -30,7 +30,8 @@ public static partial class Host
 
     public static int Main(string[] args)
     {
-        using (var server = new GameServer.GameServer().Start())
+        // The server's accounts beside the game's settings, so a relaunch signs the same player in.
+        using (var server = new GameServer.GameServer(0, Application.persistentDataPath).Start())
         {
             Start(server);
             Run(args.Length > 0 ? int.Parse(args[0]) : int.MaxValue, true);

@@ -1,6 +1,6 @@
 // Stands in for the game's REST server: an HTTP server on 127.0.0.1 that signs players in, serves the static
-// data it ships (static_data.json), keeps each player's document and runs their actions with the game's own
-// rules (Common.Models, Warship.Models) on its copy. Its receipt check answers unpaid unless a test's own call
+// data it ships (static_data.json), keeps each player's account (in memory, or in a folder's accounts.json from one
+// start to the next) and runs their actions with the game's own rules (Common.Models, Warship.Models) on its copy. Its receipt check answers unpaid unless a test's own call
 // (MarkReceiptPaid) says otherwise.
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace GameServer
 {
     /// <summary>
     /// The game's server on http://127.0.0.1:{Port}/. The port is the one given, else DRATAVIA_SERVER_PORT,
-    /// else a free one.
+    /// else a free one. Given a folder, its accounts.json keeps the accounts: read at Start, written after each request.
     /// </summary>
     public class GameServer : IDisposable
     {
@@ -51,8 +51,9 @@ namespace GameServer
         private readonly Dictionary<string, Account> _battles = new Dictionary<string, Account>();
         private readonly System.Random _random = new System.Random();
 
-        public GameServer(int port = 0)
+        public GameServer(int port = 0, string folder = null)
         {
+            Folder = folder;
             Port = port > 0 ? port : int.TryParse(Environment.GetEnvironmentVariable(PortVariable), out var set) ? set : FreePort();
             _staticJson = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "static_data.json"));
             _static.Load(_staticJson);
@@ -62,10 +63,25 @@ namespace GameServer
 
         public int Port { get; }
 
+        /// <summary>Where the accounts file is kept; null: the accounts live in memory only.</summary>
+        public string Folder { get; }
+
+        private string AccountsFile => Path.Combine(Folder, "accounts.json");
+
         public string Url => $"http://127.0.0.1:{Port}/";
 
         public GameServer Start()
         {
+            if (Folder != null && File.Exists(AccountsFile))
+            {
+                foreach (var saved in JArray.Parse(File.ReadAllText(AccountsFile)))
+                {
+                    var account = new Account(new PlayerData(_static), null);
+                    JsonConvert.PopulateObject(saved.ToString(), account);
+                    _accounts.Add(account);
+                }
+            }
+
             _listener.Start();
             Task.Run(Serve);
             return this;
@@ -101,6 +117,7 @@ namespace GameServer
                     FinishTime = account.Player.Now
                 };
                 account.Player.Transaction<List<Warship.Runtime.IO.BattleStoreResult>>("battleResults", results => (results ?? new List<Warship.Runtime.IO.BattleStoreResult>()).Append(result).ToList());
+                Save();
             }
         }
 
@@ -136,6 +153,7 @@ namespace GameServer
                     lock (_accounts)
                     {
                         (status, answer) = Answer(context.Request.HttpMethod, context.Request.Url.AbsolutePath.Trim('/'), body, token);
+                        Save();
                     }
                 }
                 catch (Exception e)
@@ -149,6 +167,13 @@ namespace GameServer
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
+        }
+
+        private void Save()
+        {
+            if (Folder == null) return;
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(AccountsFile, JsonConvert.SerializeObject(_accounts));
         }
 
         private (int, string) Answer(string method, string path, string body, string token)

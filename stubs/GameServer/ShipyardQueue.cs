@@ -7,6 +7,7 @@ using System.Linq;
 using Common.Client.Data;
 using Common.Models.Price;
 using Common.Models.Reward;
+using Newtonsoft.Json;
 using Warship.Models.State.ShipState;
 using Warship.Rest.Contracts.Responses.Queue;
 using Warship.Rest.Contracts.Responses.Shipyards;
@@ -16,18 +17,18 @@ namespace GameServer
 {
     /// <summary>
     /// Answers api/Queue/...: sync, migrate, buySlot, rentSlot, {configId}/enqueue, {operationId}/dequeue,
-    /// {operationId}/skipByGold, {operationId}/skipByAdv, {shipId}/buySparePart.
+    /// {operationId}/skipByGold, {operationId}/skipByAdv, {shipId}/buySparePart. Its state is kept with the account.
     /// </summary>
     public class ShipyardQueue
     {
         private readonly PlayerData _player;
-        private readonly List<OperationState> _operations = new List<OperationState>();
-        private readonly Dictionary<Guid, DateTime> _ready = new Dictionary<Guid, DateTime>();
-        private readonly Dictionary<Guid, int> _progress = new Dictionary<Guid, int>();
-        private int _woods;
-        private int _experience;
-        private int _boughtSlots;
-        private int _processLimit = 1;
+        [JsonProperty] private readonly List<OperationState> _operations = new List<OperationState>();
+        [JsonProperty] private readonly Dictionary<Guid, DateTime> _ready = new Dictionary<Guid, DateTime>();
+        [JsonProperty] private readonly Dictionary<Guid, int> _progress = new Dictionary<Guid, int>();
+        [JsonProperty] private int _woods;
+        [JsonProperty] private int _experience;
+        [JsonProperty] private int _boughtSlots;
+        [JsonProperty] private int _processLimit = 1;
         private int? _shipBought;
 
         public ShipyardQueue(PlayerData player)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -65,18 +66,33 @@ namespace DrataVia.Tests
         [Fact]
         public void AReturningPlayerRestsOnTheMainMenuWithTheMapAndTheMoney()
         {
-            // What a finished tutorial leaves in the settings.
-            new TutorialProgress().CurrentStep = TutorialEnums.Finished;
-            Host.Start(Server);
+            // An earlier start in the same folder, whose player took the daily gift.
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            string id;
+            int silver;
+            using (var earlier = new GameServer.GameServer(0, folder).Start())
+            {
+                TestGame.StartMenuSynced(earlier);
+                TestGame.Press(UIEnums.UIDailyPanel_OnTake);
+                TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Silver > 500, "the daily gift did not come");
+                (id, silver) = (App.Backend.PlayerData.Player.Id, App.Backend.PlayerData.Player.Money.Silver);
+            }
+
+            // The relaunch, a new process: a new server on the same folder, the store not started yet.
+            Engine.Reset();
+            App.purchaserInitSuccess = false;
+            using var relaunch = new GameServer.GameServer(0, folder).Start();
+            Host.Start(relaunch);
             Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);
             for (var i = 0; i < 100; i++) Host.Frame();
 
             Assert.True(Host.Failed == null, Host.Failed);
             Assert.False(App.TutorialHandler.IsActive);
+            Assert.Equal(id, App.Backend.PlayerData.Player.Id);
             var money = App.UI.UIMoneyMain;
             Assert.True(money.gameObject.activeInHierarchy);
-            // The silver the server holds for a new player.
-            Assert.Equal("500", ((UnityEngine.UI.Text)Host.Get(money, "_silverCount")).text);
+            Assert.Equal(silver.ToString(), ((UnityEngine.UI.Text)Host.Get(money, "_silverCount")).text);
+            Assert.False(App.UI.DailyPanel.gameObject.activeInHierarchy);
         }
     }
 }
