@@ -80,7 +80,7 @@ namespace DrataVia.Tests
 
             // The relaunch, a new process: a new server on the same folder, the store not started yet.
             Engine.Reset();
-            App.purchaserInitSuccess = false;
+            TestGame.NewProcess();
             using var relaunch = new GameServer.GameServer(0, folder).Start();
             Host.Start(relaunch);
             Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);

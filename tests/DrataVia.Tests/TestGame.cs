@@ -43,10 +43,11 @@ namespace DrataVia.Tests
     {
         /// <summary>
         /// One App a process, as in the game: the static events that an earlier test's App, Match and PlayersHolder
-        /// joined are let go.
+        /// joined are let go, and the store is not started yet.
         /// </summary>
         public static void NewProcess()
         {
+            App.purchaserInitSuccess = false;
             Ship.ShipSpawned = null;
             PhotonNetwork.OnEventCall = null;
             foreach (var (type, name) in new[] { (typeof(Player), nameof(Player.SpawnedPlayer)), (typeof(MatchEvent), nameof(MatchEvent.SpawnedEvent)), (typeof(MatchEvent), nameof(MatchEvent.DespawnedEvent)) })
