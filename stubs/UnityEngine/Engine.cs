@@ -38,7 +38,8 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance(FrameTime);
-            while (Posted.TryDequeue(out var posted)) posted();
+            // What was posted before the frame began: what those post runs on the next frame.
+            for (var count = Posted.Count; count > 0 && Posted.TryDequeue(out var posted); count--) posted();
             SceneManager.RunPending();
             foreach (var behaviour in Live())
                 if (Started.Add(behaviour)) Call(behaviour, "Start", null, true);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -84,6 +85,35 @@ namespace DrataVia.Tests
             Type(field, "");
             Engine.Frame();
             Assert.Equal("Blackbeard", Player.Name);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheProfilesGoogleLinkAnswersAFailedSignInAndTheNextFramesRun()
+        {
+            TestGame.Press(UIEnums.UIPlayerHeader_ShowProfile);
+            // A new device's setting holds the account linked: the first press unlinks it.
+            TestGame.Press(UIEnums.UIPlayerStats_Account);
+            // The game asks again on each failed sign-in; a second answer in one frame would keep that frame from ending.
+            var answered = new List<int>();
+            Application.LogCallback failed = (text, stack, type) =>
+            {
+                if (text != "Backend: Google Auth Failed") return;
+                Assert.DoesNotContain(Engine.FrameCount, answered);
+                answered.Add(Engine.FrameCount);
+            };
+            Application.logMessageReceived += failed;
+            try
+            {
+                TestGame.Press(UIEnums.UIPlayerStats_Account);
+                for (var i = 0; i < 3; i++) Engine.Frame();
+            }
+            finally
+            {
+                Application.logMessageReceived -= failed;
+            }
+            Assert.Equal(4, answered.Count);
+            Assert.True(App.UI.PlayerStats.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
