@@ -83,8 +83,8 @@ public static partial class Host
             });
             go.SetActive(true);
         });
-        // The menu's map: the bay, with the slots its code places the ship and the camera in.
-        SceneManager.Register("Map_Bay_001", () => Fill(new GameObject("Map_Bay_001").AddComponent<MapMenu>()));
+        // The menu's map: the bay, with the slots its code places the ship and the camera in, and its two waters.
+        SceneManager.Register("Map_Bay_001", () => Widget(typeof(WaterChooser), Fill(new GameObject("Map_Bay_001").AddComponent<MapMenu>()).transform, "water", 0));
         foreach (var map in Enum.GetNames(typeof(MapsBattle)).Where(m => m != nameof(MapsBattle.Count)))
             SceneManager.Register(map, () => BattleMap(map));
         SceneManager.LoadScene("Boot");

@@ -279,8 +279,8 @@ public static partial class Host
 
     /// <summary>
     /// A battle map's scene without its art: the teams' spawn points facing each other across the middle, the bots'
-    /// waypoints around it, and the tutorial's markers, hidden until their steps show them: areas the ship sails into
-    /// and ones the camera looks at.
+    /// waypoints around it, the sea's two waters, and the tutorial's markers, hidden until their steps show them: areas
+    /// the ship sails into and ones the camera looks at.
     /// </summary>
     static void BattleMap(string name)
     {
@@ -298,6 +298,8 @@ public static partial class Host
         // The sea, on the Water layer, which the aim's ray meets.
         var sea = (BoxCollider)Widget(typeof(BoxCollider), go.transform, "sea", 0);
         (sea.size, sea.isTrigger, sea.gameObject.layer) = (new Vector3(2000, 0, 2000), true, 4);
+        // Its fancy and simple water, which the settings' toggle switches.
+        Widget(typeof(WaterChooser), go.transform, "water", 0);
         foreach (var corner in new[] { new Vector3(-250, 0, -250), new Vector3(250, 0, -250), new Vector3(250, 0, 250), new Vector3(-250, 0, 250) })
             ((Transform)Widget(typeof(Transform), (Transform)Get(map, "botWaypointsParent"), "waypoint", 0)).position = corner;
         // The tutorial's shore off the right of the players' row, which its step 10 measures to place the enemy in range.

@@ -222,6 +222,22 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
+        [Fact]
+        public void TheWaterToggleSwitchesTheMapsWaterAndIsSaved()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_Settings);
+            var toggle = (Toggle)Host.Get(Host.Get(App.UI, "settingsMenu"), "goodWater");
+            var good = !toggle.isOn;
+            Assert.True(toggle.gameObject.activeInHierarchy);
+            toggle.isOn = good;
+
+            var water = UnityEngine.Object.FindObjectOfType<WaterChooser>();
+            Assert.Equal(good, ((GameObject)Host.Get(water, "FancyWater")).activeSelf);
+            Assert.Equal(!good, ((GameObject)Host.Get(water, "SimpleWater")).activeSelf);
+            Assert.Equal(good, Settings.Inst.GoodWater.Bool);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
         /// <summary>Drags a slider to the value: only when shown.</summary>
         private static void Tap(Slider slider, float value)
         {
