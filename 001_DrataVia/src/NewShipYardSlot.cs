@@ -4,9 +4,9 @@ using UnityEngine.UI;
 using Warship.Rest.Contracts.Responses.Queue;
 
 /// <summary>
-/// A slot of the shipyard's queues: a ship's spare part (or wood, ship -1) waiting, being made or ready to take;
-/// an empty slot (ship -2), open or locked until a shipyard level; or the trying frame, the part that "set" would put
-/// in the queue at its cost.
+/// A slot of the shipyard's queues: a ship's spare part (or wood, ship -1) waiting, being made (skipped for gold or
+/// for an ad) or ready to take; an empty slot (ship -2), open or locked until a shipyard level; or the trying frame,
+/// the part that "set" would put in the queue at its cost.
 /// </summary>
 public class NewShipYardSlot : MonoBehaviour
 {
@@ -20,6 +20,8 @@ public class NewShipYardSlot : MonoBehaviour
     [SerializeField] private GameObject selectedFrame;
     public Button set;
     public Button take;
+    public Button skipForGold;
+    public Button skipForAds;
 
     public int shipId { get; private set; }
     public bool isTryingFrame { get; private set; }
@@ -57,8 +59,12 @@ public class NewShipYardSlot : MonoBehaviour
         }
         set.gameObject.SetActive(isTryingFrame);
         take.gameObject.SetActive(state != null && state.State == QueueOperationState.Complete);
+        skipForGold.gameObject.SetActive(state != null && state.State == QueueOperationState.Processing);
+        skipForAds.gameObject.SetActive(state != null && state.State == QueueOperationState.Processing);
         set.onClick.AddListener(() => yard.Enqueue(shipId));
         take.onClick.AddListener(() => yard.Dequeue(shipId));
+        skipForGold.onClick.AddListener(() => yard.SkipForGold(shipId));
+        skipForAds.onClick.AddListener(() => yard.SkipForAds(shipId));
         isSelected = false;
     }
 }

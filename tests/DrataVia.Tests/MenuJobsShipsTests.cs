@@ -141,6 +141,25 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
+        [Fact]
+        public void APartInProductionIsSkippedForGold()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_ShipYard, 1);
+            var yard = App.UI.NewUiShipYard;
+            Settle(yard);
+            PressCard(yard, 1);
+            Set(yard);
+            Settle(yard);
+            Click(Production(yard).skipForGold);
+            TestGame.Pump(() => Player.Money.Gold == 15, "the skip's gold was not spent");
+            Settle(yard);
+
+            Assert.True(Production(yard).take.gameObject.activeInHierarchy, "the skipped part cannot be taken");
+            Assert.False(Production(yard).skipForGold.gameObject.activeInHierarchy);
+            Assert.Equal(15, Player.Money.Gold);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
         /// <summary>
         /// The Shop tab's row of the ship, its shards button and the ship's parts screen, with its price read. The list is
         /// made when its tab is chosen, which the menu does before the shipyard's static data comes: the tab is chosen again.
@@ -189,6 +208,10 @@ namespace DrataVia.Tests
         /// <summary>The set button of the queue's trying frame.</summary>
         private static void Set(NewUIShipYard yard) =>
             Click(yard.parentForQueueSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.isTryingFrame).set);
+
+        /// <summary>The production slot of ship 1's part.</summary>
+        private static NewShipYardSlot Production(NewUIShipYard yard) =>
+            yard.parentForProductionSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.shipId == 1);
 
         /// <summary>The shipyard syncs a few times after each change; a user waits for it to rest.</summary>
         private static void Settle(NewUIShipYard yard)
