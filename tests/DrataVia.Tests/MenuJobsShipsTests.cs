@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -88,6 +89,35 @@ namespace DrataVia.Tests
         }
 
         [Fact]
+        public void TheProfilesGoogleLinkAnswersAFailedSignInAndTheNextFramesRun()
+        {
+            TestGame.Press(UIEnums.UIPlayerHeader_ShowProfile);
+            // A new device's setting holds the account linked: the first press unlinks it.
+            TestGame.Press(UIEnums.UIPlayerStats_Account);
+            // The game asks again on each failed sign-in; a second answer in one frame would keep that frame from ending.
+            var answered = new List<int>();
+            Application.LogCallback failed = (text, stack, type) =>
+            {
+                if (text != "Backend: Google Auth Failed") return;
+                Assert.DoesNotContain(Engine.FrameCount, answered);
+                answered.Add(Engine.FrameCount);
+            };
+            Application.logMessageReceived += failed;
+            try
+            {
+                TestGame.Press(UIEnums.UIPlayerStats_Account);
+                for (var i = 0; i < 3; i++) Engine.Frame();
+            }
+            finally
+            {
+                Application.logMessageReceived -= failed;
+            }
+            Assert.Equal(4, answered.Count);
+            Assert.True(App.UI.PlayerStats.gameObject.activeInHierarchy);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
         public void TheShipyardQueuesTwoItemsAndRefusesOneForTooLittleSilver()
         {
             TestGame.Press(UIEnums.UIMainMenu_ShipYard, 1);
@@ -108,6 +138,25 @@ namespace DrataVia.Tests
             Settle(yard);
             Assert.Equal(440, Player.Money.Silver);
             Assert.Equal(2, yard.LastResponse.Operations.Count);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void APartInProductionIsSkippedForGold()
+        {
+            TestGame.Press(UIEnums.UIMainMenu_ShipYard, 1);
+            var yard = App.UI.NewUiShipYard;
+            Settle(yard);
+            PressCard(yard, 1);
+            Set(yard);
+            Settle(yard);
+            Click(Production(yard).skipForGold);
+            TestGame.Pump(() => Player.Money.Gold == 15, "the skip's gold was not spent");
+            Settle(yard);
+
+            Assert.True(Production(yard).take.gameObject.activeInHierarchy, "the skipped part cannot be taken");
+            Assert.False(Production(yard).skipForGold.gameObject.activeInHierarchy);
+            Assert.Equal(15, Player.Money.Gold);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -159,6 +208,10 @@ namespace DrataVia.Tests
         /// <summary>The set button of the queue's trying frame.</summary>
         private static void Set(NewUIShipYard yard) =>
             Click(yard.parentForQueueSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.isTryingFrame).set);
+
+        /// <summary>The production slot of ship 1's part.</summary>
+        private static NewShipYardSlot Production(NewUIShipYard yard) =>
+            yard.parentForProductionSlots.GetComponentsInChildren<NewShipYardSlot>().Single(s => s.shipId == 1);
 
         /// <summary>The shipyard syncs a few times after each change; a user waits for it to rest.</summary>
         private static void Settle(NewUIShipYard yard)
