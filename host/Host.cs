@@ -14,6 +14,8 @@ using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Warship.Models.Builders;
+using Warship.Runtime.Entity;
+using Warship.Runtime.Utils;
 using Object = UnityEngine.Object;
 using Stopwatch = System.Diagnostics.Stopwatch;
 
@@ -46,10 +48,16 @@ public static partial class Host
         Application.version = "1.0.1";
         Application.logMessageReceived -= Log;
         Application.logMessageReceived += Log;
+        // The game's rules on the server's side: a player's ships from its document on the server's copy, the bots as the
+        // game draws a mode's fleet (the static data's one map: the rooms' maps are the build's scenes), and the hits and
+        // flights of the game's world (ActionController.Hit, Shoot).
         PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
-            id => BattleEntityBuilder.MakeBotShipEntity(null, id, () => 0, () => 0, 0, 0, 0),
+            token => server.ReadBattlePlayer(token, player => player.Player.Ships.Keys.Select(id => (id, ship: BattleEntityBuilder.MakeShipEntity(player, id)))
+                .Where(s => s.ship != null).ToDictionary(s => s.id, s => s.ship)),
+            mode => BattleEntityBuilder.MakeBattleData(null, App.Backend.Maps.Keys.First(), mode).Fleet.SelectMany(ships => ships).Select(ship => ship.Ship).ToList(),
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
-            type => App.Backend.GetBallSpeed(type),
+            (ship, ammo, part, distance) => new PlayerEntity(ship).GetDamage(ammo, App.Backend.CannonballTypes.GetMainRatio(ammo, part) * App.Backend.CannonballTypes.GetDistanceRatio(ammo, ship, distance)),
+            (ammo, ship) => App.Backend.CannonballTypes.GetTtl(ammo, ship),
             server.StoreBattleResult);
         var localization = Resources.Load<TextAsset>("localization");
         Resources.PlaceholderMade = Placeholder;

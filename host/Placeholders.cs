@@ -137,6 +137,16 @@ public static partial class Host
                 foreach (var team in new[] { "myTeam", "enemyTeam" })
                     for (var i = 0; i < 6; i++) Widget(typeof(UIMatchShip), (Transform)Get(match, team), "ship" + i, 0);
                 break;
+            case UIChooseShip choose:
+                // An item for each ship a player may own and be offered, with an icon for each class it shows; its mark of a
+                // sunk ship hidden.
+                for (var i = 0; i < Templates.Count(); i++)
+                {
+                    var item = (UIChooseShipItem)Widget(typeof(UIChooseShipItem), choose.transform, "ship" + i, 0);
+                    Set(item, "classOfShip", new[] { new Sprite(), new Sprite(), new Sprite() });
+                    item.deathShip.SetActive(false);
+                }
+                break;
             case UIMiniShip mini:
                 // An icon for each ship category, in ShipCategory's order.
                 Set(mini, "shipTypes", Enum.GetValues(typeof(Warship.PhotonPlugin.Common.ShipCategory)).Cast<object>().Select(_ => new Sprite()).ToList());

@@ -104,6 +104,18 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// What the battle's server reads of the player it knows by the battle token, on the server's copy of the
+        /// player's document; the default for a token not given out.
+        /// </summary>
+        public T ReadBattlePlayer<T>(string battleToken, Func<PlayerData, T> read)
+        {
+            lock (_accounts)
+            {
+                return battleToken != null && _battles.TryGetValue(battleToken, out var account) ? read(account.Player) : default;
+            }
+        }
+
         private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);

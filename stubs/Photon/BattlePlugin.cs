@@ -2,8 +2,8 @@
 // to actor 0 (entered with the battle token, ready, the chosen ship, shots, hits, consumables) and the actors' leaving
 // with the contract's battle events (gathering, ship choice, spawns, loading, start with its bots, health, destroy,
 // stats, consumables, leave, finish) in the order the game's Match expects, keeping each ship's health with the common
-// ship entities. Timings come from the room's properties; the ships and consumables from the host that plugs it in
-// (PhotonServer.PluginFactory = room => new BattlePlugin(...)).
+// ship entities. Timings come from the room's properties; the ships, the bots, the consumables, the balls' flight and
+// damage from the host that plugs it in (PhotonServer.PluginFactory = room => new BattlePlugin(...)).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,12 +19,13 @@ namespace InProcessPhoton
 {
     /// <summary>
     /// One battle: the first entered player starts the gathering (GatheringTime); then bots fill the room up to
-    /// MaxPlayers (a tutorial room: one bot) and every player is offered its ship ("ship" property) for LoadingTime seconds; the spawns and the
+    /// MaxPlayers (a tutorial room: one bot), sailing the room's mode's fleet in turn, and every player is offered the
+    /// ships it can sail for LoadingTime seconds; the spawns and the
     /// loading follow once all have chosen, the start once all are ready (or LoadingTime is up), and the finish after
     /// StartTime + MatchTime or as soon as a team has no ship left to sail. With MultiSpawn a sunk player is offered its
-    /// ship again. A hit deals the gun's damage, full up to its effective range and down to none at its maximum range,
-    /// and needs a shot of that ammo whose ball still flies (its range over the ball's speed, as the game's GunsEntity
-    /// keeps it; a hull hit spends the shot; a ball that tears the sails flies on).
+    /// ships again. A hit deals the damage the host's rules give, and needs a shot of that ammo whose ball still flies
+    /// (its flight time by the host's rules, as the game's GunsEntity keeps it; a hull hit spends the shot; a ball that
+    /// tears the sails flies on).
     /// </summary>
     public sealed class BattlePlugin : IRoomPlugin
     {
@@ -44,16 +45,20 @@ namespace InProcessPhoton
             public int Index;
             public int ShipId;
             public ShipEntity Ship;
+            /// <summary>The ships offered to a player, by id; a bot's one ship.</summary>
+            public Dictionary<int, ShipEntity> Ships;
             public bool Alive, Chosen, Ready, Left;
             public int Damage, Kills;
             public string Token;
             public bool Reported;
         }
 
-        private readonly Func<int, ShipEntity> _ships;
+        private readonly Func<string, Dictionary<int, ShipEntity>> _ships;
+        private readonly Func<int, List<ShipEntity>> _fleet;
         private readonly Func<ConsumeType, (int Amount, int Duration)> _consumables;
         private readonly List<Fighter> _fighters = new List<Fighter>();
-        private readonly Func<CannonballType, int> _ballSpeed;
+        private readonly Func<CannonballType, ShipEntity, int> _flight;
+        private readonly Func<ShipEntity, CannonballType, PartType, short, int> _damage;
         private readonly Action<string, int, int, int, int, bool> _results;
         /// <summary>Each shot's end of flight (server time), in firing order.</summary>
         private readonly Dictionary<(byte, CannonballType), Queue<int>> _shots = new Dictionary<(byte, CannonballType), Queue<int>>();
@@ -62,17 +67,21 @@ namespace InProcessPhoton
         private object _timer;
         private int _gatheringEnd;
 
-        /// <param name="ships">The ship of a ship id, as the static data holds it.</param>
+        /// <param name="ships">The ships a player (by the battle token it entered with) can sail, by id.</param>
+        /// <param name="fleet">The bots' ships of a mode.</param>
         /// <param name="consumables">A consumable's restored amount and its duration in seconds.</param>
-        /// <param name="ballSpeed">A ball's speed by its ammo; without it a ball flies for ever.</param>
+        /// <param name="damage">A hit's damage: the shooter's ship, the ammo, the part hit and the shot's distance.</param>
+        /// <param name="flight">A ball's flight time in milliseconds by its ammo and ship; without it a ball flies for ever.</param>
         /// <param name="results">Told a player's result once the battle is over for the player (sunk for good, left, or
         /// the finish): the battle token, the ship, the room's mode, damage, kills and win.</param>
-        public BattlePlugin(Func<int, ShipEntity> ships, Func<ConsumeType, (int Amount, int Duration)> consumables, Func<CannonballType, int> ballSpeed = null,
-            Action<string, int, int, int, int, bool> results = null)
+        public BattlePlugin(Func<string, Dictionary<int, ShipEntity>> ships, Func<int, List<ShipEntity>> fleet, Func<ConsumeType, (int Amount, int Duration)> consumables,
+            Func<ShipEntity, CannonballType, PartType, short, int> damage, Func<CannonballType, ShipEntity, int> flight = null, Action<string, int, int, int, int, bool> results = null)
         {
             _ships = ships;
+            _fleet = fleet;
             _consumables = consumables;
-            _ballSpeed = ballSpeed;
+            _damage = damage;
+            _flight = flight;
             _results = results;
         }
 
@@ -80,8 +89,10 @@ namespace InProcessPhoton
         {
             if (fighter.Actor == 0 || fighter.Reported) return;
             fighter.Reported = true;
-            _results?.Invoke(fighter.Token, fighter.ShipId, _room.CustomProperties["mode"] is int mode ? mode : 0, fighter.Damage, fighter.Kills, win);
+            _results?.Invoke(fighter.Token, fighter.ShipId, Mode, fighter.Damage, fighter.Kills, win);
         }
+
+        private int Mode => _room.CustomProperties["mode"] is int mode ? mode : 0;
 
         private int Now => _room.Server.ServerTimestamp;
         private IEnumerable<Fighter> Humans => _fighters.Where(f => f.Actor != 0 && !f.Left);
@@ -160,7 +171,9 @@ namespace InProcessPhoton
             for (var i = 0; humans.Count > 0 && _fighters.Count < total; i++)
             {
                 var team = _fighters.Count(f => f.Team == Team.TeamA) <= _fighters.Count(f => f.Team == Team.TeamB) ? Team.TeamA : Team.TeamB;
-                _fighters.Add(new Fighter { Id = (byte)(FirstBotId + i), Team = team, ShipId = humans[i % humans.Count].ShipId });
+                var fleet = _fleet(Mode);
+                var ship = fleet[i % fleet.Count];
+                _fighters.Add(new Fighter { Id = (byte)(FirstBotId + i), Team = team, ShipId = ship.Id, Ships = new Dictionary<int, ShipEntity> { [ship.Id] = ship } });
             }
             foreach (var team in new[] { Team.TeamA, Team.TeamB })
             {
@@ -168,23 +181,29 @@ namespace InProcessPhoton
                 foreach (var fighter in _fighters.Where(f => f.Team == team)) fighter.Index = index++;
             }
             foreach (var fighter in humans) OfferShip(fighter);
-            _timer = _room.CreateTimer(SpawnAll, ChoosingTime * 1000);
+            // A second past the time the players are told: the picker sends its ship as that time runs out.
+            _timer = _room.CreateTimer(SpawnAll, (ChoosingTime + 1) * 1000);
         }
 
         private int ChoosingTime => Math.Min(255, Seconds("LoadingTime", 15));
 
-        private void OfferShip(Fighter fighter) => Send(fighter, new ChosenEvent
+        private void OfferShip(Fighter fighter)
         {
-            PlayerId = fighter.Id,
-            AvailableShips = new[] { (byte)fighter.ShipId },
-            EstimatedShipCount = (byte)(MultiSpawn ? 1 : 0),
-            LeftTime = (byte)ChoosingTime
-        });
+            fighter.Ships = _ships(fighter.Token);
+            Send(fighter, new ChosenEvent
+            {
+                PlayerId = fighter.Id,
+                AvailableShips = fighter.Ships.Keys.Select(id => (byte)id).ToArray(),
+                EstimatedShipCount = (byte)(MultiSpawn ? 1 : 0),
+                LeftTime = (byte)ChoosingTime
+            });
+        }
 
         private void Chosen(int actor, byte shipId)
         {
             var fighter = Humans.FirstOrDefault(f => f.Actor == actor);
-            if (fighter == null || shipId != fighter.ShipId) return;
+            if (fighter == null || fighter.Ships == null || !fighter.Ships.ContainsKey(shipId)) return;
+            fighter.ShipId = shipId;
             if (_phase == Phase.Choosing)
             {
                 fighter.Chosen = true;
@@ -209,7 +228,7 @@ namespace InProcessPhoton
 
         private void Spawn(Fighter fighter)
         {
-            fighter.Ship = new ShipEntity(_ships(fighter.ShipId));
+            fighter.Ship = new ShipEntity(fighter.Ships[fighter.ShipId]);
             fighter.Alive = true;
             Broadcast(new SpawnEvent { PlayerId = fighter.Id, Index = fighter.Index, Position = new Position(), Data = fighter.Ship, Team = fighter.Team });
         }
@@ -244,8 +263,7 @@ namespace InProcessPhoton
             var shooter = Shooter(actor, shoot.PlayerId);
             if (shooter == null) return;
             if (!_shots.TryGetValue((shooter.Id, shoot.AmmoType), out var shots)) _shots[(shooter.Id, shoot.AmmoType)] = shots = new Queue<int>();
-            var range = shoot.AmmoType == CannonballType.Support ? shooter.Ship.Support.MaxRange : shooter.Ship.Main.MaxRange;
-            shots.Enqueue(_ballSpeed == null ? int.MaxValue : Now + 1000 * (int)Math.Ceiling(range / (double)_ballSpeed(shoot.AmmoType)));
+            shots.Enqueue(_flight == null ? int.MaxValue : Now + _flight(shoot.AmmoType, shooter.Ship));
         }
 
         private void Hit(int actor, HitEvent hit)
@@ -260,14 +278,7 @@ namespace InProcessPhoton
             if (part.GetHealth(Now) <= 0) return;
             if (hit.Part == PartType.Hull) shots.Dequeue();
 
-            var support = hit.AmmoType == CannonballType.Support;
-            var damage = support ? shooter.Ship.Support.Damage : shooter.Ship.Main.Damage;
-            var effective = support ? shooter.Ship.Support.EffectiveRange : shooter.Ship.Main.EffectiveRange;
-            var max = support ? shooter.Ship.Support.MaxRange : shooter.Ship.Main.MaxRange;
-            if (hit.ShotDistance > max) return;
-            if (hit.ShotDistance > effective) damage *= (double)(max - hit.ShotDistance) / (max - effective);
-
-            var harm = new Harm(Now, (int)Math.Floor(damage));
+            var harm = new Harm(Now, _damage(shooter.Ship, hit.AmmoType, hit.Part, hit.ShotDistance));
             var sunk = !part.TakeDamage(harm) && hit.Part == PartType.Hull;
             shooter.Damage += harm.Value;
             Broadcast(new HealthEvent { PlayerId = shooter.Id, TargetPlayerId = target.Id, Part = hit.Part, Health = part.GetHealth(Now) });

@@ -153,20 +153,26 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void ASunkPlayerWhoHitAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
+        public void ASunkPlayerWhoSankAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
         {
             // A point short of the first level (100).
             App.Backend.PlayerData.Update("experience", 99);
             var ship = EnterBattle();
-            TestGame.Pump(() => AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
-            Fire();
-            TestGame.Pump(() => App.Match.Damage > 0, "the broadside missed");
+            // Broadsides at the enemies that come abeam, until the battle's server names the player as one's killer.
+            TestGame.Pump(() =>
+            {
+                if (AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null) Fire();
+                return App.Match.ShipKills > 0 || ship.Dead;
+            }, "the player sank no enemy");
+            Assert.Equal(1, App.Match.ShipKills);
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
             var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
             Assert.Equal(UIRoot.UIState.TableReward, App.UI.State);
             Assert.Equal(BattleResult.Defeat, App.Match.Result);
+            // The results count the kill, as the game's world counted it on the same hits as the battle's server.
+            Assert.Equal(1, App.Match.Kills);
             TestGame.Press(UIEnums.UITableReward_next);
             Assert.Equal(UIRoot.UIState.AdditionalReward, App.UI.State);
             // A new player watches an ad as the extra reward opens; its free button then doubles the reward.
@@ -178,6 +184,7 @@ namespace DrataVia.Tests
 
             ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
             Assert.Equal(UIRoot.UIState.Reward, App.UI.State);
+            Assert.Equal("1", ((UnityEngine.UI.Text)Host.Get(App.UI.Reward, "kills")).text);
             TestGame.Press(UIEnums.UIReward_collectNormal);
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
             // Twice the silver the screens show (which round the half the server drops).
@@ -187,6 +194,50 @@ namespace DrataVia.Tests
             Assert.True(App.UI.NewLevel.gameObject.activeInHierarchy, "no level-up window");
             // The battle's result, stored by the battle's server, was applied once.
             Assert.Empty(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults"));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void TheShipPickedInThePickerIsTheOneThatSails()
+        {
+            // A second ship, its parts bought for gold; the player stays on the first.
+            var parts = MenuJobsShipsTests.OpenParts(1);
+            MenuJobsShipsTests.Click(parts, "buySpareParts");
+            MenuJobsShipsTests.Click(parts, "buyAdditionalPartsSoft");
+            TestGame.Pump(() => App.Backend.HasShip(1), "the ship's parts did not give the ship");
+            TestGame.Press(UIEnums.UIPopUpBuyShipSuccess_OkButton);
+            Assert.Equal(0, App.Backend.PlayerData.Player.CurrentShip);
+
+            TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
+            // The picker offers both ships; the second is tapped.
+            var items = App.UI.UIChooseShip.GetComponentsInChildren<UIChooseShipItem>();
+            Assert.Equal(new[] { 0, 1 }, items.Select(i => i.ShipIndex).OrderBy(i => i));
+            ((UnityEngine.UI.Button)Host.Get(items.Single(i => i.ShipIndex == 1), "thisShipFrame")).OnPointerClick(null);
+            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle: " + Host.Failed);
+            Assert.Equal(1, App.PlayersHolder.SelfShip.Dummy.Id);
+            Assert.Equal("Brig", App.PlayersHolder.SelfShip.ShipName);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AnUpgradedHullSailsWithItsUpgradedHealth()
+        {
+            // The hull upgraded in the workshop and the upgrade finished for gold.
+            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            TestGame.Pump(() => clock.ElapsedMilliseconds > 1000, "");
+            TestGame.Press(UIEnums.UIWorkshop_StartUpgradeButton);
+            TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Silver == 400, "the hull's upgrade did not start");
+            for (var i = 0; i < 20; i++) Engine.Frame();
+            TestGame.Press(UIEnums.UIWorkshop_SkipUpgradeButton);
+            TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Gold == 18, "the hull's upgrade was not finished");
+            TestGame.Press(UIEnums.UIWorkshop_backbutton);
+
+            // The battle's server builds the ship from the player's document: the hull's second level, 1200.
+            var ship = EnterBattle();
+            Assert.Equal(1200, ship.HullsHealthMax);
+            Assert.Equal(1200, ship.HullHealth);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

@@ -11,6 +11,7 @@ using Warship.Models.Builders;
 using Warship.PhotonPlugin.Client.Contracts.Enums;
 using Warship.Runtime.Entity;
 using Warship.Runtime.IO;
+using Warship.Runtime.Utils;
 using Xunit;
 
 namespace DrataVia.Tests
@@ -32,8 +33,10 @@ namespace DrataVia.Tests
             Engine.Reset();
             PhotonServer.Reset();
             PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
-                id => BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, id),
-                type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration));
+                token => new Dictionary<int, Warship.PhotonPlugin.Common.ShipEntity> { [0] = BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, 0) },
+                mode => new List<Warship.PhotonPlugin.Common.ShipEntity> { BattleEntityBuilder.MakeShipEntity(App.Backend.PlayerData, 0) },
+                type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
+                (ship, ammo, part, distance) => new PlayerEntity(ship).GetDamage(ammo, App.Backend.CannonballTypes.GetMainRatio(ammo, part) * App.Backend.CannonballTypes.GetDistanceRatio(ammo, ship, distance)));
 
             // What App's start builds for a battle (its screens wait for the host).
             var boot = new GameObject("Boot");

@@ -115,7 +115,7 @@ namespace DrataVia.Tests
         /// The Shop tab's row of the ship, its shards button and the ship's parts screen, with its price read. The list is
         /// made when its tab is chosen, which the menu does before the shipyard's static data comes: the tab is chosen again.
         /// </summary>
-        private static UIShipViewFromShipYard OpenParts(int ship)
+        internal static UIShipViewFromShipYard OpenParts(int ship)
         {
             TestGame.Pump(() => App.UI.NewUiShipYard.GetLobbyList() != null, "the shipyard's static data did not come");
             TestGame.Press(UIEnums.UIMainMenu_Tab, (int)MainMenuTabs.TabsIndex.Port);
@@ -138,7 +138,7 @@ namespace DrataVia.Tests
         private static UIMainMenuShipItem ShipRow(int ship) => Rows().FirstOrDefault(i => i.shipId == ship);
 
         /// <summary>A button that the screen's prefab or code wires itself, pressed when shown.</summary>
-        private static void Click(object screen, string button) => Click((Button)Host.Get(screen, button));
+        internal static void Click(object screen, string button) => Click((Button)Host.Get(screen, button));
 
         private static void Click(Button button)
         {
