@@ -96,12 +96,16 @@ namespace DrataVia.Tests
         [Fact]
         public void BotsSailAndSinkThePlayerWhoThenSpectates()
         {
-            var ship = EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var ship = SailInTheSteeringScheme();
             var bot = App.PlayersHolder.AllShips.First(e => e.IsEnemyToSelf);
             var start = bot.transform.position;
 
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            // The player closes in on them.
+            TestGame.Pump(() =>
+            {
+                if (!ship.Dead) CloseIn(ship, 60);
+                return App.UI.State == UIRoot.UIState.Death;
+            }, "the bots did not sink the player");
             Assert.True(Vector3.Distance(bot.transform.position, start) > 50);
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
             // The finish's analytics tell how long the ship sailed (the time runs faster than the clock here).
@@ -157,22 +161,30 @@ namespace DrataVia.Tests
         {
             // A point short of the first level (100).
             App.Backend.PlayerData.Update("experience", 99);
-            var ship = EnterBattle();
-            // Broadsides at the enemies that come abeam, until the battle's server names the player as one's killer.
+            var ship = SailInTheSteeringScheme();
+            // Stopped, broadsides at the enemies that come abeam, until the battle's server names the player as one's
+            // killer; then the player closes in on them until the bots sink it.
+            SpeedControl().value = 0;
             TestGame.Pump(() =>
             {
-                if (AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null) Fire();
+                if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null) Fire();
                 return App.Match.ShipKills > 0 || ship.Dead;
             }, "the player sank no enemy");
             Assert.Equal(1, App.Match.ShipKills);
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            SpeedControl().value = 3;
+            TestGame.Pump(() =>
+            {
+                if (!ship.Dead) CloseIn(ship, 60);
+                return App.UI.State == UIRoot.UIState.Death;
+            }, "the bots did not sink the player");
             var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
             Assert.Equal(UIRoot.UIState.TableReward, App.UI.State);
             Assert.Equal(BattleResult.Defeat, App.Match.Result);
-            // The results count the kill, as the game's world counted it on the same hits as the battle's server.
-            Assert.Equal(1, App.Match.Kills);
+            // The results count the kills the battle's server named the player for, as the game's world counted them on the
+            // same hits.
+            Assert.Equal(App.Match.ShipKills, App.Match.Kills);
             TestGame.Press(UIEnums.UITableReward_next);
             Assert.Equal(UIRoot.UIState.AdditionalReward, App.UI.State);
             // A new player watches an ad as the extra reward opens; its free button then doubles the reward.
@@ -184,13 +196,13 @@ namespace DrataVia.Tests
 
             ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
             Assert.Equal(UIRoot.UIState.Reward, App.UI.State);
-            Assert.Equal("1", ((UnityEngine.UI.Text)Host.Get(App.UI.Reward, "kills")).text);
+            Assert.Equal(App.Match.ShipKills.ToString(), ((UnityEngine.UI.Text)Host.Get(App.UI.Reward, "kills")).text);
             TestGame.Press(UIEnums.UIReward_collectNormal);
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
             // Twice the silver the screens show (which round the half the server drops).
             Assert.InRange(App.Backend.PlayerData.Player.Money.Silver - silver, 2 * earned - 1, 2 * earned);
-            // The battle's experience made the first level, whose window the menu shows.
-            Assert.Equal(1, App.Backend.PlayerLevel);
+            // The battle's experience made a level (the first, or more with the kills), whose window the menu shows.
+            Assert.True(App.Backend.PlayerLevel >= 1);
             Assert.True(App.UI.NewLevel.gameObject.activeInHierarchy, "no level-up window");
             // The battle's result, stored by the battle's server, was applied once.
             Assert.Empty(App.Backend.PlayerData.Read<System.Collections.Generic.List<Warship.Runtime.IO.BattleStoreResult>>("battleResults"));
