@@ -147,9 +147,13 @@ namespace DrataVia.Tests
         {
             // More than six battles: the room lets a sunk player sail again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            var ship = EnterBattle();
+            var ship = SailInTheSteeringScheme();
 
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player");
+            TestGame.Pump(() =>
+            {
+                if (!ship.Dead) CloseIn(ship, 60);
+                return App.UI.State == UIRoot.UIState.Death;
+            }, "the bots did not sink the player");
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
             TestGame.Pump(() => App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle, "the player did not sail again");
             Assert.False(App.PlayersHolder.SelfShip.Dead);
