@@ -31,13 +31,17 @@ namespace DrataVia.Tests
             (UnityEngine.UI.Slider)Host.Get(((Transform)Host.Get(App.UI.Battle, "_currentControl")).GetComponent<MoveHelper>(), "_slider");
 
         [Fact]
-        public void TheSpeedControlSailsTheShipForwardAndTheStickTurnsIt()
+        public void TheSpeedControlSailsTheShipForwardPastItsSailsTopSpeedInTheBeamWindAndTheStickTurnsIt()
         {
             var ship = EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
             var start = ship.transform.position;
+            // The battle's first wind blows from the left or the right.
+            Assert.Equal(1, Mathf.Abs(App.Match.windDirection.x), 3);
+            Assert.Equal(0, App.Match.windDirection.z, 3);
 
             SpeedControl().value = 3;
+            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > ship.Dummy.Sail.MaxSpeed * 1.5f, "the wind did not drive the ship");
             TestGame.Pump(() => Vector3.Distance(ship.transform.position, start) > 10, "the ship stayed");
             Assert.True(Vector3.Dot(ship.transform.position - start, ship.transform.forward) > 0);
 
@@ -91,6 +95,25 @@ namespace DrataVia.Tests
             Assert.Equal(WeaponState.Loading, ship.Weapon.State);
             TestGame.Pump(() => App.Match.ShipDamage > 0 && enemies.Sum(e => e.HullHealth) < health, "the broadside missed");
             Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void AHitOnASunkShipChangesNothingInTheGamesWorld()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var actions = App.Match.Battle.Actions;
+            var me = (byte)ship.Player.Id;
+            var target = (byte)App.PlayersHolder.AllShips.First(e => e.IsEnemyToSelf).Player.Id;
+            var enemy = actions.World.GetPlayer(target);
+            enemy.IsAlive = false;
+            var health = enemy.Ship.Hull.GetHealth(actions.World.Now);
+
+            Assert.True(actions.Shoot(me, Broadside.Left, CannonballType.Normal));
+            actions.Hit(me, target, PartType.Hull, 50, CannonballType.Normal);
+
+            Assert.Equal(0, actions.World.GetPlayer(me).Statistics.Damage);
+            Assert.Equal(health, enemy.Ship.Hull.GetHealth(actions.World.Now));
         }
 
         [Fact]
@@ -290,20 +313,6 @@ namespace DrataVia.Tests
             // To starboard: the bow swings to the right.
             DragTheWheel(150);
             TestGame.Pump(() => Vector3.SignedAngle(heading, ship.transform.forward, Vector3.up) > 10, "the ship did not turn");
-            Assert.True(Host.Failed == null, Host.Failed);
-        }
-
-        [Fact]
-        public void TheWindFromTheBeamDrivesTheShipPastItsSailsTopSpeed()
-        {
-            var ship = EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
-            // The battle's first wind blows from the left or the right.
-            Assert.Equal(1, Mathf.Abs(App.Match.windDirection.x), 3);
-            Assert.Equal(0, App.Match.windDirection.z, 3);
-
-            SpeedControl().value = 3;
-            TestGame.Pump(() => ship.GetComponent<Rigidbody>().velocity.magnitude > ship.Dummy.Sail.MaxSpeed * 1.5f, "the wind did not drive the ship");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Assets.Pirates.Scripts.Statistics;
 using Warship.Rest.Contracts.Common;
 using Warship.Rest.Contracts.Responses.Exchanges;
 using UnityEngine;
@@ -66,6 +67,20 @@ namespace DrataVia.Tests
             Assert.Equal(1f, Settings.Inst.MusicVolume.Float);
             Assert.Equal(firstRun, Settings.Inst.FirstRunTime.Long);
             Assert.Equal("gold_50", Settings.Inst.GetPurchasesList().Single().productId);
+        }
+
+        [Fact]
+        public void AccuracyIsKeptOverTheBattles()
+        {
+            PlayerPrefs.DeleteKey("player_accuracy");
+            var accuracy = new PlayerAccuracy();
+            accuracy.AddShoot();
+            accuracy.AddShoot();
+            accuracy.AddHit();
+            accuracy.OnBattleFinished();
+            accuracy.OnBattleFinished();
+
+            Assert.Equal(0.5, new PlayerAccuracy().Accuracy);
         }
 
         [Fact]
