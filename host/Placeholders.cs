@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;
+using Warship.PhotonPlugin.Client.Contracts.Enums;
 
 public static partial class Host
 {
@@ -136,6 +137,12 @@ public static partial class Host
                 // A row for each ship of a team, six a side.
                 foreach (var team in new[] { "myTeam", "enemyTeam" })
                     for (var i = 0; i < 6; i++) Widget(typeof(UIMatchShip), (Transform)Get(match, team), "ship" + i, 0);
+                break;
+            case UIAmmoTypePanel ammo:
+                // The ammo each slot loads, and the speeds the panel and its icons fade in and out at.
+                foreach (var (slot, type) in new[] { ("_normalSlot", CannonballType.Normal), ("_chainSlot", CannonballType.Chain), ("_bombSlot", CannonballType.Bomb) })
+                    ((UIAmmoTypeSlot)Get(ammo, slot)).Type = type;
+                foreach (var speed in new[] { "_panelShowSpeed", "_panelHideSpeed", "_iconsShowSpeed", "_iconsHideSpeed" }) Set(ammo, speed, 10f);
                 break;
             case UIMiniShip mini:
                 // An icon for each ship category, in ShipCategory's order.

@@ -249,6 +249,43 @@ namespace DrataVia.Tests
             DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
         }
 
+        /// <summary>The ammo button opens the ammo panel, whose slot, once shown, is pressed.</summary>
+        private static void PickAmmo(string slot)
+        {
+            var panel = Host.Get(App.UI.Battle, "_ammoPanel");
+            ((UnityEngine.UI.Button)Host.Get(panel, "_activeSlotButton")).OnPointerClick(null);
+            var button = (UnityEngine.UI.Button)Host.Get(Host.Get(panel, slot), "_button");
+            TestGame.Pump(() => (bool)Host.Get(panel, "_panelShown"), "the ammo panel did not open");
+            button.OnPointerClick(null);
+            Host.Frame();
+        }
+
+        /// <summary>The balls in flight that the ship fired.</summary>
+        private static System.Collections.Generic.IEnumerable<CannonballType> BallsOf(Ship ship) =>
+            UnityEngine.Object.FindObjectsOfType<Ball>().Where(b => (Ship)Host.Get(b, "ship") == ship).Select(b => (CannonballType)Host.Get(b, "type"));
+
+        [Fact]
+        public void BombsPickedFromTheAmmoPanelAreFiredAndSpent()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var bombs = App.PlayersHolder.SelfPlayer.ActorEntity.Ammo.Bomb;
+            Assert.True(bombs > 0);
+
+            PickAmmo("_bombSlot");
+            var shown = (UnityEngine.UI.Text)Host.Get(Host.Get(App.UI.Battle, "_ammoPanel"), "_activeSlotText");
+            Assert.Equal(bombs.ToString(), shown.text);
+            // The guns reload with the bombs, then a broadside.
+            TestGame.Pump(() => AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady(), "the guns did not load");
+            Fire();
+            TestGame.Pump(() => BallsOf(ship).Any(), "the broadside was not fired");
+            Assert.All(BallsOf(ship), type => Assert.Equal(CannonballType.Bomb, type));
+            // A bomb for each ball: the count the button shows goes down.
+            Assert.True(App.PlayersHolder.SelfPlayer.ActorEntity.Ammo.Bomb < bombs);
+            Assert.NotEqual(bombs.ToString(), shown.text);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
