@@ -286,6 +286,30 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
+        /// <summary>The nearest enemy within the range, straight out of the ship's right side.</summary>
+        private static bool AbeamWithin(Ship ship, float range) => App.PlayersHolder.AllShips.Any(e =>
+        {
+            var local = ship.transform.InverseTransformPoint(e.transform.position);
+            return e.IsEnemyToSelf && !e.Dead && local.magnitude < range && local.x > 0 && Mathf.Abs(local.z) < 12;
+        });
+
+        [Fact]
+        public void ChainShotPickedFromTheAmmoPanelTearsTheSailsOfAnEnemyAbeam()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            PickAmmo("_chainSlot");
+
+            // Chain shot flies over the hull: fired at an enemy abeam, it tears its sails.
+            TestGame.Pump(() =>
+            {
+                if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady() && (EnemyAbeam(ship) != null || AbeamWithin(ship, 180))) Fire();
+                return App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && e.SailsHealth < e.SailsHealthMax);
+            }, "the chain shot did not tear the sails");
+            Assert.Contains(CannonballType.Chain, BallsOf(ship));
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
