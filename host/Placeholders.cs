@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;
+using Warship.PhotonPlugin.Client.Contracts.Enums;
 
 public static partial class Host
 {
@@ -103,6 +104,10 @@ public static partial class Host
                         Gun($"gun_{++index}_caliber_36_{sector.Name}_heavy", sector.Name, i);
                 for (var i = 0; i < (int)template["support"]["count"]; i++)
                     Gun($"gun_{++index}_caliber_8_{(i % 2 == 0 ? "left" : "right")}_small", i % 2 == 0 ? "left" : "right", 3);
+                // The sails' collider, a box above the deck and the hull's capsule: the main guns' balls fly under it, chain
+                // shot's arc (up to 15 high) meets it.
+                var sail = (Component)Widget(typeof(ShipCollider), ship.sails, "sail", 0, typeof(BoxCollider));
+                (sail.GetComponent<BoxCollider>().size, sail.transform.localPosition) = (new Vector3(8, 20, 20), new Vector3(0, 16, 0));
                 break;
             case Transform prefab when prefab.name == "BotNavAgent":
                 // A bot's navigation agent.
@@ -146,6 +151,12 @@ public static partial class Host
                     Set(item, "classOfShip", new[] { new Sprite(), new Sprite(), new Sprite() });
                     item.deathShip.SetActive(false);
                 }
+                break;
+            case UIAmmoTypePanel ammo:
+                // The ammo each slot loads, and the speeds the panel and its icons fade in and out at.
+                foreach (var (slot, type) in new[] { ("_normalSlot", CannonballType.Normal), ("_chainSlot", CannonballType.Chain), ("_bombSlot", CannonballType.Bomb) })
+                    ((UIAmmoTypeSlot)Get(ammo, slot)).Type = type;
+                foreach (var speed in new[] { "_panelShowSpeed", "_panelHideSpeed", "_iconsShowSpeed", "_iconsHideSpeed" }) Set(ammo, speed, 10f);
                 break;
             case UIMiniShip mini:
                 // An icon for each ship category, in ShipCategory's order.
