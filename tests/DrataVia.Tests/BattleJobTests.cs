@@ -184,20 +184,19 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void ASunkPlayerWhoSankAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
+        public void ASunkPlayerWhoHitAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
         {
             // A point short of the first level (100).
             App.Backend.PlayerData.Update("experience", 99);
             var ship = SailInTheSteeringScheme();
-            // Stopped, broadsides at the enemies that come abeam, until the battle's server names the player as one's
-            // killer; then the player closes in on them until the bots sink it.
+            // Stopped, a broadside at an enemy that comes abeam until it hits; then the player closes in on them until the
+            // bots sink it.
             SpeedControl().value = 0;
             TestGame.Pump(() =>
             {
                 if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null) Fire();
-                return App.Match.ShipKills > 0 || ship.Dead;
-            }, "the player sank no enemy");
-            Assert.Equal(1, App.Match.ShipKills);
+                return App.Match.Damage > 0;
+            }, "the broadside missed");
             SpeedControl().value = 3;
             TestGame.Pump(() =>
             {

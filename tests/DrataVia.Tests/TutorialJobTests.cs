@@ -111,8 +111,11 @@ namespace DrataVia.Tests
             Assert.True(enemy.Dead && !ship.Dead);
             // The sinking counts as the player's kill.
             Assert.Equal(1, App.Match.ShipKills);
-            // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu.
+            // The battle ends on the reward, where a tap ends step 14 and the reward taken takes the player to the menu; it
+            // shows the kill, as the game's world counted it on the server's hits.
             Pump(() => App.UI.State == UIRoot.UIState.Reward, "no reward: " + App.UI.State);
+            Assert.Equal(1, App.Match.Kills);
+            Assert.Equal("1", ((UnityEngine.UI.Text)Host.Get(App.UI.Reward, "kills")).text);
             Pump(() => { Tap(); return Step != TutorialEnums.step_14; }, "the tap did not end step 14");
             Assert.Equal(TutorialEnums.step_15, Step);
             TestGame.Press(UIEnums.UIReward_collectNormal);
