@@ -168,10 +168,12 @@ namespace InProcessPhoton
             // A tutorial room: the player against the one bot its steps take (TutorialStep13).
             var total = _room.CustomProperties.ContainsKey("tutorial") ? humans.Count + 1
                 : _room.CustomProperties["MaxPlayers"] is int max ? max : _room.MaxPlayers;
+            // The mode's fleet, drawn once for the battle's bots.
+            List<ShipEntity> fleet = null;
             for (var i = 0; humans.Count > 0 && _fighters.Count < total; i++)
             {
                 var team = _fighters.Count(f => f.Team == Team.TeamA) <= _fighters.Count(f => f.Team == Team.TeamB) ? Team.TeamA : Team.TeamB;
-                var fleet = _fleet(Mode);
+                fleet = fleet ?? _fleet(Mode);
                 var ship = fleet[i % fleet.Count];
                 _fighters.Add(new Fighter { Id = (byte)(FirstBotId + i), Team = team, ShipId = ship.Id, Ships = new Dictionary<int, ShipEntity> { [ship.Id] = ship } });
             }
