@@ -323,13 +323,16 @@ public static partial class Host
         var go = new GameObject(name);
         go.SetActive(false);
         var map = Fill(go.AddComponent<MapBattle>());
-        // Two rows sailing side by side, in gun range of each other; the second two places astern, so that its ships,
-        // sailing ahead from the start, come abeam of the first's.
+        // Two rows sailing side by side, 250 apart, out of the guns' range (200-240) of each other; the second two places
+        // astern, so that its ships, sailing ahead from the start, come abeam of the first's. The tutorial's rows are 150
+        // apart: its markers and shore are laid out from its player's row, and its one bot, lifted out of the fight at
+        // the start (TutorialStep1), is placed in range by step 10.
+        var row = name == "Map_Battle_Tutorial" ? 75 : 125;
         for (var team = 0; team < 2; team++)
         {
             var spawns = (Transform)Widget(typeof(Transform), (Transform)Get(map, "teamSpawns"), "team" + team, 0);
             for (var i = 0; i < 6; i++)
-                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3(team == 0 ? -75 : 75, 0, (i - 2.5f - 2 * team) * 50);
+                ((Component)Widget(typeof(SpawnPoint), spawns, "spawn" + i, 0)).transform.position = new Vector3(team == 0 ? -row : row, 0, (i - 2.5f - 2 * team) * 50);
         }
         // The sea, on the Water layer, which the aim's ray meets.
         var sea = (BoxCollider)Widget(typeof(BoxCollider), go.transform, "sea", 0);

@@ -71,7 +71,7 @@ namespace DrataVia.Tests
             if (!e.IsEnemyToSelf || e.Dead || e.GetComponent<Rigidbody>().velocity.magnitude < 5) return false;
             var distance = Vector3.Distance(ship.transform.position, e.transform.position);
             var ahead = ship.transform.InverseTransformPoint(e.transform.position + e.GetComponent<Rigidbody>().velocity * (distance / App.Backend.GetBallSpeed(CannonballType.Normal)));
-            return Mathf.Abs(ahead.z) < 6 && ahead.x > 0 && ahead.x < ship.Dummy.Main.MaxRange - 20;
+            return Mathf.Abs(ahead.z) < 6 && ahead.x > 0 && ahead.x < 150;
         });
 
         /// <summary>The player keeps the camera turned to the right side, which picks the right broadside.</summary>
@@ -84,8 +84,8 @@ namespace DrataVia.Tests
         [Fact]
         public void ABroadsideFiredAtAnEnemyAbeamHitsItAndAShotWhileReloadingIsRefused()
         {
-            var ship = EnterBattle();
-            TestGame.Pump(() => AimRight(ship) && App.Match.Started && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
+            var ship = SailIn();
+            TestGame.Pump(() => AimRight(ship) && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
             var enemies = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf).ToList();
             var health = enemies.Sum(e => e.HullHealth);
 
@@ -128,8 +128,9 @@ namespace DrataVia.Tests
             {
                 if (!ship.Dead) CloseIn(ship, 60);
                 return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player");
-            Assert.True(Vector3.Distance(bot.transform.position, start) > 50);
+            }, "the bots did not sink the player", 40);
+            // The bot sails (the player, closing in from out of range, may meet it before it has gone far).
+            Assert.True(Vector3.Distance(bot.transform.position, start) > 10 && bot.GetComponent<Rigidbody>().velocity.magnitude > 5);
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
             // The finish's analytics tell how long the ship sailed (the time runs faster than the clock here).
             var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
@@ -137,6 +138,23 @@ namespace DrataVia.Tests
             Assert.Equal(finish["ship_lifetime"], finish["duration"]);
             TestGame.Press(UIEnums.UIDeath_ShowSpectator);
             Assert.Equal(UIRoot.UIState.Spectator, App.UI.State);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
+        [Fact]
+        public void APlayerWhoWaitsAtTheSpawnIsNotHitBeforeAnEnemyClosesToItsGunRange()
+        {
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            // The rows start out of the guns' range of each other: the ship, stopped, takes no hit until an enemy sails
+            // within its guns' range.
+            bool InRange() => App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead && Vector3.Distance(e.transform.position, ship.transform.position) < e.Dummy.Main.MaxRange);
+            Assert.False(InRange());
+            TestGame.Pump(() =>
+            {
+                Assert.Equal(ship.HullsHealthMax, ship.HullHealth);
+                return InRange();
+            }, "no enemy closed in", 40);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -176,7 +194,7 @@ namespace DrataVia.Tests
             {
                 if (!ship.Dead) CloseIn(ship, 60);
                 return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player");
+            }, "the bots did not sink the player", 40);
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
             TestGame.Pump(() => App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle, "the player did not sail again");
             Assert.False(App.PlayersHolder.SelfShip.Dead);
@@ -189,20 +207,18 @@ namespace DrataVia.Tests
             // A point short of the first level (100).
             App.Backend.PlayerData.Update("experience", 99);
             var ship = SailInTheSteeringScheme();
-            // Stopped, a broadside at an enemy that comes abeam until it hits; then the player closes in on them until the
-            // bots sink it.
-            SpeedControl().value = 0;
+            // Broadsides at an enemy held abeam until one hits; then the player closes in on them until the bots sink it.
             TestGame.Pump(() =>
             {
-                if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null) Fire();
+                Engage(ship);
                 return App.Match.Damage > 0;
-            }, "the broadside missed");
+            }, "the broadside missed", 40);
             SpeedControl().value = 3;
             TestGame.Pump(() =>
             {
                 if (!ship.Dead) CloseIn(ship, 60);
                 return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player");
+            }, "the bots did not sink the player", 40);
             var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
@@ -368,19 +384,42 @@ namespace DrataVia.Tests
             return e.IsEnemyToSelf && !e.Dead && local.magnitude < range && local.x > 0 && Mathf.Abs(local.z) < 12;
         });
 
+        /// <summary>
+        /// The teams start out of each other's gun range: the wheel holds the nearest enemy abeam once it closes in, and a
+        /// broadside goes at an enemy abeam when the side's guns are loaded.
+        /// </summary>
+        private static void Engage(Ship ship)
+        {
+            if (ship.Dead) return;
+            CloseIn(ship, 140);
+            if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady() && (EnemyAbeam(ship) != null || AbeamWithin(ship, 180))) Fire();
+        }
+
+        /// <summary>
+        /// The teams start out of each other's gun range: in the steering scheme, the wheel closes in until an enemy is
+        /// abeam within 160, where the ship stops, the wheel let go.
+        /// </summary>
+        private static Ship SailIn()
+        {
+            var ship = SailInTheSteeringScheme();
+            TestGame.Pump(() => { CloseIn(ship, 140); return AbeamWithin(ship, 160); }, "no enemy came abeam", 40);
+            SpeedControl().value = 0;
+            ((UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler")).OnPointerUp(null);
+            return ship;
+        }
+
         [Fact]
         public void ChainShotPickedFromTheAmmoPanelTearsTheSailsOfAnEnemyAbeam()
         {
-            var ship = EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var ship = SailInTheSteeringScheme();
             PickAmmo("_chainSlot");
 
             // Chain shot flies over the hull: fired at an enemy abeam, it tears its sails.
             TestGame.Pump(() =>
             {
-                if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady() && (EnemyAbeam(ship) != null || AbeamWithin(ship, 180))) Fire();
+                Engage(ship);
                 return App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && e.SailsHealth < e.SailsHealthMax);
-            }, "the chain shot did not tear the sails");
+            }, "the chain shot did not tear the sails", 40);
             Assert.Contains(CannonballType.Chain, BallsOf(ship));
             Assert.True(Host.Failed == null, Host.Failed);
         }
@@ -388,14 +427,15 @@ namespace DrataVia.Tests
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
-            var ship = SailInTheSteeringScheme();
+            var ship = SailIn();
+            SpeedControl().value = 3;
 
             // The small guns fire on their own, with nothing pressed.
             TestGame.Pump(() =>
             {
                 if (!ship.Dead) CloseIn(ship, ship.Dummy.Support.MaxRange - 20);
                 return UnityEngine.Object.FindObjectsOfType<Ball>().Any(b => (Ship)Host.Get(b, "ship") == ship && (CannonballType)Host.Get(b, "type") == CannonballType.Support);
-            }, "no support gun fired");
+            }, "no support gun fired", 40);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

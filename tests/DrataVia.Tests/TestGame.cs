@@ -105,14 +105,14 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// Runs frames until done, for 20 seconds at most.
+        /// Runs frames until done, for 20 seconds (or the seconds given) at most.
         /// </summary>
-        public static void Pump(Func<bool> done, string what)
+        public static void Pump(Func<bool> done, string what, double seconds = 20)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!done())
             {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), what);
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), what);
                 Engine.Frame();
                 System.Threading.Thread.Sleep(5);
             }
