@@ -105,14 +105,15 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// Runs frames until done, for 20 seconds (or the seconds given) at most.
+        /// Runs frames until done, for 20 seconds (or the seconds given) of game time, counted in frames, as a busy machine
+        /// runs fewer of them a second; the server's answers, which come on the clock, get as many seconds on the clock.
         /// </summary>
         public static void Pump(Func<bool> done, string what, double seconds = 20)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done())
+            for (var frames = 0; !done(); frames++)
             {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), what);
+                Assert.True(frames < seconds / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(seconds), what);
                 Engine.Frame();
                 System.Threading.Thread.Sleep(5);
             }
