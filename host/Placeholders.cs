@@ -104,10 +104,11 @@ public static partial class Host
                         Gun($"gun_{++index}_caliber_36_{sector.Name}_heavy", sector.Name, i);
                 for (var i = 0; i < (int)template["support"]["count"]; i++)
                     Gun($"gun_{++index}_caliber_8_{(i % 2 == 0 ? "left" : "right")}_small", i % 2 == 0 ? "left" : "right", 3);
-                // The sails' collider, a box above the deck and the hull's capsule: the main guns' balls fly under it, chain
-                // shot's arc (up to 15 high) meets it.
+                // The sails' collider, a box from the waterline up past chain shot's arc (up to 15 high), its yards wider than
+                // the hull's capsule: a ball from abeam meets the sails (and flies on) before the hull, as every ammo's ratio
+                // on sails counts on.
                 var sail = (Component)Widget(typeof(ShipCollider), ship.sails, "sail", 0, typeof(BoxCollider));
-                (sail.GetComponent<BoxCollider>().size, sail.transform.localPosition) = (new Vector3(8, 20, 20), new Vector3(0, 16, 0));
+                (sail.GetComponent<BoxCollider>().size, sail.transform.localPosition) = (new Vector3(16, 24, 20), new Vector3(0, 12, 0));
                 break;
             case Transform prefab when prefab.name == "BotNavAgent":
                 // A bot's navigation agent.

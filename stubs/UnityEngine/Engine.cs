@@ -1,6 +1,6 @@
 // Stands in for the Unity engine's player loop: the host (or a test) calls Engine.Frame() to run one frame,
-// which sends the MonoBehaviour messages, runs the fixed steps (FixedUpdate and physics), coroutines and invokes, and
-// destroys what was destroyed.
+// which sends the MonoBehaviour messages, runs the fixed steps (FixedUpdate and physics), the navigation agents' walk,
+// coroutines and invokes, and destroys what was destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,6 +51,8 @@ namespace UnityEngine
                 Physics.Step(Time.fixedDeltaTime);
             }
             foreach (var behaviour in Live()) Call(behaviour, "Update", null);
+            // The navigation agents walk after the Updates that set their destinations, as Unity's do.
+            foreach (var agent in SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<AI.NavMeshAgent>())) agent.Walk(Time.deltaTime);
             RunTimers();
             StepRoutines(false);
             foreach (var behaviour in Live()) Call(behaviour, "LateUpdate", null);

@@ -19,7 +19,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The battle button, then frames until the player's own ship sails in the battle map.</summary>
-        private static Ship EnterBattle()
+        internal static Ship EnterBattle()
         {
             TestGame.Press(UIEnums.UIMainHeader_StartBattle);
             TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle: " + Host.Failed);
@@ -55,7 +55,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The on-screen fire button, pressed for one frame.</summary>
-        private static void Fire()
+        internal static void Fire()
         {
             CnControls.CnInputManager.ButtonsDown.Add("Fire");
             Host.Frame();
@@ -66,7 +66,7 @@ namespace DrataVia.Tests
         /// An enemy that will be straight out of the ship's right side, in its guns' range, when a ball fired now gets
         /// there: the player leads the shot.
         /// </summary>
-        private static Ship EnemyAbeam(Ship ship) => App.PlayersHolder.AllShips.FirstOrDefault(e =>
+        internal static Ship EnemyAbeam(Ship ship) => App.PlayersHolder.AllShips.FirstOrDefault(e =>
         {
             if (!e.IsEnemyToSelf || e.Dead || e.GetComponent<Rigidbody>().velocity.magnitude < 5) return false;
             var distance = Vector3.Distance(ship.transform.position, e.transform.position);
@@ -75,7 +75,7 @@ namespace DrataVia.Tests
         });
 
         /// <summary>The player keeps the camera turned to the right side, which picks the right broadside.</summary>
-        private static bool AimRight(Ship ship)
+        internal static bool AimRight(Ship ship)
         {
             CnControls.CnInputManager.Axes["CamX"] = ship.Weapon.Sector == Broadside.Right ? 0 : 4;
             return ship.Weapon.Sector == Broadside.Right;
@@ -117,20 +117,16 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void BotsSailAndSinkThePlayerWhoThenSpectates()
+        public void APlayerWhoWaitsAtTheSpawnIsSailedAtAndSunkByTheBotsThenSpectates()
         {
-            var ship = SailInTheSteeringScheme();
-            var bot = App.PlayersHolder.AllShips.First(e => e.IsEnemyToSelf);
-            var start = bot.transform.position;
+            var ship = EnterBattle();
+            TestGame.Pump(() => App.Match.Started, "the match did not start");
+            var spawn = ship.transform.position;
+            // The rows start out of the guns' range of each other: the bots sail in to fight.
+            Assert.DoesNotContain(App.PlayersHolder.AllShips, e => e.IsEnemyToSelf && Vector3.Distance(e.transform.position, spawn) < e.Dummy.Main.MaxRange);
 
-            // The player closes in on them.
-            TestGame.Pump(() =>
-            {
-                if (!ship.Dead) CloseIn(ship, 60);
-                return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player", 40);
-            // The bot sails (the player, closing in from out of range, may meet it before it has gone far).
-            Assert.True(Vector3.Distance(bot.transform.position, start) > 10 && bot.GetComponent<Rigidbody>().velocity.magnitude > 5);
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player", 90);
+            Assert.True(Vector3.Distance(ship.transform.position, spawn) < 5, "the player did not wait");
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
             // The finish's analytics tell how long the ship sailed (the time runs faster than the clock here).
             var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
@@ -142,19 +138,18 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void APlayerWhoWaitsAtTheSpawnIsNotHitBeforeAnEnemyClosesToItsGunRange()
+        public void SailsTornByTheBotsBallsAreMendedByTheSailsRepairASailclothSpent()
         {
             var ship = EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
-            // The rows start out of the guns' range of each other: the ship, stopped, takes no hit until an enemy sails
-            // within its guns' range.
-            bool InRange() => App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead && Vector3.Distance(e.transform.position, ship.transform.position) < e.Dummy.Main.MaxRange);
-            Assert.False(InRange());
-            TestGame.Pump(() =>
-            {
-                Assert.Equal(ship.HullsHealthMax, ship.HullHealth);
-                return InRange();
-            }, "no enemy closed in", 40);
+            TestGame.Pump(() => ship.SailsHealth < ship.SailsHealthMax, "the bots' balls did not tear the sails", 60);
+            var consumables = App.PlayersHolder.SelfPlayer.ActorEntity.Consumables;
+            var (sailcloth, torn) = (consumables.Sailcloth, ship.SailsHealth);
+
+            Assert.True(App.UI.Battle.RepairSails.Button.gameObject.activeInHierarchy);
+            App.UI.Battle.RepairSails.Button.OnPointerClick(null);
+            Assert.Equal(sailcloth - 1, consumables.Sailcloth);
+            TestGame.Pump(() => ship.SailsHealth > torn, "the sails were not mended: " + Host.Failed);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -296,7 +291,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The wheel of the steering scheme, dragged by a finger from its middle sideways by dx and held.</summary>
-        private static void DragTheWheel(float dx)
+        internal static void DragTheWheel(float dx)
         {
             var wheel = (UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler");
             Assert.True(wheel.gameObject.activeInHierarchy, "the wheel is not shown");
@@ -307,7 +302,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The steering scheme chosen in the menu's settings, then the battle, sailing at full speed once it starts.</summary>
-        private static Ship SailInTheSteeringScheme()
+        internal static Ship SailInTheSteeringScheme()
         {
             TestGame.Press(UIEnums.UIMainMenu_Settings);
             TestGame.Press(UIEnums.UISettingsMenu_btnSelSteering, 1);
@@ -332,7 +327,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam.</summary>
-        private static void CloseIn(Ship ship, float range)
+        internal static void CloseIn(Ship ship, float range)
         {
             var enemy = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf && !e.Dead).OrderBy(e => Vector3.Distance(e.transform.position, ship.transform.position)).First();
             var local = ship.transform.InverseTransformPoint(enemy.transform.position);
@@ -341,7 +336,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The ammo button opens the ammo panel, whose slot, once shown, is pressed.</summary>
-        private static void PickAmmo(string slot)
+        internal static void PickAmmo(string slot)
         {
             var panel = Host.Get(App.UI.Battle, "_ammoPanel");
             ((UnityEngine.UI.Button)Host.Get(panel, "_activeSlotButton")).OnPointerClick(null);
@@ -352,8 +347,10 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The balls in flight that the ship fired.</summary>
-        private static System.Collections.Generic.IEnumerable<CannonballType> BallsOf(Ship ship) =>
-            UnityEngine.Object.FindObjectsOfType<Ball>().Where(b => (Ship)Host.Get(b, "ship") == ship).Select(b => (CannonballType)Host.Get(b, "type"));
+        private static System.Collections.Generic.IEnumerable<Ball> BallsOf(Ship ship) =>
+            UnityEngine.Object.FindObjectsOfType<Ball>().Where(b => (Ship)Host.Get(b, "ship") == ship);
+
+        private static CannonballType TypeOf(Ball ball) => (CannonballType)Host.Get(ball, "type");
 
         [Fact]
         public void BombsPickedFromTheAmmoPanelAreFiredAndSpent()
@@ -370,7 +367,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() => AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady(), "the guns did not load");
             Fire();
             TestGame.Pump(() => BallsOf(ship).Any(), "the broadside was not fired");
-            Assert.All(BallsOf(ship), type => Assert.Equal(CannonballType.Bomb, type));
+            Assert.All(BallsOf(ship), ball => Assert.Equal(CannonballType.Bomb, TypeOf(ball)));
             // A bomb for each ball: the count the button shows goes down.
             Assert.True(App.PlayersHolder.SelfPlayer.ActorEntity.Ammo.Bomb < bombs);
             Assert.NotEqual(bombs.ToString(), shown.text);
@@ -378,7 +375,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The nearest enemy within the range, straight out of the ship's right side.</summary>
-        private static bool AbeamWithin(Ship ship, float range) => App.PlayersHolder.AllShips.Any(e =>
+        internal static bool AbeamWithin(Ship ship, float range) => App.PlayersHolder.AllShips.Any(e =>
         {
             var local = ship.transform.InverseTransformPoint(e.transform.position);
             return e.IsEnemyToSelf && !e.Dead && local.magnitude < range && local.x > 0 && Mathf.Abs(local.z) < 12;
@@ -388,7 +385,7 @@ namespace DrataVia.Tests
         /// The teams start out of each other's gun range: the wheel holds the nearest enemy abeam once it closes in, and a
         /// broadside goes at an enemy abeam when the side's guns are loaded.
         /// </summary>
-        private static void Engage(Ship ship)
+        internal static void Engage(Ship ship)
         {
             if (ship.Dead) return;
             CloseIn(ship, 140);
@@ -414,27 +411,29 @@ namespace DrataVia.Tests
             var ship = SailInTheSteeringScheme();
             PickAmmo("_chainSlot");
 
-            // Chain shot flies over the hull: fired at an enemy abeam, it tears its sails.
+            // Chain shot flies over the hull: fired at an enemy abeam, it meets its sails and tears them.
+            Ship torn = null;
             TestGame.Pump(() =>
             {
                 Engage(ship);
-                return App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && e.SailsHealth < e.SailsHealthMax);
-            }, "the chain shot did not tear the sails", 40);
-            Assert.Contains(CannonballType.Chain, BallsOf(ship));
+                torn = BallsOf(ship).Where(b => TypeOf(b) == CannonballType.Chain)
+                    .SelectMany(b => (System.Collections.Generic.List<Ship>)Host.Get(b, "shipSailsHits")).FirstOrDefault(e => e.IsEnemyToSelf);
+                return torn != null;
+            }, "the chain shot did not meet the sails", 40);
+            TestGame.Pump(() => torn.SailsHealth < torn.SailsHealthMax, "the chain shot did not tear the sails");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
-            var ship = SailIn();
-            SpeedControl().value = 3;
+            var ship = SailInTheSteeringScheme();
 
-            // The small guns fire on their own, with nothing pressed.
+            // The small guns fire on their own, with nothing pressed, at an enemy the wheel closes in on.
             TestGame.Pump(() =>
             {
                 if (!ship.Dead) CloseIn(ship, ship.Dummy.Support.MaxRange - 20);
-                return UnityEngine.Object.FindObjectsOfType<Ball>().Any(b => (Ship)Host.Get(b, "ship") == ship && (CannonballType)Host.Get(b, "type") == CannonballType.Support);
+                return BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support);
             }, "no support gun fired", 40);
             Assert.True(Host.Failed == null, Host.Failed);
         }

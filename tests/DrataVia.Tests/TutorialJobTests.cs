@@ -102,7 +102,8 @@ namespace DrataVia.Tests
             Fire(ship);
             Assert.Equal(TutorialEnums.step_12, After(TutorialEnums.step_11));
             var enemy = (Ship)Host.Get(icon, "ship");
-            Assert.True(enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax);
+            // Its balls meet the sails, which ends the step, then fly on into the hull.
+            Pump(() => enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax, "the broadsides did not hit the hulls");
             App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
             Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
             // The bot sails round the player, whose broadsides, led to meet it abeam, sink it.
