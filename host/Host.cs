@@ -50,8 +50,8 @@ public static partial class Host
         Application.logMessageReceived -= Log;
         Application.logMessageReceived += Log;
         // The game's rules on the server's side: a player's ships from its document on the server's copy, the bots as the
-        // game draws a mode's fleet (the static data's one map: the rooms' maps are the build's scenes), and the hits and
-        // flights of the game's world (ActionController.Hit, Shoot).
+        // game draws a mode's fleet (the static data's one map: the rooms' maps are the build's scenes), the hits and
+        // flights of the game's world (ActionController.Hit, Shoot), and each player's actor on the server's copy.
         PhotonServer.Instance.PluginFactory = room => new BattlePlugin(
             token => server.ReadBattlePlayer(token, player => player.Player.Ships.Keys.Select(id => (id, ship: BattleEntityBuilder.MakeShipEntity(player, id)))
                 .Where(s => s.ship != null).ToDictionary(s => s.id, s => s.ship)),
@@ -59,7 +59,7 @@ public static partial class Host
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
             (ship, ammo, part, distance) => new PlayerEntity(ship).GetDamage(ammo, App.Backend.CannonballTypes.GetMainRatio(ammo, part) * App.Backend.CannonballTypes.GetDistanceRatio(ammo, ship, distance)),
             (ammo, ship) => App.Backend.CannonballTypes.GetTtl(ammo, ship),
-            server.StoreBattleResult);
+            server.BattleActor);
         var localization = Resources.Load<TextAsset>("localization");
         Resources.PlaceholderMade = Placeholder;
 

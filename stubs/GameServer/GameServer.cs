@@ -24,6 +24,9 @@ using Warship.Models.Data.Market;
 using Warship.Models.IO;
 using Warship.Models.Messages;
 using Warship.Models.Tops;
+using Warship.Models.Builders;
+using Warship.Runtime.Entity;
+using Warship.Runtime.IO;
 using Warship.Rest.Contracts.Requests.Commands;
 using Warship.Rest.Contracts.Responses.CommunityPopups;
 using Warship.Rest.Contracts.Responses.Exchanges;
@@ -48,6 +51,8 @@ namespace GameServer
         private readonly List<Account> _accounts = new List<Account>();
         /// <summary>The battle tokens given out, each to the player whose battle's result it later brings.</summary>
         private readonly Dictionary<string, Account> _battles = new Dictionary<string, Account>();
+        /// <summary>What each battle token's player sails with: its last ship's ammo, consumables and buffs.</summary>
+        private readonly Dictionary<string, BattleInput> _sailed = new Dictionary<string, BattleInput>();
         private readonly System.Random _random = new System.Random();
 
         public GameServer(int port = 0, string folder = null)
@@ -92,22 +97,34 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The battle's server tells a player's result, under the battle token the player entered with: it is stored
-        /// in the player's document, where the player's "apply_result" action finds it.
+        /// The player the battle's server knows by the battle token, sailing the ship: the game's actor with the ammo,
+        /// consumables and buffs of the server's copy of the player (BattleEntityBuilder.MakeBattleInput). A ship sailed
+        /// again in the same battle (MultiSpawn) spends from what the battle has left, as the client's actors do.
         /// </summary>
-        public void StoreBattleResult(string battleToken, int ship, int mode, int damage, int kills, bool win)
+        public InProcessPhoton.IBattleActor BattleActor(string battleToken, int shipId)
         {
             lock (_accounts)
             {
-                if (!_battles.TryGetValue(battleToken, out var account)) return;
-                var result = new Warship.Runtime.IO.BattleStoreResult
-                {
-                    Ship = ship,
-                    Mode = mode,
-                    Stats = new Warship.Runtime.IO.BattleStatistics { Damage = damage, Kills = kills, Win = win },
-                    FinishTime = account.Player.Now
-                };
-                account.Player.Transaction<List<Warship.Runtime.IO.BattleStoreResult>>("battleResults", results => (results ?? new List<Warship.Runtime.IO.BattleStoreResult>()).Append(result).ToList());
+                var account = _battles[battleToken];
+                var input = BattleEntityBuilder.MakeBattleInput(account.Player, account.Player.Player, shipId);
+                if (_sailed.TryGetValue(battleToken, out var sailed)) (input.Ammo, input.Consumables, input.Buffs) = (sailed.Ammo, sailed.Consumables, sailed.Buffs);
+                _sailed[battleToken] = input;
+                return new BattleActor(this, account, new ActorEntity(input.Ship, input.Ammo, input.Consumables, input.Buffs));
+            }
+        }
+
+        /// <summary>
+        /// A player's result, once the battle is over for the player: the server's copy takes what the battle spent and
+        /// counted (BattleAwards.ApplyResult, as the client's BattleController.Finish does on its own copy), and the result
+        /// is stored in the document, where the player's "apply_result" action finds it.
+        /// </summary>
+        internal void StoreBattleResult(Account account, BattleResult battle)
+        {
+            lock (_accounts)
+            {
+                BattleAwards.ApplyResult(account.Player, battle);
+                var result = new BattleStoreResult { Ship = battle.Ship, Mode = battle.Mode, Stats = battle.Statistics, FinishTime = account.Player.Now };
+                account.Player.Transaction<List<BattleStoreResult>>("battleResults", results => (results ?? new List<BattleStoreResult>()).Append(result).ToList());
                 Save();
             }
         }

@@ -3,7 +3,8 @@
 // with the contract's battle events (gathering, ship choice, spawns, loading, start with its bots, health, destroy,
 // stats, consumables, leave, finish) in the order the game's Match expects, keeping each ship's health with the common
 // ship entities. Timings come from the room's properties; the ships, the bots, the consumables, the balls' flight and
-// damage from the host that plugs it in (PhotonServer.PluginFactory = room => new BattlePlugin(...)).
+// damage, and each player's actor from the host that plugs it in (PhotonServer.PluginFactory = room => new
+// BattlePlugin(...)).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,14 +19,29 @@ using Warship.PhotonPlugin.Common;
 namespace InProcessPhoton
 {
     /// <summary>
+    /// A player sailing a ship in a battle, as the host's rules keep it: what its shots and consumables spend, and its
+    /// result once the battle is over for it.
+    /// </summary>
+    public interface IBattleActor
+    {
+        /// <summary>False: the shot is refused (no bomb left, the broadside reloading). Its ball flies for flight ms.</summary>
+        bool Shoot(Broadside broadside, CannonballType ammo, int flight);
+
+        /// <summary>False: none is left, or it is not ready again.</summary>
+        bool Consume(ConsumeType type);
+
+        void Finish(int mode, int damage, int kills, bool win);
+    }
+
+    /// <summary>
     /// One battle: the first entered player starts the gathering (GatheringTime); then bots fill the room up to
     /// MaxPlayers (a tutorial room: one bot), sailing the room's mode's fleet in turn, and every player is offered the
-    /// ships it can sail for LoadingTime seconds; the spawns and the
-    /// loading follow once all have chosen, the start once all are ready (or LoadingTime is up), and the finish after
-    /// StartTime + MatchTime or as soon as a team has no ship left to sail. With MultiSpawn a sunk player is offered its
-    /// ships again. A hit deals the damage the host's rules give, and needs a shot of that ammo whose ball still flies
-    /// (its flight time by the host's rules, as the game's GunsEntity keeps it; a hull hit spends the shot; a ball that
-    /// tears the sails flies on).
+    /// ships it can sail for LoadingTime seconds; the spawns and the loading follow once all have chosen, the start once
+    /// all are ready (or LoadingTime is up), and the finish after StartTime + MatchTime or as soon as a team has no ship
+    /// left to sail. With MultiSpawn a sunk player is offered its ships again. Each player sails as the actor the host
+    /// gives for its ship, which spends its shots and consumables and takes its result. A hit deals the damage the
+    /// host's rules give; a hull hit needs a shot of that ammo whose ball still flies, and spends it (its flight time by
+    /// the host's rules, as the game's GunsEntity keeps it), while a ball that tears the sails flies on.
     /// </summary>
     public sealed class BattlePlugin : IRoomPlugin
     {
@@ -50,6 +66,8 @@ namespace InProcessPhoton
             public bool Alive, Chosen, Ready, Left;
             public int Damage, Kills;
             public string Token;
+            /// <summary>A player's actor, from its spawn on; null for a bot.</summary>
+            public IBattleActor Player;
             public bool Reported;
         }
 
@@ -59,7 +77,7 @@ namespace InProcessPhoton
         private readonly List<Fighter> _fighters = new List<Fighter>();
         private readonly Func<CannonballType, ShipEntity, int> _flight;
         private readonly Func<ShipEntity, CannonballType, PartType, short, int> _damage;
-        private readonly Action<string, int, int, int, int, bool> _results;
+        private readonly Func<string, int, IBattleActor> _actors;
         /// <summary>Each shot's end of flight (server time), in firing order.</summary>
         private readonly Dictionary<(byte, CannonballType), Queue<int>> _shots = new Dictionary<(byte, CannonballType), Queue<int>>();
         private ServerRoom _room;
@@ -71,25 +89,25 @@ namespace InProcessPhoton
         /// <param name="fleet">The bots' ships of a mode.</param>
         /// <param name="consumables">A consumable's restored amount and its duration in seconds.</param>
         /// <param name="damage">A hit's damage: the shooter's ship, the ammo, the part hit and the shot's distance.</param>
-        /// <param name="flight">A ball's flight time in milliseconds by its ammo and ship; without it a ball flies for ever.</param>
-        /// <param name="results">Told a player's result once the battle is over for the player (sunk for good, left, or
-        /// the finish): the battle token, the ship, the room's mode, damage, kills and win.</param>
+        /// <param name="flight">A ball's flight time in milliseconds by its ammo and ship.</param>
+        /// <param name="actors">The actor of a player (by its battle token) sailing the ship, made at each of its spawns; told
+        /// the player's result once the battle is over for the player (sunk for good, left, or the finish).</param>
         public BattlePlugin(Func<string, Dictionary<int, ShipEntity>> ships, Func<int, List<ShipEntity>> fleet, Func<ConsumeType, (int Amount, int Duration)> consumables,
-            Func<ShipEntity, CannonballType, PartType, short, int> damage, Func<CannonballType, ShipEntity, int> flight = null, Action<string, int, int, int, int, bool> results = null)
+            Func<ShipEntity, CannonballType, PartType, short, int> damage, Func<CannonballType, ShipEntity, int> flight, Func<string, int, IBattleActor> actors)
         {
             _ships = ships;
             _fleet = fleet;
             _consumables = consumables;
             _damage = damage;
             _flight = flight;
-            _results = results;
+            _actors = actors;
         }
 
         private void Report(Fighter fighter, bool win)
         {
             if (fighter.Actor == 0 || fighter.Reported) return;
             fighter.Reported = true;
-            _results?.Invoke(fighter.Token, fighter.ShipId, Mode, fighter.Damage, fighter.Kills, win);
+            fighter.Player.Finish(Mode, fighter.Damage, fighter.Kills, win);
         }
 
         private int Mode => _room.CustomProperties["mode"] is int mode ? mode : 0;
@@ -231,6 +249,7 @@ namespace InProcessPhoton
         private void Spawn(Fighter fighter)
         {
             fighter.Ship = new ShipEntity(fighter.Ships[fighter.ShipId]);
+            if (fighter.Actor != 0) fighter.Player = _actors(fighter.Token, fighter.ShipId);
             fighter.Alive = true;
             Broadcast(new SpawnEvent { PlayerId = fighter.Id, Index = fighter.Index, Position = new Position(), Data = fighter.Ship, Team = fighter.Team });
         }
@@ -253,32 +272,43 @@ namespace InProcessPhoton
             _timer = _room.CreateTimer(Finish, (start + Seconds("MatchTime", 600)) * 1000);
         }
 
-        /// <summary>The shooter is the sender, or a bot (the master client sends its bots' shots and hits).</summary>
+        /// <summary>
+        /// The shooter is the sender, or a bot (the master client sends its bots' shots and hits); afloat or not, as the
+        /// balls it fired before it sank still fly.
+        /// </summary>
         private Fighter Shooter(int actor, byte id)
         {
             var fighter = _fighters.FirstOrDefault(f => f.Id == id);
-            return _phase == Phase.Started && fighter != null && fighter.Alive && (fighter.Actor == actor || fighter.Actor == 0) ? fighter : null;
+            return _phase == Phase.Started && fighter != null && (fighter.Actor == actor || fighter.Actor == 0) ? fighter : null;
         }
 
         private void Shoot(int actor, ShootEvent shoot)
         {
             var shooter = Shooter(actor, shoot.PlayerId);
-            if (shooter == null) return;
+            if (shooter == null || !shooter.Alive) return;
+            var flight = _flight(shoot.AmmoType, shooter.Ship);
+            if (shooter.Player != null && !shooter.Player.Shoot(shoot.Broadside, shoot.AmmoType, flight)) return;
             if (!_shots.TryGetValue((shooter.Id, shoot.AmmoType), out var shots)) _shots[(shooter.Id, shoot.AmmoType)] = shots = new Queue<int>();
-            shots.Enqueue(_flight == null ? int.MaxValue : Now + _flight(shoot.AmmoType, shooter.Ship));
+            shots.Enqueue(Now + flight);
         }
 
         private void Hit(int actor, HitEvent hit)
         {
             var shooter = Shooter(actor, hit.PlayerId);
+            if (shooter == null) return;
+            // Only a hull hit needs a shot in flight, and spends it before the target is looked at, as in the game's world:
+            // a ball that tears the sails flies on.
+            if (hit.Part == PartType.Hull)
+            {
+                if (!_shots.TryGetValue((shooter.Id, hit.AmmoType), out var shots)) return;
+                while (shots.Count > 0 && shots.Peek() <= Now) shots.Dequeue();
+                if (shots.Count == 0) return;
+                shots.Dequeue();
+            }
             var target = _fighters.FirstOrDefault(f => f.Id == hit.TargetPlayerId);
-            if (shooter == null || target == null || !target.Alive || target.Team == shooter.Team) return;
-            if (!_shots.TryGetValue((shooter.Id, hit.AmmoType), out var shots)) return;
-            while (shots.Count > 0 && shots.Peek() <= Now) shots.Dequeue();
-            if (shots.Count == 0) return;
+            if (target == null || !target.Alive || target.Team == shooter.Team) return;
             DamagedEntity part = hit.Part == PartType.Hull ? (DamagedEntity)target.Ship.Hull : target.Ship.Sail;
             if (part.GetHealth(Now) <= 0) return;
-            if (hit.Part == PartType.Hull) shots.Dequeue();
 
             var harm = new Harm(Now, _damage(shooter.Ship, hit.AmmoType, hit.Part, hit.ShotDistance));
             var sunk = !part.TakeDamage(harm) && hit.Part == PartType.Hull;
@@ -300,7 +330,7 @@ namespace InProcessPhoton
         private void Consume(int actor, ConsumeEvent consume)
         {
             var fighter = _fighters.FirstOrDefault(f => f.Id == consume.PlayerId && f.Actor == actor);
-            if (fighter == null || !fighter.Alive || _phase != Phase.Started) return;
+            if (fighter == null || !fighter.Alive || _phase != Phase.Started || !fighter.Player.Consume(consume.ConsumeType)) return;
             var (amount, duration) = _consumables(consume.ConsumeType);
             if (consume.ConsumeType == ConsumeType.Plank) fighter.Ship.Hull.Restore(amount, Now, duration * 1000);
             if (consume.ConsumeType == ConsumeType.Sailcloth) fighter.Ship.Sail.Restore(amount, Now, duration * 1000);

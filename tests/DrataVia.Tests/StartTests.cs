@@ -63,6 +63,47 @@ namespace DrataVia.Tests
             Assert.True(App.TutorialHandler.StartBattle);
         }
 
+        /// <summary>The relaunch, a new process: a new server on the same folder, the store not started yet, up to the menu.</summary>
+        private static GameServer.GameServer Relaunch(string folder)
+        {
+            Engine.Reset();
+            TestGame.NewProcess();
+            var relaunch = new GameServer.GameServer(0, folder).Start();
+            Host.Start(relaunch);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);
+            return relaunch;
+        }
+
+        [Fact]
+        public void ARelaunchAfterABattleSignsThePlayerInWithTheBattleCountedAndWhatItSpent()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            int bombs, planks;
+            using (var earlier = new GameServer.GameServer(0, folder).Start())
+            {
+                TestGame.StartMenu(earlier);
+                // Bombs picked, a plank once the bots hit the hull, broadsides until one hits; then the pause button's leave.
+                var ship = BattleJobTests.SailInTheSteeringScheme();
+                BattleJobTests.PickAmmo("_bombSlot");
+                var actor = App.PlayersHolder.SelfPlayer.ActorEntity;
+                (bombs, planks) = (actor.Ammo.Bomb, actor.Consumables.Plank);
+                TestGame.Pump(() => { BattleJobTests.Engage(ship); return ship.HullHealth < ship.HullsHealthMax; }, "the bots did not hit the hull", 40);
+                App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
+                TestGame.Pump(() => { BattleJobTests.Engage(ship); return App.Match.Damage > 0; }, "the broadsides missed: " + Host.Failed, 40);
+                Assert.True(actor.Ammo.Bomb < bombs && actor.Consumables.Plank == planks - 1);
+                (bombs, planks) = (actor.Ammo.Bomb, actor.Consumables.Plank);
+                TestGame.Press(UIEnums.UIMatch_Menu);
+                TestGame.Press(UIEnums.UISettingsBattle_leave);
+                TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
+            }
+
+            using var relaunch = Relaunch(folder);
+            Assert.True(Host.Failed == null, Host.Failed);
+            Assert.Equal(1, App.Backend.Battles);
+            Assert.Equal(bombs, App.Backend.PlayerData.Player.Ammo.Bomb);
+            Assert.Equal(planks, App.Backend.PlayerData.Player.Consumables.Plank);
+        }
+
         [Fact]
         public void AReturningPlayerRestsOnTheMainMenuWithTheMapAndTheMoney()
         {
@@ -78,12 +119,7 @@ namespace DrataVia.Tests
                 (id, silver) = (App.Backend.PlayerData.Player.Id, App.Backend.PlayerData.Player.Money.Silver);
             }
 
-            // The relaunch, a new process: a new server on the same folder, the store not started yet.
-            Engine.Reset();
-            TestGame.NewProcess();
-            using var relaunch = new GameServer.GameServer(0, folder).Start();
-            Host.Start(relaunch);
-            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu);
+            using var relaunch = Relaunch(folder);
             for (var i = 0; i < 100; i++) Host.Frame();
 
             Assert.True(Host.Failed == null, Host.Failed);
