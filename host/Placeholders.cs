@@ -119,6 +119,8 @@ public static partial class Host
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().onEndEdit.AddPersistentListener(stats, nameof(stats.UpdateName));
                 // The field shows its text in the name's Text.
                 ((Text)Get(stats, "textName")).GetComponent<InputField>().textComponent = (Text)Get(stats, "textName");
+                // The rank's key, which takes the level.
+                Set(Get(stats, "textRank"), "key", "player_profile_rank");
                 break;
             case UIAdditionalReward extra:
                 // Its ad buttons and the free ones after a forced ad take gold, twice the reward or a silver chest; the
@@ -212,11 +214,15 @@ public static partial class Host
                 var buff = Widget(typeof(UIConsumableShopItem), bank.panelItems.transform, "buff_speed", 0);
                 Set(buff, "_codeName", "buff_speed");
                 Set(buff, "_type", Enum.Parse(Get(buff, "_type").GetType(), "SpeedBuff"));
-                // The chests tab's rows, the free chest, those bought when none is left and the VIP chest's points, wake when
-                // the tab is first shown.
+                // The chests tab's rows, the free chest, those bought when none is left (with the key of their count's text)
+                // and the VIP chest's points, wake when the tab is first shown.
                 foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold),
                     (typeof(UIChestBuyItem), ChestsType.silver), (typeof(UIChestProgressItem), ChestsType.vip) })
-                    Set(Widget(kind, bank.panelChests.transform, "chest_" + chest, 0), "_type", chest);
+                {
+                    var row = Widget(kind, bank.panelChests.transform, "chest_" + chest, 0);
+                    Set(row, "_type", chest);
+                    if (row is UIChestItem) Set(row, "_remainLocCode", "popup_open_chest_remain");
+                }
                 bank.panelChests.SetActive(false);
                 break;
             case UIOffer offer:
@@ -255,8 +261,14 @@ public static partial class Host
                 }
                 break;
             case UISettingsMenu settings:
-                // The graphics levels, low to high, are the toggles under their box; the slider steps through them.
-                for (var i = 0; i < 3; i++) Widget(typeof(Toggle), ((Component)Get(settings, "boxLevels")).transform, "level" + i, 0);
+                // The graphics levels, low to high, are the toggles under their box, in its group, the lowest on (the group
+                // keeps one on) until the settings show the level kept; the slider steps through them.
+                var levels = (Toggler)Get(settings, "boxLevels");
+                for (var i = 0; i < 3; i++)
+                {
+                    var level = (Toggle)Widget(typeof(Toggle), levels.transform, "level" + i, 0);
+                    (level.group, level.isOn) = (levels, i == 0);
+                }
                 var graphics = (Slider)Get(settings, "graphicSettings");
                 (graphics.maxValue, graphics.wholeNumbers) = (2, true);
                 // A flag for each language under their box, in its group.
