@@ -20,7 +20,6 @@ using Newtonsoft.Json.Linq;
 using Warship.DataAccess.Contracts.Exchange;
 using Warship.Models.Data;
 using Warship.Models.Data.Awards;
-using Warship.Models.Data.Market;
 using Warship.Models.IO;
 using Warship.Models.Messages;
 using Warship.Models.Tops;
@@ -131,13 +130,13 @@ namespace GameServer
 
         /// <summary>
         /// What the battle's server reads of the player it knows by the battle token, on the server's copy of the
-        /// player's document; the default for a token not given out.
+        /// player's document.
         /// </summary>
         public T ReadBattlePlayer<T>(string battleToken, Func<PlayerData, T> read)
         {
             lock (_accounts)
             {
-                return battleToken != null && _battles.TryGetValue(battleToken, out var account) ? read(account.Player) : default;
+                return read(_battles[battleToken].Player);
             }
         }
 
@@ -256,7 +255,7 @@ namespace GameServer
                 case "api/player/exchange":
                     return Ok(new ExchangeRequestResponse { ExchangeApplied = Exchange(player.Player, Json.Deserialize<ExchangeRequest>(body)) });
                 case "api/player/command":
-                    return Purchase(player.Player, Json.Deserialize<CommandRequest>(body));
+                    return Purchase(Json.Deserialize<CommandRequest>(body));
                 case "api/player/adv":
                     return Ok(new { advDailyViews = _static.Read<FreeGoldRewardData>("awards/freeGold").Counters.PerDay.GetValue(player.Player) });
                 case "api/auth/service_tokens":
@@ -377,7 +376,7 @@ namespace GameServer
         /// <summary>
         /// The store's receipt check, a billing service's: no receipt is paid here, so no product is given.
         /// </summary>
-        private (int, string) Purchase(PlayerData player, CommandRequest request)
+        private (int, string) Purchase(CommandRequest request)
         {
             return (402, "Receipt not paid: " + (string)request.parameters[0]);
         }

@@ -24,7 +24,7 @@ namespace InProcessPhoton
     /// </summary>
     public interface IBattleActor
     {
-        /// <summary>False: the shot is refused (no bomb left, the broadside reloading). Its ball flies for flight ms.</summary>
+        /// <summary>False: refused (no bomb left, the broadside reloading); its ball flies flight ms.</summary>
         bool Shoot(Broadside broadside, CannonballType ammo, int flight);
 
         /// <summary>False: none is left, or it is not ready again.</summary>
@@ -222,7 +222,7 @@ namespace InProcessPhoton
         private void Chosen(int actor, byte shipId)
         {
             var fighter = Humans.FirstOrDefault(f => f.Actor == actor);
-            if (fighter == null || fighter.Ships == null || !fighter.Ships.ContainsKey(shipId)) return;
+            if (fighter == null || !fighter.Ships.ContainsKey(shipId)) return;
             fighter.ShipId = shipId;
             if (_phase == Phase.Choosing)
             {

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine (UnityEngine.EventSystems): written from the game's calls; the host or a test sends pointer events by calling the handlers with a PointerEventData.
-using System.Collections.Generic;
-
 namespace UnityEngine.EventSystems
 {
     /// <summary>Base of the UI components: the engine messages are virtual, so a UI subclass overrides them.</summary>
@@ -16,27 +14,14 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled && !gameObject.IsPrefab;
     }
 
-    /// <summary>The scene's event system: the last enabled one is current.</summary>
+    /// <summary>The scene's event system, which an event's data is made for.</summary>
     public class EventSystem : UIBehaviour
     {
-        private static readonly List<EventSystem> Systems = new List<EventSystem>();
-
-        public static EventSystem current => Systems.Count > 0 ? Systems[Systems.Count - 1] : null;
-
-        protected override void OnEnable()
-        {
-            Systems.Remove(this);
-            Systems.Add(this);
-        }
-
-        protected override void OnDisable() => Systems.Remove(this);
     }
 
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     /// <summary>One pointer's state, as the host fills it: screen position and movement since the last event.</summary>

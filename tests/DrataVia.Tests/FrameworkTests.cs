@@ -95,7 +95,7 @@ namespace DrataVia.Tests
             var allowed = true;
             manager.Bind(button, UIEnums.UIBattle_fireBtn_tutor, () => clicks++);
             manager.BeforeClick += key => allowed && key.key == UIEnums.UIBattle_fireBtn_tutor;
-            var click = new PointerEventData(EventSystem.current);
+            var click = new PointerEventData(null);
 
             Engine.Frame();
             button.OnPointerClick(click);
