@@ -27,13 +27,16 @@ namespace DrataVia.Tests
             return Step;
         }
 
-        /// <summary>Frames until done, for 30 seconds at most, as fast as they run.</summary>
+        /// <summary>
+        /// Frames until done, as fast as they run, for 30 seconds of game time, counted in frames, and as many on the clock
+        /// for the server's answers (as TestGame.Pump).
+        /// </summary>
         private static void Pump(Func<bool> done, string what)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done())
+            for (var frames = 0; !done(); frames++)
             {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), what);
+                Assert.True(frames < 30 / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(30), what);
                 Host.Frame();
             }
         }
