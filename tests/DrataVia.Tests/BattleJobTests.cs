@@ -185,11 +185,7 @@ namespace DrataVia.Tests
             App.Backend.PlayerData.Update("statistics/battles", 7);
             var ship = SailInTheSteeringScheme();
 
-            TestGame.Pump(() =>
-            {
-                if (!ship.Dead) CloseIn(ship, 60);
-                return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player", 40);
+            CloseInUntilSunk(ship);
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
             TestGame.Pump(() => App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle, "the player did not sail again");
             Assert.False(App.PlayersHolder.SelfShip.Dead);
@@ -209,11 +205,7 @@ namespace DrataVia.Tests
                 return App.Match.Damage > 0;
             }, "the broadside missed", 40);
             SpeedControl().value = 3;
-            TestGame.Pump(() =>
-            {
-                if (!ship.Dead) CloseIn(ship, 60);
-                return App.UI.State == UIRoot.UIState.Death;
-            }, "the bots did not sink the player", 40);
+            CloseInUntilSunk(ship);
             var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
@@ -273,14 +265,9 @@ namespace DrataVia.Tests
         public void AnUpgradedHullSailsWithItsUpgradedHealth()
         {
             // The hull upgraded in the workshop and the upgrade finished for gold.
-            TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            TestGame.Pump(() => clock.ElapsedMilliseconds > 1000, "");
-            TestGame.Press(UIEnums.UIWorkshop_StartUpgradeButton);
-            TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Silver == 400, "the hull's upgrade did not start");
-            for (var i = 0; i < 20; i++) Engine.Frame();
-            TestGame.Press(UIEnums.UIWorkshop_SkipUpgradeButton);
-            TestGame.Pump(() => App.Backend.PlayerData.Player.Money.Gold == 18, "the hull's upgrade was not finished");
+            MenuJobsWorkshopTests.OpenWorkshop();
+            MenuJobsWorkshopTests.PressUntil(UIEnums.UIWorkshop_StartUpgradeButton, 0, () => App.Backend.PlayerData.Player.Money.Silver == 400);
+            MenuJobsWorkshopTests.PressUntil(UIEnums.UIWorkshop_SkipUpgradeButton, 0, () => App.Backend.PlayerData.Player.Money.Gold == 18);
             TestGame.Press(UIEnums.UIWorkshop_backbutton);
 
             // The battle's server builds the ship from the player's document: the hull's second level, 1200.
@@ -326,14 +313,25 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
-        /// <summary>The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam.</summary>
-        internal static void CloseIn(Ship ship, float range)
+        /// <summary>
+        /// The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam; or,
+        /// intercepting, heading for where the enemy will be (a bot sails faster than a ship closing at an angle).
+        /// </summary>
+        internal static void CloseIn(Ship ship, float range, bool intercept = false)
         {
             var enemy = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf && !e.Dead).OrderBy(e => Vector3.Distance(e.transform.position, ship.transform.position)).First();
-            var local = ship.transform.InverseTransformPoint(enemy.transform.position);
+            var distance = Vector3.Distance(enemy.transform.position, ship.transform.position);
+            var local = ship.transform.InverseTransformPoint(enemy.transform.position + (intercept ? enemy.GetComponent<Rigidbody>().velocity * Mathf.Min(distance / 15, 6) : Vector3.zero));
             var bearing = Vector3.SignedAngle(Vector3.forward, new Vector3(local.x, 0, local.z), Vector3.up);
-            DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
+            DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, intercept ? 0 : 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
         }
+
+        /// <summary>The wheel closes in on the enemies until the bots sink the player.</summary>
+        private static void CloseInUntilSunk(Ship ship) => TestGame.Pump(() =>
+        {
+            if (!ship.Dead) CloseIn(ship, 60);
+            return App.UI.State == UIRoot.UIState.Death;
+        }, "the bots did not sink the player", 40);
 
         /// <summary>The ammo button opens the ammo panel, whose slot, once shown, is pressed.</summary>
         internal static void PickAmmo(string slot)
@@ -427,14 +425,20 @@ namespace DrataVia.Tests
         [Fact]
         public void TheSupportGunsFireAtAnEnemyCloseAboard()
         {
-            var ship = SailInTheSteeringScheme();
+            // More than six battles: a sunk player sails again, as the bots' broadsides may sink it before it is close aboard.
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            SailInTheSteeringScheme();
 
-            // The small guns fire on their own, with nothing pressed, at an enemy the wheel closes in on.
+            // The small guns fire on their own, with nothing pressed, at an enemy the wheel intercepts.
             TestGame.Pump(() =>
             {
-                if (!ship.Dead) CloseIn(ship, ship.Dummy.Support.MaxRange - 20);
+                var ship = App.PlayersHolder.SelfShip;
+                if (ship.Dead || App.UI.State != UIRoot.UIState.Battle) return false;
+                Assert.True(App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead), "the teammates sank every enemy first");
+                SpeedControl().value = 3;
+                CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
                 return BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support);
-            }, "no support gun fired", 40);
+            }, "no support gun fired", 180);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

@@ -27,7 +27,7 @@ namespace DrataVia.Tests
         /// Opens the workshop and lets the shipyard's wallet syncs of the menu's start land first: a sync answered
         /// between the server's change and its answer would take the price off the wallet a second time.
         /// </summary>
-        private static void OpenWorkshop()
+        internal static void OpenWorkshop()
         {
             TestGame.Press(UIEnums.UIMainMenu_upgradeButton);
             var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -35,7 +35,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>Presses a control and runs frames until the answer shows, and a little longer, as a user waits.</summary>
-        private static void PressUntil(UIEnums button, int id, Func<bool> done)
+        internal static void PressUntil(UIEnums button, int id, Func<bool> done)
         {
             TestGame.Press(button, id);
             TestGame.Pump(done, button + "/" + id + " had no answer");

@@ -16,6 +16,14 @@ namespace DrataVia.Tests
     [Collection("Engine")]
     public class StartTests : HostedTest
     {
+        /// <summary>The data folder that an earlier start and its relaunch share, deleted at the end.</summary>
+        private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Directory.Delete(_folder, true);
+        }
 
         private static void Pump(Func<bool> done)
         {
@@ -77,9 +85,8 @@ namespace DrataVia.Tests
         [Fact]
         public void ARelaunchAfterABattleSignsThePlayerInWithTheBattleCountedAndWhatItSpent()
         {
-            var folder = Directory.CreateTempSubdirectory().FullName;
             int bombs, planks;
-            using (var earlier = new GameServer.GameServer(0, folder).Start())
+            using (var earlier = new GameServer.GameServer(0, _folder).Start())
             {
                 TestGame.StartMenu(earlier);
                 // Bombs picked, a plank once the bots hit the hull, broadsides until one hits; then the pause button's leave.
@@ -97,7 +104,7 @@ namespace DrataVia.Tests
                 TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
             }
 
-            using var relaunch = Relaunch(folder);
+            using var relaunch = Relaunch(_folder);
             Assert.True(Host.Failed == null, Host.Failed);
             Assert.Equal(1, App.Backend.Battles);
             Assert.Equal(bombs, App.Backend.PlayerData.Player.Ammo.Bomb);
@@ -108,10 +115,9 @@ namespace DrataVia.Tests
         public void AReturningPlayerRestsOnTheMainMenuWithTheMapAndTheMoney()
         {
             // An earlier start in the same folder, whose player took the daily gift.
-            var folder = Directory.CreateTempSubdirectory().FullName;
             string id;
             int silver;
-            using (var earlier = new GameServer.GameServer(0, folder).Start())
+            using (var earlier = new GameServer.GameServer(0, _folder).Start())
             {
                 TestGame.StartMenuSynced(earlier);
                 TestGame.Press(UIEnums.UIDailyPanel_OnTake);
@@ -119,7 +125,7 @@ namespace DrataVia.Tests
                 (id, silver) = (App.Backend.PlayerData.Player.Id, App.Backend.PlayerData.Player.Money.Silver);
             }
 
-            using var relaunch = Relaunch(folder);
+            using var relaunch = Relaunch(_folder);
             for (var i = 0; i < 100; i++) Host.Frame();
 
             Assert.True(Host.Failed == null, Host.Failed);
