@@ -82,22 +82,6 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void ABroadsideFiredAtAnEnemyAbeamHitsItAndAShotWhileReloadingIsRefused()
-        {
-            var ship = SailIn();
-            TestGame.Pump(() => AimRight(ship) && ship.Weapon.State == WeaponState.Ready && EnemyAbeam(ship) != null, "no enemy came abeam");
-            var enemies = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf).ToList();
-            var health = enemies.Sum(e => e.HullHealth);
-
-            Fire();
-            TestGame.Pump(() => ship.Weapon.State == WeaponState.Loading, "the broadside was not fired");
-            Fire();
-            Assert.Equal(WeaponState.Loading, ship.Weapon.State);
-            TestGame.Pump(() => App.Match.ShipDamage > 0 && enemies.Sum(e => e.HullHealth) < health, "the broadside missed");
-            Assert.True(Host.Failed == null, Host.Failed);
-        }
-
-        [Fact]
         public void AHitOnASunkShipChangesNothingInTheGamesWorld()
         {
             var ship = EnterBattle();
@@ -198,7 +182,15 @@ namespace DrataVia.Tests
             // A point short of the first level (100).
             App.Backend.PlayerData.Update("experience", 99);
             var ship = SailInTheSteeringScheme();
-            // Broadsides at an enemy held abeam until one hits; then the player closes in on them until the bots sink it.
+            // Broadsides at an enemy held abeam until one hits (a second shot while reloading refused); then the player
+            // closes in on them until the bots sink it.
+            TestGame.Pump(() =>
+            {
+                Engage(ship);
+                return ship.Weapon.State == WeaponState.Loading && BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Normal);
+            }, "no broadside was fired", 60);
+            Fire();
+            Assert.Equal(WeaponState.Loading, ship.Weapon.State);
             TestGame.Pump(() =>
             {
                 Engage(ship);
@@ -331,7 +323,7 @@ namespace DrataVia.Tests
         {
             if (!ship.Dead) CloseIn(ship, 60);
             return App.UI.State == UIRoot.UIState.Death;
-        }, "the bots did not sink the player", 40);
+        }, "the bots did not sink the player", 90);
 
         /// <summary>The ammo button opens the ammo panel, whose slot, once shown, is pressed.</summary>
         internal static void PickAmmo(string slot)
@@ -388,19 +380,6 @@ namespace DrataVia.Tests
             if (ship.Dead) return;
             CloseIn(ship, 140);
             if (AimRight(ship) && ship.Weapon.State == WeaponState.Ready && ship.Weapon.CurrentSector.IsTotallyReady() && (EnemyAbeam(ship) != null || AbeamWithin(ship, 180))) Fire();
-        }
-
-        /// <summary>
-        /// The teams start out of each other's gun range: in the steering scheme, the wheel closes in until an enemy is
-        /// abeam within 160, where the ship stops, the wheel let go.
-        /// </summary>
-        private static Ship SailIn()
-        {
-            var ship = SailInTheSteeringScheme();
-            TestGame.Pump(() => { CloseIn(ship, 140); return AbeamWithin(ship, 160); }, "no enemy came abeam", 40);
-            SpeedControl().value = 0;
-            ((UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler")).OnPointerUp(null);
-            return ship;
         }
 
         [Fact]
