@@ -124,9 +124,17 @@ namespace DrataVia.Tests
         [Fact]
         public void SailsTornByTheBotsBallsAreMendedByTheSailsRepairASailclothSpent()
         {
-            var ship = EnterBattle();
+            // More than six battles: a player sunk before its sails are torn sails again (a broadside from ahead meets the
+            // hull first, and one broadside may sink a ship).
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            EnterBattle();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
-            TestGame.Pump(() => ship.SailsHealth < ship.SailsHealthMax, "the bots' balls did not tear the sails", 60);
+            Ship ship = null;
+            TestGame.Pump(() =>
+            {
+                ship = App.PlayersHolder.SelfShip;
+                return !ship.Dead && App.UI.State == UIRoot.UIState.Battle && ship.SailsHealth < ship.SailsHealthMax;
+            }, "the bots' balls did not tear the sails", 180);
             var consumables = App.PlayersHolder.SelfPlayer.ActorEntity.Consumables;
             var (sailcloth, torn) = (consumables.Sailcloth, ship.SailsHealth);
 
