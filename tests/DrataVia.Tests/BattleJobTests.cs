@@ -19,7 +19,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The battle button, then frames until the player's own ship sails in the battle map.</summary>
-        internal static Ship EnterBattle()
+        private static Ship EnterBattle()
         {
             TestGame.Press(UIEnums.UIMainHeader_StartBattle);
             TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle: " + Host.Failed);
@@ -55,7 +55,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The on-screen fire button, pressed for one frame.</summary>
-        internal static void Fire()
+        private static void Fire()
         {
             CnControls.CnInputManager.ButtonsDown.Add("Fire");
             Host.Frame();
@@ -66,7 +66,7 @@ namespace DrataVia.Tests
         /// An enemy that will be straight out of the ship's right side, in its guns' range, when a ball fired now gets
         /// there: the player leads the shot.
         /// </summary>
-        internal static Ship EnemyAbeam(Ship ship) => App.PlayersHolder.AllShips.FirstOrDefault(e =>
+        private static Ship EnemyAbeam(Ship ship) => App.PlayersHolder.AllShips.FirstOrDefault(e =>
         {
             if (!e.IsEnemyToSelf || e.Dead || e.GetComponent<Rigidbody>().velocity.magnitude < 5) return false;
             var distance = Vector3.Distance(ship.transform.position, e.transform.position);
@@ -75,7 +75,7 @@ namespace DrataVia.Tests
         });
 
         /// <summary>The player keeps the camera turned to the right side, which picks the right broadside.</summary>
-        internal static bool AimRight(Ship ship)
+        private static bool AimRight(Ship ship)
         {
             CnControls.CnInputManager.Axes["CamX"] = ship.Weapon.Sector == Broadside.Right ? 0 : 4;
             return ship.Weapon.Sector == Broadside.Right;
@@ -278,7 +278,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The wheel of the steering scheme, dragged by a finger from its middle sideways by dx and held.</summary>
-        internal static void DragTheWheel(float dx)
+        private static void DragTheWheel(float dx)
         {
             var wheel = (UIDraggHandler)Host.Get(App.UI.Battle, "_draggHandler");
             Assert.True(wheel.gameObject.activeInHierarchy, "the wheel is not shown");
@@ -317,7 +317,7 @@ namespace DrataVia.Tests
         /// The wheel held on a course that closes in on the nearest enemy with it off the starboard bow, to abeam; or,
         /// intercepting, heading for where the enemy will be (a bot sails faster than a ship closing at an angle).
         /// </summary>
-        internal static void CloseIn(Ship ship, float range, bool intercept = false)
+        private static void CloseIn(Ship ship, float range, bool intercept = false)
         {
             var enemy = App.PlayersHolder.AllShips.Where(e => e.IsEnemyToSelf && !e.Dead).OrderBy(e => Vector3.Distance(e.transform.position, ship.transform.position)).First();
             var distance = Vector3.Distance(enemy.transform.position, ship.transform.position);
@@ -373,7 +373,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The nearest enemy within the range, straight out of the ship's right side.</summary>
-        internal static bool AbeamWithin(Ship ship, float range) => App.PlayersHolder.AllShips.Any(e =>
+        private static bool AbeamWithin(Ship ship, float range) => App.PlayersHolder.AllShips.Any(e =>
         {
             var local = ship.transform.InverseTransformPoint(e.transform.position);
             return e.IsEnemyToSelf && !e.Dead && local.magnitude < range && local.x > 0 && Mathf.Abs(local.z) < 12;
