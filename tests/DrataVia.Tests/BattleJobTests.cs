@@ -409,14 +409,14 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
-        [Fact(Skip = "with the bots sailing, in some battles no support gun fires even with an enemy 30 off for seconds, on every life: cause not found yet (#30)")]
-        public void TheSupportGunsFireAtAnEnemyCloseAboard()
+        [Fact]
+        public void TheSupportGunsOfAShipSailingAgainFireAtAnEnemyCloseAboard()
         {
-            // More than six battles: a sunk player sails again, as the bots' broadsides may sink it before it is close aboard.
+            // More than six battles: a sunk player sails again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            SailInTheSteeringScheme();
+            CloseInUntilSunk(SailInTheSteeringScheme());
 
-            // The small guns fire on their own, with nothing pressed, at an enemy the wheel intercepts.
+            // On its next lives, the small guns fire on their own, with nothing pressed, at an enemy the wheel intercepts.
             TestGame.Pump(() =>
             {
                 var ship = App.PlayersHolder.SelfShip;

@@ -549,6 +549,7 @@ namespace DrataVia
                 }
 
                 App.UI.TryShowBattle();
+                App.PlayersHolder.SelfShip.InitSupportWeapon();
                 App.PlayersHolder.SelfShip.StartShip();
                 BattleStarted.SafeRaise(this, EventArgs.Empty);
                 MatchStarted.SafeRaise(this, EventArgs.Empty);
