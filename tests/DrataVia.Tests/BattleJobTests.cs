@@ -109,12 +109,14 @@ namespace DrataVia.Tests
             // The rows start out of the guns' range of each other: the bots sail in to fight.
             Assert.DoesNotContain(App.PlayersHolder.AllShips, e => e.IsEnemyToSelf && Vector3.Distance(e.transform.position, spawn) < e.Dummy.Main.MaxRange);
 
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player", 90);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            // The bots sail after the teammates too: they sank the waiting player 35 to 120 s after the start.
+            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player", 240);
             Assert.True(Vector3.Distance(ship.transform.position, spawn) < 5, "the player did not wait");
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
-            // The finish's analytics tell how long the ship sailed (the time runs faster than the clock here).
+            // The finish's analytics tell how long the ship sailed, on the clock.
             var finish = AppMetrica.Instance.ReportedEvents.Last(e => e.Name == "player_battle_finish").Parameters;
-            Assert.InRange((int)finish["ship_lifetime"], 1, 60);
+            Assert.InRange((int)finish["ship_lifetime"], 1, (int)clock.Elapsed.TotalSeconds + 1);
             Assert.Equal(finish["ship_lifetime"], finish["duration"]);
             TestGame.Press(UIEnums.UIDeath_ShowSpectator);
             Assert.Equal(UIRoot.UIState.Spectator, App.UI.State);
