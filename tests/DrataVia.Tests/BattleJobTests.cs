@@ -412,13 +412,14 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void TheSupportGunsOfAShipSailingAgainFireAtAnEnemyCloseAboard()
+        public void TheSupportGunsOfAShipSailingAgainHitAnEnemyCloseAboard()
         {
             // More than six battles: a sunk player sails again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
             CloseInUntilSunk(SailInTheSteeringScheme());
 
-            // On its next lives, the small guns fire on their own, with nothing pressed, at an enemy the wheel intercepts.
+            var flown = false;
+            // On its next lives, the small guns fire on their own, with nothing pressed, and hit an enemy the wheel intercepts.
             TestGame.Pump(() =>
             {
                 var ship = App.PlayersHolder.SelfShip;
@@ -426,8 +427,11 @@ namespace DrataVia.Tests
                 Assert.True(App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead), "the teammates sank every enemy first");
                 SpeedControl().value = 3;
                 CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
-                return BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support);
-            }, "no support gun fired", 180);
+                // A ball flies from its muzzle (its start on the water's plane, xz0) toward the enemy.
+                flown |= BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support
+                    && Vector2.Distance(new Vector2(b.transform.position.x, b.transform.position.z), (Vector2)Host.Get(b, "xz0")) > 5);
+                return flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
+            }, "no support ball flew and hit an enemy", 180);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

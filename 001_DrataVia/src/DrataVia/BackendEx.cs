@@ -213,9 +213,6 @@ namespace DrataVia
         {
             return Mathf.CeilToInt(100 * (float)RewardHelper.GetPremEffectMultiplier(App.Backend.PlayerData, App.Backend.Modes[0], shipId).Silver);
         }
-        /// <summary>
-        /// Support cannonballs are not covered here and log an error with speed 0.
-        /// </summary>
         public static int GetBallSpeed(this CannonballType type)
         {
             if (type == CannonballType.Normal)
@@ -229,6 +226,10 @@ namespace DrataVia
             else if (type == CannonballType.Chain)
             {
                 return App.Backend.CannonballTypes.Chain.Speed;
+            }
+            else if (type == CannonballType.Support)
+            {
+                return App.Backend.CannonballTypes.Support.Speed;
             }
             else
             {
