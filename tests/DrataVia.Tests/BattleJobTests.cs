@@ -429,7 +429,7 @@ namespace DrataVia.Tests
                 CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
                 // A ball flies from its muzzle (its start on the water's plane, xz0) toward the enemy.
                 flown |= BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support
-                    && Vector2.Distance(new Vector2(b.transform.position.x, b.transform.position.z), (Vector2)Host.Get(b, "xz0")) > 5);
+                    && Vector2.Distance(b.transform.position.GetXZ(), (Vector2)Host.Get(b, "xz0")) > 5);
                 return flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
             }, "no support ball flew and hit an enemy", 180);
             Assert.True(Host.Failed == null, Host.Failed);
