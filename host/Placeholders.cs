@@ -204,18 +204,31 @@ public static partial class Host
                 // The tabs are one group: a tab tapped hides the others.
                 var group = (ToggleGroup)Widget(typeof(ToggleGroup), bank.transform, "tabs", 0);
                 foreach (var tab in new[] { bank.salesButton, bank.silverButton, bank.goldButton, bank.rubyButton, bank.itemsButton, bank.chestsButton }) tab.group = group;
-                // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order.
+                // The gold tab's free gold for an ad and its gold pack; the items tab's goods, each naming its order, and the
+                // hull repair's, the bombs' and the speed buff's texts their keys: a name, a description (the bombs' has none)
+                // and a count taking the count.
                 Widget(typeof(FreeGoldInBank), bank.panelGold.transform, "freeGold", 0);
                 Set(Widget(typeof(UIResourceShopProduct), bank.panelGold.transform, "gold_50", 0), "_codeName", "gold_50");
-                foreach (var (kind, order) in new[] { (typeof(UIConsumableShopItem), "repair_hull"), (typeof(UIAmmoShopItem), "bomb_5"),
-                    (typeof(UIResourceShopItem), "chest_gold"), (typeof(UIResourceShopItem), "chest_silver") })
-                    Set(Widget(kind, bank.panelItems.transform, order, 0), "_codeName", order);
+                void Keys(object goods, string key)
+                {
+                    Set(goods, "_nameLocCode", "menu_material_button_" + key + "_name");
+                    if (goods is UIConsumableShopItem) Set(goods, "_descriptionLocCode", "menu_material_button_" + key + "_desc");
+                    Set(goods, "_remainLocCode", "popup_open_chest_remain");
+                }
+                foreach (var (kind, order, key) in new[] { (typeof(UIConsumableShopItem), "repair_hull", "rep_hull"), (typeof(UIAmmoShopItem), "bomb_5", "bombs"),
+                    (typeof(UIResourceShopItem), "chest_gold", null), (typeof(UIResourceShopItem), "chest_silver", null) })
+                {
+                    var goods = Widget(kind, bank.panelItems.transform, order, 0);
+                    Set(goods, "_codeName", order);
+                    if (key != null) Keys(goods, key);
+                }
                 // The speed buff, sold for gold, counts the player's speed buffs.
                 var buff = Widget(typeof(UIConsumableShopItem), bank.panelItems.transform, "buff_speed", 0);
                 Set(buff, "_codeName", "buff_speed");
                 Set(buff, "_type", Enum.Parse(Get(buff, "_type").GetType(), "SpeedBuff"));
-                // The chests tab's rows, the free chest, those bought when none is left (with the key of their count's text)
-                // and the VIP chest's points, wake when the tab is first shown.
+                Keys(buff, "speed");
+                // The chests tab's rows, the free chest, those bought when none is left (the free and bought ones with the key
+                // of their count's text) and the VIP chest's points, wake when the tab is first shown.
                 foreach (var (kind, chest) in new[] { (typeof(UIChestFreeItem), ChestsType.bronze), (typeof(UIChestBuyItem), ChestsType.gold),
                     (typeof(UIChestBuyItem), ChestsType.silver), (typeof(UIChestProgressItem), ChestsType.vip) })
                 {
