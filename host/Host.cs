@@ -59,7 +59,7 @@ public static partial class Host
             type => (App.Backend.GetConsumable(type).Amount, App.Backend.GetConsumable(type).Duration),
             (ship, ammo, part, distance) => new PlayerEntity(ship).GetDamage(ammo, App.Backend.CannonballTypes.GetMainRatio(ammo, part) * App.Backend.CannonballTypes.GetDistanceRatio(ammo, ship, distance)),
             (ammo, ship) => App.Backend.CannonballTypes.GetTtl(ammo, ship),
-            server.BattleActor);
+            server.MakeBattleActor);
         var localization = Resources.Load<TextAsset>("localization");
         Resources.PlaceholderMade = Placeholder;
 

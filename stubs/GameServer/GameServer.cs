@@ -15,21 +15,22 @@ using Common.Client.Serializers;
 using Common.Models.Price;
 using Common.Models.Reward;
 using Common.Models.Top;
+using InProcessPhoton;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Warship.DataAccess.Contracts.Exchange;
+using Warship.Models.Builders;
 using Warship.Models.Data;
 using Warship.Models.Data.Awards;
 using Warship.Models.IO;
 using Warship.Models.Messages;
 using Warship.Models.Tops;
-using Warship.Models.Builders;
-using Warship.Runtime.Entity;
-using Warship.Runtime.IO;
 using Warship.Rest.Contracts.Requests.Commands;
 using Warship.Rest.Contracts.Responses.CommunityPopups;
 using Warship.Rest.Contracts.Responses.Exchanges;
 using Warship.Rest.Contracts.Responses.Shipyards;
+using Warship.Runtime.Entity;
+using Warship.Runtime.IO;
 
 namespace GameServer
 {
@@ -100,7 +101,7 @@ namespace GameServer
         /// consumables and buffs of the server's copy of the player (BattleEntityBuilder.MakeBattleInput). A ship sailed
         /// again in the same battle (MultiSpawn) spends from what the battle has left, as the client's actors do.
         /// </summary>
-        public InProcessPhoton.IBattleActor BattleActor(string battleToken, int shipId)
+        public IBattleActor MakeBattleActor(string battleToken, int shipId)
         {
             lock (_accounts)
             {
