@@ -104,12 +104,13 @@ namespace DrataVia.Tests
         public void APlayerWhoWaitsAtTheSpawnIsSailedAtAndSunkByTheBotsThenSpectates()
         {
             var ship = EnterBattle();
+            // The ship's lifetime counts from the match's start, stamped before Started is.
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             TestGame.Pump(() => App.Match.Started, "the match did not start");
             var spawn = ship.transform.position;
             // The rows start out of the guns' range of each other: the bots sail in to fight.
             Assert.DoesNotContain(App.PlayersHolder.AllShips, e => e.IsEnemyToSelf && Vector3.Distance(e.transform.position, spawn) < e.Dummy.Main.MaxRange);
 
-            var clock = System.Diagnostics.Stopwatch.StartNew();
             // The bots sail after the teammates too: they sank the waiting player 35 to 120 s after the start.
             TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player", 240);
             Assert.True(Vector3.Distance(ship.transform.position, spawn) < 5, "the player did not wait");
@@ -204,7 +205,7 @@ namespace DrataVia.Tests
             TestGame.Pump(() =>
             {
                 Engage(ship);
-                return App.Match.Damage > 0;
+                return ship.Damage > 0;
             }, "the broadside missed", 40);
             SpeedControl().value = 3;
             CloseInUntilSunk(ship);
@@ -407,7 +408,11 @@ namespace DrataVia.Tests
                     .SelectMany(b => (System.Collections.Generic.List<Ship>)Host.Get(b, "shipSailsHits")).FirstOrDefault(e => e.IsEnemyToSelf);
                 return torn != null;
             }, "the chain shot did not meet the sails", 40);
-            TestGame.Pump(() => torn.SailsHealth < torn.SailsHealthMax, "the chain shot did not tear the sails");
+            // The teammates' balls tear sails too: the tear is the player's once the server counts the player more damage
+            // (the match screen's) than its support balls made (the shown tally, which the server's never passes).
+            var damage = (UnityEngine.UI.Text)Host.Get(App.UI.Match, "damage");
+            TestGame.Pump(() => torn.SailsHealth < torn.SailsHealthMax && int.Parse(damage.text) > App.Match.ShipDamageByCannonballType[CannonballType.Support],
+                "the chain shot did not tear the sails");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -416,23 +421,47 @@ namespace DrataVia.Tests
         {
             // More than six battles: a sunk player sails again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            CloseInUntilSunk(SailInTheSteeringScheme());
+            // The teammates may sink every enemy before the player's next life meets one: that battle's results lead back
+            // to the menu, and the next battle is played.
+            for (var battle = 1; !SupportGunsHitOnALifeAfterTheFirst(); battle++)
+            {
+                Assert.True(battle < 3, "the teammates sank every enemy first, in three battles");
+                TestGame.Pump(() => App.UI.State == UIRoot.UIState.TableReward, "the results did not show");
+                TestGame.Press(UIEnums.UITableReward_next);
+                ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+                TestGame.Press(UIEnums.UIReward_collectNormal);
+                TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
+            }
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
 
-            var flown = false;
-            // On its next lives, the small guns fire on their own, with nothing pressed, and hit an enemy the wheel intercepts.
+        /// <summary>
+        /// A veteran's battle: the first life closes in on the enemies until the bots sink it; on the next lives the small
+        /// guns fire on their own, with nothing pressed, at an enemy the wheel intercepts. True once a support ball flew and
+        /// hit, false if the battle is over first (no enemy is left).
+        /// </summary>
+        private static bool SupportGunsHitOnALifeAfterTheFirst()
+        {
+            var first = SailInTheSteeringScheme();
+            bool flown = false, hit = false;
             TestGame.Pump(() =>
             {
                 var ship = App.PlayersHolder.SelfShip;
+                if (App.Match.Finished || !App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead)) return App.Match.Finished;
                 if (ship.Dead || App.UI.State != UIRoot.UIState.Battle) return false;
-                Assert.True(App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead), "the teammates sank every enemy first");
+                if (ship == first)
+                {
+                    CloseIn(ship, 60);
+                    return false;
+                }
                 SpeedControl().value = 3;
                 CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
                 // A ball flies from its muzzle (its start on the water's plane, xz0) toward the enemy.
                 flown |= BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support
                     && Vector2.Distance(b.transform.position.GetXZ(), (Vector2)Host.Get(b, "xz0")) > 5);
-                return flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
-            }, "no support ball flew and hit an enemy", 180);
-            Assert.True(Host.Failed == null, Host.Failed);
+                return hit = flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
+            }, "no support ball flew and hit an enemy", 270);
+            return hit;
         }
 
         [Fact]

@@ -104,17 +104,22 @@ namespace DrataVia.Tests
         }
 
         /// <summary>
-        /// Runs frames until done, for 20 seconds (or the seconds given) of game time, counted in frames, as a busy machine
-        /// runs fewer of them a second; the server's answers, which come on the clock, get as many seconds on the clock.
+        /// Runs frames (the engine's, 5 ms apart, or the frame given) until done, for 20 seconds (or the seconds given) of
+        /// game time, counted in frames, as a busy machine runs fewer of them a second; the server's answers, which come on
+        /// the clock, get as many seconds on the clock.
         /// </summary>
-        public static void Pump(Func<bool> done, string what, double seconds = 20)
+        public static void Pump(Func<bool> done, string what, double seconds = 20, Action frame = null)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             for (var frames = 0; !done(); frames++)
             {
                 Assert.True(frames < seconds / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(seconds), what);
-                Engine.Frame();
-                System.Threading.Thread.Sleep(5);
+                if (frame != null) frame();
+                else
+                {
+                    Engine.Frame();
+                    System.Threading.Thread.Sleep(5);
+                }
             }
         }
     }

@@ -27,19 +27,8 @@ namespace DrataVia.Tests
             return Step;
         }
 
-        /// <summary>
-        /// Frames until done, as fast as they run, for 30 seconds of game time, counted in frames, and as many on the clock
-        /// for the server's answers (as TestGame.Pump).
-        /// </summary>
-        private static void Pump(Func<bool> done, string what)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            for (var frames = 0; !done(); frames++)
-            {
-                Assert.True(frames < 30 / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(30), what);
-                Host.Frame();
-            }
-        }
+        /// <summary>The host's frames until done, as fast as they run, for 30 seconds of game time (TestGame.Pump).</summary>
+        private static void Pump(Func<bool> done, string what) => TestGame.Pump(done, what, 30, Host.Frame);
 
         /// <summary>The host's start with the progress a relaunch reads, up to the step shown.</summary>
         private void StartAt(TutorialEnums step)
