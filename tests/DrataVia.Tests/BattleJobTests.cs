@@ -127,24 +127,30 @@ namespace DrataVia.Tests
         [Fact]
         public void SailsTornByTheBotsBallsAreMendedByTheSailsRepairASailclothSpent()
         {
-            // More than six battles: a player sunk before its sails are torn sails again (a broadside from ahead meets the
-            // hull first, and one broadside may sink a ship).
-            App.Backend.PlayerData.Update("statistics/battles", 7);
-            EnterBattle();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
-            Ship ship = null;
-            TestGame.Pump(() =>
+            // A player sunk before its sails are mended sails again, and the bots tear them again (a broadside from ahead
+            // meets the hull first, and one broadside may tear the sails and sink the ship, whose world takes the sinking a
+            // frame before the ship shows it and refuses the repair).
+            Warship.Runtime.State.Resources.Consumables consumables = null;
+            int sailcloth = 0, torn = 0;
+            InAVeteransBattles(() =>
             {
-                ship = App.PlayersHolder.SelfShip;
-                return !ship.Dead && App.UI.State == UIRoot.UIState.Battle && ship.SailsHealth < ship.SailsHealthMax;
-            }, "the bots' balls did not tear the sails", 180);
-            var consumables = App.PlayersHolder.SelfPlayer.ActorEntity.Consumables;
-            var (sailcloth, torn) = (consumables.Sailcloth, ship.SailsHealth);
-
-            Assert.True(App.UI.Battle.RepairSails.Button.gameObject.activeInHierarchy);
-            App.UI.Battle.RepairSails.Button.OnPointerClick(null);
+                EnterBattle();
+                TestGame.Pump(() => App.Match.Started, "the match did not start");
+                consumables = App.PlayersHolder.SelfPlayer.ActorEntity.Consumables;
+                Ship ship = null;
+                return () =>
+                {
+                    // The ship tapped for, until it sinks; then the ship sailing again, once its sails are torn.
+                    if (ship != null && !ship.Dead) return ship.SailsHealth > torn;
+                    var self = App.PlayersHolder.SelfShip;
+                    if (self.Dead || App.UI.State != UIRoot.UIState.Battle || self.SailsHealth >= self.SailsHealthMax) return false;
+                    (ship, sailcloth, torn) = (self, consumables.Sailcloth, self.SailsHealth);
+                    Assert.True(App.UI.Battle.RepairSails.Button.gameObject.activeInHierarchy);
+                    App.UI.Battle.RepairSails.Button.OnPointerClick(null);
+                    return false;
+                };
+            }, "the sails were not torn and mended", 240);
             Assert.Equal(sailcloth - 1, consumables.Sailcloth);
-            TestGame.Pump(() => ship.SailsHealth > torn, "the sails were not mended: " + Host.Failed);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
@@ -416,52 +422,61 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
-        [Fact]
-        public void TheSupportGunsOfAShipSailingAgainHitAnEnemyCloseAboard()
+        /// <summary>
+        /// A veteran's battles (more than six: a sunk player sails again), each entered by the battle given, which returns
+        /// the frame's step, until the step says the job is done. The teammates may sink every enemy first: then the
+        /// battle's results lead back to the menu, and the next battle is played, three at most.
+        /// </summary>
+        private static void InAVeteransBattles(Func<Func<bool>> battle, string what, double seconds)
         {
-            // More than six battles: a sunk player sails again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            // The teammates may sink every enemy before the player's next life meets one: that battle's results lead back
-            // to the menu, and the next battle is played.
-            for (var battle = 1; !SupportGunsHitOnALifeAfterTheFirst(); battle++)
+            for (var played = 1; ; played++)
             {
-                Assert.True(battle < 3, "the teammates sank every enemy first, in three battles");
+                var step = battle();
+                var over = false;
+                TestGame.Pump(() =>
+                {
+                    if (App.Match.Finished || !App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead)) return over = App.Match.Finished;
+                    return step();
+                }, what, seconds);
+                if (!over) return;
+                Assert.True(played < 3, "the teammates sank every enemy first, in three battles");
                 TestGame.Pump(() => App.UI.State == UIRoot.UIState.TableReward, "the results did not show");
                 TestGame.Press(UIEnums.UITableReward_next);
                 ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
                 TestGame.Press(UIEnums.UIReward_collectNormal);
                 TestGame.Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "the menu did not show");
             }
-            Assert.True(Host.Failed == null, Host.Failed);
         }
 
-        /// <summary>
-        /// A veteran's battle: the first life closes in on the enemies until the bots sink it; on the next lives the small
-        /// guns fire on their own, with nothing pressed, at an enemy the wheel intercepts. True once a support ball flew and
-        /// hit, false if the battle is over first (no enemy is left).
-        /// </summary>
-        private static bool SupportGunsHitOnALifeAfterTheFirst()
+        [Fact]
+        public void TheSupportGunsOfAShipSailingAgainHitAnEnemyCloseAboard()
         {
-            var first = SailInTheSteeringScheme();
-            bool flown = false, hit = false;
-            TestGame.Pump(() =>
+            InAVeteransBattles(() =>
             {
-                var ship = App.PlayersHolder.SelfShip;
-                if (App.Match.Finished || !App.PlayersHolder.AllShips.Any(e => e.IsEnemyToSelf && !e.Dead)) return App.Match.Finished;
-                if (ship.Dead || App.UI.State != UIRoot.UIState.Battle) return false;
-                if (ship == first)
+                var first = SailInTheSteeringScheme();
+                var flown = false;
+                return () =>
                 {
-                    CloseIn(ship, 60);
-                    return false;
-                }
-                SpeedControl().value = 3;
-                CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
-                // A ball flies from its muzzle (its start on the water's plane, xz0) toward the enemy.
-                flown |= BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support
-                    && Vector2.Distance(b.transform.position.GetXZ(), (Vector2)Host.Get(b, "xz0")) > 5);
-                return hit = flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
+                    var ship = App.PlayersHolder.SelfShip;
+                    if (ship.Dead || App.UI.State != UIRoot.UIState.Battle) return false;
+                    // The first life closes in on the enemies until the bots sink it.
+                    if (ship == first)
+                    {
+                        CloseIn(ship, 60);
+                        return false;
+                    }
+                    // On its next lives, the small guns fire on their own, with nothing pressed, and hit an enemy the wheel
+                    // intercepts.
+                    SpeedControl().value = 3;
+                    CloseIn(ship, ship.Dummy.Support.MaxRange - 20, true);
+                    // A ball flies from its muzzle (its start on the water's plane, xz0) toward the enemy.
+                    flown |= BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Support
+                        && Vector2.Distance(b.transform.position.GetXZ(), (Vector2)Host.Get(b, "xz0")) > 5);
+                    return flown && App.Match.ShipDamageByCannonballType[CannonballType.Support] > 0;
+                };
             }, "no support ball flew and hit an enemy", 270);
-            return hit;
+            Assert.True(Host.Failed == null, Host.Failed);
         }
 
         [Fact]
