@@ -27,8 +27,11 @@ namespace DrataVia.Tests
             return Step;
         }
 
-        /// <summary>The host's frames until done, as fast as they run, for 30 seconds of game time (TestGame.Pump).</summary>
-        private static void Pump(Func<bool> done, string what) => TestGame.Pump(done, what, 30, Host.Frame);
+        /// <summary>
+        /// The host's frames until done, as fast as they run, for 30 seconds (or the seconds given) of game time
+        /// (TestGame.Pump).
+        /// </summary>
+        private static void Pump(Func<bool> done, string what, double seconds = 30) => TestGame.Pump(done, what, seconds, Host.Frame);
 
         /// <summary>The host's start with the progress a relaunch reads, up to the step shown.</summary>
         private void StartAt(TutorialEnums step)
@@ -98,8 +101,9 @@ namespace DrataVia.Tests
             Pump(() => enemy.HullHealth < enemy.HullsHealthMax && ship.HullHealth < ship.HullsHealthMax, "the broadsides did not hit the hulls");
             App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
             Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
-            // The bot sails round the player, whose broadsides, led to meet it abeam, sink it.
-            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed);
+            // The bot sails round the player, whose broadsides, led to meet it abeam, sink it (a broadside that leaves it
+            // afloat waits for its next round, which takes it out past 300).
+            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed, 240);
             Assert.Equal(TutorialEnums.step_14, Step);
             Assert.True(enemy.Dead && !ship.Dead);
             // The sinking counts as the player's kill.
