@@ -145,6 +145,15 @@ public static partial class Host
                 foreach (var team in new[] { "myTeam", "enemyTeam" })
                     for (var i = 0; i < 6; i++) Widget(typeof(UIMatchShip), (Transform)Get(match, team), "ship" + i, 0);
                 break;
+            case UIStatus status:
+                // The words before the seconds left: the loading's, then the start's.
+                Set(status, "locKeyLoad", "splash_loading");
+                Set(status, "locKeyStart", "battle_start_in");
+                break;
+            case UIDeath death:
+                // The words before the seconds left until a sunk player picks its next ship.
+                Set(death, "locKeyCountDown", "battle_next_ship_in");
+                break;
             case UIChooseShip choose:
                 // An item for each ship a player may own and be offered, with an icon for each class it shows; its mark of a
                 // sunk ship hidden.
