@@ -22,7 +22,7 @@ namespace DrataVia.Tests
         private static Ship EnterBattle()
         {
             TestGame.Press(UIEnums.UIMainHeader_StartBattle);
-            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle: " + Host.Failed);
+            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle");
             return App.PlayersHolder.SelfShip;
         }
 
@@ -264,7 +264,7 @@ namespace DrataVia.Tests
             var items = App.UI.UIChooseShip.GetComponentsInChildren<UIChooseShipItem>();
             Assert.Equal(new[] { 0, 1 }, items.Select(i => i.ShipIndex).OrderBy(i => i));
             ((UnityEngine.UI.Button)Host.Get(items.Single(i => i.ShipIndex == 1), "thisShipFrame")).OnPointerClick(null);
-            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle: " + Host.Failed);
+            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle");
             Assert.Equal(1, App.PlayersHolder.SelfShip.Dummy.Id);
             Assert.Equal("Brig", App.PlayersHolder.SelfShip.ShipName);
             Assert.True(Host.Failed == null, Host.Failed);

@@ -25,7 +25,7 @@ namespace DrataVia.Tests
         }
 
         /// <summary>The host's frames, 5 ms apart, until done, for 30 seconds of game time (TestGame.Pump).</summary>
-        private static void Pump(Func<bool> done) => TestGame.Pump(done, "the start stalled: " + Host.Failed, 30, () =>
+        private static void Pump(Func<bool> done) => TestGame.Pump(done, "the start stalled", 30, () =>
         {
             Host.Frame();
             Thread.Sleep(5);
@@ -91,7 +91,7 @@ namespace DrataVia.Tests
                 (bombs, planks) = (actor.Ammo.Bomb, actor.Consumables.Plank);
                 TestGame.Pump(() => { BattleJobTests.Engage(ship); return ship.HullHealth < ship.HullsHealthMax; }, "the bots did not hit the hull", 40);
                 App.UI.Battle.RepairHulls.Button.OnPointerClick(null);
-                TestGame.Pump(() => { BattleJobTests.Engage(ship); return ship.Damage > 0; }, "the broadsides missed: " + Host.Failed, 40);
+                TestGame.Pump(() => { BattleJobTests.Engage(ship); return ship.Damage > 0; }, "the broadsides missed", 40);
                 Assert.True(actor.Ammo.Bomb < bombs && actor.Consumables.Plank == planks - 1);
                 (bombs, planks) = (actor.Ammo.Bomb, actor.Consumables.Plank);
                 TestGame.Press(UIEnums.UIMatch_Menu);

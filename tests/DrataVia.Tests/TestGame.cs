@@ -63,7 +63,7 @@ namespace DrataVia.Tests
             PlayerPrefs.SetString("terms_of_use_accepted", "true");
             new TutorialProgress().CurrentStep = TutorialEnums.Finished;
             Host.Start(server);
-            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu, "the main menu did not show: " + Host.Failed);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.IsMapMenu, "the main menu did not show");
             Host.Failed = null;
         }
 
@@ -106,14 +106,14 @@ namespace DrataVia.Tests
         /// <summary>
         /// Runs frames (the engine's, 5 ms apart, or the frame given) until done, for 20 seconds (or the seconds given) of
         /// game time, counted in frames, as a busy machine runs fewer of them a second; the server's answers, which come on
-        /// the clock, get as many seconds on the clock.
+        /// the clock, get as many seconds on the clock. A wait that fails names the host's last exception as it stands then.
         /// </summary>
         public static void Pump(Func<bool> done, string what, double seconds = 20, Action frame = null)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             for (var frames = 0; !done(); frames++)
             {
-                Assert.True(frames < seconds / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(seconds), what);
+                Assert.True(frames < seconds / Engine.FrameTime || clock.Elapsed < TimeSpan.FromSeconds(seconds), Host.Failed == null ? what : what + ": " + Host.Failed);
                 if (frame != null) frame();
                 else
                 {

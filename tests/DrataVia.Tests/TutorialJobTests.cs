@@ -23,7 +23,7 @@ namespace DrataVia.Tests
         /// <summary>Frames until the step is left; the step the tutorial went on to.</summary>
         private static TutorialEnums After(TutorialEnums step)
         {
-            Pump(() => Step != step, step + " did not end: " + Host.Failed);
+            Pump(() => Step != step, step + " did not end");
             return Step;
         }
 
@@ -40,7 +40,7 @@ namespace DrataVia.Tests
             new TutorialProgress().CurrentStep = step;
             PlayerPrefs.SetInt("TutorialSavedStep", (int)step);
             Host.Start(Server);
-            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show: " + Host.Failed);
+            Pump(() => Object.FindObjectOfType<App>() && App.UI?.State == UIRoot.UIState.Main && App.UI.TutorialWindow.Showed, "the menu's step did not show");
         }
 
         /// <summary>A tap on the screen, one frame.</summary>
@@ -68,7 +68,7 @@ namespace DrataVia.Tests
         {
             // A first launch: the terms accepted as the host does, then the first battle's step 1 ends as the ships start.
             Host.Start(Server);
-            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2");
             var ship = App.PlayersHolder.SelfShip;
 
             // The camera turned onto the markers to look at.
@@ -103,7 +103,7 @@ namespace DrataVia.Tests
             Assert.Equal(TutorialEnums.step_13, After(TutorialEnums.step_12));
             // The bot sails round the player, whose broadsides, led to meet it abeam, sink it (a broadside that leaves it
             // afloat waits for its next round, which takes it out past 300).
-            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk: " + Host.Failed, 240);
+            Pump(() => { if (Step == TutorialEnums.step_13 && Abeam(ship, enemy)) Fire(ship); return Step != TutorialEnums.step_13; }, "the bot was not sunk", 240);
             Assert.Equal(TutorialEnums.step_14, Step);
             Assert.True(enemy.Dead && !ship.Dead);
             // The sinking counts as the player's kill.
@@ -117,7 +117,7 @@ namespace DrataVia.Tests
             Assert.Equal(TutorialEnums.step_15, Step);
             TestGame.Press(UIEnums.UIReward_collectNormal);
             Assert.Equal(TutorialEnums.step_16, After(TutorialEnums.step_15));
-            Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu: " + Host.Failed);
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.IsMapMenu, "no menu");
             Assert.Equal(16, PlayerPrefs.GetInt("TutorialSavedStep"));
         }
 
@@ -125,22 +125,22 @@ namespace DrataVia.Tests
         public void AConnectionLostInTheFirstBattleStartsItAgainOnTheReconnectAnswer()
         {
             Host.Start(Server);
-            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2: " + Host.Failed);
+            Pump(() => Object.FindObjectOfType<App>() && App.TutorialHandler.IsActive && Step == TutorialEnums.step_2, "no step 2");
             Assert.Equal(TutorialEnums.step_3, LookAround(TutorialEnums.step_2, -1));
             var room = PhotonNetwork.room.Name;
 
             // The connection drops: the battle is left for the menu, which asks whether to connect again.
             InProcessPhoton.PhotonServer.Instance.DropConnections(DisconnectCause.DisconnectByServerTimeout);
-            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.DialogWindow.gameObject.activeInHierarchy, "no question to connect again: " + Host.Failed);
+            Pump(() => App.UI.State == UIRoot.UIState.Main && App.UI.DialogWindow.gameObject.activeInHierarchy, "no question to connect again");
             Assert.False(App.UI.TutorialWindow.Showed);
             // Yes: the first battle's segment starts again from step 1, in a new tutorial room on the tutorial's map.
             ((UnityEngine.UI.Button)Host.Get(App.UI.DialogWindow, "_yesBtn")).OnPointerClick(null);
             Assert.Equal(TutorialEnums.step_1, Step);
-            Pump(() => App.IsMapBattle && PhotonNetwork.inRoom && PhotonNetwork.room.Name != room && App.UI.State == UIRoot.UIState.Battle, "the first battle did not start again: " + Host.Failed);
+            Pump(() => App.IsMapBattle && PhotonNetwork.inRoom && PhotonNetwork.room.Name != room && App.UI.State == UIRoot.UIState.Battle, "the first battle did not start again");
             Assert.Equal(MapsBattle.Map_Battle_Tutorial, (MapsBattle)(int)PhotonNetwork.room.CustomProperties["map"]);
             Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("tutorial"));
             // The lost room's ships are gone: the new battle holds the player and its one bot, and goes on to step 2.
-            Pump(() => Step == TutorialEnums.step_2, "no step 2 again: " + Host.Failed);
+            Pump(() => Step == TutorialEnums.step_2, "no step 2 again");
             Assert.Equal(2, App.PlayersHolder.AllShips.Count());
             Assert.True(Host.Failed == null, Host.Failed);
         }
@@ -176,7 +176,7 @@ namespace DrataVia.Tests
         {
             TestGame.Press(UIEnums.UIMainHeader_StartBattle);
             Assert.Equal(step + 1, After(step));
-            Pump(() => App.IsMapBattle && App.Match.Started, "no battle: " + Host.Failed);
+            Pump(() => App.IsMapBattle && App.Match.Started, "no battle");
             TestGame.Press(UIEnums.UIMatch_Menu);
             TestGame.Press(UIEnums.UISettingsBattle_leave);
         }
