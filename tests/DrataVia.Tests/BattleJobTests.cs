@@ -106,16 +106,22 @@ namespace DrataVia.Tests
         [Fact]
         public void APlayerWhoWaitsAtTheSpawnIsSailedAtAndSunkByTheBotsThenSpectates()
         {
-            var ship = EnterBattle();
-            // The ship's lifetime counts from the match's start, stamped before Started is.
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            TestGame.Pump(() => App.Match.Started, "the match did not start");
-            var spawn = ship.transform.position;
-            // The rows start out of the guns' range of each other: the bots sail in to fight.
-            Assert.DoesNotContain(App.PlayersHolder.AllShips, e => e.IsEnemyToSelf && Vector3.Distance(e.transform.position, spawn) < e.Dummy.Main.MaxRange);
-
-            // The bots sail after the teammates too: they sank the waiting player 35 to 120 s after the start.
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.Death, "the bots did not sink the player", 240);
+            Ship ship = null;
+            var spawn = Vector3.zero;
+            System.Diagnostics.Stopwatch clock = null;
+            // The bots sail after the teammates too: they sank the waiting player 35 to 120 s after the start, or never came
+            // before the match's time (300 s) ran out; then the next battle is played.
+            InBattles(() =>
+            {
+                ship = EnterBattle();
+                // The ship's lifetime counts from the match's start, stamped before Started is.
+                clock = System.Diagnostics.Stopwatch.StartNew();
+                TestGame.Pump(() => App.Match.Started, "the match did not start");
+                spawn = ship.transform.position;
+                // The rows start out of the guns' range of each other: the bots sail in to fight.
+                Assert.DoesNotContain(App.PlayersHolder.AllShips, e => e.IsEnemyToSelf && Vector3.Distance(e.transform.position, spawn) < e.Dummy.Main.MaxRange);
+                return () => App.UI.State == UIRoot.UIState.Death;
+            }, "the bots did not sink the player", 330);
             Assert.True(Vector3.Distance(ship.transform.position, spawn) < 5, "the player did not wait");
             Assert.True(ship.Dead && App.Match.PlayerIsDead);
             // The finish's analytics tell how long the ship sailed, on the clock.
@@ -130,12 +136,13 @@ namespace DrataVia.Tests
         [Fact]
         public void SailsTornByTheBotsBallsAreMendedByTheSailsRepairASailclothSpent()
         {
-            // A player sunk before its sails are mended sails again, and the bots tear them again (a broadside from ahead
-            // meets the hull first, and one broadside may tear the sails and sink the ship, whose world takes the sinking a
-            // frame before the ship shows it and refuses the repair).
+            // A veteran (more than six battles) sunk before its sails are mended sails again, and the bots tear them again (a
+            // broadside from ahead meets the hull first, and one broadside may tear the sails and sink the ship, whose world
+            // takes the sinking a frame before the ship shows it and refuses the repair).
+            App.Backend.PlayerData.Update("statistics/battles", 7);
             Warship.Runtime.State.Resources.Consumables consumables = null;
             int sailcloth = 0, torn = 0;
-            InAVeteransBattles(() =>
+            InBattles(() =>
             {
                 EnterBattle();
                 TestGame.Pump(() => App.Match.Started, "the match did not start");
@@ -405,34 +412,47 @@ namespace DrataVia.Tests
         [Fact]
         public void ChainShotPickedFromTheAmmoPanelTearsTheSailsOfAnEnemyAbeam()
         {
-            var ship = SailInTheSteeringScheme();
-            PickAmmo("_chainSlot");
-
-            // Chain shot flies over the hull: fired at an enemy abeam, it meets its sails and tears them.
-            Ship torn = null;
+            // A veteran (more than six battles) sunk by the bots before its chain shot meets the sails sails again.
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            Ship ship = null, torn = null;
+            InBattles(() =>
+            {
+                SailInTheSteeringScheme();
+                return () =>
+                {
+                    var self = App.PlayersHolder.SelfShip;
+                    if (self.Dead || App.UI.State != UIRoot.UIState.Battle) return false;
+                    if (self != ship)
+                    {
+                        (ship, SpeedControl().value) = (self, 3);
+                        PickAmmo("_chainSlot");
+                    }
+                    // Chain shot flies over the hull: fired at an enemy abeam, it meets its sails and tears them.
+                    Engage(ship);
+                    torn = BallsOf(ship).Where(b => TypeOf(b) == CannonballType.Chain)
+                        .SelectMany(b => (System.Collections.Generic.List<Ship>)Host.Get(b, "shipSailsHits")).FirstOrDefault(e => e.IsEnemyToSelf);
+                    return torn != null;
+                };
+            }, "the chain shot did not meet the sails", 120);
+            // The teammates' balls tear sails too: the tear is the player's once the server counts the player more damage
+            // (the match screen's) than its support balls made (the shown tally, which the server's never passes: it refuses
+            // some support shots that the tally counts, so the chain shot's broadsides go on).
+            var damage = (UnityEngine.UI.Text)Host.Get(App.UI.Match, "damage");
             TestGame.Pump(() =>
             {
                 Engage(ship);
-                torn = BallsOf(ship).Where(b => TypeOf(b) == CannonballType.Chain)
-                    .SelectMany(b => (System.Collections.Generic.List<Ship>)Host.Get(b, "shipSailsHits")).FirstOrDefault(e => e.IsEnemyToSelf);
-                return torn != null;
-            }, "the chain shot did not meet the sails", 40);
-            // The teammates' balls tear sails too: the tear is the player's once the server counts the player more damage
-            // (the match screen's) than its support balls made (the shown tally, which the server's never passes).
-            var damage = (UnityEngine.UI.Text)Host.Get(App.UI.Match, "damage");
-            TestGame.Pump(() => torn.SailsHealth < torn.SailsHealthMax && int.Parse(damage.text) > App.Match.ShipDamageByCannonballType[CannonballType.Support],
-                "the chain shot did not tear the sails");
+                return torn.SailsHealth < torn.SailsHealthMax && int.Parse(damage.text) > App.Match.ShipDamageByCannonballType[CannonballType.Support];
+            }, "the chain shot did not tear the sails", 40);
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
         /// <summary>
-        /// A veteran's battles (more than six: a sunk player sails again), each entered by the battle given, which returns
-        /// the frame's step, until the step says the job is done. The teammates may sink every enemy first: then the
-        /// battle's results lead back to the menu, and the next battle is played, three at most.
+        /// Battles, each entered by the battle given, which returns the frame's step, until the step says the job is done.
+        /// The teammates may sink every enemy first, or the match's time run out: then the battle's results lead back to
+        /// the menu, and the next battle is played, three at most.
         /// </summary>
-        private static void InAVeteransBattles(Func<Func<bool>> battle, string what, double seconds)
+        private static void InBattles(Func<Func<bool>> battle, string what, double seconds)
         {
-            App.Backend.PlayerData.Update("statistics/battles", 7);
             for (var played = 1; ; played++)
             {
                 var step = battle();
@@ -443,7 +463,7 @@ namespace DrataVia.Tests
                     return step();
                 }, what, seconds);
                 if (!over) return;
-                Assert.True(played < 3, "the teammates sank every enemy first, in three battles");
+                Assert.True(played < 3, "three battles ended before the job was done");
                 TestGame.Pump(() => App.UI.State == UIRoot.UIState.TableReward, "the results did not show");
                 TestGame.Press(UIEnums.UITableReward_next);
                 ((UnityEngine.UI.Text)Host.Get(App.UI.AdditionalReward, "next")).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
@@ -455,7 +475,9 @@ namespace DrataVia.Tests
         [Fact]
         public void TheSupportGunsOfAShipSailingAgainHitAnEnemyCloseAboard()
         {
-            InAVeteransBattles(() =>
+            // More than six battles: a sunk player sails again.
+            App.Backend.PlayerData.Update("statistics/battles", 7);
+            InBattles(() =>
             {
                 var first = SailInTheSteeringScheme();
                 var flown = false;
