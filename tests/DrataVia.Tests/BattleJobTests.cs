@@ -194,11 +194,18 @@ namespace DrataVia.Tests
         {
             // More than six battles: the room lets a sunk player sail again.
             App.Backend.PlayerData.Update("statistics/battles", 7);
-            var ship = SailInTheSteeringScheme();
-
-            CloseInUntilSunk(ship);
-            TestGame.Pump(() => App.UI.State == UIRoot.UIState.ChooseShipInBattle, "the ship picker did not show");
-            TestGame.Pump(() => App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle, "the player did not sail again");
+            InBattles(() =>
+            {
+                var ship = SailInTheSteeringScheme();
+                var picker = false;
+                // The wheel closes in on the enemies until the bots sink the player; the picker shows, then the ship sails.
+                return () =>
+                {
+                    if (!ship.Dead) CloseIn(ship, 60);
+                    picker |= App.UI.State == UIRoot.UIState.ChooseShipInBattle;
+                    return picker && App.PlayersHolder.SelfShip != ship && App.UI.State == UIRoot.UIState.Battle;
+                };
+            }, "the player was not sunk, shown the ship picker and sailing again", 150);
             Assert.False(App.PlayersHolder.SelfShip.Dead);
             Assert.True(Host.Failed == null, Host.Failed);
         }
@@ -206,25 +213,36 @@ namespace DrataVia.Tests
         [Fact]
         public void ASunkPlayerWhoHitAnEnemyGoesFromTheResultsThroughTheDoubledRewardBackToTheMenu()
         {
-            // A point short of the first level (100).
-            App.Backend.PlayerData.Update("experience", 99);
-            var ship = SailInTheSteeringScheme();
-            // Broadsides at an enemy held abeam until one hits (a second shot while reloading refused); then the player
-            // closes in on them until the bots sink it.
-            TestGame.Pump(() =>
+            InBattles(() =>
             {
-                Engage(ship);
-                return ship.Weapon.State == WeaponState.Loading && BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Normal);
-            }, "no broadside was fired", 60);
-            Fire();
-            Assert.Equal(WeaponState.Loading, ship.Weapon.State);
-            TestGame.Pump(() =>
-            {
-                Engage(ship);
-                return ship.Damage > 0;
-            }, "the broadside missed", 40);
-            SpeedControl().value = 3;
-            CloseInUntilSunk(ship);
+                // A point short of the first level (100), in each battle: one that the teammates won first made a level.
+                App.Backend.PlayerData.Update("experience", 99);
+                var ship = SailInTheSteeringScheme();
+                bool fired = false, hit = false;
+                // Broadsides at an enemy held abeam until one hits (a second shot while reloading refused); then the player
+                // closes in on them until the bots sink it.
+                return () =>
+                {
+                    if (!fired)
+                    {
+                        Engage(ship);
+                        if (ship.Weapon.State != WeaponState.Loading || !BallsOf(ship).Any(b => TypeOf(b) == CannonballType.Normal)) return false;
+                        Fire();
+                        Assert.Equal(WeaponState.Loading, ship.Weapon.State);
+                        fired = true;
+                        return false;
+                    }
+                    if (!hit)
+                    {
+                        Engage(ship);
+                        hit = ship.Damage > 0;
+                        if (hit) SpeedControl().value = 3;
+                        return false;
+                    }
+                    if (!ship.Dead) CloseIn(ship, 60);
+                    return App.UI.State == UIRoot.UIState.Death;
+                };
+            }, "the player did not fire, hit an enemy and sink", 190);
             var silver = App.Backend.PlayerData.Player.Money.Silver;
 
             TestGame.Press(UIEnums.UIDeath_ShowReward);
@@ -344,13 +362,6 @@ namespace DrataVia.Tests
             var bearing = Vector3.SignedAngle(Vector3.forward, new Vector3(local.x, 0, local.z), Vector3.up);
             DragTheWheel(Mathf.Clamp((bearing - Mathf.Lerp(90, intercept ? 0 : 45, (local.magnitude - range) / 40)) / 20, -1, 1) * 300);
         }
-
-        /// <summary>The wheel closes in on the enemies until the bots sink the player.</summary>
-        private static void CloseInUntilSunk(Ship ship) => TestGame.Pump(() =>
-        {
-            if (!ship.Dead) CloseIn(ship, 60);
-            return App.UI.State == UIRoot.UIState.Death;
-        }, "the bots did not sink the player", 90);
 
         /// <summary>The ammo button opens the ammo panel, whose slot, once shown, is pressed.</summary>
         internal static void PickAmmo(string slot)
