@@ -18,13 +18,19 @@ namespace DrataVia.Tests
             TestGame.StartMenu(Server);
         }
 
-        /// <summary>
-        /// The battle button, then frames until the player's own ship sails in the battle map: the room gathers for 7 s of
-        /// game time and its picker offers the ships for 16 more.
-        /// </summary>
+        /// <summary>The battle button, then frames until the player's own ship sails in the battle map.</summary>
         private static Ship EnterBattle()
         {
             TestGame.Press(UIEnums.UIMainHeader_StartBattle);
+            return SelfShipSailing();
+        }
+
+        /// <summary>
+        /// Frames until the player's own ship sails in the battle map: the room gathers for 7 s of game time and its picker
+        /// offers the ships for 16 more.
+        /// </summary>
+        private static Ship SelfShipSailing()
+        {
             TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle", 40);
             return App.PlayersHolder.SelfShip;
         }
@@ -292,7 +298,7 @@ namespace DrataVia.Tests
             var items = App.UI.UIChooseShip.GetComponentsInChildren<UIChooseShipItem>();
             Assert.Equal(new[] { 0, 1 }, items.Select(i => i.ShipIndex).OrderBy(i => i));
             ((UnityEngine.UI.Button)Host.Get(items.Single(i => i.ShipIndex == 1), "thisShipFrame")).OnPointerClick(null);
-            TestGame.Pump(() => App.IsMapBattle && App.PlayersHolder?.SelfShip != null, "no battle", 40);
+            SelfShipSailing();
             Assert.Equal(1, App.PlayersHolder.SelfShip.Dummy.Id);
             Assert.Equal("Brig", App.PlayersHolder.SelfShip.ShipName);
             Assert.True(Host.Failed == null, Host.Failed);
