@@ -23,9 +23,8 @@ namespace Common.Models.Counter
             return player.Transaction<int?>(Path,
                 value =>
                 {
-                    // On a missing value the sum is null, the check fails, and the sum is stored
-                    // as null.
-                    var count = value + increment;
+                    // A missing value counts as zero.
+                    int? count = (value ?? 0) + increment;
                     if (count < 0)
                     {
                         count = null;
@@ -33,7 +32,7 @@ namespace Common.Models.Counter
                     }
 
                     // No upper cap is applied here.
-                    return value + increment;
+                    return count;
                 });
         }
     }
