@@ -46,7 +46,7 @@ namespace Common.Models.Counter
         }
 
         /// <summary>
-        /// Mutates the stored value in place and moves its time to now.
+        /// Mutates the stored value in place and moves its time forward by the whole periods applied.
         /// </summary>
         private TimeCounterValue UpdateValue(IPlayerData player, TimeCounterValue value)
         {
@@ -59,12 +59,12 @@ namespace Common.Models.Counter
 
             var diff = curTime - value.Time;
             // With Period 60 and 150 seconds passed, count is 2; the leftover 30 seconds are
-            // dropped because Time is set to now.
+            // kept because Time only advances by the whole periods applied.
             var count = (int) Math.Floor(diff.TotalSeconds / Period);
             value.Value += count * Increment;
             // Cap applies during refill, so a full counter gains nothing.
             value.Value = Math.Min(value.Value, Maximum);
-            value.Time = curTime;
+            value.Time = value.Value >= Maximum ? curTime : value.Time + TimeSpan.FromSeconds(count * (double) Period);
             return value;
         }
     }
