@@ -55,8 +55,10 @@ namespace Common.Models.Factory
                 });
             }
             
-            // The name is always "default", whatever the data holds.
-            var type = "default";
+            // The name is read from the "type" entry of dictionary data, falling back to "default".
+            var dict = data as IDictionary<string, object>;
+            object typeValue = null;
+            var type = dict != null && dict.TryGetValue("type", out typeValue) && typeValue is string name ? name : "default";
             return Make(type, data);
         }
     }
