@@ -31,7 +31,7 @@ namespace Common.Models.Reward {
             // A null Condition always awards.
             if (Condition != null && !Condition.Check(player))
                 return new TransactionResult(false, "Condition not met");
-            return Reward.Award(player);
+            return Reward.Award(player, options);
         }
     }
     public class CounterReward : Reward {
@@ -95,9 +95,9 @@ namespace Common.Models.Reward {
             var variants = new List<WeightReward>();
             // Rewards that pass Can and are not WeightReward are awarded at once; weighted ones
             // are collected in order.
-            var result = SelectWeightRewards(player, variants, options);
             if (options == null || options.Length == 0 || !(options[0] is int))
                 return new TransactionResult(false, "options[0] lacks range (result of Random.Range on server) parameter!");
+            var result = SelectWeightRewards(player, variants, options);
             var randomValue = (int)options[0];
             var rouletteMeta = new Dictionary<string, object>();
             int weightSum = 0;
@@ -119,7 +119,7 @@ namespace Common.Models.Reward {
                     }
                 }
             }
-            return new TransactionResult(true, result.Result, "Roulette completed", rouletteMeta);
+            return new TransactionResult(true, result?.Result, "Roulette completed", rouletteMeta);
         }
 
         /// <summary>
