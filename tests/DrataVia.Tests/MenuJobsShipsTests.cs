@@ -94,7 +94,7 @@ namespace DrataVia.Tests
             TestGame.Press(UIEnums.UIPlayerHeader_ShowProfile);
             // A new device's setting holds the account linked: the first press unlinks it.
             TestGame.Press(UIEnums.UIPlayerStats_Account);
-            // The game asks again on each failed sign-in; a second answer in one frame would keep that frame from ending.
+            // The game asks once and answers the failed sign-in once, in a frame that ends.
             var answered = new List<int>();
             Application.LogCallback failed = (text, stack, type) =>
             {
@@ -112,7 +112,7 @@ namespace DrataVia.Tests
             {
                 Application.logMessageReceived -= failed;
             }
-            Assert.Equal(4, answered.Count);
+            Assert.Single(answered);
             Assert.True(App.UI.PlayerStats.gameObject.activeInHierarchy);
             Assert.True(Host.Failed == null, Host.Failed);
         }

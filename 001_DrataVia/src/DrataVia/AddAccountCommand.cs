@@ -28,12 +28,11 @@ namespace DrataVia
             Login();
         }
         /// <summary>
-        /// Login passes itself as the failure callback, so every failed sign-in starts another
-        /// attempt, and the count of attempts is sent with each try.
+        /// Login makes a single sign-in attempt, and the count of attempts is sent with each try.
         /// </summary>
         private void Login()
         {
-            SocialAuth(Login);
+            SocialAuth();
         }
 
         /// <summary>
@@ -61,8 +60,8 @@ namespace DrataVia
                 {
                     Debug.LogErrorFormat("Backend: Google Auth Failed");
                     
-                    // The retry runs before the failure is reported, and OnDoneCommand then fires
-                    // on each failed pass, so the command can finish more than once.
+                    // A retry passed in runs before the failure is reported; Login passes none, so
+                    // the command finishes once.
                     if (onFailure != null)
                     {
                         //for google auth
@@ -94,24 +93,26 @@ namespace DrataVia
         private void CheckToken(string token)
         {
             string eventName = "starting_CheckToken";
-            App.Analytics.Event(eventName, new System.Collections.Generic.Dictionary<string, object>() { { "token", token } });
+            App.Analytics.Event(eventName, new System.Collections.Generic.Dictionary<string, object>());
             App.Analytics.ForceSend();
             
             Debug.Log("ggg " + _googleAuth.GetType());
             // The guest account is linked only when the token is already known. On a false result,
-            // or on an error, nothing is linked and this command never completes.
+            // or on an error, nothing is linked; the command completes in every case.
             _googleAuth.CheckExist(token, result =>
             {
                 if (result)
                 {
                     _googleAuth.ConnectGuest(token, false, _lastAuth.AccessToken, _playerData, null);
                 }
+                OnDoneCommand();
             }, err =>
             {
                 Debug.LogError("CheckToken ERROR "+err);
                 
                 eventName = "reInitialize_AddAccountCommand_CheckToken_Failed";
                 App.Analytics.DebugEvent(eventName, "error", err);
+                OnDoneCommand();
             });
         }
 
