@@ -156,7 +156,7 @@ namespace DrataVia
             Dictionary<string, object> data = new Dictionary<string, object>();
             foreach (var value in values)
             {
-                data.Add("value", value);
+                data.Add(data.Count == 0 ? "value" : "value" + data.Count, value);
             }
 
             Dictionary<string, object> kdata = new Dictionary<string, object>();
