@@ -494,6 +494,7 @@ namespace DrataVia
 
             Net.InitializeConnection(errorCause => 
             {
+                Net.ConnectToMaster -= tmp;
                 GotoMenu(false);
 
                 if (!TutorialHandler.IsActive)
@@ -672,10 +673,19 @@ namespace DrataVia
 
         IEnumerator GetVersion()
         {
-            var addressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
-            var myAddress = addressList[addressList.Length - 1];
-            string myIp = myAddress.ToString();
-            bool isIPv6 = myAddress.AddressFamily == AddressFamily.InterNetworkV6;
+            string myIp = "";
+            bool isIPv6 = false;
+            try
+            {
+                var addressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
+                var myAddress = addressList[addressList.Length - 1];
+                myIp = myAddress.ToString();
+                isIPv6 = myAddress.AddressFamily == AddressFamily.InterNetworkV6;
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning(e);
+            }
 
             Debug.LogFormat($"{name} GetVersion: my IP = {myIp}, is it v6 = {isIPv6}");
 
