@@ -154,7 +154,7 @@ namespace DrataVia
         private void UpdateTarget()
         {
             // The target advances once the agent has covered half the current leg.
-            if (Vector2.Distance(agentTransform.position.GetXZ(), _target.GetXZ()) < _targetDist * 0.5f)
+            if (_targetDist <= 0f || Vector2.Distance(agentTransform.position.GetXZ(), _target.GetXZ()) < _targetDist * 0.5f)
                 SetNewTarget();
         }
 
@@ -204,7 +204,7 @@ namespace DrataVia
                 _fitPointsTemp.Add(p);
             });
 
-            return _fitPointsTemp.RandomElement();
+            return _fitPointsTemp.Count > 0 ? _fitPointsTemp.RandomElement() : _waypoints.RandomElement();
         }
 
         private Vector3 ChooseNewWaypoint()
