@@ -12,6 +12,7 @@ namespace DrataVia
         {
             // RequireComponent guarantees a Button here, so this is never null.
             _button = GetComponent<Button>();
+            App.BackEvent.Back += OnBack;
         }
 
         void OnBack(object sender, FlagEventArgs e)
@@ -30,6 +31,7 @@ namespace DrataVia
                 return;
 
             var backEvent = App.BackEvent;
+            backEvent.Back -= OnBack;
         }
     }
 }
