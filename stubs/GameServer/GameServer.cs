@@ -344,8 +344,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Buys Value of the target with the source at the exchange's price, found between its tiers as the
-        /// client finds it; false when the source is short or the value beyond the top tier.
+        /// Buys Value of the target with the source at the exchange's price, found between its tiers by the
+        /// client's rule (GetSourceValue); false when the source is short or the value beyond the top tier.
         /// </summary>
         private bool Exchange(PlayerData player, ExchangeRequest request)
         {
@@ -355,17 +355,12 @@ namespace GameServer
                 return false;
             }
 
-            var first = exchange.Prices.First();
-            var upper = exchange.Prices.FirstOrDefault(tier => tier.Value >= request.Value);
-            if (upper == null)
+            if (exchange.Prices.Last().Value < request.Value)
             {
                 return false;
             }
 
-            var cost = request.Value < first.Value || upper == first
-                ? request.Value * first.Price / first.Value
-                : (request.Value - first.Value) * (upper.Price - first.Price) / (upper.Value - first.Value) + first.Price;
-            var price = new MoneyPrice { Kind = request.Source.ToString().ToLower(), Value = cost };
+            var price = new MoneyPrice { Kind = request.Source.ToString().ToLower(), Value = DrataVia.ExchangeResponseExtension.GetSourceValue(exchange, request.Value) };
             if (!price.Pay(player).Success)
             {
                 return false;

@@ -96,6 +96,8 @@ namespace DrataVia.Tests
             Assert.Equal(1, exchange.GetSourceValue(100));
             Assert.Equal(4, exchange.GetSourceValue(550));
             Assert.Equal(8, exchange.GetSourceValue(1000));
+            Assert.Equal(39, exchange.GetSourceValue(5500));
+            Assert.Equal(140, exchange.GetSourceValue(20000));
         }
 
         [Fact]

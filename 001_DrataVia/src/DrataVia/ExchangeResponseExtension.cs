@@ -36,8 +36,8 @@ namespace DrataVia
 
         if (targetValue > response.Prices.First().Value)
         {
-            // Upper tier: the first entry whose Value reaches the target.
-            var filteredResponse = response.Prices.First(x => x.Value >= targetValue);
+            // Upper tier: the first entry whose Value reaches the target, or the last entry.
+            var filteredResponse = response.Prices.Where(x => x.Value >= targetValue).DefaultIfEmpty(response.Prices.Last()).First();
 
             silverCeil = filteredResponse.Value;
             priceCeil = filteredResponse.Price;
@@ -58,7 +58,7 @@ namespace DrataVia
         else if (targetValue <= response.Prices.Last().Value)
         {
 
-            var filteredResponse = response.Prices.First(x => x.Value <= silverCeil);
+            var filteredResponse = response.Prices.Last(x => x.Value < silverCeil);
 
             silverFloor = filteredResponse.Value;
             priceFloor = filteredResponse.Price;
