@@ -52,6 +52,7 @@ namespace DrataVia
             Debug.Log("HttpAdv SendPostSync! url = " + url + ", data = " + data + ", header = " + header);
             UnityWebRequest webRequest = PostJson(url, data);
             webRequest.SetRequestHeader(header, headerValue);
+            webRequest.timeout = REQUEST_TIMEOUT_SEC;
             webRequest.SendWebRequest();
             while (!webRequest.isDone)
             {
