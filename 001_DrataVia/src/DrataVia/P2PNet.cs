@@ -47,7 +47,7 @@ namespace DrataVia
 		public bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options)
 		{
 			RaiseEventOptions raiseEventOptions = new RaiseEventOptions { TargetActors = new int[1], CachingOption = EventCaching.DoNotCache };
-			return PhotonNetwork.RaiseEvent(eventCode, eventContent, sendReliable, raiseEventOptions);
+			return PhotonNetwork.RaiseEvent(eventCode, eventContent, sendReliable, options ?? raiseEventOptions);
 		}
 
 		public void Init(Action _callback)
