@@ -61,7 +61,7 @@ namespace DrataVia
 
         public UnityEngine.Object Load(string name, Type t)
         {
-            return _bundle.LoadAsset(name, t);
+            return Resources.Load(name, t);
         }
 
         public void Release()
