@@ -52,8 +52,9 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
+        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Bounds Local => new Bounds(Vector3.zero, size);
+        internal override Bounds Local => new Bounds(center, size);
     }
 
     public class SphereCollider : Collider

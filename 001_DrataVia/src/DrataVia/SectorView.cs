@@ -37,11 +37,15 @@ namespace DrataVia
 
 			render.sharedMaterial = matSectorReady;
 			transform.localPosition = new Vector3(0, 0.8F, 0);
-			// A centre is only computed for a non-wrapping arc. Min 30 and max 150 face the wedge
+			// The wedge faces the centre of its arc, wrapping arcs included. Min 30 and max 150 face the wedge
 			// at 90 degrees.
 			if (min < max)
 			{
 				transform.localRotation = Quaternion.Euler(0, min + ((max-min)/2),0);
+			}
+			else
+			{
+				transform.localRotation = Quaternion.Euler(0, min + (GetAngle(min, max)/2),0);
 			}
 
 			// The tag "SectorViewTeamN" must exist in the project tags, or Unity throws when it is
@@ -55,7 +59,8 @@ namespace DrataVia
 				sectorCollider = gameObject.AddComponent<BoxCollider>();
 			}
 
-			sectorCollider.size = filter.mesh.bounds.size;
+			sectorCollider.size = filter.sharedMesh.bounds.size;
+			sectorCollider.center = filter.sharedMesh.bounds.center;
 			sectorCollider.isTrigger = true;
 
 			var rb = gameObject.GetComponent<Rigidbody>();
