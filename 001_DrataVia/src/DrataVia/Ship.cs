@@ -158,6 +158,7 @@ namespace DrataVia
             }
 
             var windDirection = Vector3.zero;
+            windStopSent = true;
             PhotonView.RPC("ChangeWindDirection", PhotonTargets.All, windDirection);
         }
 
@@ -166,10 +167,14 @@ namespace DrataVia
         {
             App.Match.windDirection = dir;
             WindChanged?.Invoke(dir);
+            if (windStopSent) {
+                windStopSent = false;
+                return;
+            }
             
-            // Every received wind change schedules the next change and a later stop on each client
-            // that receives it, but SetWind and StopWind only broadcast on the master for a
-            // non-bot player, so a single cycle keeps running.
+            // Every received wind change, except the stop this client sent itself, schedules the
+            // next change and a later stop on each client that receives it, but SetWind and
+            // StopWind only broadcast on the master for a non-bot player, so a single cycle keeps running.
             Boot.WaitTime(WindDirectionChangeDuration, () => SetWind());
             // With the defaults of 45 and 60 seconds, the wind blows for 45 seconds, stays zero
             // for 15 seconds, and then a new direction is chosen.
@@ -597,8 +602,9 @@ namespace DrataVia
         /// </summary>
         public void BuffSpeed(int startTime, int duration, int amount) {
             speedBuffFactor = 1f + amount / 100f;
-            // A new buff replaces the field without disposing the previous timer, so an earlier
-            // timer can still reset the factor to 1 before the later buff ends.
+            // A new buff disposes the previous timer before replacing the field, so an earlier
+            // timer cannot reset the factor to 1 before the later buff ends.
+            _buffTimer?.Dispose();
             this._buffTimer = Observable.Timer(TimeSpan.FromMilliseconds(duration))
                                               .Subscribe(_ => { speedBuffFactor = 1f; });
         }
@@ -611,9 +617,12 @@ namespace DrataVia
             // passed even if the target has not been reached.
             var currentTime = Mathf.Min(PhotonNetwork.ServerTimestamp, restoreHullsEnd);
             var delta = currentTime - restoreHullsLast;
-            // Rounding each frame with very small deltas can round the gain down to zero, leaving
-            // restoreHullsLast ahead of the health that was actually gained.
-            HullHealth = Mathf.Min(HullsHealthMax, Mathf.RoundToInt(HullHealth + delta * restoreHullsSpeed));
+            // When the gain rounds down to zero, restoreHullsLast is kept so the time adds up over
+            // later frames.
+            var newHullHealth = Mathf.Min(HullsHealthMax, Mathf.RoundToInt(HullHealth + delta * restoreHullsSpeed));
+            if (newHullHealth == HullHealth && currentTime < restoreHullsEnd)
+                return;
+            HullHealth = newHullHealth;
             restoreHullsLast = currentTime;
             UpdateViewHealth();
             // The target is cleared only when health reaches the maximum.
@@ -627,7 +636,10 @@ namespace DrataVia
                 return;
             var currentTime = Mathf.Min(PhotonNetwork.ServerTimestamp, restoreSailsEnd);
             var delta = currentTime - restoreSailsLast;
-            SailsHealth = Mathf.Min(SailsHealthMax, Mathf.RoundToInt(SailsHealth + delta * restoreSailsSpeed));
+            var newSailsHealth = Mathf.Min(SailsHealthMax, Mathf.RoundToInt(SailsHealth + delta * restoreSailsSpeed));
+            if (newSailsHealth == SailsHealth && currentTime < restoreSailsEnd)
+                return;
+            SailsHealth = newSailsHealth;
             restoreSailsLast = currentTime;
             UpdateViewHealth();
             if (SailsHealth == SailsHealthMax)
@@ -800,6 +812,7 @@ namespace DrataVia
         [SerializeField] private float DownwindMultiplayer = +1.0f;       
         [SerializeField] private int WindInfluenceDuration = 45;
         [SerializeField] private int WindDirectionChangeDuration = 60;
+        private bool windStopSent;
 
         /// <summary>
         ///     Индекс скорости, который определяет, с какой скоростью будет двигаться корабль.
