@@ -210,9 +210,9 @@ namespace DrataVia
             _target = target;
             _minShootingDistance = minShootDistance;
             _maxShootingDistance = maxShootDistance;
-            // Negative angle gives a negative tangent, so zoom height falls as shooting distance
+            // Positive angle gives a positive tangent, so zoom height rises as shooting distance
             // grows past frontDist.
-            _zoomAngleTanCoeff = Mathf.Tan(-_zoomAngle * Mathf.Deg2Rad);
+            _zoomAngleTanCoeff = Mathf.Tan(_zoomAngle * Mathf.Deg2Rad);
             _zoomHeightMax = (_maxShootingDistance - _zoomDist) * _zoomAngleTanCoeff;
             _mode = Mode.Far;
             // CamDown runs before the copies below because it computes the desired distance and
@@ -250,14 +250,15 @@ namespace DrataVia
         {
             _mode = Mode.Far;
             CalcFarMode();
+            CalcAngleRestrictions();
             ZoomOut();
         }
 
         private void ZoomIn()
         {
             _orbitY = _zoomAngle;
-            // Height follows the current aim distance, e.g. a larger distance lowers the camera
-            // toward _zoomHeightMin.
+            // Height follows the current aim distance, e.g. a larger distance raises the camera
+            // toward _zoomHeightMax.
             _zoomHeightCurrent = (_currentShootingDistance - _zoomDist) * _zoomAngleTanCoeff;
             _zoomHeightCurrent = Mathf.Clamp(_zoomHeightCurrent, _zoomHeightMin, _zoomHeightMax);
             Boot.UnityCamera.SetFovSmoothly(_zoomFOV, .5f);
