@@ -28,12 +28,13 @@ namespace DrataVia
         private void Done()
         {
             AnimShipDeath.AnimationEnd -= OnAnimEnd;
+            App.UIManager.BeforeClick -= OnClick;
             OnDoneCommand();
         }
 
         /// <summary>
-        /// Returning true for every key, not only skip, is kept as it stands. BeforeClick is never
-        /// unsubscribed, so this handler outlives the command.
+        /// Returning true for every key, not only skip, is kept as it stands. BeforeClick is
+        /// unsubscribed when the command completes.
         /// </summary>
         private bool OnClick(ComplexKey<UIEnums, int> key)
         {
