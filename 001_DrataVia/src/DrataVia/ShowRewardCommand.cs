@@ -27,6 +27,7 @@ namespace DrataVia
             }
             else
             {
+                App.EventsManager.UnSubscribe(EventLogic.SkipAdditionalReward, SkipAdditionalReward);
                 App.EventsManager.Subscribe(EventLogic.CollectReward, OnCollectReward);
                 App.UI.ShowReward();
             }
