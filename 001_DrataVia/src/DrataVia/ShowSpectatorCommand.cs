@@ -33,12 +33,13 @@ namespace DrataVia
         }
 
         /// <summary>
-        /// Only the UI and network handlers are removed here. The two EventsManager subscriptions
-        /// stay attached.
+        /// The UI and network handlers and the two EventsManager subscriptions are removed here.
         /// </summary>
         private void Done(object sender,EventArgsGeneric<object[]> e)
         {
             App.UI.StateChanged -= OnStateChanged;
+            App.EventsManager.UnSubscribe(EventLogic.ExitFromBattle, Done);
+            App.EventsManager.UnSubscribe(EventLogic.ExitFromBattleByGameClose, Done);
             App.Net.DisconnectedFromPhoton -= OnDisconnected;
             OnDoneCommand();
         }
