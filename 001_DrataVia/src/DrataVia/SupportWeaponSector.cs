@@ -153,12 +153,12 @@ namespace DrataVia
         }
 
         /// <summary>
-        /// Picks the enemy with the lowest score. Dead, null or blocked enemies are skipped, and it
+        /// Picks the enemy with the highest score. Dead, null or blocked enemies are skipped, and it
         /// returns null if none remain.
         /// </summary>
         private static Ship TargetEnemySelector(Ship me, List<Ship> enemies)
         {
-            var minDist = float.MaxValue;
+            var minDist = float.MinValue;
             Ship target = null;
 
             for (var i = 0; i < enemies.Count; i++)
@@ -174,7 +174,7 @@ namespace DrataVia
                 // range and max health.
                 var d = 1f / (enemy.HullHealth + enemy.SailsHealth) * 0.4f +
                         1 / (dist / me.Weapon.MaxDistance * (enemy.SailsHealthMax + enemy.HullsHealthMax)) * 0.6f;
-                if (d < minDist)
+                if (d > minDist)
                 {
                     minDist = d;
                     target = enemy;
