@@ -128,9 +128,14 @@ namespace DrataVia
     Debug.LogError($"{_currentStep} CUR STEP");
                 // Subscribe before Initialize so a step finishing during Initialize or Start is
                 // still seen.
+                var createdStep = _currentStep;
                 if (_currentStep != null)
                     _currentStep.StepDone += OnStepDone;
                 _currentStep?.Initialize(data);
+                if (_currentStep != createdStep)
+                {
+                    return;
+                }
                 _currentStepIndex = stepIndex;
 
                 // Listeners see the new step before Start, which may show the window or finish the
