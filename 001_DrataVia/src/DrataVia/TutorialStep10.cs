@@ -69,7 +69,7 @@ namespace DrataVia
             rays.Add(rr);
             Physics.Raycast(self.transform.position - self.transform.forward * 10, self.transform.right, out rr, 9999, -1 - (1 << 2));
             rays.Add(rr);
-            var max = rays.Min(x => x.distance);
+            var max = rays.Min(x => x.collider == null ? 9999f : x.distance);
 
             var v1  = max;
             var v2 = 0f;
@@ -84,7 +84,7 @@ namespace DrataVia
                 Physics.Raycast(self.transform.position - self.transform.forward * 10, -self.transform.right, out rr, 9999,
                     -1 - (1 << 2));
                 rays.Add(rr);
-                v2 =  rays.Min(x => x.distance);
+                v2 =  rays.Min(x => x.collider == null ? 9999f : x.distance);
             }
 
             // When the right side has 100 or more, v2 stays 0, so the right side is always chosen.
