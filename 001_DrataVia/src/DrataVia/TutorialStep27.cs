@@ -27,9 +27,12 @@ namespace DrataVia
             SetArrow();
         }
 
+        private bool finished;
+
         private void EnqueueFlore(object sender, EventArgsGeneric<object[]> e)
         {
             App.EventsManager.UnSubscribe(EventLogic.EnqueueFlore, EnqueueFlore);
+            finished = true;
             Done();
         }
 
@@ -37,6 +40,10 @@ namespace DrataVia
         {
             Boot.WaitTime(0.3f, () =>
             {
+                if (finished)
+                {
+                    return;
+                }
                 bool isSet = false;
                 foreach (Transform child in App.UI.NewUiShipYard.parentForQueueSlots.transform)
                 {
@@ -51,6 +58,8 @@ namespace DrataVia
                 // With no matching slot there is nothing to point at, so the step finishes.
                 if (!isSet)
                 {
+                    App.EventsManager.UnSubscribe(EventLogic.EnqueueFlore, EnqueueFlore);
+                    finished = true;
                     Done();
                 }
             });
