@@ -65,7 +65,7 @@ namespace DrataVia
 
         private void OnToggleChanged(bool toggled)
         {
-            Debug.Log($"Toggled {toggled} on ship = {ship.ShipName} of player = {ship.PlayerName}"); 
+            Debug.Log($"Toggled {toggled} on ship = {ship?.ShipName} of player = {ship?.PlayerName}"); 
 
             lockedOverlay.gameObject.SetActive(toggled);
             // Sends null on untoggle so the listener can drop the lock.
