@@ -65,8 +65,9 @@ namespace DrataVia
                 _openBtn.gameObject.SetActive(false);
                 _chestTimerTxt.text =
                     $"{timeRemain.Hours:D2}:{timeRemain.Minutes:D2}:{timeRemain.Seconds:D2}";
-                // Each call adds one more handler, so calling CheckTimer again while the timer is
-                // already running stacks ticks.
+                // Any earlier handler is removed first, so calling CheckTimer again while the timer is
+                // already running keeps a single tick.
+                Boot.OnSecondTick -= UpdateTimer;
                 Boot.OnSecondTick += UpdateTimer;
             }
             else
