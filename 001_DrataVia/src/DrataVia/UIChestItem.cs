@@ -96,6 +96,7 @@ namespace DrataVia {
 
         private void OnDestroy() {
             App.Backend.PlayerData.OnUpdate -= OnPlayerDataUpdate;
+            _localization.OnChanged -= new Action(UpdateLocalization);
             _count--;
         }
 
