@@ -86,6 +86,7 @@ namespace DrataVia {
 
         private Dictionary<string, UIChestContentPrfb> _rewardItemList = new Dictionary<string, UIChestContentPrfb>();
         private List<UIChestContentPreviewPrfb> _rewardsPreviewsViews = new List<UIChestContentPreviewPrfb>();
+        private List<UIChestContentPrfb> _rewardLineCopies = new List<UIChestContentPrfb>();
         private ChestsType _type;
         private string _kind;
 
@@ -257,6 +258,7 @@ namespace DrataVia {
                         App.UI.ShowBank(price.Kind);
                     });
                 // For other currencies the popup closes behind the bank prompt.
+                DespawnItems();
                 Hide();
             }
         }
@@ -284,6 +286,11 @@ namespace DrataVia {
             }
 
             _rewardItemList.Clear();
+            foreach (var item in _rewardLineCopies) {
+                item.Despawn();
+            }
+
+            _rewardLineCopies.Clear();
             foreach (var item in _rewardsPreviewsViews) {
                 item.Despawn();
             }
@@ -410,6 +417,8 @@ namespace DrataVia {
                 item.transform.SetSiblingIndex(i * (_viewCount));
                 if (i == 3) {
                     _rewardItemList.Add(key, item);
+                } else {
+                    _rewardLineCopies.Add(item);
                 }
             }
         }
@@ -546,7 +555,7 @@ namespace DrataVia {
             if (timeSpan.TotalSeconds > 0) {
                 _openUnactiveButtonText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
             } else {
-                App.UIManager.Bind(_openButton, UIEnums.UIChestView_RewardForCommercial, TakeRewardForCommercial);
+                Boot.OnSecondTick -= UpdateTimer;
                 _openButton.gameObject.SetActive(true);
                 _openUnactiveButton.SetActive(false);
             }
