@@ -49,6 +49,12 @@ namespace DrataVia
             UpdateRemains();
         }
 
+        void OnDestroy()
+        {
+            if (_init)
+                _localization.OnChanged -= UpdateLocalization;
+        }
+
         protected override void Init()
         {
             base.Init();
