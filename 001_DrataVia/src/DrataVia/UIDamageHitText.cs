@@ -35,6 +35,7 @@ namespace DrataVia
             dmgText.text = dmg;
             dmgText.color = type == PartType.Hull ? colorHullHit : colorSailsHit;
             // The fade length matches lifetime, so the text is fully clear when it is despawned.
+            dmgText.canvasRenderer.SetColor(Color.white);
             dmgText.CrossFadeColor(Color.clear, lifetime, false, true);
 
             isVisible = true;
