@@ -390,10 +390,9 @@ namespace DrataVia {
                 chestCount.text = string.Format(_timerStr, time.Hours, time.Minutes, time.Seconds);
                 yield return wait; 
             }
-            // _chestTimerCoroutine still points at this finished coroutine here, so
-            // CheckChestCount will not start a second timer while it is set. A fresh countdown
-            // starts only after StopChestCoroutine clears the field, on the "get" branch, on
-            // disable or on a later pass.
+            // The field is cleared before the recheck, so CheckChestCount can start a fresh
+            // countdown if time is still left, or show the "get" label.
+            _chestTimerCoroutine = null;
             CheckChestCount();
         }
 
@@ -571,7 +570,7 @@ namespace DrataVia {
             
             // This loop never ends on its own and is not stopped in OnHide. Each pass through
             // CheckCorsairPatent with an unclaimed reward starts another one, and the copies all
-            // write to the same labels until the object is disabled.
+            // write to the same labels until the object is disabled or the reward is claimable.
             while (true) {
                 var currentTime = DateTime.Now;
                 TimeSpan leftTime = T1 - currentTime;
@@ -872,25 +871,27 @@ namespace DrataVia {
                     // The per-day counter above 0 means gold can be claimed now, so the claim text
                     // replaces the timer. At 0 the countdown to day end is shown instead.
                     if (alrdyTakenCorsairShort > 0) {
+                        StopCoroutine("TimeCounterCorsair");
                         corsairTxt.text = string.Format(_getGoldLoc);
                         CorsairTimer.gameObject.SetActive(false);
                     }
 
                     if (alrdyTakenCorsairShort == 0) {
                         CorsairTimer.gameObject.SetActive(true);
-                        StartCoroutine(TimeCounterCorsair());
+                        StartCoroutine("TimeCounterCorsair");
                     }
 
                     break;
                 case CurrentCorsairPatentStatus.longPeriod:
                     if (alrdyTakenCorsairLong > 0) {
+                        StopCoroutine("TimeCounterCorsair");
                         corsairTxt.text = string.Format(_getGoldLoc);
                         CorsairTimer.gameObject.SetActive(false);
                     }
 
                     if (alrdyTakenCorsairLong == 0) {
                         CorsairTimer.gameObject.SetActive(true);
-                        StartCoroutine(TimeCounterCorsair());
+                        StartCoroutine("TimeCounterCorsair");
                     }
 
                     break;
