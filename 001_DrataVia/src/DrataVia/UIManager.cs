@@ -61,7 +61,7 @@ namespace DrataVia
                 {
                     if (CanClick(data) &&
                        predicate() &&
-                       BeforeClick(key))
+                       AllowClick(key))
                     {
                         _lastTimeClick = Time.time;
                         action.Invoke();
@@ -97,7 +97,7 @@ namespace DrataVia
                 {
                     if (CanClick(data) &&
                        predicate() &&
-                       BeforeClick(key))
+                       AllowClick(key))
                     {
                         _lastTimeClick = Time.time;
                         action.Invoke(key);
@@ -135,7 +135,7 @@ namespace DrataVia
                     if (selected &&
                         CanClick(data) &&
                         predicate() &&
-                        BeforeClick(key))
+                        AllowClick(key))
                     {
                         _lastTimeClick = Time.time;
                         action.Invoke(key);
@@ -160,6 +160,21 @@ namespace DrataVia
                 return true;
 
             return (Time.time - _lastTimeClick) > MIN_TIME;
+        }
+
+        private bool AllowClick(ComplexKey<UIEnums, int> key)
+        {
+            var handler = BeforeClick;
+            if (handler == null)
+                return true;
+
+            foreach (Func<ComplexKey<UIEnums, int>, bool> subscriber in handler.GetInvocationList())
+            {
+                if (!subscriber(key))
+                    return false;
+            }
+
+            return true;
         }
 
         /// <summary>
