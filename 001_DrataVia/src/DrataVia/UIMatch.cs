@@ -39,8 +39,8 @@ namespace DrataVia
         private int enemyCount_;
 
         /// <summary>
-        /// The count is both the number of living ships shown and the index of the next free slot,
-        /// so deaths that lower it can make a later join reuse an occupied slot.
+        /// The count is the number of living ships shown; the next free slot is indexed by the
+        /// number of players already mapped.
         /// </summary>
         private int myCount
         {
@@ -102,9 +102,9 @@ namespace DrataVia
                 return;
             }
 
-            // The slot is initialised before the duplicate check, so a repeated id rebinds this
+            // The slot is initialised before the duplicate check, so a repeated id rebinds its own
             // slot to that player without advancing the count.
-            var ship = myShips[myCount];
+            var ship = myShipsDic.ContainsKey(e.Object1.Id) ? myShipsDic[e.Object1.Id] : myShips[myShipsDic.Count];
             ship.Init(e.Object1.Id, e.Object1.Category, false);
             if (myShipsDic.ContainsKey(e.Object1.Id))
             {
@@ -122,7 +122,7 @@ namespace DrataVia
         private void OnEnemiesAdded(object sender, EventArgsGeneric<Player> e)
         {
             // Unlike teammates, there is no null check here, so a null player or entity throws.
-            var ship = enemyShips[enemyCount];
+            var ship = enemyShipsDic.ContainsKey(e.Object1.Id) ? enemyShipsDic[e.Object1.Id] : enemyShips[enemyShipsDic.Count];
             ship.Init(e.Object1.Id, e.Object1.Category, true);
             if (enemyShipsDic.ContainsKey(e.Object1.Id))
             {
@@ -196,13 +196,13 @@ namespace DrataVia
             // Ping is floored at 10 and mapped linearly: 10 ms gives 1, 255 ms gives 0.51, 260 ms
             // gives 0.5, 510 ms gives 0.
             var rate = 1 - Mathf.Max(min, App.Net.GetPing()) / max + min / max;
-            // At or below zero no branch runs, so the icon keeps its previous state.
+            // At or below 0.2 the icon is shown in red.
             if (rate <= 0.5f && rate > 0.2f)
             {
                 networkRate.color = Color.red;
                 networkRate.gameObject.SetActive(true);
             }
-            else if (rate <= 0.2f && rate > 0f)
+            else if (rate <= 0.2f)
             {
                 networkRate.color = Color.red;
                 networkRate.gameObject.SetActive(true);
