@@ -118,7 +118,11 @@ namespace DrataVia
 
         private void Match_OnShipRemoved(Ship ship)
         {
-            FindShip(ship).SetShow(false);
+            var miniShip = FindShip(ship);
+            if (miniShip != null)
+            {
+                miniShip.SetShow(false);
+            }
         }
 
         private UIMiniShip FindShip(Ship ship)
