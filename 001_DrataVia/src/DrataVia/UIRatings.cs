@@ -61,7 +61,7 @@ namespace DrataVia
 				{
 					// counter moves only for qualifying tops, so they fill the headers in order
 					// with no gaps.
-					if (topsHeaders[counter] != null)
+					if (counter < topsHeaders.Count && topsHeaders[counter] != null)
 					{
 						topsHeaders[counter].onValueChanged.AddListener(sel =>
 						{
