@@ -54,10 +54,10 @@ namespace DrataVia
 			div0.fillAmount = 0.008333334f;//0.008333334 = 3 degrees
 			div1.fillAmount = 0.008333334f;
 
-			div0.transform.rotation = Quaternion.Euler(0, 0, 0);
+			div0.transform.localRotation = Quaternion.Euler(0, 0, 0);
 			// Places the second divider at the far edge of this slice, offset by the divider
 			// width.
-			div1.transform.rotation = Quaternion.Euler(0, 0, step + DivAngle);
+			div1.transform.localRotation = Quaternion.Euler(0, 0, step + DivAngle);
 			Enable();
 			return this;
 		}
