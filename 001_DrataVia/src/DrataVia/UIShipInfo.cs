@@ -845,6 +845,7 @@ namespace DrataVia {
 						// Once the timer has passed, timeLeft is negative; this clamps the price
 						// to 0 instead of a negative amount.
 						priceToPay = Math.Max(0, priceToPay);
+						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
 						price.Value = priceToPay;
 					}
 					break;
@@ -859,6 +860,7 @@ namespace DrataVia {
 						double percent = timeLeft.TotalSeconds / upTime;
 						int priceToPay = (int)Math.Ceiling(price.Value * percent);
 						priceToPay = Math.Max(0, priceToPay);
+						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
 						price.Value = priceToPay;
 					}
 					break;
@@ -873,6 +875,7 @@ namespace DrataVia {
 						double percent = timeLeft.TotalSeconds / upTime;
 						int priceToPay = (int)Math.Ceiling(price.Value * percent);
 						priceToPay = Math.Max(0, priceToPay);
+						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
 						price.Value = priceToPay;
 					}
 					break;
