@@ -175,8 +175,8 @@ namespace DrataVia
         protected override void OnSpawn()
         {
             App.UIManager.Bind(upgradeButton, UIEnums.UIShipStats_upgradeButton, UpgradeButtonFunc);
-            // This lambda is never removed in OnDespawn, unlike the player data handler below.
-            UIShipYardStats.ShipYardStatsUpdate += (int id) => { UpDateShipYardStatsFunc(id); };
+            // This handler is removed in OnDespawn, like the player data handler below.
+            UIShipYardStats.ShipYardStatsUpdate += UpDateShipYardStatsFunc;
             // Any player data change redraws the current ship, so a newly applied skin's bonus
             // shows without reopening the panel.
             App.Backend.PlayerData.OnUpdate += OnPlayerDataUpdate;
@@ -185,6 +185,7 @@ namespace DrataVia
         protected override void OnDespawn()
         {
             App.Backend.PlayerData.OnUpdate -= OnPlayerDataUpdate;
+            UIShipYardStats.ShipYardStatsUpdate -= UpDateShipYardStatsFunc;
         }
         void OnPlayerDataUpdate(string path)
         {
