@@ -74,7 +74,7 @@ namespace DrataVia
 
 		private void OnEnable()
 		{
-			targetAnimator.Play(targetToggle.isOn ? "Highlighted" : "Disabled");
+			targetAnimator.Play(targetToggle.isOn ? "Pressed" : "Normal");
 		}
 	}
 }
