@@ -100,8 +100,8 @@ public class FixedSizeListHorizontal : MonoBehaviour
             }
         }
 
-        // Removes every listener, OnDrag included, so no scroll recycling runs after Reset.
-        ScrollRectComponent.onValueChanged.RemoveAllListeners();
+        // Reattached after the position reset, so scrolling recycles views again.
+        ScrollRectComponent.onValueChanged.AddListener(OnDrag);
     }
 
     public void ApplyOnIndex(int idx, object data)
