@@ -72,12 +72,12 @@ public class Localization : BaseObj {
             if (Application.systemLanguage == SystemLanguage.Chinese) {
                 toSet = LocLang.zhs;
             } else {
-                // This cast relies on LocLang sharing SystemLanguage numbers. A defined value with
-                // no column still throws in SetLanguage.
+                // This cast relies on LocLang sharing SystemLanguage numbers.
                 toSet = (LocLang)Application.systemLanguage;
-                if (!Enum.IsDefined(typeof(LocLang), toSet)) {
-                    toSet = DefLang;
-                }
+            }
+            // A language with no column, Chinese included, falls back to the default language.
+            if (!langs.ContainsKey(toSet)) {
+                toSet = DefLang;
             }
         }
         SetLanguage(toSet);
