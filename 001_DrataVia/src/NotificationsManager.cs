@@ -29,7 +29,7 @@ public class NotificationsManager : BaseObj
 
                     if (remaining.Value.TotalSeconds > 0)
                     {
-                        SendNotification(remaining.Value, App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_hull"));
+                        SendNotification(App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_hull"), DateTime.Now + remaining.Value);
                     }
                 }
             }
@@ -42,7 +42,7 @@ public class NotificationsManager : BaseObj
 
                     if (remaining.Value.TotalSeconds > 0)
                     {
-                        SendNotification(remaining.Value, App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_sail"));
+                        SendNotification(App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_sail"), DateTime.Now + remaining.Value);
                     }
                 }
             }
@@ -55,7 +55,7 @@ public class NotificationsManager : BaseObj
 
                     if (remaining.Value.TotalSeconds > 0)
                     {
-                        SendNotification(remaining.Value, App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_handWheel"));
+                        SendNotification(App.Backend.Ships[state.Key].Name, Boot.Localization.Get("notification_ships_handWheel"), DateTime.Now + remaining.Value);
                     }
                 }
             }
