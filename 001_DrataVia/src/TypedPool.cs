@@ -88,10 +88,15 @@ public class TypedPool : BaseBehaviour
     {
         BaseObj res = free.Pop();
         spawned.Add(res);
-        // Pose is reset before reparenting with worldPositionStays false, so the spawned object
-        // starts at zero local pose.
+        // Pose is reset to world zero, and to zero local pose after reparenting under a parent,
+        // so the spawned object starts at zero local pose there.
         res.transform.SetPositionAndRotation(Vector3.zero, Quaternion.identity);
-        if (parent != null) res.transform.SetParent(parent, false);
+        if (parent != null)
+        {
+            res.transform.SetParent(parent, false);
+            res.transform.localPosition = Vector3.zero;
+            res.transform.localRotation = Quaternion.identity;
+        }
         // Activated before the Spawn callback runs.
         res.gameObject.SetActive(true);
         res.Spawn(this);
