@@ -122,10 +122,14 @@ public class UIChooseShipItem : BaseUIBehaviour
 
     private void OnEnable()
     {
-        // Each enable adds another handler to CheckActiveHarborItem; no matching removal appears
-        // in this class.
+        // Each enable adds a handler to CheckActiveHarborItem; OnDisable removes it again.
         App.UIManager.Bind(thisShipFrame, UIEnums.UIChooseShipItem_ThisShipFrame, ChangeCurrentHarborShip, ++_cointer);
         UIChooseShip.CheckActiveHarborItem += ActiveHarborItem;
+    }
+
+    private void OnDisable()
+    {
+        UIChooseShip.CheckActiveHarborItem -= ActiveHarborItem;
     }
 
     /// <summary>

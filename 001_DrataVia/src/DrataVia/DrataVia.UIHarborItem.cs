@@ -122,10 +122,16 @@ namespace DrataVia
 
         private void OnEnable()
         {
-            // Subscriptions are added on every enable and no matching removal is shown here.
+            // Subscriptions are added on every enable; OnDisable removes the two event handlers again.
             App.UIManager.Bind(thisShipFrame, UIEnums.UIHarborItem_ThisShipFrame, ChangeCurrentHarborShip, ++_cointer, null, true);
             UIHarbor.CheckActiveHarborItem += ActiveHarborItem;
             UIExtensions.SendIdOfShip += CheckActiveFromEvent;
+        }
+
+        private void OnDisable()
+        {
+            UIHarbor.CheckActiveHarborItem -= ActiveHarborItem;
+            UIExtensions.SendIdOfShip -= CheckActiveFromEvent;
         }
     }
 }
