@@ -413,8 +413,12 @@ public class UICustomization : BaseUI
                                                       _flagChosenData.EffectIndex,
                                                       result =>
                 {
-                    // This callback does not check result.Success, so the local state changes even
-                    // if install fails.
+                    // Local state changes only after the backend confirms the install.
+                    if (!result.Success)
+                    {
+                        Debug.LogError("Can't install flag! Reason = " + result.Message);
+                        return;
+                    }
                     _flagSetData.IsSet = false;
 
                     int id = -1;
