@@ -10,6 +10,7 @@ public class UIDraggHandler : MonoBehaviour,
     IPointerUpHandler,
     IPointerDownHandler, 
     IDragHandler,
+    IEndDragHandler,
     IControlRotate
 {
     public event EventHandler PointerUp;
