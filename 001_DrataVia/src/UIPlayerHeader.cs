@@ -58,6 +58,10 @@ public class UIPlayerHeader : BaseUI
 
     private void OnDestroy()
     {
+        if (_localization != null)
+        {
+            _localization.OnChanged -= UpdateLocalization;
+        }
         App.EventsManager.UnSubscribe(EventLogic.ExitFromBattle, Method);
         App.EventsManager.UnSubscribe(EventLogic.ExitFromBattleByGameClose, Method);
         App.EventsManager.UnSubscribe(EventLogic.ExitFromStuckRoom, Method);
@@ -104,7 +108,7 @@ public class UIPlayerHeader : BaseUI
 
         rankicon.sprite = App.ViewData.RankIcon(App.Backend.PlayerLevel);
         playerName.text = App.Backend.PlayerName;
-        rank.text = $"{_levelLoc} {nextLevelInd}";
+        rank.text = $"{_levelLoc} {App.Backend.PlayerLevel + 1}";
         experience.text = $" {experiencePoints}/{experienceMax}";
         // A float numerator keeps the division below fractional; with integer operands it would
         // truncate to 0.
