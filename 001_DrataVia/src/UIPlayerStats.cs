@@ -38,12 +38,18 @@ public class UIPlayerStats : BaseUICloseable
         App.UIManager.Bind(btnCopyPlayerId, UIEnums.UIPlayerStats_BtnCopyPlayerId, OnBtnCopyPlayerId);
         
         UpdateAccState();
-        // OnSpawn adds this handler with no matching removal in this class.
+        // The handler is removed before being added, and UpdateAccState removes it once this instance is destroyed.
+        Boot.Localization.OnChanged -= UpdateAccState;
         Boot.Localization.OnChanged += UpdateAccState;
     }
 
     private void UpdateAccState()
     {
+        if (this == null)
+        {
+            Boot.Localization.OnChanged -= UpdateAccState;
+            return;
+        }
         if (Settings.Inst.IsGoogleAuth.Bool)
         {
             _textAccount.text = Boot.Localization.Get("player_profile_btn_account_unsubscribe");
