@@ -205,6 +205,7 @@ namespace Warship.Models.Data.Quests
         tasks.RemoveAt(index);
         // Initialize must return a TimeQuestState, otherwise a null state is stored.
         states.Add(question.Key, question.Value.Initialize(player) as TimeQuestState);
+        tasks.RemoveAll((tsk) => tsk.Value.Labels.Intersect(question.Value.Labels).Any()); // Check on diversity
       }
     }
   }
