@@ -32,7 +32,7 @@ namespace Warship.Models.Data.Quests
     {
       get
       {
-        return Trigger.Reference;
+        return Trigger.Path;
       }
     }
 
