@@ -31,15 +31,20 @@ namespace Warship.Runtime.Entity
         {
             if (ammo == CannonballType.Bomb)
             {
-                // The bomb is spent before the gun check, so a shot refused by reloading guns
-                // still uses one up.
+                // The bomb is spent only after the gun check accepts the shot, so a shot refused
+                // by reloading guns keeps it.
                 if (Ammo.Bomb <= 0)
                 {
                     return false;
                 }
 
+                if (!_guns.AddShoot(broadside, ammo, now, ttl))
+                {
+                    return false;
+                }
+
                 Ammo.Bomb -= 1;
-                return _guns.AddShoot(broadside, ammo, now, ttl);
+                return true;
             }
 
             return _guns.AddShoot(broadside, ammo, now, ttl);
