@@ -38,12 +38,18 @@ namespace Warship.PhotonPlugin.Client.Contracts
         public Position GetPosition() => this._position;
 
         /// <summary>
-        /// Rejects the move when the straight-line distance over the elapsed ticks exceeds
-        /// maxSpeed; on rejection the stored position stays but the time still advances.
+        /// Rejects an update older than the last one (the ushort ticks wrap around), and the move
+        /// when the straight-line distance over the elapsed ticks exceeds maxSpeed; on that
+        /// rejection the stored position stays but the time still advances.
         /// </summary>
         public bool Move(Position newPosition, ushort currentTime, ushort maxSpeed)
         {
-            int delta = currentTime - _lastUpdateTime;
+            int delta = (short)(currentTime - _lastUpdateTime);
+
+            if (delta < 0)
+            {
+                return false;
+            }
 
             _lastUpdateTime = currentTime;
 
