@@ -262,6 +262,24 @@ namespace DrataVia.Tests
             Assert.True(Host.Failed == null, Host.Failed);
         }
 
+        [Fact]
+        public void AFirstStartOnADeviceInALanguageTheTableLacksIsInTheDefaultLanguage()
+        {
+            Engine.Reset();
+            PlayerPrefs.DeleteKey(Localization.PlayerPrefsKey);
+            Application.systemLanguage = SystemLanguage.French;
+            try
+            {
+                TestGame.StartMenu(Server);
+            }
+            finally
+            {
+                Application.systemLanguage = SystemLanguage.English;
+            }
+            Assert.Equal(LocLang.en, Boot.Localization.Language);
+            Assert.True(Host.Failed == null, Host.Failed);
+        }
+
         /// <summary>The settings' flag of the language.</summary>
         private static Toggle Flag(LocLang language) => ((Component)Host.Get(Host.Get(App.UI, "settingsMenu"), "boxFlags"))
             .GetComponentsInChildren<UILangFlag>(true).Single(flag => flag.Language == language).GetComponent<Toggle>();

@@ -138,11 +138,27 @@ namespace DrataVia.Tests
             var counter = new TimerCounter { Path = "energy", Period = 60, Maximum = 5 };
 
             player.Update("energy", new TimeCounterValue(player.Now.AddSeconds(-150), 1));
+            var start = player.Read<TimeCounterValue>("energy").Time;
             Assert.Equal(3, counter.GetValue(player));
+            Assert.True(counter.Change(player, -1).Success);
+            // The 30 seconds past the second period count toward the next one.
+            Assert.Equal(start.AddSeconds(120), player.Read<TimeCounterValue>("energy").Time);
 
             player.Update("energy", new TimeCounterValue(player.Now.AddHours(-1), 1));
             Assert.Equal(5, counter.GetValue(player));
             Assert.False(counter.Change(player, -6).Success);
+        }
+
+        [Fact]
+        public void MaxCounterRisesFromNothingStoredAndRefusesToGoBelowZero()
+        {
+            var player = NewPlayer();
+            var counter = new MaxCounter { Path = "awards/daily/day/value", Maximum = 28 };
+
+            Assert.True(counter.Change(player, 1).Success);
+            Assert.Equal(1, counter.GetValue(player));
+            Assert.False(counter.Change(player, -2).Success);
+            Assert.Equal(1, counter.GetValue(player));
         }
 
         [Fact]
