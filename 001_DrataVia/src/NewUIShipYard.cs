@@ -325,7 +325,7 @@ public class NewUIShipYard: DrataVia.BaseUICloseable
             , x =>
             {
                 var responce = Json.Deserialize<UIAdditionalReward.AdvDailyResponse>(x);
-                currentViews = responce.Foo;
+                currentViews = responce.AdvDailyViews;
                 callback?.Invoke();
             }, f =>
             {

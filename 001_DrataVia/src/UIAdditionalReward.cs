@@ -123,7 +123,7 @@ public class UIAdditionalReward : BaseUICloseable
         App.Backend._api.SendPost( $"{App.BackendServer}api/player/adv", "", (str) =>
         {
             // The view count is read from the JSON field "advDailyViews".
-            currentViews = Json.Deserialize<AdvDailyResponse>(str).Foo;
+            currentViews = Json.Deserialize<AdvDailyResponse>(str).AdvDailyViews;
             x2gameObject.SetActive(!isTakedX2);
             SetButtons();
 
@@ -305,6 +305,6 @@ public class UIAdditionalReward : BaseUICloseable
     public class AdvDailyResponse
     {
         [JsonProperty("advDailyViews")]
-        public int Foo { get; set; }
+        public int AdvDailyViews { get; set; }
     }
 }

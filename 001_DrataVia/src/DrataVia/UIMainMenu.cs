@@ -724,14 +724,14 @@ namespace DrataVia {
         #region Free Gold Panel
 
         private void UpdateFreeGold() {
-            // The request posts an empty body to the ad endpoint. A non-positive Foo in the reply
+            // The request posts an empty body to the ad endpoint. A non-positive AdvDailyViews in the reply
             // hides the free-gold panel. On failure the panel keeps its current state and only an
             // error is logged.
             App.Backend._api.SendPost($"{App.BackendServer}api/player/adv", "",
                 (string x) => {
                     var extraAds = Common.Client.Serializers.Json
                         .Deserialize<UIAdditionalReward.AdvDailyResponse>(x);
-                    if (extraAds.Foo <= 0) {
+                    if (extraAds.AdvDailyViews <= 0) {
                         freeGoldPanel.SetActive(false);
                         return;
                     }
