@@ -158,7 +158,7 @@ namespace DrataVia
         /// </summary>
         private static Ship TargetEnemySelector(Ship me, List<Ship> enemies)
         {
-            var minDist = float.MinValue;
+            var maxScore = float.MinValue;
             Ship target = null;
 
             for (var i = 0; i < enemies.Count; i++)
@@ -174,9 +174,9 @@ namespace DrataVia
                 // range and max health.
                 var d = 1f / (enemy.HullHealth + enemy.SailsHealth) * 0.4f +
                         1 / (dist / me.Weapon.MaxDistance * (enemy.SailsHealthMax + enemy.HullsHealthMax)) * 0.6f;
-                if (d > minDist)
+                if (d > maxScore)
                 {
-                    minDist = d;
+                    maxScore = d;
                     target = enemy;
                 }
             }
