@@ -145,8 +145,8 @@ namespace DrataVia
                 }
             }
                
-            // Descending order matters: Pop is expected to take tasks from the end of the list, so
-            // the shortest ones are placed first onto the emptiest slot.
+            // Descending order matters: Pop takes tasks from the front of the list, so the longest
+            // ones are placed first onto the emptiest slot.
             var sortedTasks = queues.OrderByDescending(op => op).ToList();
                 
             var queueCount = App.UI.NewUiShipYard.LastResponse.ProcessQueueLimit;
