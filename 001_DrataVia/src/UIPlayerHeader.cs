@@ -36,13 +36,13 @@ public class UIPlayerHeader : BaseUI
         _localization.OnChanged += UpdateLocalization;
         
         // All seven events share one refresh handler, and OnDestroy must unsubscribe the same set.
-        App.EventsManager.Subscribe(EventLogic.ExitFromBattle, Method);
-        App.EventsManager.Subscribe(EventLogic.ExitFromBattleByGameClose, Method);
-        App.EventsManager.Subscribe(EventLogic.ExitFromStuckRoom, Method);
-        App.EventsManager.Subscribe(EventLogic.NewLevel, Method);
-        App.EventsManager.Subscribe(EventLogic.InMenu, Method);
-        App.EventsManager.Subscribe(EventLogic.CollectReward, Method);
-        App.EventsManager.Subscribe(EventLogic.PlayerStatsUpdate, Method);
+        App.EventsManager.Subscribe(EventLogic.ExitFromBattle, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.ExitFromBattleByGameClose, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.ExitFromStuckRoom, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.NewLevel, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.InMenu, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.CollectReward, RefreshOnEvent);
+        App.EventsManager.Subscribe(EventLogic.PlayerStatsUpdate, RefreshOnEvent);
 	    
         App.UIManager.Bind(showProfile, UIEnums.UIPlayerHeader_ShowProfile, App.UI.ShowProfile);
         UpdateLocalization();
@@ -51,7 +51,7 @@ public class UIPlayerHeader : BaseUI
     #endregion
     #region Private methods
 
-    private void Method(object sender, EventArgsGeneric<object[]> e)
+    private void RefreshOnEvent(object sender, EventArgsGeneric<object[]> e)
     {
         UpdatePlayerPanel();
     }
@@ -62,13 +62,13 @@ public class UIPlayerHeader : BaseUI
         {
             _localization.OnChanged -= UpdateLocalization;
         }
-        App.EventsManager.UnSubscribe(EventLogic.ExitFromBattle, Method);
-        App.EventsManager.UnSubscribe(EventLogic.ExitFromBattleByGameClose, Method);
-        App.EventsManager.UnSubscribe(EventLogic.ExitFromStuckRoom, Method);
-        App.EventsManager.UnSubscribe(EventLogic.NewLevel, Method);
-        App.EventsManager.UnSubscribe(EventLogic.InMenu, Method);
-        App.EventsManager.UnSubscribe(EventLogic.CollectReward, Method);
-        App.EventsManager.UnSubscribe(EventLogic.PlayerStatsUpdate, Method);
+        App.EventsManager.UnSubscribe(EventLogic.ExitFromBattle, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.ExitFromBattleByGameClose, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.ExitFromStuckRoom, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.NewLevel, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.InMenu, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.CollectReward, RefreshOnEvent);
+        App.EventsManager.UnSubscribe(EventLogic.PlayerStatsUpdate, RefreshOnEvent);
         
         App.UIManager.UnBind(UIEnums.UIPlayerHeader_ShowProfile);
     }
