@@ -15,19 +15,19 @@ namespace DrataVia
         public override void Initialize(TutorialStepData data)
         {
             base.Initialize(data);
-            App.EventsManager.Subscribe(EventLogic.InMenu,Method);
+            App.EventsManager.Subscribe(EventLogic.InMenu,OnInMenu);
         }
 
-        private void Method(object sender, EventArgsGeneric<object[]> e)
+        private void OnInMenu(object sender, EventArgsGeneric<object[]> e)
         {
-            App.EventsManager.UnSubscribe(EventLogic.InMenu,Method);
+            App.EventsManager.UnSubscribe(EventLogic.InMenu,OnInMenu);
             Done();
         }
 
         public override void Release()
         {
             base.Release();
-            App.EventsManager.UnSubscribe(EventLogic.InMenu, Method);
+            App.EventsManager.UnSubscribe(EventLogic.InMenu, OnInMenu);
         }
     }
 }
