@@ -509,7 +509,7 @@ namespace DrataVia
 
 
         
-        bool acm()
+        bool IsEndAction()
         {
             return endAction;
         }
@@ -735,7 +735,7 @@ namespace DrataVia
                         Analytics?.ForceSend();
                     });
 
-                    yield return new WaitUntil(acm);
+                    yield return new WaitUntil(IsEndAction);
 
                     if (backOk)
                     {
