@@ -39,7 +39,7 @@ namespace DrataVia
         /// The platform is configured and activated again on every attempt. The id token it asks
         /// for is what CheckToken receives.
         /// </summary>
-        private void SocialAuth(Action onFailure = null)
+        private void SocialAuth()
         {
             GooglePlayGames.BasicApi.PlayGamesClientConfiguration config = new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder()
                     .RequestEmail()
@@ -59,14 +59,6 @@ namespace DrataVia
                 if (!success)
                 {
                     Debug.LogErrorFormat("Backend: Google Auth Failed");
-                    
-                    // A retry passed in runs before the failure is reported; Login passes none, so
-                    // the command finishes once.
-                    if (onFailure != null)
-                    {
-                        //for google auth
-                        onFailure();
-                    }
                     
                     eventName = "reInitialize_SocialAuth_GoogleLoginFailed";
                     App.Analytics?.DebugEvent(eventName);
