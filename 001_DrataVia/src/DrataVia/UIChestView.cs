@@ -540,15 +540,9 @@ namespace DrataVia {
             yield return frame;
         }
 
-        private void TakeRewardForCommercial() {
-            App.Backend.RewardForCommercial(
-                _ => { }
-            );
-        }
-
         /// <summary>
-        /// Ticks the cooldown text each second; when it reaches zero, the open button claims the ad
-        /// reward.
+        /// Ticks the cooldown text each second; when it reaches zero, the tick stops and the open
+        /// button shows (OpenChestAction claims the ad reward).
         /// </summary>
         private void UpdateTimer(int second) {
             TimeSpan timeSpan = BackendEx.GetBronzeChestCommercialTimeLeft();
