@@ -845,8 +845,7 @@ namespace DrataVia {
 						// Once the timer has passed, timeLeft is negative; this clamps the price
 						// to 0 instead of a negative amount.
 						priceToPay = Math.Max(0, priceToPay);
-						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
-						price.Value = priceToPay;
+						price = new MoneyPrice { Type = price.Type, Kind = price.Kind, Value = priceToPay };
 					}
 					break;
 				case "sail":
@@ -860,8 +859,7 @@ namespace DrataVia {
 						double percent = timeLeft.TotalSeconds / upTime;
 						int priceToPay = (int)Math.Ceiling(price.Value * percent);
 						priceToPay = Math.Max(0, priceToPay);
-						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
-						price.Value = priceToPay;
+						price = new MoneyPrice { Type = price.Type, Kind = price.Kind, Value = priceToPay };
 					}
 					break;
 				case "handweel":
@@ -875,8 +873,7 @@ namespace DrataVia {
 						double percent = timeLeft.TotalSeconds / upTime;
 						int priceToPay = (int)Math.Ceiling(price.Value * percent);
 						priceToPay = Math.Max(0, priceToPay);
-						price = JsonConvert.DeserializeObject<MoneyPrice>(JsonConvert.SerializeObject(price));
-						price.Value = priceToPay;
+						price = new MoneyPrice { Type = price.Type, Kind = price.Kind, Value = priceToPay };
 					}
 					break;
 				case "ft42":
