@@ -24,7 +24,7 @@ namespace DrataVia
 			}
 		}
 
-		private Dictionary<int, Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > > mapNear = new Dictionary<int, Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > >();
+		private Dictionary<int, Dictionary<int, Dictionary<int, Dictionary<float, Dictionary<int, Mesh> > > > > mapNear = new Dictionary<int, Dictionary<int, Dictionary<int, Dictionary<float, Dictionary<int, Mesh> > > > >();
 
 
 		private SectorMeshCache () {
@@ -48,36 +48,43 @@ namespace DrataVia
 				width = 20f;
 			}
 
-			// Lookup nests by near radius, then far radius, then angle, then splitAngle.
-			Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > > mapRaduis = null;
+			// Lookup nests by near radius, then far radius, then angle, then width, then splitAngle.
+			Dictionary<int, Dictionary<int, Dictionary<float, Dictionary<int, Mesh> > > > mapRaduis = null;
 
 			if (!mapNear.TryGetValue (nearRadius, out mapRaduis)){
-				mapRaduis = new Dictionary<int, Dictionary<int,Dictionary<int, Mesh> > >();
+				mapRaduis = new Dictionary<int, Dictionary<int, Dictionary<float, Dictionary<int, Mesh> > > >();
 				mapNear.Add(nearRadius, mapRaduis);
 			}
 
-			Dictionary<int, Dictionary<int, Mesh>> mapAngle = null;
+			Dictionary<int, Dictionary<float, Dictionary<int, Mesh>>> mapAngle = null;
 
 			if (!mapRaduis.TryGetValue (farRadius, out mapAngle)){
-				mapAngle = new Dictionary<int, Dictionary<int, Mesh>>();
+				mapAngle = new Dictionary<int, Dictionary<float, Dictionary<int, Mesh>>>();
 				mapRaduis.Add(farRadius, mapAngle);
 			}
 
-			Dictionary<int, Mesh> mapWidth = null;
+			Dictionary<float, Dictionary<int, Mesh>> mapWidth = null;
 
 			if (!mapAngle.TryGetValue (angle, out mapWidth)){
-				mapWidth = new Dictionary<int, Mesh>();
+				mapWidth = new Dictionary<float, Dictionary<int, Mesh>>();
 				mapAngle.Add(angle, mapWidth);
 			}
 
 
 
+			Dictionary<int, Mesh> mapSplit = null;
+
+			if (!mapWidth.TryGetValue (width, out mapSplit)){
+				mapSplit = new Dictionary<int, Mesh>();
+				mapWidth.Add(width, mapSplit);
+			}
+
 			Mesh mesh = null;
 
-			if (!mapWidth.TryGetValue (splitAngle, out mesh)){
+			if (!mapSplit.TryGetValue (splitAngle, out mesh)){
 				// The half width is passed, so the quad spans -width/2 to +width/2 across.
 				mesh = GenerateMesh(nearRadius, farRadius, width * 0.5f, splitAngle);
-				mapWidth.Add(splitAngle, mesh);
+				mapSplit.Add(splitAngle, mesh);
 			}
 
 			return mesh;
