@@ -58,9 +58,7 @@ namespace Warship.Models.Data.Awards
     {
         public static double GetMoraleMult(IPlayerData player, WarshipBattleModeData battleMode)
         {
-            player.Read<RecoveryResourceValue>("morale");
-
-            var morale = 1;
+            var morale = player.Read<RecoveryResourceValue>("morale")?.GetValue(player) ?? 0;
             return battleMode.Awards.Morale.Where((step) => morale >= step.Value).Sum((step) => step.Award);
         }
 
