@@ -51,11 +51,12 @@ namespace Warship.Runtime.Entity
         }
         
         /// <summary>
-        /// Throws if the player is unknown, unlike the other lookups.
+        /// Throws if the player is unknown, unlike the other lookups. The time is the update's own,
+        /// so the speed is measured over the time since the last update.
         /// </summary>
-        public void MovePlayer(int playerId, ushort maxSpeed, Position pos)
+        public void MovePlayer(int playerId, ushort maxSpeed, Position pos, ushort time)
         {
-            _playersPosition[playerId].Move(pos, 0, maxSpeed);
+            _playersPosition[playerId].Move(pos, time, maxSpeed);
         }
     }
 }
