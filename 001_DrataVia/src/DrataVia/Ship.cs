@@ -221,8 +221,9 @@ namespace DrataVia
 
         /// <summary>
         /// The tear-down order matters: stop motion and sails while Player is still set, release
-        /// views and indicators, then clear every subscriber so a reused object does not call old
-        /// listeners. ShipDespawned is raised last.
+        /// views and indicators, then clear this ship's own subscribers so a reused object does not
+        /// call old listeners; the static events shared by all ships keep theirs. ShipDespawned is
+        /// raised last.
         /// </summary>
         public void DespawnShip()
         {
@@ -272,12 +273,6 @@ namespace DrataVia
             if (HealthChanged != null) {
                 foreach (var del in HealthChanged.GetInvocationList()) {
                     HealthChanged -= del as EventHandler;
-                }
-            }
-
-            if (ShipDeath != null) {
-                foreach (var del in ShipDeath.GetInvocationList()) {
-                    ShipDeath -= del as EventHandler<EventArgsGeneric<Ship>>;
                 }
             }
 
