@@ -508,7 +508,7 @@ public class NewUIShipYard: DrataVia.BaseUICloseable
                     sparePartsFromStatic = staticResponse.First().Woods.OfType<SparePartResponse>().ToArray();
 
                     staticWasObtained = true;
-                    Sync(() => { RefreshCurrentViews(); });
+                    Sync(() => { RefreshCurrentViews(); callback?.Invoke(); });
                 }
             ,
                 f =>
