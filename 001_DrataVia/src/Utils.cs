@@ -148,7 +148,7 @@ public static class Utils
     {
         angle = Drop3(angle);
         if (angle < 0)
-            return angle + (360 * (int) ((angle / 360) + 1));
+            return angle + (360 * Mathf.CeilToInt(-angle / 360));
         if (angle > 360)
             return angle - (360 * (int) (angle / 360));
 
