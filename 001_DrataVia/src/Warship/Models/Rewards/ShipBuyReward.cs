@@ -28,7 +28,13 @@ namespace Warship.Models.Rewards
 				// "already purchased" message below.
 				if (state == null || state.Battles >= 0)
 				{
-					// Replaces any existing state with the backend default ship state.
+					// A missing ship gets the backend default ship state; a rented one keeps its parts
+					// and skins and is owned from now on.
+					if (state != null)
+					{
+						state.Battles = (int)ShipState.Enable;
+						return state;
+					}
 					return defaultShip;
 				}
 
