@@ -196,6 +196,11 @@ namespace DrataVia.Tests
             TestGame.StartMenu(Server);
             TestGame.Pump(() => App.UI.Offer.gameObject.activeInHierarchy, "the offer did not show");
             Assert.False(App.UI.DailyPanel.gameObject.activeInHierarchy);
+
+            // The one offer available is shown again on the start after.
+            Engine.Reset();
+            TestGame.StartMenu(Server);
+            TestGame.Pump(() => App.UI.Offer.gameObject.activeInHierarchy, "the offer did not show again");
             Assert.True(Host.Failed == null, Host.Failed);
         }
 

@@ -214,14 +214,6 @@ namespace DrataVia
                 if (i >= count)
                     i = 0;
 
-                // Stops after wrapping back to the start; the last shown offer itself is never
-                // chosen again. With 3 offers and last = 1, it tries 2, then 0, then gives up.
-                if (i == lastOfferIndex)
-                {
-                    i = -1;
-                    break;
-                }
-
                 ProductData product = offers[i];
                 bool show = product.GetConditionResult();
                 if (product.HaveTimeSpan())
@@ -229,6 +221,15 @@ namespace DrataVia
 
                 if (show)
                     break;
+
+                // Stops after wrapping back to the start; the last shown offer is tried last, so it
+                // is shown again when it is the only one available. With 3 offers and last = 1, it
+                // tries 2, then 0, then 1, then gives up.
+                if (i == lastOfferIndex)
+                {
+                    i = -1;
+                    break;
+                }
             }
 
             return i;
