@@ -40,6 +40,13 @@ namespace DrataVia
             SetArrow();
         }
 
+        public override void Release()
+        {
+            base.Release();
+            App.EventsManager.UnSubscribe(EventLogic.ShipyardInitialized , Continue);
+            App.EventsManager.UnSubscribe(EventLogic.ButtonFloreClicked , GetDone);
+        }
+
         private void SetArrow()
         {
             Boot.WaitTime(0.3f, () =>

@@ -36,6 +36,12 @@ namespace DrataVia
             Done();
         }
 
+        public override void Release()
+        {
+            base.Release();
+            App.EventsManager.UnSubscribe(EventLogic.EnqueueFlore, EnqueueFlore);
+        }
+
         private void SetArrow()
         {
             Boot.WaitTime(0.3f, () =>
