@@ -66,6 +66,10 @@ namespace DrataVia.Tests
 
             Assert.False(new MoneyReward { Kind = "rubies", Value = 5 }.Award(player).Success);
             Assert.Null(player.Read<int?>("money/rubies"));
+
+            var both = new AndReward { Rewards = new List<Reward> { new MoneyReward { Kind = "gold", Value = 5 }, new MoneyReward { Kind = "rubies", Value = 5 } } };
+            Assert.False(both.Award(player).Success);
+            Assert.Equal(20, player.Read<int>("money/gold"));
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace Common.Models.Reward {
             foreach (var reward in Rewards) {
                 tr += (TransactionResult)reward.Award(player, options);
             }
-            return new TransactionResult(true, tr.Result, "Award completed");
+            return new TransactionResult(tr.Success, tr.Result, "Award completed");
         }
     }
     public class ConditionReward : Reward {
