@@ -154,7 +154,7 @@ namespace DrataVia.Tests
         }
 
         [Fact]
-        public void MaxCounterRisesFromNothingStoredAndRefusesToGoBelowZero()
+        public void MaxCounterRisesFromNothingStoredStopsAtItsMaximumAndRefusesToGoBelowZero()
         {
             var player = NewPlayer();
             var counter = new MaxCounter { Path = "awards/daily/day/value", Maximum = 28 };
@@ -163,6 +163,8 @@ namespace DrataVia.Tests
             Assert.Equal(1, counter.GetValue(player));
             Assert.False(counter.Change(player, -2).Success);
             Assert.Equal(1, counter.GetValue(player));
+            Assert.True(counter.Change(player, 30).Success);
+            Assert.Equal(28, counter.GetValue(player));
         }
 
         [Fact]

@@ -31,8 +31,8 @@ namespace Common.Models.Counter
                         return count;
                     }
 
-                    // No upper cap is applied here.
-                    return count;
+                    // Capped at Maximum, so a rise past it is lost.
+                    return count > Maximum ? Maximum : count;
                 });
         }
     }
