@@ -70,8 +70,8 @@ namespace DrataVia
             var request = PostJson(url, data);
             request.SetRequestHeader(header, headerValue);
             request.downloadHandler = new DownloadHandlerBuffer();
-            var operation = request.SendWebRequest();
             request.timeout = REQUEST_TIMEOUT_SEC;
+            var operation = request.SendWebRequest();
             do {
                 
             } while (!operation.isDone);
